@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class HugGroundHelper : MonoBehaviour {
+
+	void Start () {
+	}
+
+	void Update () {
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ObjectCountRule : MonoBehaviour {
+
+	public int MaxPerRoom = 1;
+	
+	// Use this for initialization
+	void Start () {
+		Destroy(this);
+	}
+}

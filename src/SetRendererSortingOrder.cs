@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SetRendererSortingOrder : MonoBehaviour {
+	public int sortingOrder;
+
+	void Start () 
+	{
+		renderer.sortingOrder = sortingOrder;
+	}
+}

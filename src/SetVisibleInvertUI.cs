@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetVisibleInvertUI : MonoBehaviour
+{
+	public void SetVisible (bool toggle)
+	{
+		gameObject.SetActive(!toggle);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SkillCharm : MonoBehaviour {
+
+	public Image Icon;
+	public RectTransform AnchorLine;	
+
+	public SkillOrb Orb;
+
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class TieParticlesToRain : MonoBehaviour
+{
+    private RainManager rainManager;
+    ParticleSystem theParticleSystem;
+
+    public tk2dSprite theSprite;
+    private bool lateStart = true;
+
+    void Start ()
+    {
+        theParticleSystem = GetComponent<ParticleSystem>();
+	}
+
+    void LateStart()
+    {
+        rainManager = GameObject.Find("RainManager").GetComponent<RainManager>();
+
+        if (rainManager != null)
+        {
+            lateStart = false;
+        }
+
+        if (!theSprite.name.StartsWith("drainpipe_bottom"))
+        {
+            Destroy(this.gameObject);
+        }
+    }
+	
+	void Update ()
+    {
+        if (lateStart)
+        {
+            LateStart();
+            return;
+        }
+        if (rainManager.isRaining)
+        {
+            theParticleSystem.enableEmission = true;
+        }
+        else
+        {
+            theParticleSystem.enableEmission = false;
+        }
+	}
+}

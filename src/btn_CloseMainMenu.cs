@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class btn_CloseMainMenu : MonoBehaviour 
+{
+	public	MainMenu		mainMenu;
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+	
+	public void OnClick()
+	{
+		mainMenu.ForceClose();
+	}
+}
