@@ -336,7 +336,7 @@ public class DTileMap : MonoBehaviour
                 else if (IsSurfaceTileType(x, y) && map_data[x, y].GetTileType() == TileType.Wall)
                     map_data[x, y].DetermineTileGraphic(tileManager.TileSet, tileManager.LevelTileMaterial);
                 else
-                    map_data[x, y].DetermineTileGraphic(tileManager.TileSet);
+                    map_data[x, y].DetermineTileGraphic(tileManager.TileSet, tileManager.stoneMaterial);
 
                 //Apply Backgrounds
                 backgroundTileManager.SpawnBackgroundTile(x, y, map_data[x, y].room);

@@ -60,7 +60,7 @@ public class PlayerFallController : MonoBehaviour {
 					return;	
 				}
 			
-				ourHealth.DoHit(100, hitDirection: 5f);
+				ourHealth.DoHit(100, null, null, 5f);
 				
 				Debug.Log("FALL DAMAGE KILL: " + transform.position + ", " + LastSafePoint);
 			}

@@ -11,7 +11,7 @@ public enum WallJumpState
 	Grab,
 	Slide,
 	Jumped,
-	AfterTouch
+	AfterTouch, NotWallJumping = None
 };
 
 #endregion

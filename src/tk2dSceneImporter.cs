@@ -29,25 +29,13 @@ public enum TileType
 	DevilsBasilisk,
 	RoofSlope,
 	RoofSlopeEnd,
-	EmptyTurnaround
+	EmptyTurnaround, Open, Inside = Empty, Nothing = Empty, Null = Empty
 };
 
 public enum WallDirection
 {
 	Left,
 	Right
-};
-
-public enum WeatherSystem
-{
-	None,
-	HeavyRain,
-	Fog,
-	SnowStorm,
-	LightSnow,
-	LightRain,
-	Wind,
-	ThunderLightning
 };
 
 #endregion

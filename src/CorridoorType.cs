@@ -1,0 +1,14 @@
+/*
+ * Declares corridor orientations.
+ */
+using UnityEngine;
+
+#region ENUMS
+
+public enum CorridoorType
+{
+	Horizontal,
+	Vertical
+};
+
+#endregion

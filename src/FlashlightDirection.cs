@@ -1,0 +1,14 @@
+/*
+ * Declares where the flashlight points.
+ */
+using UnityEngine;
+
+#region ENUMS
+
+public enum FlashlightDirection
+{
+	Up,
+	Down
+};
+
+#endregion

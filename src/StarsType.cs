@@ -1,0 +1,12 @@
+/*
+ * Declares the star sprite names.
+ */
+using UnityEngine;
+
+#region ENUMS
+
+public enum StarsType
+{
+};
+
+#endregion

@@ -1,0 +1,7 @@
+// Stand-in for Unity's standard-assets Blur (optimized) image effect: holds its settings.
+using UnityEngine;
+
+public class Blur : MonoBehaviour
+{
+	public float blurSize = 3f;
+}

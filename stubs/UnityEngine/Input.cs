@@ -1,0 +1,78 @@
+// Stand-in for Unity's Input (engine): keys, buttons and axes the host sets for each frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), lastKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<string> buttons = new HashSet<string>(), lastButtons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+		static string[] joysticks = new string[0];
+
+		public static Vector3 mousePosition { get; set; }
+
+		public static void SetKey(KeyCode key, bool held) { if (held) keys.Add(key); else keys.Remove(key); }
+		public static void SetButton(string buttonName, bool held) { if (held) buttons.Add(buttonName); else buttons.Remove(buttonName); }
+		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+		public static void SetJoystickNames(params string[] names) { joysticks = names; }
+		public static void Clear()
+		{
+			keys.Clear();
+			buttons.Clear();
+			axes.Clear();
+			joysticks = new string[0];
+			NextFrame();
+		}
+
+		internal static void NextFrame()
+		{
+			Roll(keys, lastKeys, keysDown, keysUp);
+			Roll(buttons, lastButtons, buttonsDown, buttonsUp);
+		}
+		static void Roll<T>(HashSet<T> now, HashSet<T> last, HashSet<T> down, HashSet<T> up)
+		{
+			down.Clear();
+			down.UnionWith(now.Except(last));
+			up.Clear();
+			up.UnionWith(last.Except(now));
+			last.Clear();
+			last.UnionWith(now);
+		}
+
+		public static bool GetKey(KeyCode key) { return lastKeys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
+		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
+		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
+		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
+
+		static KeyCode KeyFromName(string name)
+		{
+			string n = name.Replace(" ", "");
+			if (n.Length == 1 && char.IsDigit(n[0])) n = "Alpha" + n;
+			else if (n == "up" || n == "down" || n == "left" || n == "right") n += "Arrow";
+			KeyCode key;
+			if (!Enum.TryParse(n, true, out key)) throw new ArgumentException("Input Key named: " + name + " is unknown");
+			return key;
+		}
+
+		public static bool GetButton(string buttonName) { return lastButtons.Contains(buttonName); }
+		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
+		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName); }
+
+		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
+		public static float GetAxisRaw(string axisName)
+		{
+			float v;
+			return axes.TryGetValue(axisName, out v) ? v : 0f;
+		}
+
+		public static bool anyKey { get { return lastKeys.Count > 0 || lastButtons.Count > 0; } }
+		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0; } }
+
+		public static string[] GetJoystickNames() { return joysticks.ToArray(); }
+	}
+}

@@ -1,0 +1,13 @@
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+using System.IO;
+
+public static class TestData
+{
+	public static string Folder()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "heist-tests", Path.GetRandomFileName());
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+}
