@@ -1,6 +1,6 @@
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 using System.IO;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 public static class TestData
 {

@@ -14,7 +14,8 @@ public static class cInput
 	static readonly Dictionary<string, string[]> defaults = new Dictionary<string, string[]>();
 	static readonly Dictionary<string, string[]> axes = new Dictionary<string, string[]>();
 	static readonly HashSet<KeyCode> forbidden = new HashSet<KeyCode>();
-	static readonly Dictionary<string, float> lastValues = new Dictionary<string, float>();
+	static Dictionary<string, float> lastValues = new Dictionary<string, float>(), sampled = new Dictionary<string, float>();
+	static int sampledFrame = -1;
 	static readonly string[] padAxes = Enumerable.Range(1, 10).SelectMany(i => new string[] { "Joy1 Axis " + i + "+", "Joy1 Axis " + i + "-" }).ToArray();
 	static Sampler sampler;
 	static string scanAction;
@@ -122,8 +123,7 @@ public static class cInput
 					return true;
 				continue;
 			}
-			float last, now = Value(name);
-			lastValues.TryGetValue(name, out last);
+			float last = Last(name), now = Value(name);
 			if (down ? now > 0f && last <= 0f : last > 0f && now <= 0f)
 				return true;
 		}
@@ -141,6 +141,13 @@ public static class cInput
 		return v > deadzone ? v : 0f;
 	}
 
+	static float Last(string name)
+	{
+		float last;
+		(sampledFrame == Time.frameCount ? lastValues : sampled).TryGetValue(name, out last);
+		return last;
+	}
+
 	static string Scan()
 	{
 		foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
@@ -154,9 +161,7 @@ public static class cInput
 		{
 			foreach (string name in padAxes)
 			{
-				float last;
-				lastValues.TryGetValue(name, out last);
-				if (Value(name) > 0f && last <= 0f)
+				if (Value(name) > 0f && Last(name) <= 0f)
 					return name;
 			}
 		}
@@ -191,11 +196,17 @@ public static class cInput
 
 		void LateUpdate()
 		{
+			if (sampledFrame != Time.frameCount)
+			{
+				lastValues = sampled;
+				sampled = new Dictionary<string, float>();
+				sampledFrame = Time.frameCount;
+			}
 			foreach (string name in padAxes)
-				lastValues[name] = Value(name);
+				sampled[name] = Value(name);
 			foreach (string[] keys in bindings.Values)
 				foreach (string name in keys)
-					lastValues[name] = Value(name);
+					sampled[name] = Value(name);
 		}
 	}
 }
