@@ -1,4 +1,4 @@
-// Stand-in for Unity's standard-assets Blur (optimized) image effect: holds its settings.
+// Stand-in for Unity's standard-assets Blur image effect: holds its settings.
 using UnityEngine;
 
 public class Blur : MonoBehaviour
