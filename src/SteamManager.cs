@@ -1,5 +1,5 @@
 /*
- * Starts Steam, sets up the achievement tracker and delivers Steam's callbacks every frame.
+ * Starts Steam, sets up the achievement tracker, delivers Steam's callbacks every frame and shuts Steam down when destroyed.
  */
 using UnityEngine;
 using Steamworks;
@@ -22,5 +22,13 @@ public class SteamManager : MonoBehaviour
 	{
 		if (Initialized)
 			SteamAPI.RunCallbacks();
+	}
+
+	void OnDestroy()
+	{
+		if (!Initialized)
+			return;
+		SteamAPI.Shutdown();
+		Initialized = false;
 	}
 }

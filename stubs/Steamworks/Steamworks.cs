@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET and the Steam client: achievements kept for the run, callbacks queued and delivered by RunCallbacks.
+// Stand-in for Steamworks.NET and the Steam client: achievements kept for the run (until Shutdown), stored lists what StoreStats sent, callbacks queued and delivered by RunCallbacks.
 using System;
 using System.Collections.Generic;
 
@@ -59,6 +59,13 @@ namespace Steamworks
 			return true;
 		}
 
+		public static void Shutdown()
+		{
+			handlers.Clear();
+			queue.Clear();
+			SteamUserStats.Clear();
+		}
+
 		public static void RunCallbacks()
 		{
 			object[] due = queue.ToArray();
@@ -81,6 +88,15 @@ namespace Steamworks
 	public static class SteamUserStats
 	{
 		static readonly Dictionary<string, bool> achieved = new Dictionary<string, bool>();
+		static readonly List<string> unsent = new List<string>();
+		public static readonly List<string> stored = new List<string>();
+
+		internal static void Clear()
+		{
+			achieved.Clear();
+			unsent.Clear();
+			stored.Clear();
+		}
 
 		static ulong GameID { get { return (ulong)new CGameID(SteamUtils.GetAppID()); } }
 
@@ -104,11 +120,14 @@ namespace Steamworks
 		public static bool SetAchievement(string pchName)
 		{
 			achieved[pchName] = true;
+			unsent.Add(pchName);
 			return true;
 		}
 
 		public static bool StoreStats()
 		{
+			stored.AddRange(unsent);
+			unsent.Clear();
 			SteamAPI.queue.Add(new UserStatsStored_t { m_nGameID = GameID, m_eResult = EResult.k_EResultOK });
 			return true;
 		}
