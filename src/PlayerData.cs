@@ -240,6 +240,7 @@ public class PlayerData : MonoBehaviour
 		if(gameType == GameType.DailyChallenge)
 		{
 			LoadDailyChallenge();
+			return;
 		}
 		
 		DaysRemaining = TestData("DaysRemaining", 100);

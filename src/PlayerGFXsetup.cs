@@ -29,7 +29,7 @@ public class PlayerGFXsetup : MonoBehaviour {
 				string val = item.Value.Remove(0,5);
 				theSkeleton.SetAttachment(item.Key, val);
 				theSkeleton.FindSlot(item.Key).a = 0;
-				return;
+				continue;
 			}
 
 			theSkeleton.SetAttachment(item.Key, item.Value);
