@@ -57,7 +57,7 @@ public class FinalReport : MonoBehaviour
 		Debug.Log("Final Report Post Load");
 		string newBest = string.Empty;
 
-		if (playerData.GetTotalHeists() < playerData.BestTotalDays)
+		if (playerData.BestTotalDays == 0 || playerData.GetTotalHeists() < playerData.BestTotalDays)
 		{
 			newBest = " [NEW BEST]";
 		}
@@ -81,7 +81,7 @@ public class FinalReport : MonoBehaviour
 
 		theText = cleanText;
     
-		if (playerData.GetTotalHeists() < playerData.BestTotalDays)
+		if (playerData.BestTotalDays == 0 || playerData.GetTotalHeists() < playerData.BestTotalDays)
 		{
 			playerData.BestTotalDays = playerData.GetTotalHeists();
 			playerData.Save();
