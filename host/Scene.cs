@@ -34,8 +34,8 @@ public static class Scene
 	public static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 	public static T Add<T>(string name, Transform parent) where T : Component
 	{
-		T c = Add<T>(name);
-		c.transform.SetParent(parent, false);
-		return c;
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go.AddComponent<T>();
 	}
 }

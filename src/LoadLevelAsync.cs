@@ -1,5 +1,5 @@
 /*
- * Loads the named level after WaitFor seconds, or immediately when cInput reports Escape pressed.
+ * Loads the named level after WaitFor seconds, or immediately when EscToLoad is set and cInput reports Escape pressed.
  */
 using UnityEngine;
 using System.Collections;
@@ -21,7 +21,7 @@ public class LoadLevelAsync : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		if(cInput.GetKeyDown("Escape")){
+		if(EscToLoad && cInput.GetKeyDown("Escape")){
 			Application.LoadLevel(levelName);
 		}
 

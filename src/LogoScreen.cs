@@ -21,7 +21,7 @@ public class LogoScreen : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		Vector3 col = new Vector3(bg_sprite.color.r, bg_sprite.color.g, bg_sprite.color.a);
+		Vector3 col = new Vector3(bg_sprite.color.r, bg_sprite.color.g, bg_sprite.color.b);
 		col = Vector3.SmoothDamp(col, new Vector3(1f, 0.8f, 0.8f), ref bg_vel, 6);
 		bg_sprite.color = new Color(col.x, col.y,col.z,1);
 

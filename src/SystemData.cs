@@ -39,7 +39,7 @@ public class SystemData : MonoBehaviour
 		systemDataSettings.SetSoundVolume(GetFloat("SoundVolume"));
 		systemDataSettings.SetMusicVolume(GetFloat("MusicVolume"));
 		systemDataSettings.SetDeadzone(GetFloat("Deadzone"));
-		systemDataSettings.SetSunShafts(GetInt("vSync"));
+		systemDataSettings.SetvSync(GetInt("vSync"));
 		
 	}
 	
@@ -107,7 +107,7 @@ public class SystemData : MonoBehaviour
 	{
 		int value = -1;
 		
-		SavedInts.TryGetValue(name, out value);
+		if (!SavedInts.TryGetValue(name, out value)) value = -1;
 		
 		return value;
 	}
@@ -138,7 +138,7 @@ public class SystemData : MonoBehaviour
 	{
 		float value = -1;
 		
-		SavedFloats.TryGetValue(name, out value);
+		if (!SavedFloats.TryGetValue(name, out value)) value = -1;
 		
 		return value;
 	}

@@ -27,7 +27,7 @@ public class btn_changeInput : MonoBehaviour
 		if (t.EndsWith("Button8")) t = "L3";
 		if (t.EndsWith("Button9")) t = "R3";
 		if (t.EndsWith("Axis3Negative")) t = "Right Trigger";
-		if (t.EndsWith("Axis3Negative")) t = "Left Trigger";
+		if (t.EndsWith("Axis3Positive")) t = "Left Trigger";
 		if (t.EndsWith("Axis 3-")) t = "Right Trigger";
 		if (t.EndsWith("Axis 3+")) t = "Left Trigger";
 		if (t.EndsWith("Axis 10+")) t = "Right Trigger";

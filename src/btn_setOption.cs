@@ -54,7 +54,7 @@ public class btn_setOption : MonoBehaviour
 		
 		if (changed)
 		{
-			ourMenu.systemData.SetInt(gameObject.name, option);
+			ourMenu.systemData.SetInt(identifier, option);
 			ourMenu.systemData.Save();
 		}
 	}

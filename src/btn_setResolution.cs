@@ -63,6 +63,6 @@ public class btn_setResolution : MonoBehaviour
 		
 		ourMenu.systemData.SetInt("ResolutionWidth", resolutions[option].width);
 		ourMenu.systemData.SetInt("ResolutionHeight", resolutions[option].height);
-		ourMenu.systemData.SetInt("Fullscreen", FullScreenOption.GetOption());
+		ourMenu.systemData.SetInt("Fullscreen", fullscreen ? 1 : 0);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEvent, UnityEvent<T0> and UnityAction (engine).
+// Stand-in for Unity's UnityEvent, UnityEvent<T0>, UnityAction and persistent (inspector) calls (engine).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -7,14 +7,27 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	[System.Serializable]
+	public class PersistentCall
+	{
+		public Object target;
+		public string methodName;
+	}
+
+	[System.Serializable]
 	public class UnityEvent
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
+		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void AddPersistentListener(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
+		public void Invoke()
+		{
+			foreach (PersistentCall p in m_PersistentCalls.ToArray()) if (p.target != null) p.target.GetType().GetMethod(p.methodName, System.Type.EmptyTypes).Invoke(p.target, null);
+			foreach (UnityAction call in calls.ToArray()) call();
+		}
 	}
 
 	[System.Serializable]
