@@ -72,6 +72,7 @@ public class InstantiateMainMenu : MonoBehaviour {
 		isMenuOpen = false;
 	}
 	public void Toggle(bool on) {
+		if ( !on && !theMainMenu.CanToggleOff ) { return; }
 		isMenuOpen = on;
 		playerData.isMainMenuOpen = on;
 		if ( on ) {
