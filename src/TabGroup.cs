@@ -25,6 +25,8 @@ public class TabGroup : MonoBehaviour {
 			panelRoot.CategoryToggles = GetComponent<CanvasGroup>();
 		}
 
+		foreach (Toggle toggle in GetComponentsInChildren<Toggle>())
+			toggle.onValueChanged.AddListener(a => ChangeCategory(a, toggle.name));
 		defaultToggle.isOn = true;
 		// Invoked explicitly because setting isOn raises the event only when the value actually
 		// changes.

@@ -34,7 +34,7 @@ namespace UnityEngine
 		static object Blank(Type t, int depth)
 		{
 			if (t == typeof(string)) return "";
-			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsArray && t.GetArrayRank() == 1) return Array.CreateInstance(t.GetElementType(), 0);
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
 			if (depth < 7 && IsSerializableClass(t)) return Fill(Activator.CreateInstance(t), depth + 1);
 			return null;
@@ -147,7 +147,7 @@ namespace UnityEngine
 			if (value == null) return null;
 			if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : value;
 			if (value is string || value.GetType().IsValueType || depth > 7) return value;
-			if (value is Array a)
+			if (value is Array a && a.Rank == 1)
 			{
 				Array n = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++) n.SetValue(Keep(Copy(a.GetValue(i), map, depth + 1), a.GetValue(i)), i);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's EventSystem (uGUI): the current selection, and the input module run each frame.
+// Stand-in for Unity's EventSystem (uGUI): the current selection with select and deselect events, and the input module run each frame.
 namespace UnityEngine.EventSystems
 {
 	public class EventSystem : UIBehaviour
@@ -18,8 +18,11 @@ namespace UnityEngine.EventSystems
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
 		{
 			if (selected == currentSelected) return;
-			if (currentSelected != null) lastSelected = currentSelected;
+			GameObject old = currentSelected;
+			if (old != null) lastSelected = old;
 			currentSelected = selected;
+			ExecuteEvents.Execute(old, pointer, ExecuteEvents.deselectHandler);
+			ExecuteEvents.Execute(selected, pointer, ExecuteEvents.selectHandler);
 		}
 
 		protected override void OnEnable() { current = this; }
