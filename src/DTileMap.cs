@@ -482,8 +482,8 @@ public class DTileMap : MonoBehaviour
             return null;
 
         int attemptPoint_y = room.bottom + 1;
-        int attemptPoint_x = room.left;
-        DRoom connectedRoom = Scan(attemptPoint_x, attemptPoint_y, -1, 0);
+        int attemptPoint_x = dir == Direction.Left ? room.left : room.right;
+        DRoom connectedRoom = Scan(attemptPoint_x, attemptPoint_y, dir == Direction.Left ? -1 : 1, 0);
 
 
         if (connectedRoom != null)
@@ -493,7 +493,7 @@ public class DTileMap : MonoBehaviour
 
             int height = 3;
 
-            int calc = room.left - connectedRoom.right + 2;
+            int calc = dir == Direction.Left ? room.left - connectedRoom.right + 2 : connectedRoom.left - room.right + 2;
             DoTunneling(dir, attemptPoint_x, attemptPoint_y, (calc), tmp);
 
             if (room.height >= 5 && connectedRoom.height >= 5)
@@ -502,7 +502,7 @@ public class DTileMap : MonoBehaviour
                 height++;
             }
 
-            tmp.left = attemptPoint_x - calc;
+            tmp.left = dir == Direction.Left ? attemptPoint_x - calc : attemptPoint_x - 1;
             tmp.bottom = attemptPoint_y - 1;
             tmp.height = height;
             tmp.width = calc + 2;
@@ -526,13 +526,13 @@ public class DTileMap : MonoBehaviour
         {
             room.isConnected = newRoom_Right.isConnected = true;
             DRoom tmp = new DRoom();
-            DoTunneling(Direction.Down, attemptPoint_x, attemptPoint_y + 1, (room.bottom - newRoom_Right.top) + 3, tmp);
+            DoTunneling(Direction.Up, attemptPoint_x, attemptPoint_y - 1, (newRoom_Right.bottom - room.top) + 3, tmp);
 
 
 
             if (Random.value > 0.4f)
             {
-                DoTunneling(Direction.Down, attemptPoint_x + 1, attemptPoint_y + 1, (room.bottom - newRoom_Right.top) + 3, tmp);
+                DoTunneling(Direction.Up, attemptPoint_x + 1, attemptPoint_y - 1, (newRoom_Right.bottom - room.top) + 3, tmp);
             }
         }
     }
@@ -561,7 +561,7 @@ public class DTileMap : MonoBehaviour
 
     public Tile GetTileIncEdges(int x, int y)
     {
-        if (x >= 0 && x <= size_x && y >= 0 && y <= size_y)
+        if (x >= 0 && x < size_x && y >= 0 && y < size_y)
             return map_data[x, y];
 
         return null;
@@ -597,12 +597,12 @@ public class DTileMap : MonoBehaviour
         {
             if (newX < 0)
                 newX = 0;
-            if (newX > size_x)
-                newX = size_x;
+            if (newX >= size_x)
+                newX = size_x - 1;
             if (newY < 0)
                 newY = 0;
-            if (newY > size_y)
-                newY = size_y;
+            if (newY >= size_y)
+                newY = size_y - 1;
         }
         return new Vector2(newX, newY);
     }
@@ -612,7 +612,7 @@ public class DTileMap : MonoBehaviour
         int newX = (int)((worldPos.x + (GetColliderSize() / 2)) / GetColliderSize());
         int newY = (int)((worldPos.y + (GetColliderSize() / 2)) / GetColliderSize());
 
-        if (newX < 0 || newX > size_x || newY < 0 || newY > size_y)
+        if (newX < 0 || newX >= size_x || newY < 0 || newY >= size_y)
             return TileType.ExteriorEmpty;
 
         return map_data[newX, newY].GetTileType();
@@ -1253,9 +1253,9 @@ public class DTileMap : MonoBehaviour
         foreach (DRoom r in rooms)
         {
             if (r.top + 3 >= size_y)
-                return;
+                continue;
             if (r.center_x + 3 >= size_x)
-                return;
+                continue;
             if (map_data[r.center_x, r.top + 2].GetTileType() == TileType.ExteriorEmpty && map_data[r.center_x, r.top].GetTileType() == TileType.Wall && map_data[r.center_x + 1, r.top + 1].GetTileType() == TileType.Wall)
             {
                 if (playerData.GetLevel() >= 2 && Random.value > 0.5f)
@@ -1273,9 +1273,9 @@ public class DTileMap : MonoBehaviour
         foreach (DRoom r in corridoors)
         {
             if (r.top + 3 >= size_y)
-                return;
+                continue;
             if (r.center_x + 3 >= size_x)
-                return;
+                continue;
 
             if (map_data[r.center_x, r.top + 2].GetTileType() == TileType.ExteriorEmpty && map_data[r.center_x, r.top].GetTileType() == TileType.Wall && map_data[r.center_x + 1, r.top + 1].GetTileType() == TileType.Wall)
             {
@@ -1443,7 +1443,7 @@ public class DTileMap : MonoBehaviour
         if (map_data[x + (dir == Direction.Left ? 1 : -1), y + 2].GetTileType() != TileType.Indestructible)
             map_data[x + (dir == Direction.Left ? 1 : -1), y + 2].SetTileType(TileType.Wall);
         map_data[x + (dir == Direction.Left ? 3 : -3), y].SetTileType(TileType.Wall);
-        map_data[x + (dir == Direction.Right ? 2 : 2), y + 1].SetHeatLevel(5);
+        map_data[x + (dir == Direction.Right ? -2 : 2), y + 1].SetHeatLevel(5);
     }
 
     void SetupSecurityStation()

@@ -293,7 +293,7 @@ public class RoomDecorator : MonoBehaviour {
                     Vector3 pos = new Vector3((room.left + i) * 4, (room.bottom + bottomOffset) * 4, RoomObjectDepth);
                     tk2dBatchedSprite bsprite = new tk2dBatchedSprite();
                     bsprite.spriteCollection = supportCollection;
-                    string number = supportSettings[playerData.GetLevel()].BottomWallBoard + UnityEngine.Random.Range(1, supportSettings[playerData.GetLevel()].BottomWallBoardCount);
+                    string number = supportSettings[playerData.GetLevel()].BottomWallBoard + UnityEngine.Random.Range(1, supportSettings[playerData.GetLevel()].BottomWallBoardCount + 1);
                     bsprite.color = supportSettings[playerData.GetLevel()].colour;
                     bsprite.spriteId = supportCollection.GetSpriteIdByName(number);
                     bsprite.baseScale = new Vector3(1, 1, 1);
@@ -305,7 +305,7 @@ public class RoomDecorator : MonoBehaviour {
                     Vector3 pos = new Vector3((room.left + i) * 4, (room.top - 1) * 4, RoomObjectDepth);
                     tk2dBatchedSprite bsprite = new tk2dBatchedSprite();
                     bsprite.spriteCollection = supportCollection;
-                    string number = supportSettings[playerData.GetLevel()].TopWallBoard + UnityEngine.Random.Range(1, supportSettings[playerData.GetLevel()].TopWallBoardCount);
+                    string number = supportSettings[playerData.GetLevel()].TopWallBoard + UnityEngine.Random.Range(1, supportSettings[playerData.GetLevel()].TopWallBoardCount + 1);
                     bsprite.color = supportSettings[playerData.GetLevel()].colour;
                     bsprite.spriteId = supportCollection.GetSpriteIdByName(number);
                     bsprite.baseScale = new Vector3(1, 1, 1);
@@ -327,9 +327,9 @@ public class RoomDecorator : MonoBehaviour {
         if (hangingObjects != null && hangingObjects.Count > 0) {
             int i = fromOnLeft + 1;
             while (i < room.width + toOnRight) {
-                if (tileMap.map_data[room.left + i, room.bottom + 2].HangingObjectValue > 0) {
+                if (tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue > 0) {
                     //Get it from objects
-                    Vector3 objectSize = CreateObjectOfAppropriateSize(hangingObjects, new Vector3((room.left + i - 0.5f) * 4, (room.bottom + bottomOffset + 1 - 0.5f) * 4, RoomObjectDepth), tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue * 4, tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue * 4);
+                    Vector3 objectSize = CreateObjectOfAppropriateSize(hangingObjects, new Vector3((room.left + i - 0.5f) * 4, (room.bottom + bottomOffset + 1 - 0.5f) * 4, RoomObjectDepth), tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue * 4, tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValueAbove * 4);
 
                     int SizeX = Mathf.CeilToInt(objectSize.x);
                     if (SizeX == 0) {
@@ -337,7 +337,7 @@ public class RoomDecorator : MonoBehaviour {
                         return;
                     }
 
-                    tileMap.map_data[room.left + i, room.bottom + 2].HangingObjectValue = 0;
+                    tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue = 0;
 
                     i += SizeX/4;
                 } else {
