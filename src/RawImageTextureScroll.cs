@@ -15,12 +15,7 @@ public class RawImageTextureScroll : MonoBehaviour {
 	void Update () {
 		
 		// The position our uv rect should be at
-		offset += scrollSpeed * Time.deltaTime;
-
-		if(IgnoreTimeScale)
-		{
-			offset += scrollSpeed * Time.unscaledDeltaTime;
-		}
+		offset += scrollSpeed * (IgnoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);
 
 		// Set up a rect to scroll
 		theRawImage.uvRect = new Rect(offset.x, offset.y, 1f, 1f);

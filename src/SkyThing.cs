@@ -6,7 +6,7 @@ public class SkyThing : MonoBehaviour {
 
 	void Start () {
 
-		transform.localPosition += new Vector3( 0, transform.localPosition.y + Random.Range(0, maxStartOffset.y ), 0 );
+		transform.localPosition += new Vector3( 0, Random.Range(0, maxStartOffset.y ), 0 );
 	
 	}
 }

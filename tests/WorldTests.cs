@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+	static WorldJob.World Build(int level, string seed)
+	{
+		Scene.Begin(TestData.Folder());
+		return WorldJob.Setup(level, seed);
+	}
+
+	[Fact]
+	public void JobPrintsWeatherMusicCameraAndEffects()
+	{
+		Scene.Begin(TestData.Folder());
+		var text = new StringWriter();
+		Scene.Out = text;
+		try { WorldJob.Run(new Options("world", "--level", "1", "--seed", "heist")); }
+		finally { Scene.Out = System.Console.Out; }
+		string s = text.ToString();
+		Assert.Contains("level 1, seed heist: weather ", s);
+		Assert.Contains("music calm: 1_Calm_1, playing True", s);
+		Assert.Contains("music after alarm: 1_Alarm_1, playing True, volume 1.00", s);
+		Assert.Contains("running left in a room: player", s);
+		Vector3 gap = Camera.main.transform.position - GameObject.Find("Player").transform.position;
+		Assert.Equal(-6f, gap.x, 1);
+		Assert.Equal(2f, gap.y, 1);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void WeatherIsChosenBySeedFromTheLevelsPool()
+	{
+		var seen = new HashSet<WeatherSystem>();
+		foreach (string seed in new[] { "a", "b", "c", "d" })
+		{
+			WeatherManager weather = Build(2, seed).weather;
+			WeatherSystem first = weather.weatherSystem;
+			Assert.True(first == WeatherSystem.None || weather.WeatherPools[2].PotentialWeathers.Contains(first));
+			Assert.Equal(first, Build(2, seed).weather.weatherSystem);
+			seen.Add(first);
+		}
+		Assert.True(seen.Count > 1);
+
+		WeatherManager fog = Build(3, "heist").weather;
+		fog.WeatherPools[3] = new WeatherPool { PotentialWeathers = new List<WeatherSystem> { WeatherSystem.Fog }, DoWeatherIfOver = 0f };
+		fog.ChooseWeather();
+		Assert.Equal(WeatherSystem.Fog, fog.weatherSystem);
+		Assert.NotNull(Camera.main.transform.Find("Fog(Clone)"));
+	}
+
+	[Fact]
+	public void WindIsQuietInsideThroughTheJoinedPlayer()
+	{
+		WorldJob.World w = Build(1, "heist");
+		w.weather.WeatherPools[1] = new WeatherPool { PotentialWeathers = new List<WeatherSystem> { WeatherSystem.Wind }, DoWeatherIfOver = 0f };
+		w.weather.ChooseWeather();
+		AudioSource wind = Camera.main.transform.Find("Wind(Clone)").GetComponent<AudioSource>();
+		DRoom room = w.map.GetRooms()[0];
+		w.player.transform.position = new Vector3((room.left + 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f);
+		PlayerLoop.Seconds(2f);
+		Assert.True(w.player.insideOutside.Inside);
+		Assert.True(wind.volume < 0.01f);
+		w.player.transform.position = new Vector3(w.map.GetColliderSize() * -8, w.map.groundLevel_left * w.map.GetColliderSize(), 0.4f);
+		PlayerLoop.Seconds(2f);
+		Assert.False(w.player.insideOutside.Inside);
+		Assert.True(wind.volume > 0.99f);
+	}
+
+	[Fact]
+	public void AlarmSwitchesTheMusic()
+	{
+		MusicManager music = Build(4, "heist").music;
+		PlayerLoop.Frame();
+		music.PlayMusic();
+		PlayerLoop.Frame();
+		Assert.Equal("4_Calm_1", music.musicPlayer.clip.name);
+		music.SetAlarmedMusic();
+		Assert.Equal("4_Alarm_1", music.musicPlayer.clip.name);
+		Assert.Equal(0f, music.musicPlayer.volume);
+		PlayerLoop.Seconds(1f);
+		Assert.True(music.musicPlayer.isPlaying);
+		Assert.Equal(1f, music.musicPlayer.volume, 3);
+	}
+
+	[Fact]
+	public void ScanlinesScrollOnceInUnscaledTime()
+	{
+		RawImageTextureScroll scroll = Build(0, "heist").scroll;
+		PlayerLoop.Seconds(1f);
+		Assert.Equal(0.1f, scroll.theRawImage.uvRect.y, 2);
+		Time.timeScale = 0f;
+		PlayerLoop.Seconds(1f);
+		Time.timeScale = 1f;
+		Assert.Equal(0.2f, scroll.theRawImage.uvRect.y, 2);
+	}
+
+	[Fact]
+	public void SkyThingIsRaisedByItsStartOffsetOnly()
+	{
+		SkyThing sky = Build(0, "heist").skyThing;
+		PlayerLoop.Frame();
+		Assert.InRange(sky.transform.localPosition.y, 30f, 40f);
+	}
+}
