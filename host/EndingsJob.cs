@@ -152,13 +152,6 @@ public static class EndingsJob
 		return c;
 	}
 
-	public static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		PlayerLoop.Frame();
-		Input.SetKey(key, false);
-	}
-
 	static string Asked() { return Scene.LevelsAsked.Count == 0 ? "none" : string.Join(", ", Scene.LevelsAsked) + " at " + Time.time.ToString("0.0") + " s"; }
 
 	public static void Run(Options o)
@@ -222,7 +215,7 @@ public static class EndingsJob
 		w.WriteLine("== Final report");
 		w.WriteLine(TypeFinalReport(r));
 		w.WriteLine("achievements: " + Achieved());
-		Press(KeyCode.Space);
+		Scene.Press(KeyCode.Space);
 		w.WriteLine("saved: best total days " + r.playerData.BestTotalDays + ", run reset to " + r.playerData.GetTotalHeists() + " heists and " + r.playerData.GetDaysRemaining() + " days; level asked: " + Asked());
 
 		Scene.Begin(o.Data);

@@ -246,14 +246,6 @@ public static class HubJob
 		return GameObject.Find("Player").GetComponent<SolviLiaCharacterController>();
 	}
 
-	public static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		PlayerLoop.Frame();
-		Input.SetKey(key, false);
-		PlayerLoop.Frame();
-	}
-
 	public static void Hold(KeyCode key, float seconds)
 	{
 		Input.SetKey(key, true);
@@ -306,7 +298,7 @@ public static class HubJob
 		PlayerLoop.Seconds(1f);
 		Scene.Out.WriteLine(At(Time.time) + "a second on: " + Effects(hub));
 		Input.SetKey(KeyCode.B, false);
-		Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(At(Time.time) + "closed with Escape: " + Effects(hub));
 		PlayerLoop.Seconds(1f);
 		Scene.Out.WriteLine(At(Time.time) + "a second on: " + Effects(hub));
@@ -352,11 +344,11 @@ public static class HackStationJob
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "hack station open " + (display != null) + ": " + Shown(display) + "; hub screen " + hub.GetIsUIOpen());
 		for (int i = 1; i <= 2; i++)
 		{
-			HubJob.Press(KeyCode.B);
+			Scene.Press(KeyCode.B);
 			Scene.Out.WriteLine(HubJob.At(Time.time) + "buy " + i + ": " + Shown(display));
 		}
 		PlayerLoop.Seconds(2f);
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Escape: open " + display.gameObject.activeSelf + ", hub screen " + hub.GetIsUIOpen() + ", UIBack played " + Object.FindObjectsOfType<AudioObject>().Count(a => a.audioID == "UIBack") + " time(s)");
 		Scene.Begin(o.Data);
 		data = NewCharacterJob.Profile();
@@ -386,11 +378,11 @@ public static class LevelSelectJob
 		LevelSelectDisplay display = Open(hub);
 		PlayerData data = hub.playerData;
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "level select open " + (display != null) + ", clearance " + data.GetUpgradeLevel("Airship") + ", " + data.GetDaysRemaining() + " days: " + Shown(display));
-		HubJob.Press(KeyCode.S);
+		Scene.Press(KeyCode.S);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "down: " + Shown(display));
-		HubJob.Press(KeyCode.W);
+		Scene.Press(KeyCode.W);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "up: " + Shown(display));
-		HubJob.Press(KeyCode.B);
+		Scene.Press(KeyCode.B);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "start: \"" + display.DescriptionText.text + "\", level asked: " + string.Join(", ", Scene.LevelsAsked));
 		Scene.Begin(o.Data);
 		data = NewCharacterJob.Profile();
@@ -432,8 +424,8 @@ public static class PauseJob
 	public static void Choose(string button)
 	{
 		BasicMenu top = Object.FindObjectOfType<MainMenu>().TopLevelMenu;
-		while (top.GetPosInList() < top.buttons.FindIndex(b => b.name == button)) HubJob.Press(KeyCode.DownArrow);
-		HubJob.Press(KeyCode.Return);
+		while (top.GetPosInList() < top.buttons.FindIndex(b => b.name == button)) Scene.Press(KeyCode.DownArrow);
+		Scene.Press(KeyCode.Return);
 	}
 
 	public static void Run(Options o)
@@ -441,18 +433,18 @@ public static class PauseJob
 		InstantiateMainMenu opener = Setup();
 		PlayerHealth health = Object.FindObjectOfType<PlayerHealth>();
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "heist: " + Shown(opener));
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Pause: " + Shown(opener));
 		Choose("Resume");
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Resume: " + Shown(opener));
-		HubJob.Press(KeyCode.Escape);
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Pause twice: " + Shown(opener));
 		opener.scoresheetManager.scoresheetShowing = true;
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Pause with the scoresheet showing: " + Shown(opener));
 		opener.scoresheetManager.scoresheetShowing = false;
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Choose("Terminate Employee");
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Terminate Employee: " + Shown(opener) + ", terminating " + health.Terminating);
 		Scene.RunUntil(() => health.isDead, 5f);

@@ -31,6 +31,14 @@ public static class Scene
 		return done();
 	}
 
+	public static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		PlayerLoop.Frame();
+		Input.SetKey(key, false);
+		PlayerLoop.Frame();
+	}
+
 	public static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 	public static T Add<T>(string name, Transform parent) where T : Component
 	{

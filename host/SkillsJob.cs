@@ -180,14 +180,6 @@ public static class SkillsJob
 		return skills;
 	}
 
-	public static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		PlayerLoop.Frame();
-		Input.SetKey(key, false);
-		PlayerLoop.Frame();
-	}
-
 	public static void Move(string axis, float value)
 	{
 		Input.SetAxis(axis, value);
@@ -224,7 +216,7 @@ public static class SkillsJob
 		PanelRoot panels = Object.FindObjectOfType<PanelRoot>();
 		Scene.Out.WriteLine("held Action at the workbench: in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen()
 			+ ", player input " + (Object.FindObjectOfType<SolviLiaCharacterController>().ShouldProcessCharacterInput ? "on" : "off") + "; category " + panels.currentPanel.name + ": " + Shown(skills));
-		Press(KeyCode.Joystick1Button5);
+		Scene.Press(KeyCode.Joystick1Button5);
 		Scene.Out.WriteLine("RB: category " + panels.currentPanel.name + ": " + Shown(skills));
 		Submit();
 		Scene.Out.WriteLine("submit on the orb: " + Shown(skills) + " | " + Nodes("BombCount"));
@@ -242,8 +234,8 @@ public static class SkillsJob
 		Move("Vertical", -1f);
 		Submit();
 		Scene.Out.WriteLine("OK, down, submit on level 3: " + Shown(skills));
-		Press(KeyCode.Escape);
-		Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine("Escape twice: popup " + skills.popupWindow.isActive + ", in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen());
 		Scene.Begin(o.Data);
 		data = NewCharacterJob.Profile();

@@ -244,25 +244,17 @@ public static class TitleJob
 	public static BasicMenu Active(MainMenu menu) { return menu.allMenus.FirstOrDefault(m => m.inUse); }
 	public static BasicMenu Find(MainMenu menu, string name) { return menu.allMenus.First(m => m.name == name); }
 
-	public static void Press(KeyCode key)
-	{
-		Input.SetKey(key, true);
-		PlayerLoop.Frame();
-		Input.SetKey(key, false);
-		PlayerLoop.Frame();
-	}
-
 	public static void Select(MainMenu menu, string button)
 	{
 		BasicMenu m = Active(menu);
 		int target = m.buttons.FindIndex(b => b.name == button);
-		for (int i = 0; i < 20 && m.GetPosInList() != target; i++) Press(m.GetPosInList() < target ? KeyCode.DownArrow : KeyCode.UpArrow);
+		for (int i = 0; i < 20 && m.GetPosInList() != target; i++) Scene.Press(m.GetPosInList() < target ? KeyCode.DownArrow : KeyCode.UpArrow);
 	}
 
 	public static void Choose(MainMenu menu, string button)
 	{
 		Select(menu, button);
-		Press(KeyCode.Return);
+		Scene.Press(KeyCode.Return);
 	}
 
 	public static void Show(MainMenu menu)
@@ -283,9 +275,9 @@ public static class TitleJob
 	public static void Run(Options o)
 	{
 		MainMenu menu = Start();
-		Press(KeyCode.DownArrow);
+		Scene.Press(KeyCode.DownArrow);
 		Show(menu);
-		Press(KeyCode.UpArrow);
+		Scene.Press(KeyCode.UpArrow);
 		Show(menu);
 		AudioSource music = menu.GetSystemData().systemDataSettings.MusicPlayer;
 		SplashJob.Watch(() => menu.playerData.TitleScreenTextTyper.isComplete && music.loop && music.time > 0f, 30f, ("music", () => music.isPlaying ? music.clip.name + (music.loop ? " looping" : "") : "silent"),
@@ -316,7 +308,7 @@ public static class OptionsJob
 	public static void Step(MainMenu menu, string button, KeyCode key, int times)
 	{
 		TitleJob.Select(menu, button);
-		for (int i = 0; i < times; i++) TitleJob.Press(key);
+		for (int i = 0; i < times; i++) Scene.Press(key);
 	}
 
 	public static void Run(Options o)
@@ -331,9 +323,9 @@ public static class OptionsJob
 		Step(menu, "SunShafts", KeyCode.LeftArrow, 1);
 		Step(menu, "vSync", KeyCode.RightArrow, 1);
 		Step(menu, "Resolution", KeyCode.LeftArrow, 1);
-		TitleJob.Press(KeyCode.Return);
+		Scene.Press(KeyCode.Return);
 		Scene.Out.WriteLine("changed: " + Applied(menu.GetSystemData()) + "; screen " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : " windowed"));
-		TitleJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		TitleJob.Show(menu);
 		Scene.Out.WriteLine("saved in " + System.IO.Path.Combine(Application.persistentDataPath, "SwindleSystemData.txt"));
 		Scene.Begin(o.Data);
@@ -382,7 +374,7 @@ public static class ControlsJob
 		Scene.Out.WriteLine("defaults: " + Bindings(menu));
 		TitleJob.Choose(menu, "Jump");
 		Scene.Out.WriteLine("rebinding Jump, waiting for a key: " + cInput.scanning);
-		TitleJob.Press(KeyCode.J);
+		Scene.Press(KeyCode.J);
 		Scene.Out.WriteLine("Jump bound to " + cInput.GetText("Jump") + "; label: " + Bindings(menu).Split(", ").First(b => b.StartsWith("Jump")));
 		Scene.Out.WriteLine("player jumps on J: " + Jumps(player, KeyCode.J) + ", on Space: " + Jumps(player, KeyCode.Space));
 		TitleJob.Choose(menu, "Reset");

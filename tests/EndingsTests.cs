@@ -28,14 +28,14 @@ public class EndingsTests
 		Scene.Begin(TestData.Folder());
 		AISwitchOnScene on = EndingsJob.SetupSwitchOn();
 		PlayerLoop.Seconds(3f);
-		EndingsJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.Equal(new[] { "Credits" }, Scene.LevelsAsked);
 		Assert.Equal("", on.theText.text);
 
 		Scene.Begin(TestData.Folder());
 		EndingsJob.SetupCredits(16f);
 		PlayerLoop.Seconds(2f);
-		EndingsJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.Equal(new[] { "TitleScreen" }, Scene.LevelsAsked);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
@@ -49,7 +49,7 @@ public class EndingsTests
 			Scene.Begin(data);
 			FinalReport r = EndingsJob.SetupFinalReport(heists, 0, 1);
 			Assert.Equal(newBest, EndingsJob.TypeFinalReport(r).Contains("[NEW BEST]"));
-			EndingsJob.Press(KeyCode.Space);
+			Scene.Press(KeyCode.Space);
 			Assert.Equal(new[] { "Credits" }, Scene.LevelsAsked);
 			Assert.Equal(best, r.playerData.BestTotalDays);
 			Assert.Equal(0, r.playerData.GetTotalHeists());

@@ -41,9 +41,9 @@ public class HubTests
 		SolviLiaCharacterController player = Object.FindObjectOfType<SolviLiaCharacterController>();
 		Assert.True(hub.GetIsUIOpen() && hub.MainCamGlitch.enabled && hub.tvEffect.enabled && hub.credits.pause);
 		Assert.False(player.ShouldProcessCharacterInput);
-		HubJob.Press(KeyCode.Joystick1Button7);
+		Scene.Press(KeyCode.Joystick1Button7);
 		Assert.Null(Object.FindObjectOfType<MainMenu>());
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.False(hub.GetIsUIOpen() || hub.MainCamGlitch.enabled || hub.tvEffect.enabled || hub.credits.pause);
 		Assert.True(player.ShouldProcessCharacterInput && player.ShouldProcessCharacterMovement);
 		Assert.Empty(PlayerLoop.exceptions);
@@ -69,12 +69,12 @@ public class HubTests
 		Saved(p => { p.SetUpgradeLevel("BowStreetHacker", 1); p.AddToBank(1000); });
 		HubManager hub = HubJob.Setup();
 		HackStationDisplay display = HackStationJob.Open(hub);
-		HubJob.Press(KeyCode.B);
+		Scene.Press(KeyCode.B);
 		Assert.Equal("102 DAYS REMAIN | HACK.COST :: £750 | BANK: £ 500", HackStationJob.Shown(display));
-		HubJob.Press(KeyCode.B);
+		Scene.Press(KeyCode.B);
 		Assert.Equal(1f, display.NotEnoughFunds.alpha);
 		Assert.Equal(500, hub.playerData.GetBankCount());
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.False(display.gameObject.activeSelf);
 		Assert.Single(Object.FindObjectsOfType<AudioObject>(), a => a.audioID == "UIBack");
 
@@ -90,7 +90,7 @@ public class HubTests
 	{
 		Scene.Begin(TestData.Folder());
 		LevelSelectDisplay display = LevelSelectJob.Open(HubJob.Setup());
-		HubJob.Press(KeyCode.B);
+		Scene.Press(KeyCode.B);
 		Assert.Equal(new[] { "TeleporterCU" }, Scene.LevelsAsked);
 		Scene.Begin(Application.persistentDataPath);
 		PlayerData loaded = NewCharacterJob.Profile();
@@ -107,7 +107,7 @@ public class HubTests
 		Scene.Begin(TestData.Folder());
 		Saved(p => { p.SetTutorialSeenAmount("TeleporterCU", seen); p.AddToDaysRemaining(days); });
 		LevelSelectJob.Open(HubJob.Setup());
-		HubJob.Press(KeyCode.B);
+		Scene.Press(KeyCode.B);
 		Assert.Equal(new[] { level }, Scene.LevelsAsked);
 	}
 
@@ -117,7 +117,7 @@ public class HubTests
 		Scene.Begin(TestData.Folder());
 		InstantiateMainMenu opener = PauseJob.Setup();
 		SolviLiaCharacterController player = Object.FindObjectOfType<SolviLiaCharacterController>();
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.Equal(new[] { "Resume", "Terminate Employee", "Options", "Return To Title" }, Object.FindObjectOfType<MainMenu>().TopLevelMenu.buttons.Select(b => b.name));
 		Assert.Equal((0f, 0.2f, false), (Time.timeScale, opener.pauseManager.musicPlayer.volume, player.ShouldProcessCharacterInput));
 		PauseJob.Choose("Resume");
@@ -132,7 +132,7 @@ public class HubTests
 		Scene.Begin(TestData.Folder());
 		PauseJob.Setup();
 		PlayerHealth health = Object.FindObjectOfType<PlayerHealth>();
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		PauseJob.Choose("Terminate Employee");
 		Assert.Null(Object.FindObjectOfType<MainMenu>());
 		Assert.True(Scene.RunUntil(() => health.isDead, 3f));
@@ -147,12 +147,12 @@ public class HubTests
 		Scene.Begin(TestData.Folder());
 		InstantiateMainMenu opener = PauseJob.Setup();
 		opener.scoresheetManager.scoresheetShowing = true;
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.Null(Object.FindObjectOfType<MainMenu>());
 		opener.scoresheetManager.scoresheetShowing = false;
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Object.FindObjectOfType<MainMenu>().CanToggleOff = false;
-		HubJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.NotNull(Object.FindObjectOfType<MainMenu>());
 		Assert.True(opener.GetMenuOpenState() && opener.playerData.isMainMenuOpen);
 	}

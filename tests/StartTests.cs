@@ -39,7 +39,7 @@ public class StartTests
 			async.EscToLoad = escToLoad;
 			async.WaitFor = 3f;
 			PlayerLoop.Seconds(1f);
-			TitleJob.Press(KeyCode.Escape);
+			Scene.Press(KeyCode.Escape);
 			Assert.Equal(escToLoad ? 1 : 0, Scene.LevelsAsked.Count);
 			Scene.RunUntil(() => Scene.LevelsAsked.Count > 0, 5f);
 			Assert.InRange(Time.time, escToLoad ? 1f : 3f, escToLoad ? 1.1f : 3.1f);
@@ -49,7 +49,7 @@ public class StartTests
 		Object.FindObjectOfType<SplashLogo>().enabled = false;
 		Object.FindObjectOfType<LoadLevelAsync>().enabled = false;
 		PlayerLoop.Seconds(1f);
-		TitleJob.Press(KeyCode.Space);
+		Scene.Press(KeyCode.Space);
 		Assert.Equal(new[] { "TitleScreen" }, Scene.LevelsAsked);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
@@ -60,7 +60,7 @@ public class StartTests
 		MainMenu menu = Title(TestData.Folder());
 		Assert.True(Time.time >= 5f);
 		Assert.Equal(new[] { "New Game", "Options", "Quit" }, Buttons(menu.TopLevelMenu));
-		TitleJob.Press(KeyCode.DownArrow);
+		Scene.Press(KeyCode.DownArrow);
 		Assert.Equal("Options", menu.GetEventSystem().currentSelectedGameObject.name);
 		TitleJob.Choose(menu, "New Game");
 		Assert.Equal(new[] { "NewGameEstablisher" }, Scene.LevelsAsked);
@@ -120,7 +120,7 @@ public class StartTests
 		OptionsJob.Step(menu, "SunShafts", KeyCode.LeftArrow, 1);
 		OptionsJob.Step(menu, "vSync", KeyCode.RightArrow, 1);
 		Assert.Equal(0.35f, menu.GetSystemData().systemDataSettings.bloomFX.bloomIntensity, 4);
-		TitleJob.Press(KeyCode.Escape);
+		Scene.Press(KeyCode.Escape);
 		Assert.Equal("TopLevel", TitleJob.Active(menu).name);
 		QualitySettings.vSyncCount = 0;
 
@@ -159,7 +159,7 @@ public class StartTests
 		TitleJob.Choose(menu, "Controls");
 		Assert.Contains("Jump Space/A", ControlsJob.Bindings(menu));
 		TitleJob.Choose(menu, "Jump");
-		TitleJob.Press(KeyCode.J);
+		Scene.Press(KeyCode.J);
 		Assert.Contains("Jump J/A", ControlsJob.Bindings(menu));
 		Assert.True(ControlsJob.Jumps(player, KeyCode.J));
 		Assert.False(ControlsJob.Jumps(player, KeyCode.Space));
