@@ -33,7 +33,7 @@ public class BigBen : MonoBehaviour {
 	IEnumerator BB()
 	{
 		float chimeVol = 1f;
-		ChimeCount = now.Hour;
+		ChimeCount = now.Hour + 1;
 		if (ChimeCount > 12)
 			ChimeCount -=12;
 

@@ -15,7 +15,7 @@ public class SimpleRotate : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		Vector3 euler = new Vector3(transform.localRotation.x, transform.localRotation.y, angle);
+		Vector3 euler = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, angle);
 		transform.localRotation = Quaternion.Euler(euler);
 		float timeScaleToUse = ignoreTimeScale ? 1 : Time.timeScale;
 		angle = Mathf.Lerp(angle, angle + speed * timeScaleToUse, 0.5f);

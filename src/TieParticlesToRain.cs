@@ -22,7 +22,7 @@ public class TieParticlesToRain : MonoBehaviour
             lateStart = false;
         }
 
-        if (!theSprite.name.StartsWith("drainpipe_bottom"))
+        if (!theSprite.CurrentSprite.name.StartsWith("drainpipe_bottom"))
         {
             Destroy(this.gameObject);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,11 @@ public class WorldTests
 		Assert.Contains("music calm: 1_Calm_1, playing True", s);
 		Assert.Contains("music after alarm: 1_Alarm_1, playing True, volume 1.00", s);
 		Assert.Contains("running left in a room: player", s);
+		Assert.Contains("distant buildings: 20, turbines ", s);
+		Assert.Contains("bullet time 0.3 s: time scale 0.050, fixed step 0.0010, siren pitch 0.050", s);
+		Assert.Contains("effect CC_Posterize: _levels 4", s);
+		Assert.Contains("effect CC_DoubleVision: _amount 1, _displace 0.00036", s);
+		Assert.Contains("title music: TitleLoop, loop True, playing True", s);
 		Vector3 gap = Camera.main.transform.position - GameObject.Find("Player").transform.position;
 		Assert.Equal(-6f, gap.x, 1);
 		Assert.Equal(2f, gap.y, 1);
@@ -103,5 +109,47 @@ public class WorldTests
 		SkyThing sky = Build(0, "heist").skyThing;
 		PlayerLoop.Frame();
 		Assert.InRange(sky.transform.localPosition.y, 30f, 40f);
+	}
+
+	[Fact]
+	public void DripsStayOnDrainpipeBottomsAndFollowTheRain()
+	{
+		WorldJob.World w = Build(1, "heist");
+		PlayerLoop.Frames(2);
+		TieParticlesToRain[] drips = Object.FindObjectsOfType<TieParticlesToRain>();
+		Assert.NotEmpty(drips);
+		Assert.Equal(Object.FindObjectsOfType<Drainpipe>().Length, drips.Length);
+		Assert.All(drips, d => Assert.Equal("drainpipe_bottom_1", d.theSprite.CurrentSprite.name));
+		w.rain.StartRaining();
+		PlayerLoop.Frame();
+		Assert.All(drips, d => Assert.True(d.GetComponent<ParticleSystem>().enableEmission));
+		w.rain.StopRaining();
+		PlayerLoop.Frame();
+		Assert.All(drips, d => Assert.False(d.GetComponent<ParticleSystem>().enableEmission));
+	}
+
+	[Fact]
+	public void MirroredFanKeepsFacingWhileItTurns()
+	{
+		SimpleRotate fan = Build(0, "heist").rotate;
+		PlayerLoop.Seconds(0.5f);
+		Assert.Equal(180f, fan.transform.localEulerAngles.y, 1);
+		Assert.InRange(fan.transform.localEulerAngles.z, 40f, 46f);
+	}
+
+	[Fact]
+	public void BigBenChimesTheComingHour()
+	{
+		BigBen ben = Build(1, "heist").bigBen;
+		typeof(BigBen).GetField("now", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(ben, new System.DateTime(2026, 1, 1, 14, 59, 44));
+		ben.StartCoroutine("BB");
+		Assert.Equal(0.5f, ben.audio.volume);
+		var chimes = new HashSet<AudioObject>();
+		for (int i = 0; i < 60; i++)
+		{
+			PlayerLoop.Seconds(0.5f);
+			chimes.UnionWith(Object.FindObjectsOfType<AudioObject>().Where(a => a.audioID == "BigBenChime"));
+		}
+		Assert.Equal(3, chimes.Count);
 	}
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -51,8 +52,37 @@ namespace UnityEngine
 				|| c.waitingOn is Coroutine n && n.done || c.waitingOn is AsyncOperation op && op.isDone);
 			RunStarts();
 			Each("LateUpdate");
+			Render();
 			Resume(c => c.waitingOn is WaitForEndOfFrame);
 			DestroyDue();
+		}
+
+		static readonly Dictionary<Type, MethodInfo> renderers = new Dictionary<Type, MethodInfo>();
+		static RenderTexture[] screen = new RenderTexture[2];
+
+		static MethodInfo RenderMethod(MonoBehaviour mb)
+		{
+			Type t = mb.GetType();
+			if (!renderers.TryGetValue(t, out MethodInfo m)) renderers[t] = m = t.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			return m;
+		}
+
+		static void Render()
+		{
+			foreach (GameObject go in behaviours.Where(mb => RenderMethod(mb) != null).Select(mb => mb.gameObject).Distinct().ToArray())
+			{
+				Camera cam = go.GetComponent<Camera>();
+				if (cam == null || !cam.enabled || !go.activeInHierarchy) continue;
+				if (screen[0] == null || screen[0].width != Screen.width || screen[0].height != Screen.height)
+					screen = new[] { new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24) };
+				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+					if (mb.enabled && RenderMethod(mb) != null)
+					{
+						try { RenderMethod(mb).Invoke(mb, new object[] { screen[0], screen[1] }); }
+						catch (TargetInvocationException e) { Report(e.InnerException); }
+						Array.Reverse(screen);
+					}
+			}
 		}
 
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }

@@ -48,7 +48,7 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
 		{
 			if (source == null || dest == null) return;
-			dest.Resize(source.width, source.height);
+			if (dest.width != source.width || dest.height != source.height) dest.Resize(source.width, source.height);
 			source.pixels.CopyTo(dest.pixels, 0);
 		}
 	}
