@@ -111,7 +111,7 @@ public class BaddyPlacementManager : MonoBehaviour
         // Levels 3 and 4 only: a 10% chance of one thief in a random room.
         if (soldierLevel >= 3 && soldierLevel < 5 && Random.value <= 0.1f)
         {
-            AddBaddyToRoomFloor(roomList[Random.Range(0, roomList.Count - 1)], thiefBaddy, true);
+            AddBaddyToRoomFloor(roomList[Random.Range(0, roomList.Count)], thiefBaddy, true);
         }
         // Levels 1 to 4 after more than 20 completed heists: a 5% chance to start DoLeech.
         if (soldierLevel > 0 && Random.value > 0.95f && soldierLevel < 5 && mapObjectSpawner.playerData.TotalCompletedHeists > 20)

@@ -173,7 +173,7 @@ public class MapObjectSpawner : MonoBehaviour
 					}
 					break;		
 				case TileType.Cover:	
-					TempObject = Instantiate(Cover, new Vector3(x*tileMap.GetColliderSize(), y*tileMap.GetColliderSize(), 0), Quaternion.identity) as GameObject;	
+					TempObject = Instantiate(Cover.gameObject, new Vector3(x*tileMap.GetColliderSize(), y*tileMap.GetColliderSize(), 0), Quaternion.identity) as GameObject;	
 					break;							
 				case TileType.SecurityStation:						
 					SecurityStation newStation = Instantiate(SecurityStation, new Vector3(x*tileMap.GetColliderSize(), y*tileMap.GetColliderSize(), 0), Quaternion.identity) as SecurityStation;	
@@ -185,7 +185,7 @@ public class MapObjectSpawner : MonoBehaviour
 					newStation.transform.localScale = new Vector3(-1,1,1);
 					break;							
 				case TileType.Danger:	
-					TempObject = Instantiate(Frazzler, new Vector3(x*tileMap.GetColliderSize(), y*tileMap.GetColliderSize(), -0.1f), Quaternion.identity) as GameObject;	
+					TempObject = Instantiate(Frazzler.gameObject, new Vector3(x*tileMap.GetColliderSize(), y*tileMap.GetColliderSize(), -0.1f), Quaternion.identity) as GameObject;	
 					tileMap.map_data[x,y].SetToMaxHeatLevel();	
 					break;				
 				case TileType.DevilsBasilisk:	
@@ -205,10 +205,10 @@ public class MapObjectSpawner : MonoBehaviour
 		
 		//set up our LEVEL STARTS
 		Vector3 pos = new Vector3(tileMap.GetColliderSize()*-8, tileMap.groundLevel_left*tileMap.GetColliderSize(), 1);
-		GameObject newExit = Instantiate(Exit, pos, Quaternion.identity) as GameObject;
+		GameObject newExit = Instantiate(Exit.gameObject, pos, Quaternion.identity) as GameObject;
 		levelStarter.RegisterStartingLocation(newExit.transform);
 		Vector3 right_pos = new Vector3(tileMap.GetColliderSize()*(tileMap.size_x+8), tileMap.groundLevel_right*tileMap.GetColliderSize(), 1);
-		GameObject newRightExit = Instantiate(Exit, right_pos, Quaternion.identity) as GameObject;
+		GameObject newRightExit = Instantiate(Exit.gameObject, right_pos, Quaternion.identity) as GameObject;
 		levelStarter.RegisterStartingLocation(newRightExit.transform);
 		levelStarter.Go();
 				
