@@ -63,9 +63,13 @@ public class WorldTests
 		WorldJob.World w = Build(1, "heist");
 		w.weather.WeatherPools[1] = new WeatherPool { PotentialWeathers = new List<WeatherSystem> { WeatherSystem.Wind }, DoWeatherIfOver = 0f };
 		w.weather.ChooseWeather();
-		AudioSource wind = Camera.main.transform.Find("Wind(Clone)").GetComponent<AudioSource>();
-		DRoom room = w.map.GetRooms()[0];
-		w.player.transform.position = new Vector3((room.left + 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f);
+		AudioSource wind = Camera.main.GetComponentsInChildren<AudioSource>().Last(a => a.name == "Wind(Clone)");
+		foreach (DRoom room in w.map.GetRooms())
+		{
+			w.player.transform.position = new Vector3((room.left + 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f);
+			PlayerLoop.Seconds(0.5f);
+			if (w.player.insideOutside.Inside) break;
+		}
 		PlayerLoop.Seconds(2f);
 		Assert.True(w.player.insideOutside.Inside);
 		Assert.True(wind.volume < 0.01f);
