@@ -107,6 +107,7 @@ public static class SpawnJob
 		mapo.playerNameUI.playerNameImage = Part<Image>(mapo.playerNameUI, "NameBG");
 		mapo.playerNameUI.playerNameText = Part<Text>(mapo.playerNameUI, "Name");
 		mapo.playerNameUI.ourBlipOut = mapo.playerNameUI.gameObject.AddComponent<GUIBlipDestroy>();
+		mapo.playerNameUI.ourBlipOut.ourGlitchSize = mapo.playerNameUI.gameObject.AddComponent<GlitchSize>();
 		mapo.toolkitUI = Scene.Add<ToolkitUI>("ToolkitUI", canvas.transform);
 		mapo.toolkitUI.ourRectTransform = mapo.toolkitUI.gameObject.AddComponent<RectTransform>();
 		mapo.toolkitUI.mainCam = cam;
@@ -125,6 +126,10 @@ public static class SpawnJob
 		mapo.alarmManager = alarm;
 		CopManager cops = alarm.gameObject.AddComponent<CopManager>();
 		alarm.copManager = cops;
+		cops.tileMap = map;
+		cops.playerData = data;
+		cops.mapObjectSpawner = mapo;
+		cops.alarmMgr = alarm;
 		PauseManager pause = Scene.Add<PauseManager>("PauseManager");
 		pause.mapObjectSpawner = mapo;
 		pause.systemData = map.systemData;
@@ -219,6 +224,12 @@ public static class SpawnJob
 		fov.ourRenderer = fov.skeletonAnim.renderer;
 		fov.visionSprite = Part<tk2dSlicedSprite>(fov, "Vision");
 		fov.mask = ground;
+		fov.gameObject.AddComponent<MeshRenderer>();
+		fov.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		BoxCollider cone = fov.gameObject.AddComponent<BoxCollider>();
+		cone.isTrigger = true;
+		cone.center = new Vector3(fov.visionDistance / 2f, 0f, 0f);
+		cone.size = new Vector3(fov.visionDistance, fov.visionDistance / 2f, 4f);
 
 		GameObject starter = new GameObject("LevelStarter");
 		starter.SetActive(false);

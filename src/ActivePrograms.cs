@@ -317,7 +317,7 @@ public class ActivePrograms : MonoBehaviour
 
 		if (extraInfo.Length > 3)
 		{
-			extraInfo.Remove(0, 2);
+			extraInfo = extraInfo.Remove(0, 1);
 		}
 		bugInfo.text = extraInfo;
 	}

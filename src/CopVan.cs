@@ -42,7 +42,7 @@ public class CopVan : MonoBehaviour
             MaxCops = Random.Range(3, 5);
         }
 
-        if (c.playerData.GetLevel() == 3)
+        if (c.playerData.GetLevel() == 5)
         {
             MaxCops = 5;
         }

@@ -12,7 +12,7 @@ public class Goggles : MonoBehaviour {
 
 	public Marker MarkerPrefab;
 
-	List<Marker> allMarkers;
+	List<Marker> allMarkers = new List<Marker>();
 
 	public SkeletonAnimation anim;
 	Spine.Skeleton theSkeleton;

@@ -44,7 +44,7 @@ public class Gold : MonoBehaviour {
 			int displayAmount = Worth;
 			playerData.AddGold(displayAmount);
 			goldLabel.RemoveGold(this);
-			toolkit.characterController.sensor.RemoveFromSensor(gameObject);
+			if (toolkit != null) toolkit.characterController.sensor.RemoveFromSensor(gameObject);
 
 			Vector3 pos = transform.position;
 			pos.y+=1.5f;

@@ -36,6 +36,7 @@ public class RadarArray : MonoBehaviour {
 
 	public void OnHackComplete()
 	{
+		beenHacked = true;
         if (alarmManager.SystemHacked == false)
         {
             alarmManager.SetAlarm(true, false);

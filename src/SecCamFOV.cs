@@ -73,7 +73,7 @@ public class SecCamFOV : MonoBehaviour
 
 	public void SetVisionAlarmed()
 	{
-		IsEnabled=true;
+		IsEnabled=!thisSecCam.isDisabled;
 		CamOn=true;
 		visionSprite.color = new Color(1, 0.2f, 0.2f, 0.7f);
 	}

@@ -29,7 +29,7 @@ public enum TileType
 	DevilsBasilisk,
 	RoofSlope,
 	RoofSlopeEnd,
-	EmptyTurnaround, Open, Inside = Empty, Nothing = Empty, Null = Empty
+	EmptyTurnaround, Open = Empty, Inside = Empty, Nothing = Empty, Null = Empty
 };
 
 public enum WallDirection

@@ -1,0 +1,227 @@
+// Jobs hack and loot: the player hacks computers, stations and the Basilisk with Action held, and picks up gold shown on the HUD.
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class HackJob
+{
+	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
+
+	static GUIBlipDestroy Blip(Component c)
+	{
+		GUIBlipDestroy b = c.gameObject.AddComponent<GUIBlipDestroy>();
+		b.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
+		return b;
+	}
+
+	static void Hackable(HackableObject h, string type, int skill, BasicUILabel label)
+	{
+		h.gameObject.layer = LayerMask.NameToLayer("InteractiveObject");
+		h.ObjectType = type;
+		h.SkillLevelRequired = skill;
+		h.basicLabel = label;
+	}
+
+	public static MapObjectSpawner Setup(int level, string seed, int heists, int skill, int speed, int aptitude)
+	{
+		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, heists);
+		PlayerData data = mapo.playerData;
+		data.SetUpgradeLevel("HackSkill", skill);
+		data.SetUpgradeLevel("HackSpeed", speed);
+		data.SetUpgradeLevel("HackAptitude", aptitude);
+
+		HighlighterGUI h = mapo.highlighterGUI;
+		h.HackHighlighter = h.gameObject.AddComponent<RectTransform>();
+		h.HackHighlighterImage = Part<Image>(h, "HackHighlighter");
+		h.HackHighlighterText = Part<Text>(h.HackHighlighterImage, "Text");
+		h.HackHighlighterBlipOut = Blip(h.HackHighlighterImage);
+		h.HackProgressImage = Part<Image>(h, "HackProgress");
+		h.HackProgressBlipOut = Blip(h.HackProgressImage);
+		h.ProgressBarImage = Part<Image>(h.HackProgressImage, "Bar");
+		h.HackingText = Part<Text>(h.HackProgressImage, "Hacking");
+		h.BadSectorImage = Part<Image>(h.HackProgressImage, "BadSector");
+		h.BadSectorText = Part<Text>(h.BadSectorImage, "Text");
+		h.BadSectorHackReplacement = Part<Text>(h.HackProgressImage, "BadSectorReplacement");
+
+		ActivePrograms ap = data.activePrograms;
+		ap.goldLabel = mapo.goldLabelSystem;
+		ap.alarmManager = mapo.alarmManager;
+		foreach (string t in new[] { "HaulText", "BankText", "ToolText", "botConfuseChargeUI", "EMPchargeUI", "steamPurgeChargeUI", "buildingDataUI", "SecStationsRemainingText" })
+			typeof(ActivePrograms).GetField(t).SetValue(ap, Part<Text>(ap, t));
+		foreach (string t in new[] { "botConfuseChargeUIimage", "EMPchargeUIimage", "steamPurgeChargeUIimage", "buildingDataUIimage", "SecStationsRemainingImage" })
+			typeof(ActivePrograms).GetField(t).SetValue(ap, Part<Image>(ap, t));
+		ap.autoSteamPurgeUI = Part<Text>(Part<Image>(ap, "AutoSteamPurge"), "Text");
+
+		BasicUILabel label = PlayerLoop.Prefab("Label", typeof(RectTransform), typeof(BasicUILabel)).GetComponent<BasicUILabel>();
+		label.ourTransform = label.GetComponent<RectTransform>();
+		label.theImage = label.gameObject.AddComponent<Image>();
+		label.theText = Part<Text>(label, "Text");
+		label.ourBlipDestroy = Blip(label);
+		label.ourBlipDestroy.justDeactivate = false;
+
+		Computer computer = mapo.Computer;
+		Hackable(computer.hackComponent, "computer", 1, label);
+		computer.labelPrefab = label;
+		computer.ourLight = Part<Light>(computer, "Light");
+		SecurityStation station = mapo.SecurityStation;
+		Hackable(station.hackComponent, "security", 2, label);
+		station.ShutDownAudio = new AudioClip();
+		Basilisk b = mapo.DevilsBasilisk;
+		Hackable(b.ourHackComponent, "basilisk", 3, label);
+		b.Locked_1 = Part<MeshRenderer>(b, "Locked1").gameObject.AddComponent<tk2dSprite>();
+		b.Locked_2 = Part<MeshRenderer>(b, "Locked2").gameObject.AddComponent<tk2dSprite>();
+		b.Monitor_1 = Part<tk2dSprite>(b, "Monitor1");
+		b.Monitor_2 = Part<tk2dSprite>(b, "Monitor2");
+		b.hangingLightSprite = Part<tk2dSprite>(b, "HangingLightSprite");
+		b.hangingLight = Part<Light>(b, "HangingLight");
+		b.safeCol = Color.green;
+		foreach (Gold g in mapo.GoldPool.SelectMany(p => p.LevelGoldTypes).Distinct()) g.labelPrefab = label;
+
+		SolviLiaCharacterController player = mapo.PlayerPrefab;
+		Sensor sensor = Part<Sensor>(player, "Sensor");
+		sensor.myTransform = sensor.transform;
+		sensor.transform.localPosition = new Vector3(0.5f, 1.7f, 0f);
+		BoxCollider box = sensor.gameObject.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(3f, 3f, 2f);
+		ObjectInteraction oi = player.gameObject.AddComponent<ObjectInteraction>();
+		oi.sensor = player.sensor = sensor;
+		oi.characterController = player;
+		oi.myRigidbody = player.myRigidbody;
+		oi.myTransform = player.transform;
+		oi.mask = player.mask;
+		player.objectInteraction = oi;
+		PlayerProjectiles pp = player.gameObject.AddComponent<PlayerProjectiles>();
+		pp.characterController = player;
+		pp.ourHealth = player.playerHealth;
+		pp.playerToolkit = player.playerToolkit;
+		pp.myRigidbody = player.myRigidbody;
+		pp.myTransform = player.transform;
+		player.playerProjectiles = pp;
+		ArmHider arms = player.animationController.armHider = player.gameObject.AddComponent<ArmHider>();
+		arms.characterController = player;
+		arms.mask = player.mask;
+		arms.anim = player.animationController.ourAnimation;
+		arms.myRigidbody = player.myRigidbody;
+		arms.myTransform = player.transform;
+		return mapo;
+	}
+
+	public static SolviLiaCharacterController Land(MapObjectSpawner mapo)
+	{
+		SolviLiaCharacterController p = SpawnJob.Land(mapo);
+		mapo.playerData.activePrograms.SendMessage("PostLoad");
+		PlayerLoop.Frames(2);
+		return p;
+	}
+
+	public static KeyCode Key(string action) { return (KeyCode)Enum.Parse(typeof(KeyCode), cInput.GetText(action)); }
+
+	public static void Beside(SolviLiaCharacterController p, Component c)
+	{
+		p.transform.position = c.transform.position + new Vector3(-1f, -2f, 0f);
+		p.myRigidbody.velocity = Vector3.zero;
+		PlayerLoop.Frames(20);
+	}
+
+	public static string Hack(SolviLiaCharacterController p, HackableObject h, float maxSeconds)
+	{
+		HighlighterGUI gui = p.mapo.highlighterGUI;
+		string seen = "";
+		Input.SetKey(Key("Action"), true);
+		Scene.RunUntil(() =>
+		{
+			if (h.beingHacked && gui.HackHighlighterText.text != "" && !seen.Contains("progress")) seen += "highlight '" + gui.HackHighlighterText.text + "', progress; ";
+			string s = gui.BadSectorText.text;
+			if (gui.BadSectorHackReplacement.enabled && s.StartsWith("> PRESS"))
+			{
+				seen += gui.BadSectorHackReplacement.text + " " + s.Substring(2) + "; ";
+				Scene.Press(Key(new[] { "Up", "Down", "Left", "Right" }.First(d => s.Contains("'" + d.ToUpper() + "'"))));
+			}
+			return h.isHacked;
+		}, maxSeconds);
+		Input.SetKey(Key("Action"), false);
+		PlayerLoop.Frames(2);
+		return seen + "hacked " + h.isHacked;
+	}
+
+	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	static string Labels() { return string.Join(", ", Object.FindObjectsOfType<BasicUILabel>().Select(l => l.theText.text)); }
+
+	static void HackComputer(SolviLiaCharacterController p, Computer c)
+	{
+		PlayerData data = p.playerData;
+		int haul = data.GetGoldCount(), worth = c.GetWorth();
+		Beside(p, c);
+		Scene.Out.WriteLine(At() + "computer at " + c.transform.position + " worth " + worth + ", alarmed by " + c.InfluencingSecStations.Count + " stations; sensor holds "
+			+ string.Join(", ", p.sensor.contents.Select(g => g.name)) + "; " + Hack(p, c.hackComponent, 10f));
+		Scene.Out.WriteLine(At() + "labels [" + Labels() + "]; haul " + haul + " -> " + data.GetGoldCount() + ", computer worth " + c.GetWorth() + ", aptitude bonus "
+			+ p.objectInteraction.GetHackAptitudeBonus() + ", alarm " + p.mapo.alarmManager.IsAlarmOn());
+	}
+
+	static void HackStation(SolviLiaCharacterController p, SecurityStation s)
+	{
+		AlarmManager alarm = p.mapo.alarmManager;
+		Beside(p, s);
+		Scene.Out.WriteLine(At() + "station at " + s.transform.position + ": " + Hack(p, s.hackComponent, 10f) + "; station off " + s.beenHacked + ", light " + s.ourLight.color
+			+ ", stations hacked " + alarm.HackedSecStations + "/" + alarm.allSecurityStations.Length + ", all off " + alarm.AllSecStationsDisabled + ", alarm " + alarm.IsAlarmOn());
+	}
+
+	public static void Run(Options o)
+	{
+		int level = int.Parse(o.Get("level", "4"));
+		MapObjectSpawner mapo = Setup(level, o.Seed, 20, 3, int.Parse(o.Get("speed", "3")), int.Parse(o.Get("aptitude", "1")));
+		SolviLiaCharacterController p = Land(mapo);
+		Scene.Out.WriteLine(At() + "level " + level + ": " + SpawnJob.Counts());
+		Computer c = Object.FindObjectsOfType<Computer>().OrderBy(x => x.InfluencingSecStations.Count).First();
+		if (c.InfluencingSecStations.Count == 0) HackComputer(p, c);
+		foreach (SecurityStation s in c.InfluencingSecStations.DefaultIfEmpty(Object.FindObjectOfType<SecurityStation>()).ToArray()) HackStation(p, s);
+		if (!c.beenHacked) HackComputer(p, c);
+
+		Scene.Begin(o.Data);
+		mapo = Setup(5, o.Seed, 20, 3, 3, 1);
+		mapo.playerData.SetUpgradeLevel("TeleporterSteamPurge", 1);
+		p = Land(mapo);
+		Basilisk b = Object.FindObjectOfType<Basilisk>();
+		Scene.Out.WriteLine(At() + "level 5: " + SpawnJob.Counts());
+		foreach (SecurityStation s in Object.FindObjectsOfType<SecurityStation>().Skip(1)) HackStation(p, s);
+		Beside(p, b);
+		Scene.Out.WriteLine(At() + "Basilisk with a station on: " + Hack(p, b.ourHackComponent, 10f) + "; labels [" + Labels() + "], possessed " + mapo.alarmManager.HasBasiliskInPosession);
+		HackStation(p, Object.FindObjectsOfType<SecurityStation>().First());
+		PlayerLoop.Seconds(2f);
+		Beside(p, b);
+		Scene.Out.WriteLine(At() + "Basilisk unlocked " + !b.Locked_1.renderer.enabled + ": " + Hack(p, b.ourHackComponent, 10f) + "; possessed " + mapo.alarmManager.HasBasiliskInPosession
+			+ ", purge steam " + Object.FindObjectOfType<Teleporter>().SteamPurgeFX.activeSelf);
+	}
+}
+
+public static class LootJob
+{
+	public static string Hud(ActivePrograms ap)
+	{
+		PlayerLoop.Frames(32);
+		return string.Join(" | ", new[] { ap.HaulText, ap.BankText, ap.ToolText, ap.buildingDataUI, ap.SecStationsRemainingText, ap.bugInfo }.Select(t => t.text.Replace("\n", "\\n")));
+	}
+
+	public static void Run(Options o)
+	{
+		MapObjectSpawner mapo = HackJob.Setup(int.Parse(o.Get("level", "1")), o.Seed, int.Parse(o.Get("heists", "20")), 1, 0, 0);
+		PlayerData data = mapo.playerData;
+		data.SetUpgradeLevel("Goggles_CashRemaining", 1);
+		SolviLiaCharacterController p = HackJob.Land(mapo);
+		GoldLabel worth = mapo.goldLabelSystem;
+		ActivePrograms ap = data.activePrograms;
+		Scene.Out.WriteLine("level worth " + worth.GetInitialWorth() + ", cash left " + worth.GetCashAvailable() + "; name over the player: " + mapo.playerNameUI.playerNameText.text.Replace("\n", " ") + "; HUD: " + Hud(ap));
+		foreach (Gold g in Object.FindObjectsOfType<Gold>().OrderBy(g => g.transform.position.x).Take(3))
+		{
+			p.transform.position = g.transform.position;
+			PlayerLoop.Frames(3);
+			Scene.Out.WriteLine("gold worth " + g.GetWorth() + " at " + g.transform.position + ": picked up " + g.pickedUp + ", label " + string.Join(",", Object.FindObjectsOfType<BasicUILabel>().Select(l => l.theText.text))
+				+ ", cash pickup pitch now " + p.playerToolkit.GoldCounter.ToString("0.0") + ", haul " + data.GetGoldCount() + ", cash left " + worth.GetCashAvailable());
+		}
+		Scene.Out.WriteLine("HUD: " + Hud(ap));
+	}
+}

@@ -1,0 +1,233 @@
+// Job melee: the landed player hits a guard until it dies, smashes a window, opens, closes and slams a door; a reinforced window holds.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class MeleeJob
+{
+	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
+
+	static BoxCollider Trigger(Component c, Vector3 size)
+	{
+		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = true;
+		c.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		return box;
+	}
+
+	static GUIBlipDestroy Blip(Component c)
+	{
+		GUIBlipDestroy blip = c.gameObject.AddComponent<GUIBlipDestroy>();
+		blip.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
+		return blip;
+	}
+
+	public static MapObjectSpawner Setup(int level, string seed)
+	{
+		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 20);
+		PlayerData data = mapo.tileMap.playerData;
+		data.SetUpgradeLevel("ActionHero", 1);
+		data.SetUpgradeLevel("Scrapyard", 1);
+		Camera.main.gameObject.AddComponent<BulletTime>();
+		HighlighterGUI highlighter = mapo.highlighterGUI;
+		highlighter.HackHighlighterBlipOut = Blip(Part<Image>(highlighter, "HackHighlighter"));
+
+		SolviLiaCharacterController p = mapo.PlayerPrefab;
+		SkeletonAnimation body = p.bodyRoot.GetComponent<SkeletonAnimation>();
+		body.skeletonName = "Player";
+		LayerMask solid = LayerMask.GetMask("Default", "Doors", "Windows");
+		Sensor sensor = p.sensor = Part<Sensor>(p, "Sensor");
+		sensor.myTransform = sensor.transform;
+		sensor.myTransform.localPosition = new Vector3(1f, 2f, 0f);
+		Trigger(sensor, new Vector3(2f, 3f, 4f));
+		HitCollider hit = p.ourHitCollider;
+		hit.transform.SetParent(p.bodyRoot, false);
+		hit.transform.localPosition = new Vector3(-1.5f, 2f, 0f);
+		Trigger(hit, new Vector3(2.5f, 3f, 4f)).enabled = false;
+		hit.characterController = p;
+		hit.blockMask = LayerMask.GetMask("Default");
+		hit.invincibleHit = PlayerLoop.Prefab("InvincibleHit", typeof(ParticleSystem));
+		BasicUILabel label = hit.floatingText = PlayerLoop.Prefab("FloatingText", typeof(RectTransform), typeof(BasicUILabel)).GetComponent<BasicUILabel>();
+		label.ourTransform = label.GetComponent<RectTransform>();
+		label.theText = Part<Text>(label, "Text");
+		label.theImage = Part<Image>(label, "BG");
+		label.ourBlipDestroy = Blip(label);
+		mapo.GoldPool[0].LevelGoldTypes[0].labelPrefab = label;
+		TileManager tiles = mapo.tileMap.tileManager;
+		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+
+		ObjectInteraction interaction = p.objectInteraction = p.gameObject.AddComponent<ObjectInteraction>();
+		interaction.sensor = sensor;
+		interaction.characterController = p;
+		interaction.mask = solid;
+		interaction.myRigidbody = p.myRigidbody;
+		interaction.myTransform = p.myTransform;
+		PlayerAttack attack = hit.playerAttack = p.gameObject.AddComponent<PlayerAttack>();
+		attack.characterController = p;
+		attack.animController = p.animationController;
+		attack.sensor = sensor;
+		attack.ourHealth = p.playerHealth;
+		attack.attackMask = solid;
+		attack.objectInteraction = interaction;
+		attack.myTransform = p.myTransform;
+		attack.ourHitCollider = hit;
+		ArmHider arms = p.armHider = p.animationController.armHider = p.gameObject.AddComponent<ArmHider>();
+		arms.characterController = p;
+		arms.mask = solid;
+		arms.anim = body;
+		arms.myRigidbody = p.myRigidbody;
+		arms.myTransform = p.myTransform;
+		PlayerAudioAnims audio = p.gameObject.AddComponent<PlayerAudioAnims>();
+		audio.ourAnimation = body;
+		audio.characterController = p;
+		audio.WeaponCollider = hit.collider;
+		audio.WeaponTrail = Part<TrailRenderer>(hit, "Trail");
+		audio.WeaponTrail.enabled = false;
+		audio.runLeftFX = Part<ParticleSystem>(p, "RunLeftFX");
+		audio.runRightFX = Part<ParticleSystem>(p, "RunRightFX");
+		audio.playerAttack = attack;
+		audio.myRigidbody = p.myRigidbody;
+		audio.myTransform = p.myTransform;
+		audio.toolkit = p.playerToolkit;
+		audio.health = p.playerHealth;
+		audio.visibility = p.playerVisibility;
+		audio.ourNoiseZone = p.noiseGenerator.ourNoiseZone;
+
+		Window window = mapo.Window;
+		window.gameObject.layer = LayerMask.NameToLayer("Windows");
+		window.health.StartingHealth = 20f;
+		window.DamagedColour = Color.grey;
+		window.DirectionalSmash = Part<ParticleSystem>(window, "DirectionalSmash");
+		InteriorDoor door = mapo.InteriorDoor;
+		door.gameObject.layer = LayerMask.NameToLayer("Doors");
+		door.SlamParticles = Part<ParticleSystem>(door, "SlamParticles");
+		door.SmackDamage = PlayerLoop.Prefab("SmackDamage", typeof(DamageZone)).GetComponent<DamageZone>();
+		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f)).gameObject.layer = 0;
+		door.SmackDamage.Damage = 100f;
+		door.SmackDamage.force = 20f;
+		return mapo;
+	}
+
+	public static GoombaBaddy Guard(MapObjectSpawner mapo, Vector3 at)
+	{
+		BaddyPlacementManager baddies = mapo.baddyPlacementManager;
+		GoombaBaddy guard = Object.Instantiate(baddies.BipedBaddyPool[0].LevelBaddies[0], at, Quaternion.identity) as GoombaBaddy;
+		guard.health.StartingHealth = 40f;
+		guard.health.BankCashOnDeathMultiplier = 1f;
+		guard.Setup(mapo.tileMap, mapo.thePlayer.playerHealth, mapo.levelStarter, mapo.alarmManager, baddies);
+		return guard;
+	}
+
+	public static void Stand(SolviLiaCharacterController p, Vector3 at, CharacterDirection facing)
+	{
+		p.transform.position = at;
+		p.myRigidbody.velocity = Vector3.zero;
+		p.faceDirection(facing);
+		PlayerLoop.Seconds(0.2f);
+	}
+
+	public static void Hit(SolviLiaCharacterController p, GoombaBaddy guard)
+	{
+		guard.transform.position = p.transform.position + new Vector3(p.CurrentFacingDirection == CharacterDirection.Right ? 2f : -2f, 1f, -0.6f);
+		guard.rigidbody.velocity = Vector3.zero;
+		Swing();
+	}
+
+	// Running at a closed door holding Action; ArmHider looks every other frame, so a run that reaches the door between looks is tried again.
+	public static void Slam(SolviLiaCharacterController p, InteriorDoor door, int side)
+	{
+		KeyCode run = side < 0 ? KeyCode.D : KeyCode.A;
+		for (int i = 0; i < 3 && !door.isOpen; i++)
+		{
+			Beside(p, door.transform, side, 3.6f + i * 0.15f);
+			Input.SetKey(KeyCode.B, true);
+			Input.SetKey(run, true);
+			Scene.RunUntil(() => door.isOpen, 1f);
+			Input.SetKey(KeyCode.B, false);
+			Input.SetKey(run, false);
+		}
+	}
+
+	public static void Swing()
+	{
+		Scene.Press(KeyCode.M);
+		PlayerLoop.Seconds(1.2f);
+	}
+
+	public static int Side(MapObjectSpawner mapo, Transform t)
+	{
+		int x = (int)(t.position.x / 4f), y = (int)(t.position.y / 4f);
+		foreach (int side in new[] { -1, 1 })
+			if (mapo.tileMap.map_data[x + side, y].IsEmpty() && !mapo.tileMap.map_data[x + side, y - 1].IsEmpty()) return side;
+		return 0;
+	}
+
+	public static void Beside(SolviLiaCharacterController p, Transform t, int side, float away)
+	{
+		Stand(p, new Vector3(t.position.x + side * away, t.position.y - 1.95f, p.transform.position.z), side < 0 ? CharacterDirection.Right : CharacterDirection.Left);
+	}
+
+	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	public static void Run(Options o)
+	{
+		MapObjectSpawner mapo = Setup(o.Level, o.Seed);
+		SolviLiaCharacterController p = SpawnJob.Land(mapo);
+		Scene.RunUntil(() => p.IsOnGround, 5f);
+		PlayerData data = mapo.tileMap.playerData;
+		Vector3 start = p.transform.position;
+		Scene.Out.WriteLine(At() + "doors dead at the start: " + (Object.FindObjectsOfType<InteriorDoor>().Count(d => d.health.isDead) + Object.FindObjectsOfType<ExteriorDoor>().Count(d => d.ourHealth.isDead)));
+		Scene.Out.WriteLine(At() + "player landed at " + start + " facing " + p.CurrentFacingDirection);
+
+		GoombaBaddy far = Guard(mapo, start + new Vector3(8f, 1f, -0.6f));
+		Swing();
+		Scene.Out.WriteLine(At() + "Attack with nothing in reach: guard 8 units off keeps health " + far.health.GetHealth() + ", the swing is over, can attack again " + p.GetComponent<PlayerAttack>().CanAttack);
+		Object.Destroy(far.gameObject);
+
+		GoombaBaddy guard = Guard(mapo, start + new Vector3(2f, 1f, -0.6f));
+		int bank = data.GetBankCount();
+		for (int i = 0; i < 10 && !guard.health.isDead; i++)
+		{
+			Hit(p, guard);
+			Scene.Out.WriteLine(At() + "Attack: guard health " + guard.health.GetHealth() + (guard.health.isDead ? ", dead, knocked to " + guard.transform.position : ""));
+		}
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine("  guard behaviour " + guard.GetBehaviour() + ", layer " + LayerMask.LayerToName(guard.gameObject.layer) + "; Scrapyard bank " + bank + " -> " + data.GetBankCount());
+
+		Window window = Object.FindObjectsOfType<Window>().First(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && Side(mapo, w.transform) != 0);
+		Beside(p, window.transform, Side(mapo, window.transform), 2.5f);
+		for (int i = 0; i < 3 && window.collider.enabled; i++)
+		{
+			Swing();
+			Scene.Out.WriteLine(At() + "Attack at the window: health " + window.health.GetHealth() + ", glass " + window.frontGlass.color + ", broken " + !window.collider.enabled);
+		}
+		Window strong = Object.Instantiate(mapo.Window, window.transform.position, Quaternion.identity) as Window;
+		strong.Setup(data);
+		strong.Reinforce(1);
+		Beside(p, strong.transform, Side(mapo, strong.transform), 2.5f);
+		Swing();
+		Swing();
+		Scene.Out.WriteLine(At() + "Attack twice at a reinforced window: health " + strong.health.GetHealth() + ", broken " + !strong.collider.enabled);
+
+		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().First(d => Side(mapo, d.transform) != 0);
+		int side = Side(mapo, door.transform);
+		Beside(p, door.transform, side, 2.5f);
+		Scene.Press(KeyCode.B);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "Action at the door: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", layer " + LayerMask.LayerToName(door.gameObject.layer));
+		Scene.Press(KeyCode.B);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "Action again: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", player put at " + p.transform.position);
+		Slam(p, door, side);
+		Scene.Out.WriteLine(At() + "running at it holding Action: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
+		PlayerLoop.Seconds(2f);
+		InteriorDoor other = Object.FindObjectsOfType<InteriorDoor>().First(d => d != door && !d.health.isDead);
+		Tile floor = mapo.tileMap.map_data[(int)(other.transform.position.x / 4f), (int)(other.transform.position.y / 4f) - 1];
+		floor.Destroy_Explosion(null, 10, 1f, 2f, 1f, 2f);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "tile under another door blown: " + floor.GetTileType() + ", its neighbours " + string.Join(" ", new[] { floor.N, floor.E, floor.W, floor.S }.Select(t => t.GetTileType() + " " + t.damageStatus)) + "; the door " + (other == null ? "dead, removed off screen" : "dead " + other.health.isDead + ", layer " + LayerMask.LayerToName(other.gameObject.layer)));
+		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
+	}
+}

@@ -1,0 +1,223 @@
+// Jobs senses and police: guards and cameras see or hear the player and raise the alarm; the police answer it.
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class SensesJob
+{
+	public static SolviLiaCharacterController Player;
+	public static GoombaBaddy Watcher, Listener;
+
+	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
+
+	static GoombaBaddy Guard(string name, bool ear)
+	{
+		GoombaBaddy b = PlayerLoop.Prefab(name, typeof(GoombaBaddy), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Health), typeof(EnemyAttack)).GetComponent<GoombaBaddy>();
+		b.gameObject.layer = LayerMask.NameToLayer("Character");
+		CapsuleCollider capsule = b.GetComponent<CapsuleCollider>();
+		capsule.center = new Vector3(0f, 1.7f, 0f);
+		capsule.radius = 0.6f;
+		capsule.height = 3.4f;
+		b.myRigidbody = b.rigidbody;
+		b.mask = LayerMask.GetMask("Default");
+		b.health = b.GetComponent<Health>();
+		b.Body = Part<MeshRenderer>(b, "Body").transform;
+		b.movementSpeed = 2f;
+		EnemyAttack attack = b.GetComponent<EnemyAttack>();
+		attack.thisBaddy = b;
+		LineFOV fov = b.ourFOV = Part<LineFOV>(b, "FOV");
+		fov.transform.localPosition = new Vector3(0f, 2f, 0f);
+		fov.thisBaddy = b;
+		fov.enemyAttack = attack;
+		fov.mask = b.mask;
+		fov.Confusable = false;
+		fov.visionSprite = fov.gameObject.AddComponent<tk2dSlicedSprite>();
+		BoxCollider cone = fov.gameObject.AddComponent<BoxCollider>();
+		cone.isTrigger = true;
+		cone.center = new Vector3(b.VisionDistance / 2f, 0f, 0f);
+		cone.size = new Vector3(b.VisionDistance, 2f, 4f);
+		if (!ear) return b;
+		Ear e = b.gameObject.AddComponent<Ear>();
+		e.health = b.health;
+		e.enemyAttack = attack;
+		e.Body = b.Body;
+		e.AlarmOnHearing = true;
+		e.EarUIoffset = new Vector3(0f, 4.5f, 0f);
+		e.EarCanvasPrefab = PlayerLoop.Prefab("EarUI", typeof(EarUI)).GetComponent<EarUI>();
+		e.EarCanvasPrefab.bgImage = Part<tk2dSprite>(e.EarCanvasPrefab, "BG");
+		e.EarCanvasPrefab.bgImageOutline = Part<tk2dSprite>(e.EarCanvasPrefab, "Outline");
+		e.EarCanvasPrefab.iconImage = Part<tk2dSprite>(e.EarCanvasPrefab, "Icon");
+		e.EarCanvasPrefab.alarmedColour = Color.red;
+		return b;
+	}
+
+	public static MapObjectSpawner Setup(int level, string seed)
+	{
+		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 0);
+		Cops(mapo);
+		UnityEngine.Camera.main.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		UnityEngine.Camera.main.gameObject.AddComponent<CameraManager>();
+		mapo.alarmManager.audio.clip = Resources.Load("Audio/AlarmBells") as AudioClip;
+		mapo.alarmManager.audio.loop = true;
+		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
+		zone.isTrigger = true;
+		zone.size = new Vector3(1f, 1f, 4f);
+		Player = SpawnJob.Land(mapo);
+		Vector3 at = Player.transform.position;
+		BaddyPlacementManager baddies = mapo.baddyPlacementManager;
+		Watcher = (GoombaBaddy)baddies.PlaceBaddyAt(Guard("Guard", false), at + new Vector3(16f, 0f, 0f), CharacterDirection.Left);
+		Listener = (GoombaBaddy)baddies.PlaceBaddyAt(Guard("Guard", true), at + new Vector3(24f, 0f, 0f), CharacterDirection.Right);
+		PlayerLoop.Seconds(1f);
+		return mapo;
+	}
+
+	static CopterBaddy Copter(string name, LayerMask ground)
+	{
+		CopterBaddy c = PlayerLoop.Prefab(name, typeof(CopterBaddy), typeof(Rigidbody), typeof(BoxCollider), typeof(Health), typeof(CopterAttack)).GetComponent<CopterBaddy>();
+		c.gameObject.layer = LayerMask.NameToLayer("FloatingCharacter");
+		c.myRigidbody = c.rigidbody;
+		c.myRigidbody.useGravity = false;
+		c.health = c.GetComponent<Health>();
+		c.ourAnim = Part<SkeletonAnimation>(c, "Anim");
+		c.ourAnim.skeletonName = "PoliceCopter";
+		c.Body = c.ourAnim.transform;
+		c.attack = c.GetComponent<CopterAttack>();
+		c.attack.thisBaddy = c;
+		c.attack.ourAnim = c.ourAnim;
+		c.mask = c.GunMask = ground | LayerMask.GetMask("Player");
+		c.GunLight = Part<Light>(c, "GunLight");
+		c.casingFX = Part<ParticleSystem>(c, "Casings");
+		c.BulletHitPrefab = PlayerLoop.Prefab("BulletHit", typeof(ParticleSystem));
+		c.BulletStreakPrefab = PlayerLoop.Prefab("BulletStreak", typeof(tk2dSlicedSprite), typeof(BulletStreak)).GetComponent<tk2dSlicedSprite>();
+		return c;
+	}
+
+	static void Cops(MapObjectSpawner mapo)
+	{
+		CopManager cops = mapo.alarmManager.copManager;
+		LayerMask ground = LayerMask.GetMask("Default");
+		cops.SkullCopter = Copter("SkullCopter", ground);
+		CopterBaddy copter = Copter("PoliceCopter", ground);
+		PoliceBaddy police = copter.gameObject.AddComponent<PoliceBaddy>();
+		police.copterBaddy = copter;
+		police.copterAttack = copter.attack;
+		police.bodyRenderer = copter.Body.renderer;
+		police.myRigidbody = copter.myRigidbody;
+		police.TileCrumbleFX = PlayerLoop.Prefab("TileCrumbleFX", typeof(ParticleSystem));
+		cops.PoliceCopterPrefab = copter;
+		GoombaBaddy bot = Guard("PoliceBot", false);
+		CopBaddy cop = bot.gameObject.AddComponent<CopBaddy>();
+		bot.gameObject.AddComponent<AudioSource>();
+		cop.thisBaddy = bot;
+		cop.ourAttack = bot.ourFOV.enemyAttack;
+		cop.bodyRenderer = bot.Body.renderer;
+		cop.thingsToSay.Add(Resources.Load("Audio/CopBot_Freeze") as AudioClip);
+		cops.PoliceBotPrefab = bot;
+		cops.CopVanPrefab = PlayerLoop.Prefab("CopVan", typeof(CopVan)).GetComponent<CopVan>();
+		cops.CopVanPrefab.ourAnim = Part<SkeletonAnimation>(cops.CopVanPrefab, "Anim");
+		cops.CopVanPrefab.ourAnim.skeletonName = "CopVan";
+		cops.CopVanPrefab.PoliceBotPrefab = bot;
+		DTileMap map = mapo.tileMap;
+		Scene.Add<Transform>("LevelBlocker_left").position = new Vector3(-60f, map.groundLevel_left * 4f, 0f);
+		Scene.Add<Transform>("LevelBlocker_right").position = new Vector3(map.size_x * 4f + 60f, map.groundLevel_right * 4f, 0f);
+	}
+
+	public static SecCam Camera(MapObjectSpawner mapo, Vector3 at)
+	{
+		SecCam cam = Object.Instantiate(mapo.baddyPlacementManager.SecurityCamera, at, Quaternion.identity) as SecCam;
+		cam.ourFOV.Setup(mapo.alarmManager);
+		return cam;
+	}
+
+	public static void Place(Vector3 at)
+	{
+		Player.transform.position = at;
+		Player.rigidbody.velocity = Vector3.zero;
+		PlayerLoop.Seconds(0.5f);
+	}
+
+	public static void Purge()
+	{
+		Player.playerToolkit.SetCurrentToolkitTool(ToolkitTools.Purge);
+		Scene.Press(KeyCode.V);
+	}
+
+	public static void Noise(float size)
+	{
+		Player.noiseGenerator.MakeNoise(Player.transform.position, size);
+		PlayerLoop.Seconds(0.2f);
+	}
+
+	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	public static string Alarm(AlarmManager alarm)
+	{
+		return "alarm " + (alarm.AlarmOn ? "on" : "off") + ", bells " + (alarm.audio.isPlaying ? "ringing" : "silent");
+	}
+
+	public static string Effects(MapObjectSpawner mapo)
+	{
+		AlarmManager alarm = mapo.alarmManager;
+		RoomLight[] lights = Object.FindObjectsOfType<RoomLight>();
+		Computer[] computers = Object.FindObjectsOfType<Computer>();
+		Laser[] lasers = Object.FindObjectsOfType<Laser>();
+		SecurityShutter[] shutters = Object.FindObjectsOfType<SecurityShutter>();
+		return "room lights red " + lights.Count(l => l.theLight != null && l.theLight.color == new Color(1f, 0.3f, 0.3f, 1f)) + "/" + lights.Length
+			+ ", lasers on " + lasers.Count(l => l.deathTrigger.gameObject.activeSelf) + "/" + lasers.Length
+			+ ", shutters shaking " + shutters.Count(s => s.ourAnim.state.GetCurrent(0) != null) + "/" + shutters.Length
+			+ ", music " + alarm.musicManager.musicPlayer.clip.name
+			+ ", mood " + Player.bodyRoot.GetComponent<SkeletonAnimation>().skeleton.FindSlot("Mouth").attachment?.Name
+			+ ", computers draining " + computers.Count(c => c.ourAnim.state.GetCurrent(0)?.animation.Name == "Draining_01") + "/" + computers.Length
+			+ ", camera zoom " + Player.GetComponent<PlayerCameraCommunicator>().Target.CoreZoomLevel;
+	}
+
+	public static void Run(Options o)
+	{
+		MapObjectSpawner mapo = Setup(o.Level, o.Seed);
+		AlarmManager alarm = mapo.alarmManager;
+		Vector3 start = Player.transform.position;
+		Scene.Out.WriteLine(At() + "player at " + start + "; guard with eyes at " + Watcher.transform.position + " facing " + Watcher.direction + ", guard with an ear at " + Listener.transform.position + "; " + Alarm(alarm));
+		SecCam watching = Camera(mapo, Listener.transform.position + new Vector3(0f, 10f, 0f)), off = Camera(mapo, Listener.transform.position + new Vector3(8f, 10f, 0f));
+		off.Disable(true);
+		Scene.Out.WriteLine(At() + "two security cameras above the guard with an ear, the second disabled");
+		Purge();
+		Place(Watcher.transform.position + new Vector3(-5f, 0f, 0f));
+		Scene.Out.WriteLine(At() + "steam purge on (visible " + Player.playerVisibility.GetVisibility() + "), player in the guard's view at " + Player.transform.position + ": seen " + Watcher.seenPlayer + ", " + Alarm(alarm));
+		Purge();
+		Place(start);
+		Place(Watcher.transform.position + new Vector3(-5f, 0f, 0f));
+		Scene.Out.WriteLine(At() + "purge off (visible " + Player.playerVisibility.GetVisibility() + "), player in view again: seen " + Watcher.seenPlayer + ", target " + Watcher.ourFOV.enemyAttack.GetTarget()?.name + ", " + Alarm(alarm));
+		PlayerLoop.Seconds(2f);
+		Scene.Out.WriteLine(At() + Effects(mapo));
+		Scene.Out.WriteLine(At() + "cameras: first " + (watching.ourFOV.IsAlarmed ? "alarmed, " : "calm, ") + watching.ouranim.state.GetCurrent(0).animation.Name + ", enabled " + watching.ourFOV.IsEnabled + "; disabled one " + off.ouranim.state.GetCurrent(0).animation.Name + ", enabled " + off.ourFOV.IsEnabled);
+		Ear ear = Listener.GetComponent<Ear>();
+		Place(Listener.transform.position + new Vector3(-3f, 0f, 0f));
+		Noise(6f);
+		Scene.Out.WriteLine(At() + "a running footstep (noise 6) at " + Player.transform.position + " beside the guard with an ear: heard " + ear.HeardNoise + " at " + ear.LastNoisePosition + ", ear badge " + Listener.GetComponentInChildren<EarUI>().bgImage.color + ", " + Alarm(alarm));
+	}
+}
+
+public static class PoliceJob
+{
+	public static string Arrived()
+	{
+		CopVan[] vans = Object.FindObjectsOfType<CopVan>();
+		return "vans " + string.Join(" ", vans.Select(v => v.transform.position.x.ToString("0"))) + ", police bots " + Object.FindObjectsOfType<CopBaddy>().Length
+			+ ", copters " + string.Join(" ", Object.FindObjectsOfType<CopterBaddy>().Select(c => c.name + " " + c.transform.position.ToString("0")));
+	}
+
+	public static void Run(Options o)
+	{
+		int level = int.Parse(o.Get("level", "5"));
+		MapObjectSpawner mapo = SensesJob.Setup(level, o.Seed);
+		mapo.alarmManager.SetAlarm(true, false);
+		Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  alarm raised on level " + level + " at the player " + SensesJob.Player.transform.position.ToString("0"));
+		string last = "";
+		for (float t = 0f; t < float.Parse(o.Get("seconds", "25")); t += 1f)
+		{
+			PlayerLoop.Seconds(1f);
+			string now = Arrived();
+			if (now != last) Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  " + (last = now));
+		}
+	}
+}

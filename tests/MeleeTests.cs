@@ -1,0 +1,83 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MeleeTests
+{
+	static SolviLiaCharacterController Landed(out MapObjectSpawner mapo)
+	{
+		Scene.Begin(TestData.Folder());
+		mapo = MeleeJob.Setup(1, "melee");
+		SolviLiaCharacterController p = SpawnJob.Land(mapo);
+		Scene.RunUntil(() => p.IsOnGround, 5f);
+		PlayerLoop.Seconds(1f);
+		return p;
+	}
+
+	[Fact]
+	public void AttackHitsTheGuardBesideThePlayerUntilItDiesAndScrapyardPays()
+	{
+		SolviLiaCharacterController p = Landed(out MapObjectSpawner mapo);
+		GoombaBaddy guard = MeleeJob.Guard(mapo, p.transform.position + new Vector3(p.CurrentFacingDirection == CharacterDirection.Right ? 2f : -2f, 1f, -0.6f));
+		int bank = p.playerData.GetBankCount();
+		MeleeJob.Swing();
+		Assert.Equal(30f, guard.health.GetHealth());
+		for (int i = 0; i < 3; i++) MeleeJob.Hit(p, guard);
+		Assert.True(guard.health.isDead);
+		Assert.Equal("NoCollPhysicsObject", LayerMask.LayerToName(guard.gameObject.layer));
+		Assert.True(p.playerData.GetBankCount() > bank);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void AttackWithNothingInReachHitsNothing()
+	{
+		SolviLiaCharacterController p = Landed(out MapObjectSpawner mapo);
+		GoombaBaddy guard = MeleeJob.Guard(mapo, p.transform.position + new Vector3(8f, 1f, -0.6f));
+		MeleeJob.Swing();
+		Assert.Equal(40f, guard.health.GetHealth());
+		Assert.StartsWith("Melee_0", p.bodyRoot.GetComponent<SkeletonAnimation>().state.GetCurrent(1).animation.Name);
+		Assert.False(p.ourHitCollider.collider.enabled);
+		Assert.True(p.GetComponent<PlayerAttack>().CanAttack);
+	}
+
+	[Fact]
+	public void AWindowBreaksInTwoHitsAReinforcedOneHolds()
+	{
+		SolviLiaCharacterController p = Landed(out MapObjectSpawner mapo);
+		Window window = Object.FindObjectsOfType<Window>().First(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && MeleeJob.Side(mapo, w.transform) != 0);
+		int side = MeleeJob.Side(mapo, window.transform);
+		MeleeJob.Beside(p, window.transform, side, 2.5f);
+		MeleeJob.Swing();
+		Assert.True(window.collider.enabled);
+		MeleeJob.Swing();
+		Assert.False(window.collider.enabled);
+		Window strong = Object.Instantiate(mapo.Window, window.transform.position, Quaternion.identity) as Window;
+		strong.Setup(p.playerData);
+		strong.Reinforce(1);
+		MeleeJob.Swing();
+		MeleeJob.Swing();
+		Assert.True(strong.collider.enabled);
+		Assert.False(strong.health.isDead);
+	}
+
+	[Fact]
+	public void ActionOpensAndClosesADoorRunningAtItWithActionHeroSlamsItAndItFallsWhenItsFloorIsBlown()
+	{
+		SolviLiaCharacterController p = Landed(out MapObjectSpawner mapo);
+		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().First(d => MeleeJob.Side(mapo, d.transform) != 0);
+		int side = MeleeJob.Side(mapo, door.transform);
+		MeleeJob.Beside(p, door.transform, side, 2.5f);
+		Scene.Press(KeyCode.B);
+		Assert.True(door.isOpen);
+		Scene.Press(KeyCode.B);
+		Assert.False(door.isOpen);
+		MeleeJob.Slam(p, door, side);
+		Assert.Equal("SlamOpen", door.ourAnimation.state.GetCurrent(0).animation.Name);
+		Assert.False(door.health.isDead);
+		mapo.tileMap.map_data[(int)(door.transform.position.x / 4f), (int)(door.transform.position.y / 4f) + 1].Destroy_Explosion(null, 10, 1f, 2f, 1f, 2f);
+		PlayerLoop.Frame();
+		Assert.Equal(0f, door.health.GetHealth());
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+}

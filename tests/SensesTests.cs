@@ -1,0 +1,106 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SensesTests
+{
+	static MapObjectSpawner Begin(int level = 2)
+	{
+		Scene.Begin(TestData.Folder());
+		return SensesJob.Setup(level, "heist");
+	}
+
+	static Vector3 InView() { return SensesJob.Watcher.transform.position + new Vector3(-5f, 0f, 0f); }
+
+	[Fact]
+	public void AGuardThatSeesTheVisiblePlayerRaisesTheAlarmButNotThroughTheSteamPurge()
+	{
+		MapObjectSpawner mapo = Begin();
+		AlarmManager alarm = mapo.alarmManager;
+		SensesJob.Purge();
+		SensesJob.Place(InView());
+		Assert.False(SensesJob.Watcher.seenPlayer);
+		Assert.False(alarm.AlarmOn);
+		SensesJob.Purge();
+		SensesJob.Place(InView() + new Vector3(-20f, 0f, 0f));
+		SensesJob.Place(InView());
+		Assert.True(SensesJob.Watcher.seenPlayer);
+		Assert.True(alarm.AlarmOn);
+		Assert.True(alarm.audio.isPlaying);
+		Assert.EndsWith("_Alarm_1", alarm.musicManager.musicPlayer.clip.name);
+		Assert.EndsWith("_Upset", SensesJob.Player.bodyRoot.GetComponent<SkeletonAnimation>().skeleton.FindSlot("Mouth").attachment.Name);
+		Assert.All(Object.FindObjectsOfType<RoomLight>(), l => Assert.Equal(new Color(1f, 0.3f, 0.3f, 1f), l.theLight.color));
+		PlayerLoop.Seconds(1f);
+		Assert.All(Object.FindObjectsOfType<Computer>(), c => Assert.Equal("Draining_01", c.ourAnim.state.GetCurrent(0).animation.Name));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void ANoiseNearAGuardWithAnEarRaisesTheAlarmUnlessThePlayerIsHidden()
+	{
+		MapObjectSpawner mapo = Begin();
+		SensesJob.Place(SensesJob.Listener.transform.position + new Vector3(-3f, 0f, 0f));
+		SensesJob.Purge();
+		SensesJob.Noise(6f);
+		Assert.False(SensesJob.Listener.GetComponent<Ear>().HeardNoise);
+		SensesJob.Purge();
+		SensesJob.Noise(6f);
+		Assert.True(SensesJob.Listener.GetComponent<Ear>().HeardNoise);
+		Assert.True(mapo.alarmManager.AlarmOn);
+		Assert.Equal(Color.red, SensesJob.Listener.GetComponentInChildren<EarUI>().bgImage.color);
+	}
+
+	[Fact]
+	public void ACameraThatSeesThePlayerRaisesTheAlarmAndADisabledOneStaysOff()
+	{
+		MapObjectSpawner mapo = Begin();
+		Vector3 floor = SensesJob.Player.transform.position;
+		SecCam off = SensesJob.Camera(mapo, floor + new Vector3(-20f, 10f, 0f));
+		off.Disable(true);
+		SecCam cam = SensesJob.Camera(mapo, floor + new Vector3(0f, 10f, 0f));
+		SensesJob.Place(floor + new Vector3(-20f, 0f, 0f));
+		PlayerLoop.Seconds(4f);
+		Assert.False(mapo.alarmManager.AlarmOn);
+		SensesJob.Place(floor);
+		Scene.RunUntil(() => mapo.alarmManager.AlarmOn, 5f);
+		Assert.True(mapo.alarmManager.AlarmOn);
+		PlayerLoop.Frame();
+		Assert.True(cam.ourFOV.IsAlarmed && cam.ourFOV.IsEnabled);
+		Assert.False(off.ourFOV.IsEnabled);
+	}
+
+	[Fact]
+	public void TheBellsFadeToATenthAndStayThere()
+	{
+		MapObjectSpawner mapo = Begin();
+		mapo.alarmManager.SetAlarm(true, false);
+		PlayerLoop.Seconds(40f);
+		Assert.InRange(mapo.alarmManager.audio.volume, 0.09f, 0.1f);
+	}
+
+	[Fact]
+	public void PoliceJobVansBotsAndTheCopterArriveAfterTheAlarm()
+	{
+		MapObjectSpawner mapo = Begin(5);
+		mapo.alarmManager.SetAlarm(true, false);
+		PlayerLoop.Seconds(25f);
+		Assert.Equal(2, Object.FindObjectsOfType<CopVan>().Length);
+		Assert.Equal(10, Object.FindObjectsOfType<CopBaddy>().Length);
+		Assert.Single(Object.FindObjectsOfType<PoliceBaddy>());
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void SkullCoptersTakeTheirCooldownAndCountItDownOnce()
+	{
+		MapObjectSpawner mapo = Begin();
+		mapo.alarmManager.copManager.SpawnBasiliskCops();
+		Scene.RunUntil(() => Object.FindObjectsOfType<CopterBaddy>().Length == 2, 25f);
+		CopterBaddy[] copters = Object.FindObjectsOfType<CopterBaddy>();
+		Assert.Equal(2, copters.Length);
+		Assert.All(copters, c => Assert.InRange(c.attack.AttackingCooldown, 7f, 9f));
+		copters[0].attack.Attacking = 1f;
+		PlayerLoop.Seconds(0.5f);
+		Assert.InRange(copters[0].attack.Attacking, 0.45f, 0.55f);
+	}
+}
