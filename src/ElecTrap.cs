@@ -147,7 +147,7 @@ public class ElecTrap : MonoBehaviour {
 
 	public void ShowRemoteDetSymbol(bool on) {
 		
-		if (ourRemoteDetLabel == null) {
+		if (on == remoteDetShowing) {
 			return;
 		}
 		

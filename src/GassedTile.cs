@@ -9,7 +9,7 @@ public class GassedTile : MonoBehaviour {
 	public bool DestroyAfterTime = true;
 	// Use this for initialization
 	void Start () {
-	
+		StartCoroutine("DeactivateGas");
 	}
 	
 	// Update is called once per frame

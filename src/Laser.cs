@@ -237,9 +237,9 @@ public class Laser : MonoBehaviour {
         if (on)
         {
             ActivateLightning();
-            gameObject.tag = "Hazard";
+            StopCoroutine("LeaveWindow");
             StartCoroutine("LeaveWindow");
-            audio.Play();
+            OnOffTemp(true);
         }
         else {
             gameObject.tag = "Untagged";

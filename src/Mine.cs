@@ -108,7 +108,7 @@ public class Mine: MonoBehaviour
 
 	public void ShowRemoteDetSymbol(bool on)
 	{
-		if(ourRemoteDetLabel == null)
+		if(on == remoteDetShowing)
 			return;
 
 		remoteDetShowing = on;

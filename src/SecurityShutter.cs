@@ -227,6 +227,7 @@ public class SecurityShutter : MonoBehaviour {
     IEnumerator GoBack()
     {
         movingBackUp = true;
+        InMoveCoroutine = true;
         while (ourY < initialY)
         {
             ourDesiredPos = ourTransform.position + new Vector3(0, 4, 0);
@@ -242,6 +243,7 @@ public class SecurityShutter : MonoBehaviour {
 
             yield return new WaitForSeconds(2f);
         }
+        InMoveCoroutine = false;
     }
 
     bool movingBackUp = false;

@@ -1,0 +1,234 @@
+// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler and gas; a shutter dropping on the alarm and rising after its hack.
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Vectrosity;
+using Object = UnityEngine.Object;
+
+public static class HazardsJob
+{
+	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
+
+	static BoxCollider Trigger(Component c, Vector3 size)
+	{
+		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = true;
+		return box;
+	}
+
+	public static ExplodingObject Explosive(Component owner)
+	{
+		ExplodingObject bang = owner.gameObject.AddComponent<ExplodingObject>();
+		bang.damageZone = PlayerLoop.Prefab("DamageZone", typeof(DamageZone)).GetComponent<DamageZone>();
+		bang.damageZone.isExplosion = true;
+		Trigger(bang.damageZone, new Vector3(4f, 4f, 8f));
+		NoiseZone noise = PlayerLoop.Prefab("NoiseZone", typeof(NoiseZone)).GetComponent<NoiseZone>();
+		noise.theSprite = noise.gameObject.AddComponent<tk2dSlicedSprite>();
+		noise.NoiseFX = Part<ParticleSystem>(noise, "NoiseFX");
+		bang.noiseZone = noise.gameObject;
+		bang.TileExplosionFX = PlayerLoop.Prefab("TileExplosionFX");
+		return bang;
+	}
+
+	public static BasicUILabel Label()
+	{
+		BasicUILabel label = PlayerLoop.Prefab("Label", typeof(BasicUILabel), typeof(CanvasGroup)).GetComponent<BasicUILabel>();
+		label.ourTransform = label.gameObject.AddComponent<RectTransform>();
+		label.ourCanvasGroup = label.GetComponent<CanvasGroup>();
+		label.theText = Part<Text>(label, "Text");
+		label.theImage = Part<Image>(label, "BG");
+		label.glitchSize = label.gameObject.AddComponent<GlitchSize>();
+		label.ourBlipDestroy = Blip(label);
+		return label;
+	}
+
+	static GUIBlipDestroy Blip(Component c)
+	{
+		GUIBlipDestroy blip = c.GetComponent<GUIBlipDestroy>() ?? c.gameObject.AddComponent<GUIBlipDestroy>();
+		blip.ourGlitchSize = c.GetComponent<GlitchSize>() ?? c.gameObject.AddComponent<GlitchSize>();
+		return blip;
+	}
+
+	public static MapObjectSpawner Setup(string seed)
+	{
+		ES2.Save(20, "SwindleData.txt?tag=TotalCompletedHeists");
+		MapObjectSpawner mapo = SpawnJob.Setup(4, seed, 20);
+		Camera cam = Camera.main;
+		cam.gameObject.AddComponent<CC_DoubleVision>();
+		cam.gameObject.AddComponent<CC_HueSaturationValue>();
+		mapo.tileMap.bulletTime = cam.gameObject.AddComponent<BulletTime>();
+		Mine mine = mapo.hazardPlacementManager.mine;
+		mine.labelPrefab = mapo.ElecTrap.labelPrefab = mapo.Computer.labelPrefab = Label();
+		Blip(mapo.playerNameUI);
+		Blip(mapo.useUI);
+		mine.gameObject.AddComponent<AudioSource>();
+		mine.ourExplodingObject = Explosive(mine);
+		MineSensor sensor = Part<MineSensor>(mine, "Sensor");
+		sensor.theMine = mine;
+		Trigger(sensor, new Vector3(4f, 4f, 8f));
+		SecurityShutter shutter = mapo.secShutterManager.secShutterPrefab;
+		shutter.gameObject.AddComponent<AudioSource>();
+		shutter.LandFX = Part<ParticleSystem>(shutter, "LandFX");
+		shutter.ourDamage = Part<ShutterDamage>(shutter, "Damage");
+		shutter.ourDamage.ourShutter = shutter;
+		Trigger(shutter.ourDamage, new Vector3(2f, 2f, 8f)).center = new Vector3(0f, -2f, 0f);
+		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<ShutterCover>();
+		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.gameObject.AddComponent<Health>();
+		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
+		SolviLiaCharacterController player = mapo.PlayerPrefab;
+		player.LandFX = Part<ParticleSystem>(player, "LandFX");
+		player.wallJumpControler.myRigidbody = player.rigidbody;
+		TileManager tiles = mapo.tileMap.tileManager;
+		tiles.DebrisParticles = tiles.TileDestroy = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(cam);
+		return mapo;
+	}
+
+	public static void Put(Component c, Vector3 at)
+	{
+		c.transform.position = at;
+		Camera.main.transform.position = new Vector3(at.x, at.y, -40f);
+	}
+
+	public static bool BoltsShown(Laser laser)
+	{
+		return ((VectorLine)typeof(Lightning).GetField("theLine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(laser.lightning)).active;
+	}
+
+	public static SolviLiaCharacterController Fall(SolviLiaCharacterController player, Vector3 onto)
+	{
+		Put(player, onto + new Vector3(0f, 3f, 0f));
+		player.rigidbody.velocity = new Vector3(0f, -10f, 0f);
+		Scene.RunUntil(() => player.playerHealth.isDead, 2f);
+		return player;
+	}
+
+	public static Frazzler Frazzler(MapObjectSpawner mapo, Vector3 at)
+	{
+		return ((GameObject)Object.Instantiate(mapo.Frazzler.gameObject, at, Quaternion.identity)).GetComponent<Frazzler>();
+	}
+
+	public static GassedTile Gas(Vector3 at)
+	{
+		GassedTile gas = Scene.Add<GassedTile>("Gas");
+		Trigger(gas, new Vector3(4f, 4f, 8f));
+		gas.transform.position = at;
+		return gas;
+	}
+
+	public static int RemoteDetLabels()
+	{
+		return Object.FindObjectsOfType<BasicUILabel>().Count(l => l.gameObject.activeInHierarchy && l.theText.text == "> run REMOTEDET.EXE");
+	}
+
+	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	static string Dead(SolviLiaCharacterController p) { return "player health " + p.playerHealth.GetHealth() + ", dead " + p.playerHealth.isDead + (p.playerHealth.ourAttacker == null ? "" : " by " + p.playerHealth.ourAttacker.name); }
+
+	static MapObjectSpawner mapo;
+
+	static SolviLiaCharacterController Fresh(Options o, string what)
+	{
+		Scene.Begin(o.Data);
+		mapo = Setup(o.Seed);
+		Scene.Out.WriteLine(At() + what);
+		return mapo.thePlayer;
+	}
+
+	public static void Run(Options o)
+	{
+		SolviLiaCharacterController p = Fresh(o, "spikes");
+		Scene.Out.WriteLine("level 4, seed " + o.Seed + ", 20 heists in the profile; placed: " + SpawnJob.Counts());
+		Spikes spikes = Object.FindObjectsOfType<Spikes>().First();
+		Fall(p, spikes.transform.position);
+		Scene.Out.WriteLine(At() + "player dropped onto spikes at " + spikes.transform.position + ": " + Dead(p));
+		ExplodingObject bomb = Explosive(Scene.Add<Transform>("Bomb"));
+		bomb.transform.position = spikes.transform.position;
+		bomb.GoBang(1, 1, 0, mapo.tileMap);
+		PlayerLoop.Frames(2);
+		Scene.Out.WriteLine(At() + "explosion at the spikes: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
+
+		p = Fresh(o, "laser");
+		Laser laser = Object.FindObjectsOfType<Laser>().First();
+		Put(p, laser.transform.position + new Vector3(6f, 2f, 0f));
+		PlayerLoop.Frames(10);
+		Put(p, laser.transform.position + new Vector3(0f, 2f, 0f));
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Scene.Out.WriteLine(At() + "player walked into the laser at " + laser.transform.position + ": " + Dead(p) + ", blackout " + mapo.hazardPlacementManager.blackoutMgr.Blackout);
+		laser.Activate(false);
+		Scene.Out.WriteLine(At() + "laser switched off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+		laser.Activate(true);
+		Scene.Out.WriteLine(At() + "laser switched on: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+		laser.OnHackComplete();
+		laser.Activate(true);
+		Scene.Out.WriteLine(At() + "laser hacked, then asked on: on " + laser.isOn);
+
+		p = Fresh(o, "mine");
+		Mine mine = Object.FindObjectsOfType<Mine>().First();
+		Vector3 minePos = mine.transform.position;
+		Put(p, minePos + new Vector3(0f, 1f, 0f));
+		PlayerLoop.Frames(2);
+		Scene.Out.WriteLine(At() + "player stepped on the mine at " + minePos + ": counting down, " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+		Scene.RunUntil(() => mine == null, 2f);
+		PlayerLoop.Frames(2);
+		Scene.Out.WriteLine(At() + "mine exploded " + (mine == null) + ": " + Dead(p));
+
+		p = Fresh(o, "hacked mine");
+		mine = Object.FindObjectsOfType<Mine>().First();
+		mine.OnHackComplete();
+		mine.ShowRemoteDetSymbol(true);
+		PlayerLoop.Frame();
+		Scene.Out.WriteLine(At() + "remote detonation in reach of the mine: labels " + RemoteDetLabels() + ", showing " + mine.remoteDetShowing);
+		mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", p.collider);
+		Scene.Out.WriteLine(At() + "player on a hacked mine: mine friendly " + mine.isFriendly + ", " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+		mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(mine.transform.position).collider);
+		Scene.Out.WriteLine(At() + "a Cubebot onto the hacked mine: " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+
+		p = Fresh(o, "electric trap");
+		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().First();
+		trap.ShowRemoteDetSymbol(true);
+		PlayerLoop.Frame();
+		Scene.Out.WriteLine(At() + "remote detonation in reach of the electric trap: labels " + RemoteDetLabels());
+		trap.ShowRemoteDetSymbol(false);
+		PlayerLoop.Seconds(1f);
+		Scene.Out.WriteLine(At() + "out of reach: labels " + RemoteDetLabels());
+		Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Scene.Out.WriteLine(At() + "player onto the electric trap at " + trap.transform.position + ": " + Dead(p));
+
+		p = Fresh(o, "frazzler");
+		Frazzler frazzler = Frazzler(mapo, SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
+		PlayerLoop.Frame();
+		Put(p, frazzler.transform.position);
+		p.CharacterState = CharacterState.WallJump;
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Scene.Out.WriteLine(At() + "player wall-jumping into a frazzler: " + Dead(p));
+
+		p = Fresh(o, "gas");
+		GassedTile gas = Gas(p.transform.position);
+		PlayerLoop.Seconds(1f);
+		Scene.Out.WriteLine(At() + "player in gas: double vision " + Camera.main.GetComponent<CC_DoubleVision>().enabled + ", hue " + Camera.main.GetComponent<CC_HueSaturationValue>().hue);
+		PlayerLoop.Seconds(6f);
+		Scene.Out.WriteLine(At() + "gas trigger on " + gas.collider.enabled + ", " + Dead(p));
+		Scene.RunUntil(() => p.playerHealth.isDead, 20f);
+		Scene.Out.WriteLine(At() + "after the gas: " + Dead(p));
+
+		p = Fresh(o, "shutter");
+		SecurityShutter shutter = Object.FindObjectsOfType<SecurityShutter>().First();
+		Vector3 top = shutter.transform.position;
+		Put(p, top + new Vector3(8f, -4f, 0f));
+		Put(shutter, top);
+		mapo.alarmManager.AlarmOn = true;
+		Scene.Out.WriteLine(At() + "alarm on " + mapo.alarmManager.IsAlarmOn() + "; shutter at " + top);
+		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
+		PlayerLoop.Seconds(3f);
+		Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count);
+		shutter.OnHackComplete();
+		Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
+		PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
+		Scene.Out.WriteLine(At() + "after its hack the shutter rose to " + shutter.transform.position + ", covers left " + shutter.ourCovers.Count);
+		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
+	}
+}

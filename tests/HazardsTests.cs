@@ -1,0 +1,134 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class HazardsTests
+{
+	static SolviLiaCharacterController Player()
+	{
+		Scene.Begin(TestData.Folder());
+		return HazardsJob.Setup("hazards").thePlayer;
+	}
+
+	[Fact]
+	public void SpikesKillAFallingPlayerAndAreDestroyedByAnExplosion()
+	{
+		SolviLiaCharacterController p = Player();
+		Spikes spikes = Object.FindObjectsOfType<Spikes>().First();
+		HazardsJob.Fall(p, spikes.transform.position);
+		Assert.True(p.playerHealth.isDead);
+		ExplodingObject bomb = HazardsJob.Explosive(Scene.Add<Transform>("Bomb"));
+		bomb.transform.position = spikes.transform.position;
+		bomb.GoBang(1, 1, 0, Object.FindObjectOfType<MapObjectSpawner>().tileMap);
+		PlayerLoop.Frames(2);
+		Assert.True(spikes.health.isDead);
+		Assert.False(spikes.collider.enabled);
+	}
+
+	[Fact]
+	public void ALaserKillsWithABlackoutShowsItsBoltsAgainWhenSwitchedBackOnAndStaysOffOnceHacked()
+	{
+		SolviLiaCharacterController p = Player();
+		Laser laser = Object.FindObjectsOfType<Laser>().First();
+		HazardsJob.Put(p, laser.transform.position + new Vector3(6f, 2f, 0f));
+		PlayerLoop.Frames(10);
+		HazardsJob.Put(p, laser.transform.position + new Vector3(0f, 2f, 0f));
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Assert.True(p.playerHealth.isDead);
+		Assert.True(Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
+		laser.Activate(false);
+		Assert.False(HazardsJob.BoltsShown(laser));
+		laser.Activate(true);
+		Assert.True(HazardsJob.BoltsShown(laser));
+		laser.OnHackComplete();
+		laser.Activate(true);
+		Assert.False(laser.isOn);
+	}
+
+	[Fact]
+	public void AMineExplodesUnderThePlayerOnceHackedOnlyUnderEnemiesAndShowsItsRemoteDetLabel()
+	{
+		SolviLiaCharacterController p = Player();
+		Mine hacked = Object.FindObjectsOfType<Mine>().First();
+		hacked.OnHackComplete();
+		hacked.ShowRemoteDetSymbol(true);
+		PlayerLoop.Frame();
+		Assert.Equal(1, HazardsJob.RemoteDetLabels());
+		MineSensor sensor = hacked.GetComponentInChildren<MineSensor>();
+		sensor.SendMessage("OnTriggerEnter", p.collider);
+		Assert.Equal("Idle_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
+		sensor.SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(hacked.transform.position).collider);
+		Assert.Equal("AboutToGoOff_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
+		Mine mine = Object.FindObjectsOfType<Mine>().First(m => m != hacked);
+		HazardsJob.Put(p, mine.transform.position + new Vector3(0f, 1f, 0f));
+		Scene.RunUntil(() => mine == null, 2f);
+		PlayerLoop.Frames(2);
+		Assert.True(mine == null);
+		Assert.True(p.playerHealth.isDead);
+	}
+
+	[Fact]
+	public void AnElectricTrapKillsThePlayerAndShowsAndDropsItsRemoteDetLabel()
+	{
+		SolviLiaCharacterController p = Player();
+		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().First();
+		trap.ShowRemoteDetSymbol(true);
+		PlayerLoop.Frame();
+		Assert.Equal(1, HazardsJob.RemoteDetLabels());
+		trap.ShowRemoteDetSymbol(false);
+		PlayerLoop.Seconds(1f);
+		Assert.Equal(0, HazardsJob.RemoteDetLabels());
+		HazardsJob.Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Assert.True(p.playerHealth.isDead);
+	}
+
+	[Fact]
+	public void AFrazzlerKillsOnlyAWallJumpingPlayer()
+	{
+		SolviLiaCharacterController p = Player();
+		Frazzler frazzler = HazardsJob.Frazzler(Object.FindObjectOfType<MapObjectSpawner>(), SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
+		PlayerLoop.Frame();
+		HazardsJob.Put(p, frazzler.transform.position);
+		PlayerLoop.Frames(5);
+		Assert.False(p.playerHealth.isDead);
+		HazardsJob.Put(p, SpawnJob.StartPoint());
+		PlayerLoop.Frame();
+		HazardsJob.Put(p, frazzler.transform.position);
+		p.CharacterState = CharacterState.WallJump;
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Assert.True(p.playerHealth.isDead);
+	}
+
+	[Fact]
+	public void GasBlursThePlayerTurnsOffAfterSixAndAHalfSecondsAndKillsAfterTwentyFive()
+	{
+		SolviLiaCharacterController p = Player();
+		GassedTile gas = HazardsJob.Gas(p.transform.position);
+		PlayerLoop.Seconds(1f);
+		Assert.True(Camera.main.GetComponent<CC_DoubleVision>().enabled);
+		PlayerLoop.Seconds(6f);
+		Assert.False(gas.collider.enabled);
+		Assert.False(p.playerHealth.isDead);
+		Assert.True(Scene.RunUntil(() => p.playerHealth.isDead, 20f));
+	}
+
+	[Fact]
+	public void AShutterDropsFloorByFloorOnTheAlarmAndRisesAllTheWayAfterItsHack()
+	{
+		SolviLiaCharacterController p = Player();
+		SecurityShutter shutter = Object.FindObjectsOfType<SecurityShutter>().First();
+		Vector3 top = shutter.transform.position;
+		HazardsJob.Put(p, top + new Vector3(8f, -4f, 0f));
+		Object.FindObjectOfType<AlarmManager>().AlarmOn = true;
+		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
+		PlayerLoop.Seconds(3f);
+		Assert.InRange(shutter.transform.position.y, -100f, top.y - 3.9f);
+		Assert.NotEmpty(shutter.ourCovers);
+		shutter.OnHackComplete();
+		Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
+		PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
+		Assert.Equal(top.y, shutter.transform.position.y, 1);
+		Assert.Empty(shutter.ourCovers);
+	}
+}
