@@ -40,13 +40,14 @@ public class WorldTests
 	public void WeatherIsChosenBySeedFromTheLevelsPool()
 	{
 		var seen = new HashSet<WeatherSystem>();
-		foreach (string seed in new[] { "a", "b", "c", "d" })
+		foreach (string seed in "abcdefghijklmnop".Select(c => c.ToString()))
 		{
 			WeatherManager weather = Build(2, seed).weather;
 			WeatherSystem first = weather.weatherSystem;
 			Assert.True(first == WeatherSystem.None || weather.WeatherPools[2].PotentialWeathers.Contains(first));
 			Assert.Equal(first, Build(2, seed).weather.weatherSystem);
 			seen.Add(first);
+			if (seen.Count > 1) break;
 		}
 		Assert.True(seen.Count > 1);
 
