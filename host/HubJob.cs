@@ -21,11 +21,7 @@ public static class HubJob
 		SystemDataSettings settings = cam.gameObject.AddComponent<SystemDataSettings>();
 		settings.bloomFX = cam.gameObject.AddComponent<Bloom>();
 		settings.lensEffects = cam.gameObject.AddComponent<SENaturalBloomAndDirtyLens>();
-		GameObject store = new GameObject("_SystemData");
-		store.SetActive(false);
-		SystemData systemData = store.AddComponent<SystemData>();
-		systemData.systemDataSettings = settings;
-		store.SetActive(true);
+		SystemData systemData = TitleJob.Store(settings);
 		PlayerData playerData = Scene.Add<PlayerData>("_PlayerData");
 		playerData.systemData = systemData;
 		BoxCollider floor = Scene.Add<BoxCollider>("Floor");

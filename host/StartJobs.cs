@@ -101,6 +101,16 @@ public static class SplashJob
 
 public static class TitleJob
 {
+	public static SystemData Store(SystemDataSettings settings)
+	{
+		GameObject store = new GameObject("_SystemData");
+		store.SetActive(false);
+		SystemData systemData = store.AddComponent<SystemData>();
+		systemData.systemDataSettings = settings;
+		store.SetActive(true);
+		return systemData;
+	}
+
 	public static InstantiateMainMenu Setup()
 	{
 		Application.LoadLevel("TitleScreen");
@@ -118,11 +128,7 @@ public static class TitleJob
 		settings.MusicPlayer = SplashJob.Sound("Music", 8f);
 		settings.MusicPlayer.clip.name = "TitleIntro";
 		settings.MusicPlayer.gameObject.AddComponent<TitleScreenMusicLooper>().loopingAudio = AudioClip.Create("TitleLoop", 30 * 44100, 1, 44100, false);
-		GameObject store = new GameObject("_SystemData");
-		store.SetActive(false);
-		SystemData systemData = store.AddComponent<SystemData>();
-		systemData.systemDataSettings = settings;
-		store.SetActive(true);
+		SystemData systemData = Store(settings);
 
 		PlayerData playerData = Scene.Add<PlayerData>("_PlayerData");
 		playerData.systemData = systemData;
