@@ -62,6 +62,7 @@ public class BulletTime : MonoBehaviour
 		timeSpeed = btFinalSpeed;
 		quicknessIn = amountOfTimeToGetToBulletTime;
 		quicknessOut = amountOfTimeToGetOutOfBulletTime;
+		count = quicknessIn;
 		bulletTimeDuration = duration;
 		StopCoroutine("CountDown");
 		if (duration > 0) StartCoroutine("CountDown");
@@ -70,7 +71,6 @@ public class BulletTime : MonoBehaviour
 	public void ExitBulletTime()
 	{
 		inBulletTime = false;
-		timeSpeed = 1f;
 		count = quicknessOut;
 	}
 	

@@ -110,10 +110,10 @@ public class RemoteDetonation : MonoBehaviour {
 						Destroy(d.gameObject);
 						return;
 					}
-					if(e.isOn==false || e.beenHacked==true){
+					if(d.GetEndObject()==e.gameObject && (e.isOn==false || e.beenHacked==true)){
 						allDataLines.Remove(d);
 						Destroy(d.gameObject);
-						return;
+						continue;
 					}
 					if(d.GetEndObject()==e.gameObject){
 						foundIt = true;	
