@@ -70,6 +70,7 @@ public class BulletTime : MonoBehaviour
 	
 	public void ExitBulletTime()
 	{
+		if (!inBulletTime) return;
 		inBulletTime = false;
 		count = quicknessOut;
 	}

@@ -107,6 +107,7 @@ namespace UnityEngine
 			Time.time = Time.unscaledTime = Time.fixedTime = Time.levelLoadTime = 0f;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
+			Time.fixedDeltaTime = 1f / 60f;
 		}
 
 		internal static void UnloadScene()

@@ -1,0 +1,153 @@
+// Job scoresheet: leaving in the pod or dying shows the ScoreSheet (haul, bank, days, heists, records, legacy bugs, achievements); Next and Back ask for their scenes.
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class ScoresheetJob
+{
+	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
+
+	public static MapObjectSpawner Setup(int level, string seed, int run, int days)
+	{
+		ES2.Save(run, "SwindleData.txt?tag=CurrentRun");
+		ES2.Save(days, "SwindleData.txt?tag=DaysRemaining");
+		ES2.Save(0, "SwindleData.txt?tag=Bank");
+		MapObjectSpawner mapo = HackJob.Setup(level, seed, 0, 0, 0, 0);
+		PlayerData data = mapo.playerData;
+		data.activePrograms.allLegacyBugs = new[] { BugStatus.Free, BugStatus.Discovered }.Select(s => new LegacyBug { cashFlow = 5, Address = "221 Baker Street", ChanceOfDiscovery = 10f, bugStatus = s }).ToList();
+		Scene.Add<SteamManager>("SteamManager");
+		Camera cam = Camera.main;
+		cam.gameObject.AddComponent<CC_HueSaturationValue>();
+		cam.gameObject.AddComponent<BulletTime>();
+		PlayerToolkit toolkit = mapo.PlayerPrefab.playerToolkit;
+		toolkit.toolkitMenu = Part<ToolkitMenu>(toolkit, "ToolkitMenu");
+		toolkit.toolkitMenu.playerToolkit = toolkit;
+		ScoresheetManager s = mapo.scoresheetManager;
+		s.musicManager = mapo.levelStarter.musicManager;
+		s.activePrograms = data.activePrograms;
+		s.baddyPlacementManager = mapo.baddyPlacementManager;
+		s.theCanvas = Scene.Add<RectTransform>("ScoresheetCanvas");
+		s.theUIOverlay = mapo.goldLabelSystem.transform.parent.gameObject;
+		s.LensFX = cam.GetComponent<SENaturalBloomAndDirtyLens>();
+		s.bloomFX = cam.GetComponent<Bloom>();
+		s.DoubleVision = cam.gameObject.AddComponent<CC_DoubleVision>();
+		s.vignetting = cam.gameObject.AddComponent<Vignetting>();
+		s.wideScreen = Scene.Add<WideScreen>("WideScreen");
+		s.wideScreen.WS_bottom = Part<Image>(s.wideScreen, "Bottom");
+		s.wideScreen.WS_top = Part<Image>(s.wideScreen, "Top");
+		s.wideScreen.playerData = data;
+		s.mainMenuInstantiater = HubJob.Opener(data);
+		s.eventSystem = s.mainMenuInstantiater.eventSystem;
+		s.nameGenerator = Scene.Add<NameGenerator>("NameGenerator");
+		s.characterGenerator = Scene.Add<CharacterGenerator>("CharacterGenerator");
+		s.characterGenerator.playerData = data;
+		s.characterGenerator.nameGenerator = s.nameGenerator;
+		ScoreSheet sheet = s.scoreSheetPrefab = PlayerLoop.Prefab("ScoreSheet", typeof(ScoreSheet), typeof(CanvasGroup)).GetComponent<ScoreSheet>();
+		sheet.thisCanvas = sheet.GetComponent<CanvasGroup>();
+		foreach (string t in new[] { "HeistComplete", "CharacterName", "PercentComplete", "HeistsCompleteNumber", "DaysRemain", "DaysRemainingText", "BankAmount", "Haul", "XPBonus", "GhostBonus", "AptitudeBonus", "TotalHaul" })
+			typeof(ScoreSheet).GetField(t).SetValue(sheet, Part<Text>(sheet, t));
+		sheet.DaysRemainingText.text = "DAYS REMAIN";
+		sheet.NextButton = Part<Button>(sheet, "Next");
+		sheet.NextText = Part<Text>(sheet.NextButton, "Text");
+		sheet.NextBGBG = Part<Image>(sheet.NextButton, "BG");
+		sheet.BackButton = Part<Button>(sheet, "Back");
+		sheet.BackText = Part<Text>(sheet.BackButton, "Text");
+		sheet.BackBGBG = Part<Image>(sheet.BackButton, "BG");
+		LevelEnder ender = Scene.Add<LevelEnder>("LevelEnder");
+		ender.scoresheetManager = s;
+		ender.levelStarter = mapo.levelStarter;
+		mapo.useUI.ourBlipOut.ourGlitchSize = mapo.useUI.gameObject.AddComponent<GlitchSize>();
+		BoxCollider pod = mapo.levelStarter.Teleporter.ourSensor.gameObject.AddComponent<BoxCollider>();
+		pod.isTrigger = true;
+		pod.center = new Vector3(0f, 3f, 0f);
+		pod.size = new Vector3(4f, 6f, 2f);
+		return mapo;
+	}
+
+	public static void Loot(SolviLiaCharacterController p)
+	{
+		foreach (Gold g in Object.FindObjectsOfType<Gold>())
+		{
+			p.transform.position = g.transform.position;
+			PlayerLoop.Frames(3);
+		}
+	}
+
+	public static void Leave(SolviLiaCharacterController p)
+	{
+		p.transform.position = Object.FindObjectOfType<Teleporter>().transform.position + Vector3.up * 3f;
+		p.myRigidbody.WakeUp();
+		Input.SetKey(HackJob.Key("Action"), true);
+		Scene.RunUntil(() => p.mapo.scoresheetManager.scoresheetShowing, 15f);
+		Input.SetKey(HackJob.Key("Action"), false);
+	}
+
+	public static ScoreSheet Die(SolviLiaCharacterController p)
+	{
+		p.GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
+		p.playerHealth.DoHit(100f, null, null, 0f);
+		return Sheet();
+	}
+
+	public static ScoreSheet Sheet()
+	{
+		ScoreSheet sheet = null;
+		Scene.RunUntil(() => (sheet = Object.FindObjectOfType<ScoreSheet>()) != null && sheet.isInUse(), 10f);
+		PlayerLoop.Frames(2);
+		return sheet;
+	}
+
+	public static void Choose(bool back)
+	{
+		if (back) Scene.Press(HackJob.Key("Right"));
+		Scene.Press(HackJob.Key("Action"));
+	}
+
+	public static int Saved(string tag) { return ES2.Load<int>("SwindleData.txt?tag=" + tag); }
+
+	public static string Print(ScoreSheet s)
+	{
+		return string.Join(" | ", new[] { s.HeistComplete, s.CharacterName, s.PercentComplete, s.Haul, s.XPBonus, s.GhostBonus, s.AptitudeBonus, s.TotalHaul, s.BankAmount, s.HeistsCompleteNumber, s.DaysRemain, s.DaysRemainingText }.Select(t => t.name + " " + t.text));
+	}
+
+	static string Records(PlayerData d)
+	{
+		return "run " + d.GetCurrentRun() + ", best run " + d.GetBestRun() + " by " + d.GetBestCharacterName() + ", heists " + d.GetTotalHeists() + ", completed " + d.TotalCompletedHeists + ", lifetime heists " + d.LifetimeHeists
+			+ ", deaths " + d.Deaths + "; legacy bugs saved " + Saved("LegacyBugCount") + "; achievements stored: " + string.Join(", ", SteamUserStats.stored);
+	}
+
+	public static void Run(Options o)
+	{
+		MapObjectSpawner mapo = Setup(o.Level, o.Seed, 9, 10);
+		SolviLiaCharacterController p = HackJob.Land(mapo);
+		PlayerData data = mapo.playerData;
+		Loot(p);
+		Scene.Out.WriteLine("heist: haul " + data.GetGoldCount() + " of " + mapo.goldLabelSystem.GetInitialWorth() + ", bank " + data.GetBankCount() + ", days " + data.GetDaysRemaining() + ", run " + data.GetCurrentRun() + ", 2 legacy bugs (1 discovered)");
+		Leave(p);
+		ScoresheetManager s = mapo.scoresheetManager;
+		Scene.Out.WriteLine("Action held in the pod: player input " + p.ShouldProcessCharacterInput + ", movement " + p.ShouldProcessCharacterMovement + ", widescreen bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", music playing " + s.musicManager.musicPlayer.isPlaying);
+		ScoreSheet sheet = Sheet();
+		Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s: bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", HUD shown " + s.theUIOverlay.activeSelf + ", bloom " + s.bloomFX.bloomIntensity + ", vignetting " + s.vignetting.intensity);
+		Scene.Out.WriteLine("sheet: " + Print(sheet));
+		PlayerLoop.Frames(2);
+		Scene.Out.WriteLine("records: " + Records(data));
+		Choose(false);
+		Scene.Out.WriteLine("Next asks for " + string.Join(", ", Scene.LevelsAsked) + "; saved bank " + Saved("Bank") + ", days " + Saved("DaysRemaining"));
+
+		int days = Saved("DaysRemaining");
+		Scene.Begin(o.Data);
+		mapo = Setup(o.Level, o.Seed, 3, days);
+		p = HackJob.Land(mapo);
+		data = mapo.playerData;
+		string before = NewCharacterJob.Describe(data);
+		sheet = Die(p);
+		Scene.Out.WriteLine("death with " + days + " days left, run 3: " + Print(sheet));
+		Scene.Out.WriteLine("employee " + before + "\n  replaced by " + NewCharacterJob.Describe(data));
+		Scene.Out.WriteLine("records: " + Records(data));
+		Choose(true);
+		Scene.Out.WriteLine("Back asks for " + string.Join(", ", Scene.LevelsAsked) + "; saved days " + Saved("DaysRemaining") + ", heists " + Saved("TotalHeists") + ", employee " + ES2.Load<string>("SwindleData.txt?tag=CharacterName"));
+		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
+	}
+}

@@ -1,0 +1,66 @@
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+public class ScoresheetTests
+{
+	[Fact]
+	public void LeavingInThePodPaysOutTheHaulAndNextStartsAnotherHeist()
+	{
+		Scene.Begin(TestData.Folder());
+		MapObjectSpawner mapo = ScoresheetJob.Setup(0, "exit", 9, 10);
+		SolviLiaCharacterController p = HackJob.Land(mapo);
+		ScoresheetJob.Loot(p);
+		int haul = mapo.playerData.GetGoldCount();
+		ScoresheetJob.Leave(p);
+		Assert.False(p.ShouldProcessCharacterInput);
+		ScoreSheet sheet = ScoresheetJob.Sheet();
+		Assert.Equal("HEIST SUCCESSFUL", sheet.HeistComplete.text);
+		Assert.Equal("£" + haul, sheet.Haul.text);
+		Assert.Equal("10", sheet.HeistsCompleteNumber.text);
+		Assert.Equal(new[] { "LuckyStreak" }, SteamUserStats.stored);
+		ScoresheetJob.Choose(false);
+		Assert.Equal(new[] { "Map_01" }, Scene.LevelsAsked);
+		Assert.Equal(9, ScoresheetJob.Saved("DaysRemaining"));
+		Assert.Equal("£" + ScoresheetJob.Saved("Bank"), sheet.BankAmount.text);
+		Assert.Equal(1, ScoresheetJob.Saved("LegacyBugCount"));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void DeathGeneratesANewEmployeeAndBackGivesTheDayBack()
+	{
+		Scene.Begin(TestData.Folder());
+		MapObjectSpawner mapo = ScoresheetJob.Setup(0, "death", 3, 10);
+		PlayerData data = mapo.playerData;
+		ScoreSheet sheet = ScoresheetJob.Die(HackJob.Land(mapo));
+		Assert.Equal("HEIST FAILED", sheet.HeistComplete.text);
+		Assert.Equal("Henry Beresford is deceased.", sheet.CharacterName.text);
+		Assert.NotEqual("Henry Beresford", data.GetCharacterName());
+		Assert.Equal(3, data.GetBestRun());
+		Assert.Equal(0, data.GetCurrentRun());
+		ScoresheetJob.Choose(true);
+		Assert.Equal(new[] { "Hub_01" }, Scene.LevelsAsked);
+		Assert.Equal(10, ScoresheetJob.Saved("DaysRemaining"));
+		Assert.Equal(0, ScoresheetJob.Saved("TotalHeists"));
+		Assert.Equal(data.GetCharacterName(), ES2.Load<string>("SwindleData.txt?tag=CharacterName"));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void LeavingWithTheBasiliskOnlyGoesToItsEnding()
+	{
+		Scene.Begin(TestData.Folder());
+		MapObjectSpawner mapo = ScoresheetJob.Setup(0, "basilisk", 9, 10);
+		SolviLiaCharacterController p = HackJob.Land(mapo);
+		ScoresheetJob.Loot(p);
+		mapo.alarmManager.HasBasiliskInPosession = true;
+		ScoresheetJob.Leave(p);
+		ScoreSheet sheet = ScoresheetJob.Sheet();
+		Assert.True(sheet.NextButton == null);
+		ScoresheetJob.Choose(false);
+		Assert.Equal(new[] { "StolenBasilisk" }, Scene.LevelsAsked);
+		Assert.True(ES2.Load<bool>("SwindleData.txt?tag=HasStolenBasilisk"));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+}
