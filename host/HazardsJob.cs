@@ -1,4 +1,4 @@
-// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler and gas; a shutter dropping on the alarm and rising after its hack.
+// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; a shutter dropping on the alarm, crushing what is under it, rising after its hack.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -118,6 +118,61 @@ public static class HazardsJob
 		return gas;
 	}
 
+	public static Vector3 Floor(DTileMap map)
+	{
+		Tile t = map.map_data.Cast<Tile>().First(f => f.GetTileType() == TileType.Wall && f.mapY + 1 < map.size_y && map.map_data[f.mapX, f.mapY + 1].IsEmpty());
+		return map.RealWorldPosition(t.mapX, t.mapY + 1);
+	}
+
+	public static BuzzSaw Saw(Vector3 at)
+	{
+		BuzzSaw saw = Scene.Add<BuzzSaw>("BuzzSaw");
+		saw.transform.position = at;
+		saw.mask = LayerMask.GetMask("Default");
+		saw.ourAnim = Part<SkeletonAnimation>(saw, "Anim");
+		DangerZone blade = Part<DangerZone>(saw, "Blade");
+		blade.ourHealth = saw.gameObject.AddComponent<Health>();
+		Trigger(blade, new Vector3(2f, 2f, 8f));
+		return saw;
+	}
+
+	public static Slope Slope()
+	{
+		GameObject stairs = Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith("Slope_")).gameObject;
+		stairs.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 2f);
+		stairs.AddComponent<MeshRenderer>();
+		Slope slope = stairs.AddComponent<Slope>();
+		slope.ourHealth = stairs.AddComponent<Health>();
+		slope.DestroyFX = PlayerLoop.Prefab("SlopeFX");
+		Part<MeshRenderer>(slope, "Steps");
+		return slope;
+	}
+
+	public static Grenade Grenade(Vector3 at, Vector3 velocity)
+	{
+		Grenade g = Scene.Add<Grenade>("Grenade");
+		g.transform.position = at;
+		g.velocity = velocity;
+		g.gameObject.AddComponent<Rigidbody>();
+		g.gameObject.AddComponent<BoxCollider>();
+		g.ourExplodingObject = Explosive(g);
+		g.ourExplodingObject.damageZone.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		g.ourAnim = Part<SkeletonAnimation>(g, "Anim");
+		g.impactFX = Part<ParticleSystem>(g, "ImpactFX");
+		g.smokeFX = Part<ParticleSystem>(g, "SmokeFX");
+		g.ourAudio = g.gameObject.AddComponent<AudioSource>();
+		return g;
+	}
+
+	public static string Track(SkeletonAnimation a, int track) { return a.state.GetCurrent(track)?.animation.Name; }
+
+	public static Health Body(Vector3 at)
+	{
+		GameObject body = AchievementsJob.Cubebot(at);
+		body.layer = LayerMask.NameToLayer("Character");
+		return body.AddComponent<Health>();
+	}
+
 	public static int RemoteDetLabels()
 	{
 		return Object.FindObjectsOfType<BasicUILabel>().Count(l => l.gameObject.activeInHierarchy && l.theText.text == "> run REMOTEDET.EXE");
@@ -215,16 +270,40 @@ public static class HazardsJob
 		Scene.RunUntil(() => p.playerHealth.isDead, 20f);
 		Scene.Out.WriteLine(At() + "after the gas: " + Dead(p));
 
+		p = Fresh(o, "buzz saw");
+		Vector3 at = Floor(mapo.tileMap);
+		Put(p, at);
+		BuzzSaw saw = Saw(at);
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Scene.Out.WriteLine(At() + "buzz saw made where the player stands at " + at + " dropped to " + saw.transform.position + ", wheel turned " + saw.ourAnim.skeleton.FindBone("Buzzsaw").rotation.ToString("0") + " degrees; " + Dead(p));
+		saw = Saw(SpawnJob.StartPoint() + new Vector3(0f, 40f, 0f));
+		PlayerLoop.Frames(3);
+		Scene.Out.WriteLine(At() + "buzz saw with no ground under it: destroyed " + (saw == null));
+
+		Fresh(o, "grenade");
+		Slope slope = Slope();
+		Grenade g = Grenade(slope.transform.position + new Vector3(0f, 3f, 0f), new Vector3(0f, -15f, 0f));
+		PlayerLoop.Seconds(1f);
+		Scene.Out.WriteLine(At() + "grenade thrown down onto the stairs at " + slope.transform.position + ": sparks " + g.impactFX.particleCount + ", animations " + Track(g.ourAnim, 1) + ", " + Track(g.ourAnim, 2));
+		PlayerLoop.Seconds(2.5f);
+		Scene.Out.WriteLine(At() + "fuse burnt down: " + Track(g.ourAnim, 2) + ", smoke " + g.smokeFX.enableEmission + ", stairs dead " + slope.ourHealth.isDead);
+		Scene.RunUntil(() => g == null, 3f);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "grenade exploded " + (g == null) + ": stairs dead " + slope.ourHealth.isDead + ", collider on " + slope.collider.enabled + ", shown " + slope.renderer.enabled + ", steps shown " + slope.transform.GetChild(0).gameObject.activeSelf + ", debris " + (GameObject.Find("SlopeFX(Clone)") != null));
+
 		p = Fresh(o, "shutter");
 		SecurityShutter shutter = Object.FindObjectsOfType<SecurityShutter>().First();
 		Vector3 top = shutter.transform.position;
 		Put(p, top + new Vector3(8f, -4f, 0f));
 		Put(shutter, top);
+		Health under = Body(top + new Vector3(0f, -4f, 0f));
 		mapo.alarmManager.AlarmOn = true;
 		Scene.Out.WriteLine(At() + "alarm on " + mapo.alarmManager.IsAlarmOn() + "; shutter at " + top);
 		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
 		PlayerLoop.Seconds(3f);
-		Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count);
+		Health late = Body(shutter.transform.position + new Vector3(0f, -2f, 0f));
+		PlayerLoop.Frames(3);
+		Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count + "; guard under it crushed " + under.isDead + (under.ourAttacker == null ? "" : " by " + under.ourAttacker.name) + ", one put under it after it stopped crushed " + late.isDead);
 		shutter.OnHackComplete();
 		Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
 		PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);

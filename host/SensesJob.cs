@@ -7,10 +7,11 @@ public static class SensesJob
 {
 	public static SolviLiaCharacterController Player;
 	public static GoombaBaddy Watcher, Listener;
+	public static FloatingBaddy Floater;
 
 	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
-	static GoombaBaddy Guard(string name, bool ear)
+	public static GoombaBaddy Guard(string name, bool ear)
 	{
 		GoombaBaddy b = PlayerLoop.Prefab(name, typeof(GoombaBaddy), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Health), typeof(EnemyAttack)).GetComponent<GoombaBaddy>();
 		b.gameObject.layer = LayerMask.NameToLayer("Character");
@@ -55,8 +56,15 @@ public static class SensesJob
 	{
 		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 0);
 		Cops(mapo);
+		Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
+		Floater = Floating(mapo.mask);
+		Scene.Add<PathFinder>("PathFinder").tileMap = mapo.tileMap;
+		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
+		mapo.PlayerPrefab.LandFX_lines = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFXLines");
+		mapo.tileMap.tileManager.DebrisParticles = mapo.tileMap.tileManager.TileDestroy = mapo.tileMap.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		UnityEngine.Camera.main.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		UnityEngine.Camera.main.gameObject.AddComponent<CameraManager>();
+		UnityEngine.Camera.main.gameObject.AddComponent<CC_DoubleVision>().enabled = false;
 		mapo.alarmManager.audio.clip = Resources.Load("Audio/AlarmBells") as AudioClip;
 		mapo.alarmManager.audio.loop = true;
 		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
@@ -69,6 +77,53 @@ public static class SensesJob
 		Listener = (GoombaBaddy)baddies.PlaceBaddyAt(Guard("Guard", true), at + new Vector3(24f, 0f, 0f), CharacterDirection.Right);
 		PlayerLoop.Seconds(1f);
 		return mapo;
+	}
+
+	static void Jetpack(JetpackBaddy jet)
+	{
+		JetpackAttack shots = jet.gameObject.AddComponent<JetpackAttack>();
+		shots.thisBaddy = jet;
+		shots.ourAnim = jet.ourAnim;
+		shots.ourFOV = jet.ourFOV;
+		jet.ourFOV.enemyAttack = shots;
+		jet.ourFOV.ourAngle = -45f;
+		BoxCollider cone = (BoxCollider)jet.ourFOV.collider;
+		cone.center = new Vector3(jet.VisionDistance / 2f, 0f, 0f);
+		cone.size = new Vector3(jet.VisionDistance, 4f, 4f);
+	}
+
+	static FloatingBaddy Floating(LayerMask ground)
+	{
+		FloatingBaddy f = PlayerLoop.Prefab("Floater", typeof(FloatingBaddy), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Health), typeof(EnemyAttack), typeof(HackableObject), typeof(AudioSource)).GetComponent<FloatingBaddy>();
+		f.gameObject.layer = LayerMask.NameToLayer("FloatingCharacter");
+		f.myRigidbody = f.rigidbody;
+		f.myRigidbody.useGravity = false;
+		f.hackComponent = f.GetComponent<HackableObject>();
+		f.hackComponent.ourHealth = f.health = f.GetComponent<Health>();
+		f.ourAnim = Part<SkeletonAnimation>(f, "Anim");
+		f.Body = f.ourAnim.transform;
+		f.attack = f.GetComponent<EnemyAttack>();
+		f.attack.thisBaddy = f;
+		f.mask = ground;
+		FloaterFOV fov = f.fov = Part<FloaterFOV>(f, "FOV");
+		fov.thisBaddy = f;
+		fov.enemyAttack = f.attack;
+		fov.anim = f.ourAnim;
+		fov.mask = ground;
+		fov.visionSprite = fov.gameObject.AddComponent<tk2dSlicedSprite>();
+		BoxCollider cone = fov.gameObject.AddComponent<BoxCollider>();
+		cone.isTrigger = true;
+		cone.center = new Vector3(f.VisionDistance / 2f, 0f, 0f);
+		cone.size = new Vector3(f.VisionDistance, f.VisionDistance, 4f);
+		FloaterCamera eye = f.ourAnim.gameObject.AddComponent<FloaterCamera>();
+		eye.fov = fov;
+		eye.anim = f.ourAnim;
+		return f;
+	}
+
+	public static T Spawn<T>(MapObjectSpawner mapo, T prefab, Vector3 at) where T : Baddy
+	{
+		return (T)mapo.baddyPlacementManager.PlaceBaddyAt(prefab, at, CharacterDirection.Right);
 	}
 
 	static CopterBaddy Copter(string name, LayerMask ground)
@@ -89,6 +144,7 @@ public static class SensesJob
 		c.casingFX = Part<ParticleSystem>(c, "Casings");
 		c.BulletHitPrefab = PlayerLoop.Prefab("BulletHit", typeof(ParticleSystem));
 		c.BulletStreakPrefab = PlayerLoop.Prefab("BulletStreak", typeof(tk2dSlicedSprite), typeof(BulletStreak)).GetComponent<tk2dSlicedSprite>();
+		c.BulletStreakPrefab.GetComponent<BulletStreak>().theSprite = c.BulletStreakPrefab;
 		return c;
 	}
 
@@ -132,8 +188,30 @@ public static class SensesJob
 	public static void Place(Vector3 at)
 	{
 		Player.transform.position = at;
+		Player.jumpControler.fallController.DeclareSafePoint(at);
 		Player.rigidbody.velocity = Vector3.zero;
 		PlayerLoop.Seconds(0.5f);
+	}
+
+	public static JetpackBaddy Jet(MapObjectSpawner mapo)
+	{
+		DTileMap map = mapo.tileMap;
+		return Spawn(mapo, mapo.baddyPlacementManager.jetpackBaddy, map.RealWorldPosition(map.size_x / 2, map.size_y + 1));
+	}
+
+	public static FloatingBaddy Floats(MapObjectSpawner mapo)
+	{
+		Vector3 p = Player.transform.position;
+		return Spawn(mapo, Floater, p + new Vector3(p.x < mapo.tileMap.size_x * 2f ? -8f : 8f, 8f, 0f));
+	}
+
+	public static void Into(Component fov)
+	{
+		PlayerLoop.Seconds(1f);
+		Vector3 c = fov.collider.bounds.center;
+		Transform cam = UnityEngine.Camera.main.transform;
+		cam.position = new Vector3(c.x, c.y, cam.position.z);
+		Place(c);
 	}
 
 	public static void Purge()
@@ -194,6 +272,17 @@ public static class SensesJob
 		Place(Listener.transform.position + new Vector3(-3f, 0f, 0f));
 		Noise(6f);
 		Scene.Out.WriteLine(At() + "a running footstep (noise 6) at " + Player.transform.position + " beside the guard with an ear: heard " + ear.HeardNoise + " at " + ear.LastNoisePosition + ", ear badge " + Listener.GetComponentInChildren<EarUI>().bgImage.color + ", " + Alarm(alarm));
+		Place(start);
+		FloatingBaddy floater = Floats(mapo);
+		JetpackBaddy jet = Jet(mapo);
+		Into(jet.ourFOV);
+		Scene.Out.WriteLine(At() + "player at " + Player.transform.position + " in a jetpack bot's angled cone: target " + jet.ourFOV.enemyAttack.GetTarget()?.name + ", cone " + (jet.ourFOV.isAlarmed ? "red" : "calm"));
+		Into(floater.fov);
+		Scene.Out.WriteLine(At() + "player at " + Player.transform.position + " in a floater's sweeping cone: target " + floater.attack.GetTarget()?.name + ", looking at " + floater.fov.LookingAngle.ToString("0") + " degrees, its camera bone at " + floater.ourAnim.skeleton.FindBone("Camera").rotation.ToString("0"));
+		Listener.gameObject.AddComponent<HVT>();
+		Listener.health.ChangeHealth(-100f);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "the guard with an ear, a high-value target, killed: HVTs killed " + alarm.GetHVTsKilled());
 	}
 }
 
@@ -204,6 +293,31 @@ public static class PoliceJob
 		CopVan[] vans = Object.FindObjectsOfType<CopVan>();
 		return "vans " + string.Join(" ", vans.Select(v => v.transform.position.x.ToString("0"))) + ", police bots " + Object.FindObjectsOfType<CopBaddy>().Length
 			+ ", copters " + string.Join(" ", Object.FindObjectsOfType<CopterBaddy>().Select(c => c.name + " " + c.transform.position.ToString("0")));
+	}
+
+	public static CopterBaddy Copter(MapObjectSpawner mapo, Vector3 at)
+	{
+		return (CopterBaddy)SensesJob.Spawn(mapo, mapo.alarmManager.copManager.PoliceCopterPrefab, at + new Vector3(0f, 0f, -1f));
+	}
+
+	public static Tile Smash(MapObjectSpawner mapo)
+	{
+		DTileMap map = mapo.tileMap;
+		Vector3 p = SensesJob.Player.transform.position;
+		Tile wall = map.map_data.Cast<Tile>().Where(t => t.GetTileType() == TileType.Wall && map.GetTile(t.mapX, t.mapY) == t).OrderBy(t => Vector3.Distance(map.RealWorldPosition(t.mapX, t.mapY), p)).First();
+		Vector3 at = map.RealWorldPosition(wall.mapX, wall.mapY);
+		UnityEngine.Camera.main.transform.position = at + new Vector3(0f, 0f, -40f);
+		Copter(mapo, at);
+		PlayerLoop.Seconds(0.5f);
+		return wall;
+	}
+
+	public static CopterBaddy Hunt(MapObjectSpawner mapo)
+	{
+		PlayerHealth player = SensesJob.Player.playerHealth;
+		CopterBaddy c = Copter(mapo, player.transform.position + new Vector3(0f, 12f, 0f));
+		Scene.RunUntil(() => c.casingFX.particleCount > 0, 20f);
+		return c;
 	}
 
 	public static void Run(Options o)
@@ -219,5 +333,10 @@ public static class PoliceJob
 			string now = Arrived();
 			if (now != last) Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  " + (last = now));
 		}
+		Tile wall = Smash(mapo);
+		Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  a police copter put into the wall tile " + wall.mapX + "," + wall.mapY + " nearest the player: the tile is now " + wall.GetTileType());
+		PlayerHealth player = SensesJob.Player.playerHealth;
+		CopterBaddy c = Hunt(mapo);
+		Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  a police copter put 12 above the player " + player.transform.position.ToString("0") + " is at " + c.transform.position.ToString("0") + ", " + c.GetBehaviour() + " (" + c.ourAnim.state.GetCurrent(1)?.animation.Name + "), shots fired " + c.casingFX.particleCount + ", player " + (player.isDead ? "shot dead" : "alive"));
 	}
 }

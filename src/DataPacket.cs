@@ -1,7 +1,7 @@
 /*
  * Shows a pickup's particles only while the player's goggles are on, and only after the player has
  * come within 7 units of it once. Touching it with the goggles on starts bullet time and destroys
- * the pickup's parent object. Nothing happens until Setup has supplied the goggles.
+ * the pickup's parent object. The goggles come from Setup, or from the spawned player.
  */
 using UnityEngine;
 
@@ -29,6 +29,7 @@ public class DataPacket : MonoBehaviour
     void Update()
     {
         if (goggles == null) {
+            if (mapo.thePlayer != null) Setup(mapo.thePlayer.playerToolkit.goggles);
             return;
         }
 

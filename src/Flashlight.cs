@@ -115,6 +115,7 @@ public class Flashlight : MonoBehaviour {
 	}
 	private bool Down(){
 		if(cInput.GetButton("Down") || characterController.inputControler.MovementStick.y < -characterController.playerData.systemData.systemDataSettings.Deadzone){
+			usingDpad=!cInput.GetButton("Down");
 			return true;
 		}
 		return false;

@@ -114,17 +114,61 @@ public class HazardsTests
 	}
 
 	[Fact]
-	public void AShutterDropsFloorByFloorOnTheAlarmAndRisesAllTheWayAfterItsHack()
+	public void ABuzzSawSettlesOnTheFloorSpinsKillsThePlayerAndBreaksWithNoGroundUnderIt()
+	{
+		SolviLiaCharacterController p = Player();
+		Vector3 at = HazardsJob.Floor(Object.FindObjectOfType<DTileMap>());
+		HazardsJob.Put(p, at);
+		BuzzSaw saw = HazardsJob.Saw(at);
+		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+		Assert.Equal("Blade", p.playerHealth.ourAttacker.name);
+		Assert.Equal(at.y - 2f, saw.transform.position.y, 2);
+		Assert.True(saw.ourAnim.skeleton.FindBone("Buzzsaw").rotation < 0f);
+		saw = HazardsJob.Saw(SpawnJob.StartPoint() + new Vector3(0f, 40f, 0f));
+		PlayerLoop.Frames(3);
+		Assert.True(saw == null);
+	}
+
+	[Fact]
+	public void AGrenadeLandsShakesFlashesAtThreeSecondsAndAtFiveExplodesBreakingTheStairsUnderIt()
+	{
+		Player();
+		Slope slope = HazardsJob.Slope();
+		Grenade g = HazardsJob.Grenade(slope.transform.position + new Vector3(0f, 3f, 0f), new Vector3(0f, -15f, 0f));
+		PlayerLoop.Seconds(1f);
+		Assert.Equal(20, g.impactFX.particleCount);
+		Assert.Equal("Collide", HazardsJob.Track(g.ourAnim, 1));
+		Assert.Equal("Explode_01", HazardsJob.Track(g.ourAnim, 2));
+		PlayerLoop.Seconds(2.5f);
+		Assert.Equal("Flash", HazardsJob.Track(g.ourAnim, 2));
+		Assert.False(g.smokeFX.enableEmission);
+		Assert.False(slope.ourHealth.isDead);
+		Assert.True(Scene.RunUntil(() => g == null, 2f));
+		PlayerLoop.Seconds(0.5f);
+		Assert.False(slope.collider.enabled);
+		Assert.False(slope.renderer.enabled);
+		Assert.False(slope.transform.GetChild(0).gameObject.activeSelf);
+		Assert.NotNull(GameObject.Find("SlopeFX(Clone)"));
+	}
+
+	[Fact]
+	public void AShutterDropsFloorByFloorOnTheAlarmCrushingWhatIsUnderItAndRisesAllTheWayAfterItsHack()
 	{
 		SolviLiaCharacterController p = Player();
 		SecurityShutter shutter = Object.FindObjectsOfType<SecurityShutter>().First();
 		Vector3 top = shutter.transform.position;
 		HazardsJob.Put(p, top + new Vector3(8f, -4f, 0f));
+		Health under = HazardsJob.Body(top + new Vector3(0f, -4f, 0f));
 		Object.FindObjectOfType<AlarmManager>().AlarmOn = true;
 		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
 		PlayerLoop.Seconds(3f);
 		Assert.InRange(shutter.transform.position.y, -100f, top.y - 3.9f);
 		Assert.NotEmpty(shutter.ourCovers);
+		Health late = HazardsJob.Body(shutter.transform.position + new Vector3(0f, -2f, 0f));
+		PlayerLoop.Frames(3);
+		Assert.True(under.isDead);
+		Assert.Equal("Damage", under.ourAttacker.name);
+		Assert.False(late.isDead);
 		shutter.OnHackComplete();
 		Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
 		PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);

@@ -70,6 +70,33 @@ public class SensesTests
 	}
 
 	[Fact]
+	public void AJetpackBotsAngledConeRaisesTheAlarmAndAFloaterTurnsItsCameraToThePlayer()
+	{
+		MapObjectSpawner mapo = Begin();
+		FloatingBaddy floater = SensesJob.Floats(mapo);
+		JetpackBaddy jet = SensesJob.Jet(mapo);
+		SensesJob.Into(jet.ourFOV);
+		Assert.True(mapo.alarmManager.AlarmOn && jet.ourFOV.isAlarmed);
+		Assert.Same(SensesJob.Player.gameObject, jet.ourFOV.enemyAttack.GetTarget());
+		SensesJob.Into(floater.fov);
+		Assert.Same(SensesJob.Player.gameObject, floater.attack.GetTarget());
+		Vector3 to = SensesJob.Player.transform.position + new Vector3(0f, 2f, 0f) - floater.transform.position;
+		Assert.InRange(Mathf.DeltaAngle(Mathf.Atan2(to.y, to.x) * Mathf.Rad2Deg, floater.ourAnim.skeleton.FindBone("Camera").rotation), -5f, 5f);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void AKilledHighValueTargetIsCountedOnce()
+	{
+		MapObjectSpawner mapo = Begin();
+		SensesJob.Listener.gameObject.AddComponent<HVT>();
+		PlayerLoop.Frame();
+		SensesJob.Listener.health.ChangeHealth(-100f);
+		PlayerLoop.Seconds(1f);
+		Assert.Equal(1, mapo.alarmManager.GetHVTsKilled());
+	}
+
+	[Fact]
 	public void TheBellsFadeToATenthAndStayThere()
 	{
 		MapObjectSpawner mapo = Begin();
@@ -87,6 +114,18 @@ public class SensesTests
 		Assert.Equal(2, Object.FindObjectsOfType<CopVan>().Length);
 		Assert.Equal(10, Object.FindObjectsOfType<CopBaddy>().Length);
 		Assert.Single(Object.FindObjectsOfType<PoliceBaddy>());
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void APoliceCopterSmashesTheWallItOverlapsAndHuntsAndFiresAtThePlayer()
+	{
+		MapObjectSpawner mapo = Begin();
+		Assert.NotEqual(TileType.Wall, PoliceJob.Smash(mapo).GetTileType());
+		CopterBaddy c = PoliceJob.Hunt(mapo);
+		Assert.Equal(1, c.casingFX.particleCount);
+		Assert.Equal("Firing_01", c.ourAnim.state.GetCurrent(1).animation.Name);
+		Assert.Same(SensesJob.Player.gameObject, c.attack.GetTarget());
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
