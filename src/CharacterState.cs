@@ -1,5 +1,6 @@
 /*
- * Declares the player character's states, numbered implicitly from Idle as 0.
+ * Declares the player character's states, numbered implicitly from Idle as 0. Normal and Default,
+ * read by the guns as the player standing unaware, are Idle.
  */
 using UnityEngine;
 
@@ -32,8 +33,8 @@ public enum CharacterState
 	RiggingBomb,
 	Flashlighting,
 	FlashlightingEnd,
-	Normal,
-	Default
+	Normal = Idle,
+	Default = Idle
 };
 
 #endregion
