@@ -324,7 +324,7 @@ public class CubebotBaddy : Baddy {
 					dir = "Right";
 				}
 
-				if( stickySideVector.x > 0f ) {
+				if( stickySideVector.x < 0f ) {
 					dir = "Left";
 				}
 

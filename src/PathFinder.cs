@@ -143,10 +143,10 @@ public class PathFinder : MonoBehaviour
                 int newCost = costSoFar[current] + Cost(current, next);
                 if (!costSoFar.ContainsKey(next) || newCost < costSoFar[next])
                 {
-                    costSoFar.Add(next, newCost);
+                    costSoFar[next] = newCost;
                     int priority = newCost + Heuristic(next, end);
                     frontier.Enqueue(next, priority);
-                    cameFrom.Add(next, current);
+                    cameFrom[next] = current;
                 }
             }
         }

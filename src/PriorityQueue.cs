@@ -44,7 +44,7 @@ public class PriorityQueue<T>
 
         public Record(T i, int p)
         {
-            Item = i; Priority = 0;
+            Item = i; Priority = p;
         }
     }
 }

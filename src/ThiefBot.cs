@@ -34,7 +34,7 @@ public class ThiefBot : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if (ourHealth.isDead && !registeredAsDead)
+		if (ourHealth.isDead)
 		{
 			if (!ourRenderer.enabled)
 			{

@@ -1,0 +1,259 @@
+// Job flyingbots: a floater finds its way around walls to the player and launches drones, the thief steals beside the player, the leech drains the bank until its shields fall, the cubebot climbs and squishes.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class FlyingbotsJob
+{
+	public static FloatingBaddy Floater;
+	public static ThiefBot ThiefPrefab;
+	public static FloatingBaddy Star;
+
+	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
+
+	static T Flyer<T>(string name) where T : Baddy
+	{
+		T b = PlayerLoop.Prefab(name, typeof(T), typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource)).GetComponent<T>();
+		b.gameObject.layer = LayerMask.NameToLayer("FloatingCharacter");
+		b.rigidbody.useGravity = false;
+		b.health = b.gameObject.AddComponent<Health>();
+		b.Body = Part<MeshRenderer>(b, "Body").transform;
+		return b;
+	}
+
+	static FloatingBaddy Floaty(string name, BasicUILabel label)
+	{
+		FloatingBaddy f = Flyer<FloatingBaddy>(name);
+		f.myRigidbody = f.rigidbody;
+		f.myRigidbody.isKinematic = true;
+		f.GetComponent<CapsuleCollider>().height = 1f;
+		f.ourAnim = Part<SkeletonAnimation>(f, "Anim");
+		f.ourAnim.skeletonName = name;
+		f.mask = LayerMask.GetMask("Default");
+		f.hackComponent = f.gameObject.AddComponent<HackableObject>();
+		f.hackComponent.ourHealth = f.health;
+		f.labelPrefab = label;
+		f.ExplodingSteam = Part<ParticleSystem>(f, "ExplodingSteam");
+		HazardsJob.Explosive(f);
+		return f;
+	}
+
+	static GoombaAttack Goomba(FloatingBaddy f)
+	{
+		GoombaAttack a = f.gameObject.AddComponent<GoombaAttack>();
+		f.attack = a;
+		a.thisBaddy = f;
+		a.ourHealth = f.health;
+		return a;
+	}
+
+	static void Kinds(BasicUILabel label)
+	{
+		FloatingBaddy s = Star = Floaty("StarFlyBot", label);
+		StarFlyBot star = s.gameObject.AddComponent<StarFlyBot>();
+		star.ourAnim = s.ourAnim;
+		star.ourHealth = s.health;
+		star.hackComponent = s.hackComponent;
+		star.ourAttack = Goomba(s);
+		star.ourLight = Part<Light>(s, "Light");
+		star.projectile = star.HackedBullet = PlayerLoop.Prefab("StarBullet", typeof(Bullet), typeof(Rigidbody), typeof(SphereCollider)).GetComponent<Bullet>();
+		star.projectile.GetVelFromLocalScale = false;
+		star.projectile.rigidbody.useGravity = false;
+	}
+
+	public static MapObjectSpawner Setup(string seed)
+	{
+		MapObjectSpawner mapo = MeleeJob.Setup(2, seed);
+		DTileMap map = mapo.tileMap;
+		map.gameObject.AddComponent<PathFinder>().tileMap = map;
+		map.playerData.activePrograms.alarmManager = mapo.alarmManager;
+		map.bulletTime = Camera.main.gameObject.AddComponent<BulletTime>();
+		BaddyPlacementManager baddies = mapo.baddyPlacementManager;
+		baddies.DontPlaceBaddies = true;
+		BasicUILabel label = HazardsJob.Label();
+
+		FloatingBaddy f = Floater = Floaty("Floater", label);
+		LaunchAttack launch = f.gameObject.AddComponent<LaunchAttack>();
+		f.attack = launch;
+		launch.thisBaddy = f;
+		launch.ourHealth = f.health;
+		launch.ourAnimation = f.ourAnim;
+		launch.minInitialLaunchVelocity = new Vector3(-4f, 8f, 0f);
+		launch.maxInitialLaunchVelocity = new Vector3(4f, 10f, 0f);
+		MiniDrone drone = launch.ObjectToLaunch = Flyer<MiniDrone>("MiniDrone");
+		drone.myRigidbody = drone.rigidbody;
+		drone.attack = drone.gameObject.AddComponent<GoombaAttack>();
+		drone.attack.thisBaddy = drone;
+		drone.attack.ourHealth = drone.health;
+		drone.KillFX = drone.DeathFX = PlayerLoop.Prefab("KillFX");
+
+		Kinds(label);
+		GoombaBaddy guard = (GoombaBaddy)baddies.thiefBaddy;
+		ThiefBot t = ThiefPrefab = guard.gameObject.AddComponent<ThiefBot>();
+		t.thisBaddy = guard;
+		t.myTransform = guard.transform;
+		t.ourHealth = guard.health;
+		t.basicLabel = label;
+		t.ourAnim = Part<SkeletonAnimation>(guard, "Anim");
+		t.ourAnim.skeletonName = "Thief";
+		t.ourRenderer = guard.Body.renderer;
+		t.TeleportAway = t.TeleportIn = Part<ParticleSystem>(guard, "Teleport");
+		guard.movementSpeed = 13f;
+
+		CubebotBaddy cube = baddies.CubeBot;
+		cube.explodingObject = HazardsJob.Explosive(cube);
+		cube.myRigidbody.isKinematic = true;
+
+		Leech leech = baddies.Leech = PlayerLoop.Prefab("Leech", typeof(Leech), typeof(AudioSource)).GetComponent<Leech>();
+		leech.ourAnim = Part<SkeletonAnimation>(leech, "Anim");
+		leech.ourHealth = leech.gameObject.AddComponent<Health>();
+		leech.hackComponent = leech.gameObject.AddComponent<HackableObject>();
+		leech.hackComponent.ourHealth = leech.ourHealth;
+		leech.basicLabel = label;
+		leech.floatingLightFX = Part<ParticleSystem>(leech, "FloatingLight");
+		leech.DataLinePrefab = PlayerLoop.Prefab("DataLine", typeof(DataLine)).GetComponent<DataLine>();
+		ShieldGenerator shield = PlayerLoop.Prefab("ShieldGenerator", typeof(ShieldGenerator)).GetComponent<ShieldGenerator>();
+		leech.ShieldGenerator = shield.ourHealth = shield.gameObject.AddComponent<Health>();
+		shield.ourSprite = Part<tk2dSprite>(shield, "Sprite");
+		baddies.LeechWarningCanvas = Part<CanvasGroup>(mapo.highlighterGUI, "LeechWarning");
+		baddies.LeechTextBG = Part<Image>(baddies.LeechWarningCanvas, "BG");
+		baddies.LeechText = Part<Text>(baddies.LeechWarningCanvas, "Text");
+		Camera.main.gameObject.AddComponent<CC_DoubleVision>();
+		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
+		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
+		return mapo;
+	}
+
+	// Rows from the top, '#' a wall and '.' an empty tile; (x, y) is the bottom left.
+	public static void Carve(DTileMap map, int x, int y, params string[] rows)
+	{
+		Rect box = new Rect(x * 4 - 2, y * 4 - 2, rows[0].Length * 4, rows.Length * 4);
+		foreach (Collider c in Object.FindObjectsOfType<Collider>())
+			if (box.Contains(c.transform.position) && c.GetComponent<Tile>() == null && c.transform.root != map.mapObjectSpawner.thePlayer.transform) Object.Destroy(c.gameObject);
+		for (int r = 0; r < rows.Length; r++)
+			for (int c = 0; c < rows[r].Length; c++)
+				map.map_data[x + c, y + rows.Length - 1 - r].SetTileType(rows[r][c] == '#' ? TileType.Wall : TileType.Empty);
+	}
+
+	public static T Place<T>(MapObjectSpawner mapo, T prefab, int x, int y) where T : Baddy
+	{
+		T b = (T)mapo.baddyPlacementManager.PlaceBaddyAt(prefab, mapo.tileMap.RealWorldPosition(x, y) + new Vector3(0f, 0f, mapo.standardCharacterDepth), CharacterDirection.Left);
+		return Look(b);
+	}
+
+	static T Look<T>(T b) where T : Component
+	{
+		Camera.main.transform.position = new Vector3(b.transform.position.x, b.transform.position.y, -40f);
+		return b;
+	}
+
+	public static void Stand(SolviLiaCharacterController p, DTileMap map, int x, int y)
+	{
+		p.transform.position = map.RealWorldPosition(x, y) + new Vector3(0f, -1.95f, p.transform.position.z);
+		p.myRigidbody.velocity = Vector3.zero;
+		PlayerLoop.Seconds(0.3f);
+	}
+
+	public static readonly string[] Room = { "#######", "#.....#", "#.....#", "#..#..#", "#..#..#", "#..#..#", "#######" };
+
+	public static readonly string[] Hall = { "#######", "#.....#", "#.....#", "#######" }, Tunnel = { "#######", "#.....#", "#######" }, Shaft = { "###", "#.#", "#.#", "#.#", "###" };
+
+	public static ThiefBot Thief(MapObjectSpawner mapo, SolviLiaCharacterController p, float away)
+	{
+		ThiefBot t = Object.Instantiate(ThiefPrefab, p.transform.position + new Vector3(-away, 1f, -0.6f), Quaternion.identity) as ThiefBot;
+		t.thisBaddy.Setup(mapo.tileMap, p.playerHealth, mapo.levelStarter, mapo.alarmManager, mapo.baddyPlacementManager);
+		return Look(t);
+	}
+
+	public static Leech Leech(MapObjectSpawner mapo)
+	{
+		BaddyPlacementManager b = mapo.baddyPlacementManager;
+		b.theLeech = (Leech)Object.Instantiate(b.Leech, new Vector3(mapo.tileMap.size_x * 2, mapo.tileMap.size_y * 4 + 15, mapo.standardCharacterDepth), Quaternion.identity);
+		b.theLeech.Setup(mapo.tileMap.playerData, b.LeechWarningCanvas, b.LeechTextBG, b.LeechText, mapo.tileMap);
+		return b.theLeech;
+	}
+
+	static string Dead(SolviLiaCharacterController p) { return "player dead " + p.playerHealth.isDead + (p.playerHealth.ourAttacker == null ? "" : " by " + p.playerHealth.ourAttacker.name); }
+
+	public static string Path(List<Point> path) { return string.Join(" ", path.Select(p => "(" + p.X + "," + p.Y + ")")); }
+
+	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	public static void Run(Options o)
+	{
+		MapObjectSpawner mapo = Setup(o.Seed);
+		DTileMap map = mapo.tileMap;
+		SolviLiaCharacterController p = mapo.thePlayer;
+		PlayerData data = map.playerData;
+		int x = map.size_x / 2 - 3;
+		Carve(map, x, 2, Room);
+		Point from = new Point(x + 1, 3), me = new Point(x + 5, 3);
+		Stand(p, map, me.X, me.Y);
+		FloatingBaddy f = Place(mapo, Floater, from.X, from.Y);
+		List<Point> path = PathFinder.Instance.GetPath(from, me);
+		Scene.Out.WriteLine(At() + "a room carved at (" + x + ",2), a wall in its middle; floater at tile (" + from.X + "," + from.Y + "), player at (" + me.X + "," + me.Y + "); path " + Path(path) + ", " + (path.Count - 1) + " steps, " + PathFinder.Instance.costSoFar.Count + " tiles searched");
+		PlayerLoop.Frame();
+		f.attack.SetTarget(p.gameObject);
+		bool reached = Scene.RunUntil(() => Vector3.Distance(f.transform.position, p.transform.position) < 5f, 30f);
+		Scene.Out.WriteLine(At() + "floater reached the player " + reached + " at " + f.transform.position);
+		f.attack.MomentOfAttack();
+		MiniDrone drone = ((LaunchAttack)f.attack).launchedBaddies.Last();
+		Scene.Out.WriteLine(At() + "drone launched at " + drone.rigidbody.velocity);
+		Object.Destroy(f.gameObject);
+		Object.Destroy(drone.gameObject);
+
+		Carve(map, x, 2, Hall);
+		Stand(p, map, x + 4, 3);
+		data.AddGold(1000);
+		int gold = data.GetGoldCount();
+		ThiefBot t = Thief(mapo, p, 3f);
+		Scene.RunUntil(() => data.GetGoldCount() < gold, 3f);
+		Scene.Out.WriteLine(At() + "thief beside the player plays " + t.ourAnim.state.GetCurrent(2).animation.Name + "; haul " + gold + ", after the steal " + data.GetGoldCount());
+		Vector3 was = t.transform.position;
+		PlayerLoop.Seconds(1.5f);
+		Scene.Out.WriteLine(At() + "thief teleported from " + was + " to " + t.transform.position);
+
+		data.AddToBank(1000);
+		int bank = data.GetBankCount();
+		Leech leech = Leech(mapo);
+		PlayerLoop.Seconds(5f);
+		Scene.Out.WriteLine(At() + "leech dropped; bank " + bank + ", after 5s " + data.GetBankCount() + ", leech invincible " + leech.ourHealth.isInvincible);
+		foreach (ShieldGenerator g in Object.FindObjectsOfType<ShieldGenerator>()) g.ourHealth.DoHit(100f, p.transform, null, 0f);
+		PlayerLoop.Frames(2);
+		Scene.Out.WriteLine(At() + "shield generators destroyed: leech invincible " + leech.ourHealth.isInvincible + ", hackable " + leech.hackComponent.enabled);
+		leech.ourHealth.DoHit(100f, p.transform, null, 0f);
+		bank = data.GetBankCount();
+		PlayerLoop.Seconds(5f);
+		Scene.Out.WriteLine(At() + "leech hit: dead " + leech.ourHealth.isDead + ", bank " + bank + ", after 5s " + data.GetBankCount());
+
+		p.playerHealth.ChangeHealth(100f);
+		p.playerHealth.isDead = false;
+		Carve(map, x, 2, Tunnel);
+		Stand(p, map, x + 2, 3);
+		CubebotBaddy cube = Place(mapo, mapo.baddyPlacementManager.CubeBot, x + 1, 3);
+		Scene.RunUntil(() => p.playerHealth.isDead, 5f);
+		Scene.Out.WriteLine(At() + "cubebot crawls at " + cube.transform.position + ": " + Dead(p));
+		Carve(map, x, 2, Shaft);
+		cube = Place(mapo, mapo.baddyPlacementManager.CubeBot, x + 1, 3);
+		PlayerLoop.Seconds(1f);
+		Scene.Out.WriteLine(At() + "cubebot in a shaft climbs to " + cube.transform.position + " playing " + cube.ourAnim.state.GetCurrent(0).animation.Name + ", landing dust on the " + (cube.landParticles.transform.position.x > cube.transform.position.x ? "right" : "left"));
+		Object.Destroy(cube.gameObject);
+
+		p.playerHealth.ChangeHealth(100f);
+		p.playerHealth.isDead = false;
+		Carve(map, x, 2, Room);
+		Stand(p, map, x + 5, 3);
+		FloatingBaddy star = Place(mapo, Star, x + 1, 6);
+		Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f);
+		Scene.Out.WriteLine(At() + "star bot fires a burst: " + string.Join(" ", Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity.ToString())));
+		star.health.DoHit(100f, p.transform, null, 0f);
+		star.hackComponent.Hacked();
+		Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f);
+		Scene.Out.WriteLine(At() + "star bot hacked, friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
+		Scene.RunUntil(() => star == null, 6f);
+		Scene.Out.WriteLine(At() + "star bot exploded " + (star == null) + ", " + Dead(p));
+		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
+	}
+}

@@ -1,0 +1,116 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FlyingbotsTests
+{
+	static MapObjectSpawner Room(out int x, params string[] rows)
+	{
+		Scene.Begin(TestData.Folder());
+		MapObjectSpawner mapo = FlyingbotsJob.Setup("flyingbots");
+		x = mapo.tileMap.size_x / 2 - 3;
+		FlyingbotsJob.Carve(mapo.tileMap, x, 2, rows);
+		return mapo;
+	}
+
+	[Fact]
+	public void AFloaterFindsItsWayOverAWallToThePlayerAndLaunchesDronesAtTheVelocityItIsGiven()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
+		SolviLiaCharacterController p = mapo.thePlayer;
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 5, 3);
+		FloatingBaddy f = FlyingbotsJob.Place(mapo, FlyingbotsJob.Floater, x + 1, 3);
+		PlayerLoop.Frame();
+		f.attack.SetTarget(p.gameObject);
+		Assert.True(Scene.RunUntil(() => Vector3.Distance(f.transform.position, p.transform.position) < 5f, 20f), f.transform.position + " " + p.transform.position);
+		LaunchAttack launch = (LaunchAttack)f.attack;
+		launch.MomentOfAttack();
+		Vector3 v = launch.launchedBaddies.Last().rigidbody.velocity;
+		Assert.InRange(v.x, -4f, 4f);
+		Assert.InRange(v.y, 8f, 10f);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void ThePathGoesOverTheWallByTheShortestWayAndTheSearchHeadsForTheTarget()
+	{
+		string wall = new string('#', 17), open = "#" + new string('.', 15) + "#", half = "#.......#.......#";
+		MapObjectSpawner mapo = Room(out int x, wall, open, open, half, half, half, half, half, half, wall);
+		var path = PathFinder.Instance.GetPath(new Point(x + 7, 3), new Point(x + 9, 3));
+		Assert.Equal(13, path.Count);
+		Assert.Equal(new Point(x + 8, 9), path[6]);
+		Assert.All(path.Skip(1).Zip(path), s => Assert.True(mapo.tileMap.map_data[s.First.X, s.First.Y].IsPassable() && Mathf.Abs(s.First.X - s.Second.X) <= 1 && Mathf.Abs(s.First.Y - s.Second.Y) <= 1));
+		Assert.InRange(PathFinder.Instance.costSoFar.Count, 13, 80);
+		FlyingbotsJob.Carve(mapo.tileMap, x, 2, "#######", "#.....#", "#.....#", "#.#.#.#", "#..##.#", "#######");
+		Assert.Equal(6, PathFinder.Instance.GetPath(new Point(x + 1, 3), new Point(x + 5, 3)).Count);
+	}
+
+	[Fact]
+	public void TheThiefBesideThePlayerStealsATenthToAFifthOfTheHaulButNotWhenDead()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Hall);
+		SolviLiaCharacterController p = mapo.thePlayer;
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 4, 3);
+		PlayerData data = mapo.tileMap.playerData;
+		data.AddGold(1000);
+		int gold = data.GetGoldCount();
+		FlyingbotsJob.Thief(mapo, p, 3f);
+		Scene.RunUntil(() => data.GetGoldCount() < gold, 3f);
+		Assert.InRange(gold - data.GetGoldCount(), gold / 10, gold / 5);
+		ThiefBot dead = FlyingbotsJob.Thief(mapo, p, -3f);
+		dead.ourHealth.isDead = true;
+		PlayerLoop.Seconds(1f);
+		Assert.Null(dead.ourAnim.state.GetCurrent(2));
+	}
+
+	[Fact]
+	public void TheLeechDrainsTheBankUntilItsShieldsFallAndItIsDestroyed()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Hall);
+		PlayerData data = mapo.tileMap.playerData;
+		data.AddToBank(1000);
+		int bank = data.GetBankCount();
+		Leech leech = FlyingbotsJob.Leech(mapo);
+		PlayerLoop.Seconds(5f);
+		Assert.True(data.GetBankCount() < bank);
+		leech.ourHealth.DoHit(100f, null, null, 0f);
+		Assert.False(leech.ourHealth.isDead);
+		foreach (ShieldGenerator g in Object.FindObjectsOfType<ShieldGenerator>()) g.ourHealth.DoHit(100f, null, null, 0f);
+		PlayerLoop.Frames(2);
+		leech.ourHealth.DoHit(100f, null, null, 0f);
+		bank = data.GetBankCount();
+		PlayerLoop.Seconds(3f);
+		Assert.True(leech.ourHealth.isDead);
+		Assert.Equal(bank, data.GetBankCount());
+	}
+
+	[Fact]
+	public void TheCubebotSquishesThePlayerInItsWayAndClimbsAShaftFacingItsWall()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Tunnel);
+		SolviLiaCharacterController p = mapo.thePlayer;
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 2, 3);
+		CubebotBaddy cube = FlyingbotsJob.Place(mapo, mapo.baddyPlacementManager.CubeBot, x + 1, 3);
+		Assert.True(Scene.RunUntil(() => p.playerHealth.isDead, 5f));
+		Assert.Equal(cube.transform, p.playerHealth.ourAttacker);
+		FlyingbotsJob.Carve(mapo.tileMap, x, 2, FlyingbotsJob.Shaft);
+		cube = FlyingbotsJob.Place(mapo, mapo.baddyPlacementManager.CubeBot, x + 1, 3);
+		PlayerLoop.Seconds(1f);
+		Assert.Equal(16f, cube.transform.position.y);
+		Assert.Equal("Move_sticky" + (cube.landParticles.transform.position.x > cube.transform.position.x ? "Right" : "Left"), cube.ourAnim.state.GetCurrent(0).animation.Name);
+	}
+
+	[Fact]
+	public void TheStarBotFiresFiveWaysOnFireActualAndHackedExplodesAfterItsHits()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
+		FloatingBaddy star = FlyingbotsJob.Place(mapo, FlyingbotsJob.Star, x + 1, 6);
+		Assert.True(Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f));
+		Assert.Equal(5, Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity).Distinct().Count());
+		star.health.DoHit(100f, null, null, 0f);
+		star.hackComponent.Hacked();
+		Assert.True(Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f) && star.friendly);
+		Assert.True(Scene.RunUntil(() => star == null, 6f));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+}
