@@ -67,6 +67,11 @@ public static class SensesJob
 		UnityEngine.Camera.main.gameObject.AddComponent<CC_DoubleVision>().enabled = false;
 		mapo.alarmManager.audio.clip = Resources.Load("Audio/AlarmBells") as AudioClip;
 		mapo.alarmManager.audio.loop = true;
+		SecurityShutter shutter = mapo.secShutterManager.secShutterPrefab;
+		shutter.LandFX = Part<ParticleSystem>(shutter, "LandFX");
+		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(Health)).GetComponent<ShutterCover>();
+		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.GetComponent<Health>();
+		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
 		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(1f, 1f, 4f);
@@ -315,6 +320,8 @@ public static class PoliceJob
 	public static CopterBaddy Hunt(MapObjectSpawner mapo)
 	{
 		PlayerHealth player = SensesJob.Player.playerHealth;
+		Object.Destroy(SensesJob.Watcher.gameObject);
+		Object.Destroy(SensesJob.Listener.gameObject);
 		CopterBaddy c = Copter(mapo, player.transform.position + new Vector3(0f, 12f, 0f));
 		Scene.RunUntil(() => c.casingFX.particleCount > 0, 20f);
 		return c;
