@@ -184,6 +184,23 @@ public static class HazardsJob
 
 	static MapObjectSpawner mapo;
 
+	public static MapObjectSpawner WithShutter(string seed)
+	{
+		MapObjectSpawner m = Setup(seed);
+		for (int i = 1; !Object.FindObjectsOfType<SecurityShutter>().Any(); i++)
+		{
+			Scene.Begin(Application.persistentDataPath);
+			m = Setup(seed + i);
+		}
+		return m;
+	}
+
+	public static SecurityShutter Shutter(DTileMap map)
+	{
+		float size = map.GetColliderSize();
+		return Object.FindObjectsOfType<SecurityShutter>().OrderBy(s => Enumerable.Range(1, 4).TakeWhile(d => map.map_data[Mathf.RoundToInt(s.transform.position.x / size), Mathf.RoundToInt(s.transform.position.y / size) - d].GetTileType() != TileType.Wall).Count()).Last();
+	}
+
 	static SolviLiaCharacterController Fresh(Options o, string what)
 	{
 		Scene.Begin(o.Data);
@@ -291,8 +308,10 @@ public static class HazardsJob
 		PlayerLoop.Seconds(0.5f);
 		Scene.Out.WriteLine(At() + "grenade exploded " + (g == null) + ": stairs dead " + slope.ourHealth.isDead + ", collider on " + slope.collider.enabled + ", shown " + slope.renderer.enabled + ", steps shown " + slope.transform.GetChild(0).gameObject.activeSelf + ", debris " + (GameObject.Find("SlopeFX(Clone)") != null));
 
-		p = Fresh(o, "shutter");
-		SecurityShutter shutter = Object.FindObjectsOfType<SecurityShutter>().First();
+		Scene.Begin(o.Data);
+		p = (mapo = WithShutter(o.Seed)).thePlayer;
+		Scene.Out.WriteLine(At() + "shutter");
+		SecurityShutter shutter = Shutter(mapo.tileMap);
 		Vector3 top = shutter.transform.position;
 		Put(p, top + new Vector3(8f, -4f, 0f));
 		Put(shutter, top);

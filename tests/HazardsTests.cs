@@ -154,8 +154,9 @@ public class HazardsTests
 	[Fact]
 	public void AShutterDropsFloorByFloorOnTheAlarmCrushingWhatIsUnderItAndRisesAllTheWayAfterItsHack()
 	{
-		SolviLiaCharacterController p = Player();
-		SecurityShutter shutter = Object.FindObjectsOfType<SecurityShutter>().First();
+		Scene.Begin(TestData.Folder());
+		SolviLiaCharacterController p = HazardsJob.WithShutter("hazards").thePlayer;
+		SecurityShutter shutter = HazardsJob.Shutter(Object.FindObjectOfType<MapObjectSpawner>().tileMap);
 		Vector3 top = shutter.transform.position;
 		HazardsJob.Put(p, top + new Vector3(8f, -4f, 0f));
 		Health under = HazardsJob.Body(top + new Vector3(0f, -4f, 0f));
