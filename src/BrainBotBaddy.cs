@@ -9,6 +9,7 @@ public class BrainBotBaddy : GoombaBaddy
 	private float initialVisionDistance;
 	private bool inHeardLoop;
 	private Vector3 latestNoisePos;
+	private bool deathShown;
 	
 	protected override void Start()
 	{
@@ -20,12 +21,12 @@ public class BrainBotBaddy : GoombaBaddy
 	protected override void Update()
 	{
 		base.Update();
-		if (health.isDead && !registeredAsDead)
+		if (health.isDead && !deathShown)
 		{
 			ourAnim.state.SetAnimation(2, "ArmsSeeking_01", false);
 			ourAnim.state.SetAnimation(10, "Bubbles", false);
 			audio.Stop();
-			registeredAsDead = true;
+			deathShown = true;
 		}
 		if (health.isDead)
 		{

@@ -98,7 +98,7 @@ public class ShootingAttack : EnemyAttack
 
 		thisBaddy.SetBehaviour(BaddyBehaviour.Running);
 		thisBaddy.movementSpeed = chargeSpeed;
-		if (Target != null && Vector3.Distance(Target.transform.position, transform.position) <= rangeToCloseTo && Vector3.Distance(Target.transform.position, transform.position) >= MinRangeToShootAt && thisBaddy.GetBehaviour() != BaddyBehaviour.Attacking && AttackingCooldown >= 0)
+		if (Target != null && Vector3.Distance(Target.transform.position, transform.position) <= rangeToCloseTo && Vector3.Distance(Target.transform.position, transform.position) >= MinRangeToShootAt && thisBaddy.GetBehaviour() != BaddyBehaviour.Attacking && Attacking <= 0f)
 		{
 			StartCoroutine("DoAttackActual");
 		}
