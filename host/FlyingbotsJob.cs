@@ -9,7 +9,9 @@ public static class FlyingbotsJob
 {
 	public static FloatingBaddy Floater;
 	public static ThiefBot ThiefPrefab;
-	public static FloatingBaddy Star;
+	public static FloatingBaddy Star, GasFly, BombFly, ElectroFly, FireFly;
+	public static GoombaBaddy GasBot;
+	public static WallBaddy Wall;
 
 	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
@@ -61,6 +63,85 @@ public static class FlyingbotsJob
 		star.projectile = star.HackedBullet = PlayerLoop.Prefab("StarBullet", typeof(Bullet), typeof(Rigidbody), typeof(SphereCollider)).GetComponent<Bullet>();
 		star.projectile.GetVelFromLocalScale = false;
 		star.projectile.rigidbody.useGravity = false;
+
+		GasFlyBot gas = (GasFly = Floaty("GasFlyBot", label)).gameObject.AddComponent<GasFlyBot>();
+		gas.thisBaddy = GasFly;
+		gas.ourAnim = GasFly.ourAnim;
+		gas.ourHealth = GasFly.health;
+		gas.ourAttack = Goomba(GasFly);
+		GasVial vial = gas.gasVial = PlayerLoop.Prefab("GasVial", typeof(GasVial), typeof(Rigidbody), typeof(SphereCollider), typeof(AudioSource)).GetComponent<GasVial>();
+		vial.ourAudio = vial.audio;
+		vial.ourSprite = Part<tk2dSprite>(vial, "Sprite");
+		vial.ourLiquid = Part<tk2dSprite>(vial, "Liquid");
+		vial.gasFX = Part<ParticleSystem>(vial, "GasFX");
+		vial.gasFXbg = Part<ParticleSystem>(vial, "GasFXbg");
+		vial.dangerCollider = Gas(vial);
+		vial.dangerCollider.enabled = false;
+
+		GasBot = SensesJob.Guard("GasBot", false);
+		GasBot gasBot = GasBot.gameObject.AddComponent<GasBot>();
+		gasBot.thisBaddy = GasBot;
+		gasBot.ourParticles = Part<ParticleSystem>(GasBot, "Gas");
+		gasBot.ourParticles.gameObject.AddComponent<AudioSource>();
+		gasBot.ourParticles.enableEmission = false;
+		gasBot.ourParticlesBG = Part<ParticleSystem>(GasBot, "GasBG");
+		gasBot.particlesToEnable = new List<ParticleSystem> { gasBot.ourParticles, gasBot.ourParticlesBG };
+		gasBot.gasTile = Gas(GasBot).GetComponent<GassedTile>();
+		gasBot.gasTile.DestroyAfterTime = false;
+
+		BombFlyBot bomb = (BombFly = Floaty("BombFlyBot", label)).gameObject.AddComponent<BombFlyBot>();
+		bomb.thisBaddy = BombFly;
+		bomb.ourDangerLight = Part<Light>(BombFly, "DangerLight");
+		bomb.ourBody = BombFly.Body;
+		bomb.explodingBit = BombFly.GetComponent<ExplodingObject>();
+		Ear ear = bomb.ourEar = Part<Ear>(BombFly, "Ear");
+		ear.gameObject.layer = LayerMask.NameToLayer("Character");
+		HazardsJob.Trigger(ear, Vector3.one);
+		ear.health = BombFly.health;
+		ear.enemyAttack = Goomba(BombFly);
+		ear.AttackOnHearing = false;
+		ear.Body = BombFly.Body;
+
+		ElectroFlyBot electro = (ElectroFly = Floaty("ElectroFlyBot", label)).gameObject.AddComponent<ElectroFlyBot>();
+		electro.thisBaddy = ElectroFly;
+		ElectroFly.TargetPosOffset = new Vector3(0f, 6f, 0f);
+		electro.ourAnim = ElectroFly.ourAnim;
+		electro.ourHealth = ElectroFly.health;
+		electro.ourAttack = Goomba(ElectroFly);
+		electro.ourFX = Part<ParticleSystem>(ElectroFly, "FX");
+		electro.ourLight = Part<Light>(ElectroFly, "Light");
+		electro.ourLightning = Part<Lightning>(ElectroFly, "Lightning");
+		electro.mask = LayerMask.GetMask("Default", "Player");
+		electro.smoulderFX = electro.elecHit = PlayerLoop.Prefab("Smoulder", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+
+		FireFlyBot fire = (FireFly = Floaty("FireFlyBot", label)).gameObject.AddComponent<FireFlyBot>();
+		fire.thisBaddy = fire.thisFloatingBaddy = FireFly;
+		fire.ourAnim = FireFly.ourAnim;
+		fire.ourFireAnim = Part<SkeletonAnimation>(FireFly, "Fire");
+		fire.ourHealth = FireFly.health;
+		fire.ourAttack = Goomba(FireFly);
+		fire.ourTransform = FireFly.transform;
+		fire.ourFireFX = Part<ParticleSystem>(FireFly, "FireFX");
+		fire.ourLight = Part<Light>(FireFly, "Light");
+		fire.lineOfSightMask = LayerMask.GetMask("Default");
+		fire.AttackFX = PlayerLoop.Prefab("BurnFX", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		fire.theDamageZone = PlayerLoop.Prefab("FireZone", typeof(DamageZone)).GetComponent<DamageZone>();
+		fire.theDamageZone.Damage = 100f;
+		fire.theDamageZone.ownerHealth = FireFly.health;
+		HazardsJob.Trigger(fire.theDamageZone, new Vector3(8f, 8f, 8f));
+
+		Wall = Flyer<WallBaddy>("WallBaddy");
+		Wall.myRigidbody = Wall.rigidbody;
+		Wall.gameObject.layer = LayerMask.NameToLayer("WallBaddy");
+		Wall.GetComponent<CapsuleCollider>().height = 2f;
+		Wall.mask = LayerMask.GetMask("Default");
+		Wall.movementSpeed = 3f;
+	}
+
+	static Collider Gas(Component owner)
+	{
+		GassedTile gas = Part<GassedTile>(owner, "GasZone");
+		return HazardsJob.Trigger(gas, new Vector3(6f, 6f, 8f));
 	}
 
 	public static MapObjectSpawner Setup(string seed)
@@ -121,6 +202,13 @@ public static class FlyingbotsJob
 		baddies.LeechTextBG = Part<Image>(baddies.LeechWarningCanvas, "BG");
 		baddies.LeechText = Part<Text>(baddies.LeechWarningCanvas, "Text");
 		Camera.main.gameObject.AddComponent<CC_DoubleVision>();
+		Camera.main.gameObject.AddComponent<CC_HueSaturationValue>();
+		SensesJob.Jetpack(baddies.jetpackBaddy);
+		HazardsJob.Trigger(mapo.PlayerPrefab.noiseGenerator.ourNoiseZone, new Vector3(1f, 1f, 8f)).gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		JetpackBaddy jet = baddies.jetpackBaddy;
+		((JetpackAttack)jet.ourFOV.enemyAttack).Arrow = Star.GetComponent<StarFlyBot>().projectile.gameObject;
+		jet.ourFOV.RaiseAlarmIfSeesPlayer = false;
+		jet.ourAnim.skeletonName = "JetpackBot";
 		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
 		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
 		return mapo;
@@ -254,6 +342,86 @@ public static class FlyingbotsJob
 		Scene.Out.WriteLine(At() + "star bot hacked, friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
 		Scene.RunUntil(() => star == null, 6f);
 		Scene.Out.WriteLine(At() + "star bot exploded " + (star == null) + ", " + Dead(p));
+		Others(mapo, x);
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
+	}
+
+	public static void Again(MapObjectSpawner mapo, int x, string[] rows, int px)
+	{
+		SolviLiaCharacterController p = mapo.thePlayer;
+		p.playerHealth.SetHealth(100f);
+		p.playerHealth.isDead = false;
+		p.transform.rotation = Quaternion.identity;
+		Carve(mapo.tileMap, x, 2, rows);
+		Stand(p, mapo.tileMap, px, 3);
+	}
+
+	static void Others(MapObjectSpawner mapo, int x)
+	{
+		SolviLiaCharacterController p = mapo.thePlayer;
+		Again(mapo, x, Hall, x + 3);
+		FloatingBaddy gf = Place(mapo, GasFly, x + 3, 4);
+		Scene.RunUntil(() => Object.FindObjectOfType<GasVial>() != null, 3f);
+		GasVial vial = Object.FindObjectOfType<GasVial>();
+		bool off = !vial.dangerCollider.enabled;
+		Scene.RunUntil(() => vial.dangerCollider.enabled, 3f);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "gas fly bot drops a vial (gas off " + off + ") that breaks at " + vial.transform.position + ": gas on " + vial.dangerCollider.enabled + ", player gassed: hue " + Camera.main.GetComponent<CC_HueSaturationValue>().hue);
+		PlayerLoop.Seconds(6f);
+		bool on = vial.dangerCollider.enabled;
+		Scene.RunUntil(() => p.playerHealth.isDead, 20f);
+		Scene.Out.WriteLine(At() + "6s on, gas on " + on + "; gassed " + Dead(p));
+		Object.Destroy(gf.gameObject);
+
+		Again(mapo, x, Hall, x + 1);
+		GoombaBaddy gb = Place(mapo, GasBot, x + 4, 3);
+		PlayerLoop.Frame();
+		gb.health.DoHit(100f, p.transform, null, 0f);
+		GasBot trump = gb.GetComponent<GasBot>();
+		Scene.RunUntil(() => trump.ourParticles.enableEmission, 5f);
+		Scene.Out.WriteLine(At() + "gas bot killed, lying still it gasses: " + trump.ourParticles.enableEmission);
+		Scene.RunUntil(() => !trump.gasTile.enabled, 12f);
+		Scene.Out.WriteLine(At() + "gas bot's cloud emitting " + trump.ourParticles.enableEmission + ", gas tile on " + trump.gasTile.enabled);
+		Object.Destroy(gb.gameObject);
+
+		Again(mapo, x, Room, x + 5);
+		FloatingBaddy ef = Place(mapo, ElectroFly, x + 5, 5);
+		PlayerLoop.Frame();
+		ef.attack.SetTarget(p.gameObject);
+		Scene.RunUntil(() => p.playerHealth.isDead, 6f);
+		Scene.Out.WriteLine(At() + "electro fly bot over the player at " + p.transform.position + " strikes: " + Dead(p) + ", lightning blackout " + Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
+		Object.Destroy(ef.gameObject);
+
+		Again(mapo, x, Hall, x + 5);
+		FloatingBaddy ff = Place(mapo, FireFly, x + 4, 4);
+		Scene.RunUntil(() => p.playerHealth.isDead, 10f);
+		Scene.Out.WriteLine(At() + "fire fly bot targets " + ff.attack.GetTarget()?.name + ", burns: " + Dead(p));
+		Object.Destroy(ff.gameObject);
+
+		Again(mapo, x, Room, x + 2);
+		JetpackBaddy jet = Place(mapo, mapo.baddyPlacementManager.jetpackBaddy, x + 1, 5);
+		Scene.RunUntil(() => Object.FindObjectOfType<Bullet>() != null, 8f);
+		Scene.Out.WriteLine(At() + "jetpack bot at " + jet.transform.position + " sees the player, target " + jet.ourFOV.enemyAttack.GetTarget()?.name + ", shoots an arrow at " + Object.FindObjectOfType<Bullet>().rigidbody.velocity);
+		Object.Destroy(jet.gameObject);
+
+		Again(mapo, x, Room, x + 5);
+		WallBaddy w = Look((WallBaddy)Object.Instantiate(Wall, mapo.tileMap.RealWorldPosition(x + 1, 4), Quaternion.identity));
+		w.direction = CharacterDirection.Right;
+		w.AttachToWall();
+		w.Setup(mapo.tileMap, p.playerHealth, mapo.levelStarter, mapo.alarmManager, mapo.baddyPlacementManager);
+		float lo = 99f, hi = 0f;
+		for (int i = 0; i < 480; i++) { PlayerLoop.Frame(); lo = Mathf.Min(lo, w.transform.position.y); hi = Mathf.Max(hi, w.transform.position.y); }
+		Scene.Out.WriteLine(At() + "wall baddy attached at x " + w.transform.position.x + " crawls the wall between y " + lo.ToString("0.0") + " and " + hi.ToString("0.0"));
+		Object.Destroy(w.gameObject);
+
+		Again(mapo, x, Hall, x + 5);
+		FloatingBaddy bf = Place(mapo, BombFly, x + 3, 4);
+		PlayerLoop.Seconds(0.5f);
+		p.noiseGenerator.MakeNoise(p.transform.position, 20f);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "bomb fly bot hears the player " + bf.GetComponentInChildren<Ear>().HeardNoise + ", danger light " + bf.GetComponent<BombFlyBot>().ourDangerLight.color);
+		Scene.RunUntil(() => bf == null, 6f);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "bomb fly bot flew at the noise and exploded " + (bf == null) + ", " + Dead(p));
 	}
 }

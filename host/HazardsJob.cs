@@ -10,7 +10,7 @@ public static class HazardsJob
 {
 	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
-	static BoxCollider Trigger(Component c, Vector3 size)
+	public static BoxCollider Trigger(Component c, Vector3 size)
 	{
 		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
 		box.size = size;

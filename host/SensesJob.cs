@@ -84,7 +84,7 @@ public static class SensesJob
 		return mapo;
 	}
 
-	static void Jetpack(JetpackBaddy jet)
+	public static void Jetpack(JetpackBaddy jet)
 	{
 		JetpackAttack shots = jet.gameObject.AddComponent<JetpackAttack>();
 		shots.thisBaddy = jet;

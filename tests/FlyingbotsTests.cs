@@ -113,4 +113,43 @@ public class FlyingbotsTests
 		Assert.True(Scene.RunUntil(() => star == null, 6f));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
+
+	[Fact]
+	public void TheGasFlyBotsVialLetsOutGasOnlyWhenItBreaksAndForSixSeconds()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Hall);
+		FlyingbotsJob.Stand(mapo.thePlayer, mapo.tileMap, x + 3, 3);
+		FlyingbotsJob.Place(mapo, FlyingbotsJob.GasFly, x + 3, 4);
+		Assert.True(Scene.RunUntil(() => Object.FindObjectOfType<GasVial>() != null, 3f));
+		GasVial vial = Object.FindObjectOfType<GasVial>();
+		Assert.False(vial.dangerCollider.enabled);
+		Assert.True(Scene.RunUntil(() => vial.dangerCollider.enabled, 3f));
+		PlayerLoop.Seconds(0.5f);
+		Assert.Equal(64f, Camera.main.GetComponent<CC_HueSaturationValue>().hue);
+		PlayerLoop.Seconds(6f);
+		Assert.False(vial.dangerCollider.enabled);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheElectroBotStrikesThePlayerBelowWithABlackoutAndTheBombBotExplodesOnlyAfterHearingANoise()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
+		SolviLiaCharacterController p = mapo.thePlayer;
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 5, 3);
+		FloatingBaddy e = FlyingbotsJob.Place(mapo, FlyingbotsJob.ElectroFly, x + 5, 5);
+		PlayerLoop.Frame();
+		e.attack.SetTarget(p.gameObject);
+		Assert.True(Scene.RunUntil(() => p.playerHealth.isDead, 6f));
+		Assert.Equal(e.transform, p.playerHealth.ourAttacker);
+		Assert.True(Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
+		Object.Destroy(e.gameObject);
+		FlyingbotsJob.Again(mapo, x, FlyingbotsJob.Hall, x + 5);
+		FloatingBaddy b = FlyingbotsJob.Place(mapo, FlyingbotsJob.BombFly, x + 3, 4);
+		PlayerLoop.Seconds(1f);
+		Assert.False(b == null);
+		p.noiseGenerator.MakeNoise(p.transform.position, 20f);
+		Assert.True(Scene.RunUntil(() => b == null, 6f));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
 }
