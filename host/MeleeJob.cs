@@ -139,6 +139,7 @@ public static class MeleeJob
 	public static void Slam(SolviLiaCharacterController p, InteriorDoor door, int side)
 	{
 		KeyCode run = side < 0 ? KeyCode.D : KeyCode.A;
+		foreach (Collider c in Physics.OverlapSphere(door.transform.position, 8f, LayerMask.GetMask("Character"))) Object.DestroyImmediate(c.gameObject);
 		for (int i = 0; i < 3 && !door.isOpen; i++)
 		{
 			Beside(p, door.transform, side, 3.6f + i * 0.15f);
