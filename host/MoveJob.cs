@@ -99,12 +99,6 @@ public static class MoveJob
 			.Select(s => (int.Parse(s[0]), s[1].Split(',', StringSplitOptions.RemoveEmptyEntries))).ToList();
 	}
 
-	static KeyCode Key(string name)
-	{
-		string bound = cInput.GetText(name);
-		return Enum.Parse<KeyCode>(string.IsNullOrEmpty(bound) ? name : bound);
-	}
-
 	public static string Line(SolviLiaCharacterController p, int frame)
 	{
 		Vector3 at = p.transform.position, v = p.myRigidbody.velocity;
@@ -124,7 +118,7 @@ public static class MoveJob
 			foreach (var s in steps.Where(s => s.Item1 == f))
 			{
 				foreach (KeyCode k in held) Input.SetKey(k, false);
-				held = new HashSet<KeyCode>(s.Item2.Select(Key));
+				held = new HashSet<KeyCode>(s.Item2.Select(Scene.Key));
 				foreach (KeyCode k in held) Input.SetKey(k, true);
 			}
 			if (f % every == 0 || p.CharacterState != last || f == end) lines.Add(Line(p, f) + (steps.Any(s => s.Item1 == f) ? "  keys " + string.Join(",", held) : ""));

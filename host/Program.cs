@@ -13,15 +13,18 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		var options = new Options(args);
-		if (!Jobs.TryGetValue(options.Job, out Action<Options> job))
-		{
-			Console.WriteLine("usage: dotnet run --project host -- [JOB] [--data DIR] [--level N] [--seed TEXT] [--keys SCRIPT]");
-			Console.WriteLine("jobs: " + string.Join(", ", Jobs.Keys));
-			return 2;
-		}
+		if (!Jobs.TryGetValue(options.Job, out Action<Options> job)) return Usage();
 		Scene.Begin(options.Data);
-		job(options);
+		try { job(options); }
+		catch (FormatException) { return Usage(); }
 		return UnityEngine.PlayerLoop.exceptions.Count == 0 ? 0 : 1;
+	}
+
+	static int Usage()
+	{
+		Console.WriteLine("usage: dotnet run --project host -- [JOB] [--data DIR] [--level N] [--seed TEXT] [--keys SCRIPT]");
+		Console.WriteLine("jobs: " + string.Join(", ", Jobs.Keys));
+		return 2;
 	}
 }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Scene
@@ -45,5 +46,31 @@ public static class Scene
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		return go.AddComponent<T>();
+	}
+
+	// --keys "KEY KEY ...": key names or game action names (the key the action is bound to when it is pressed), pressed
+	// one after another; null without --keys. A name that is neither stops the job with FormatException (usage, exit 2).
+	public static List<string> Keys(Options o)
+	{
+		string script = o.Get("keys", null);
+		List<string> names = script?.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
+		names?.ForEach(n => Key(n));
+		return names;
+	}
+
+	public static KeyCode Key(string name)
+	{
+		string key = new[] { cInput.GetText(name), cInput.GetText(name, 2), name }.FirstOrDefault(n => n != "None" && Enum.GetNames(typeof(KeyCode)).Contains(n));
+		if (key == null) throw new FormatException("neither a key nor an action: " + name);
+		return Enum.Parse<KeyCode>(key);
+	}
+
+	public static void Press(List<string> names, Func<string> shown)
+	{
+		foreach (string name in names)
+		{
+			Press(Key(name));
+			Out.WriteLine(name + ": " + shown());
+		}
 	}
 }

@@ -1,5 +1,6 @@
 // Jobs splash, title, options and controls: the splash and logo screens, then the title screen and its MainMenu prefab.
 using System;
+using System.Collections.Generic;
 using Object = UnityEngine.Object;
 using System.Linq;
 using UnityEngine;
@@ -263,11 +264,20 @@ public static class TitleJob
 		Scene.Press(KeyCode.Return);
 	}
 
-	public static void Show(MainMenu menu)
+	public static string Shown(MainMenu menu)
 	{
-		BasicMenu m = Active(menu);
-		GameObject selected = menu.GetEventSystem().currentSelectedGameObject;
-		Scene.Out.WriteLine(SplashJob.At() + "menu " + (m == null ? "none" : m.name + ": " + string.Join(" | ", m.buttons.Select(b => b.gameObject == selected ? "[" + b.name + "]" : b.name))));
+		BasicMenu m = menu == null ? null : Active(menu);
+		GameObject selected = m == null ? null : menu.GetEventSystem().currentSelectedGameObject;
+		return "menu " + (m == null ? "none" : m.name + ": " + string.Join(" | ", m.buttons.Select(b => b.gameObject == selected ? "[" + b.name + "]" : b.name)));
+	}
+
+	public static void Show(MainMenu menu) { Scene.Out.WriteLine(SplashJob.At() + Shown(menu)); }
+
+	public static string Saved()
+	{
+		string file = "SwindleData.txt?tag=";
+		return !ES2.Exists(file + "DaysRemaining") ? "no profile saved" : "profile saved in " + System.IO.Path.Combine(Application.persistentDataPath, "SwindleData.txt") + ": \"" + ES2.Load<string>(file + "CharacterName")
+			+ "\", " + ES2.Load<int>(file + "DaysRemaining") + " days, bank " + ES2.Load<int>(file + "Bank") + ", heists " + ES2.Load<int>(file + "TotalHeists");
 	}
 
 	public static MainMenu Start()
@@ -281,6 +291,16 @@ public static class TitleJob
 	public static void Run(Options o)
 	{
 		MainMenu menu = Start();
+		List<string> keys = Scene.Keys(o);
+		if (keys != null)
+		{
+			bool quit = false;
+			Action heard = () => quit = true;
+			Application.quitRequested += heard;
+			Scene.Press(keys, () => Shown(menu) + (Scene.LevelsAsked.Count > 0 ? "; level asked: " + string.Join(", ", Scene.LevelsAsked) : "") + (quit ? "; quit asked, " + Saved() : ""));
+			Application.quitRequested -= heard;
+			return;
+		}
 		Scene.Press(KeyCode.DownArrow);
 		Show(menu);
 		Scene.Press(KeyCode.UpArrow);
@@ -323,6 +343,24 @@ public static class OptionsJob
 		Scene.Out.WriteLine("settings loaded: " + Applied(menu.GetSystemData()));
 		TitleJob.Choose(menu, "Options");
 		TitleJob.Show(menu);
+		List<string> keys = Scene.Keys(o);
+		if (keys != null) Scene.Press(keys, () => TitleJob.Shown(menu) + Value(menu.GetEventSystem().currentSelectedGameObject) + "; " + Applied(menu.GetSystemData()));
+		else Steps(menu);
+		Scene.Out.WriteLine("saved in " + System.IO.Path.Combine(Application.persistentDataPath, "SwindleSystemData.txt"));
+		Scene.Begin(o.Data);
+		menu = TitleJob.Open(TitleJob.Setup());
+		Scene.Out.WriteLine("after restart: " + Applied(menu.GetSystemData()) + "; saved resolution " + menu.GetSystemData().GetInt("ResolutionWidth") + "x" + menu.GetSystemData().GetInt("ResolutionHeight") + ", fullscreen " + menu.GetSystemData().GetInt("Fullscreen"));
+	}
+
+	static string Value(GameObject selected)
+	{
+		btn_setSlider slider = selected == null ? null : selected.GetComponent<btn_setSlider>();
+		Text text = selected == null || slider != null ? null : selected.GetComponentInChildren<Text>();
+		return slider != null ? " = " + slider.ourSlider.value.ToString("0.0") : text != null ? " = " + text.text : "";
+	}
+
+	static void Steps(MainMenu menu)
+	{
 		Step(menu, "Bloom", KeyCode.LeftArrow, 3);
 		Step(menu, "MusicVolume", KeyCode.LeftArrow, 2);
 		Step(menu, "Deadzone", KeyCode.LeftArrow, 3);
@@ -333,10 +371,6 @@ public static class OptionsJob
 		Scene.Out.WriteLine("changed: " + Applied(menu.GetSystemData()) + "; screen " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " fullscreen" : " windowed"));
 		Scene.Press(KeyCode.Escape);
 		TitleJob.Show(menu);
-		Scene.Out.WriteLine("saved in " + System.IO.Path.Combine(Application.persistentDataPath, "SwindleSystemData.txt"));
-		Scene.Begin(o.Data);
-		menu = TitleJob.Open(TitleJob.Setup());
-		Scene.Out.WriteLine("after restart: " + Applied(menu.GetSystemData()) + "; saved resolution " + menu.GetSystemData().GetInt("ResolutionWidth") + "x" + menu.GetSystemData().GetInt("ResolutionHeight") + ", fullscreen " + menu.GetSystemData().GetInt("Fullscreen"));
 	}
 }
 
@@ -348,36 +382,52 @@ public static class ControlsJob
 			.Select(b => b.name + " " + b.transform.Find("Key").GetComponent<btn_changeInput>().ourText.text + "/" + b.transform.Find("Pad").GetComponent<btn_changeInput>().ourText.text));
 	}
 
-	public static PlayerInputControler Player(MainMenu menu)
+	public static PlayerInputControler Player(PlayerData playerData)
 	{
 		PlayerInputControler input = Scene.Add<PlayerInputControler>("Player");
 		input.characterControler = input.gameObject.AddComponent<SolviLiaCharacterController>();
 		input.characterControler.enabled = false;
 		input.characterControler.underPlayerControl = true;
-		input.characterControler.playerData = menu.playerData;
+		input.characterControler.playerData = playerData;
 		return input;
 	}
 
-	public static bool Jumps(PlayerInputControler input, KeyCode key)
+	public static string Acts(PlayerInputControler input, KeyCode key)
 	{
 		Input.SetKey(key, true);
 		PlayerLoop.Frame();
 		input.UpdateInput();
 		Input.SetKey(key, false);
-		bool pressed = input.JumpPressed;
+		string acts = input.JumpPressed ? "jumps" : input.MovementStick != Vector2.zero ? "moves " + input.MovementStick : "does nothing";
 		PlayerLoop.Frame();
 		input.UpdateInput();
-		return pressed;
+		return acts;
+	}
+
+	public static bool Jumps(PlayerInputControler input, KeyCode key) { return Acts(input, key) == "jumps"; }
+
+	public static string Acts(PlayerInputControler input)
+	{
+		return string.Join(", ", new[] { "Left", "Right", "Up", "Down", "Jump" }.Select(a => Scene.Key(a) + " " + Acts(input, Scene.Key(a))));
 	}
 
 	public static void Run(Options o)
 	{
-		MainMenu menu = TitleJob.Open(TitleJob.Setup());
-		PlayerInputControler player = Player(menu);
+		InstantiateMainMenu opener = TitleJob.Setup();
+		PlayerInputControler player = Player(opener.playerData);
+		PlayerLoop.Frame();
+		Scene.Out.WriteLine("player on the bound keys, before the menu takes keys: " + Acts(player));
+		MainMenu menu = TitleJob.Open(opener);
 		TitleJob.Choose(menu, "Options");
 		TitleJob.Choose(menu, "Controls");
 		TitleJob.Show(menu);
-		Scene.Out.WriteLine("defaults: " + Bindings(menu));
+		Scene.Out.WriteLine("bindings: " + Bindings(menu));
+		List<string> keys = Scene.Keys(o);
+		if (keys != null)
+		{
+			Scene.Press(keys, () => TitleJob.Shown(menu) + (cInput.scanning ? "; waiting for a key" : "") + "; " + Bindings(menu));
+			return;
+		}
 		TitleJob.Choose(menu, "Jump");
 		Scene.Out.WriteLine("rebinding Jump, waiting for a key: " + cInput.scanning);
 		Scene.Press(KeyCode.J);

@@ -154,7 +154,7 @@ public class StartTests
 	public void ControlsRebindJumpForThePlayerAndResetToDefaults()
 	{
 		MainMenu menu = Title(TestData.Folder());
-		PlayerInputControler player = ControlsJob.Player(menu);
+		PlayerInputControler player = ControlsJob.Player(menu.playerData);
 		TitleJob.Choose(menu, "Options");
 		TitleJob.Choose(menu, "Controls");
 		Assert.Contains("Jump Space/A", ControlsJob.Bindings(menu));

@@ -1,4 +1,5 @@
-// Stand-in for cInput (input manager): actions bound to key names by the scripts' SetKey calls, read from UnityEngine.Input.
+// Stand-in for cInput (input manager): actions bound to key names by the scripts' SetKey calls, read from UnityEngine.Input;
+// the player's bindings kept in PlayerPrefs and read back when the scripts declare their keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +26,15 @@ public static class cInput
 	public static void SetKey(string action, string primary, string secondary = "None")
 	{
 		Init();
-		bindings[action] = new string[] { primary, secondary };
+		string saved = PlayerPrefs.GetString("cInput_" + action, null);
+		bindings[action] = saved != null ? saved.Split('|') : new string[] { primary, secondary };
 		defaults[action] = new string[] { primary, secondary };
+	}
+
+	static void Store()
+	{
+		foreach (KeyValuePair<string, string[]> pair in bindings)
+			PlayerPrefs.SetString("cInput_" + pair.Key, string.Join("|", pair.Value));
 	}
 
 	public static void SetAxis(string axis, string negativeAction, string positiveAction)
@@ -43,6 +51,7 @@ public static class cInput
 	{
 		foreach (KeyValuePair<string, string[]> pair in defaults)
 			bindings[pair.Key] = (string[])pair.Value.Clone();
+		Store();
 	}
 
 	public static void ChangeKey(string action, int input, bool mouseAxes, bool mouseButtons, bool joystickAxes, bool joystickButtons, bool keyboard)
@@ -180,6 +189,7 @@ public static class cInput
 			bindings[scanAction] = binding = new string[] { "None", "None" };
 		binding[scanSlot] = name;
 		scanning = false;
+		Store();
 	}
 
 	class Sampler : MonoBehaviour
