@@ -1,4 +1,5 @@
 // Jobs hub, hackstation, levelselect and pause: the airship hub with its player, stations and overlays, and the pause menu in a heist.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -84,27 +85,10 @@ public static class HubJob
 		return p;
 	}
 
-	public static MainMenu MenuPrefab()
-	{
-		MainMenu menu = PlayerLoop.Prefab("MainMenu", typeof(MainMenu), typeof(CanvasGroup)).GetComponent<MainMenu>();
-		menu.ourCanvasGroup = menu.GetComponent<CanvasGroup>();
-		BasicMenu top = Scene.Add<BasicMenu>("TopLevel", menu.transform);
-		top.mainMenu = menu;
-		top.ourCanvasGroup = top.gameObject.AddComponent<CanvasGroup>();
-		menu.TopLevelMenu = top;
-		menu.allMenus.Add(top);
-		foreach (string name in new[] { "Continue", "New Game", "Resume", "Terminate Employee", "Options", "Quit", "Return To Title" })
-			top.buttons.Add(Scene.Add<Button>(name, top.transform));
-		top.buttons[2].onClick.AddPersistentListener(top.buttons[2].gameObject.AddComponent<btn_CloseMainMenu>(), "OnClick");
-		top.buttons[3].onClick.AddPersistentListener(top.buttons[3].gameObject.AddComponent<btn_TerminateEmployee>(), "OnClick");
-		top.buttons[2].GetComponent<btn_CloseMainMenu>().mainMenu = top.buttons[3].GetComponent<btn_TerminateEmployee>().mainMenu = menu;
-		return menu;
-	}
-
 	public static InstantiateMainMenu Opener(PlayerData playerData)
 	{
 		InstantiateMainMenu opener = Scene.Add<InstantiateMainMenu>("_MainMenu");
-		opener.mainMenuPrefab = MenuPrefab();
+		opener.mainMenuPrefab = TitleJob.MenuPrefab();
 		opener.systemData = playerData.systemData;
 		opener.eventSystem = Scene.Add<EventSystem>("EventSystem");
 		opener.playerData = playerData;
@@ -338,14 +322,19 @@ public static class HackStationJob
 		data.Save();
 		HackStationDisplay display = Open(hub);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "hack station open " + (display != null) + ": " + Shown(display) + "; hub screen " + hub.GetIsUIOpen());
-		for (int i = 1; i <= 2; i++)
+		List<string> keys = Scene.Keys(o);
+		if (keys != null) Scene.Press(keys, () => Shown(display) + "; open " + display.gameObject.activeSelf + ", hub screen " + hub.GetIsUIOpen());
+		else
 		{
-			Scene.Press(KeyCode.B);
-			Scene.Out.WriteLine(HubJob.At(Time.time) + "buy " + i + ": " + Shown(display));
+			for (int i = 1; i <= 2; i++)
+			{
+				Scene.Press(KeyCode.B);
+				Scene.Out.WriteLine(HubJob.At(Time.time) + "buy " + i + ": " + Shown(display));
+			}
+			PlayerLoop.Seconds(2f);
+			Scene.Press(KeyCode.Escape);
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "Escape: open " + display.gameObject.activeSelf + ", hub screen " + hub.GetIsUIOpen() + ", UIBack played " + Object.FindObjectsOfType<AudioObject>().Count(a => a.audioID == "UIBack") + " time(s)");
 		}
-		PlayerLoop.Seconds(2f);
-		Scene.Press(KeyCode.Escape);
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "Escape: open " + display.gameObject.activeSelf + ", hub screen " + hub.GetIsUIOpen() + ", UIBack played " + Object.FindObjectsOfType<AudioObject>().Count(a => a.audioID == "UIBack") + " time(s)");
 		Scene.Begin(o.Data);
 		data = NewCharacterJob.Profile();
 		data.Load();
@@ -365,7 +354,8 @@ public static class LevelSelectJob
 
 	public static string Shown(LevelSelectDisplay d)
 	{
-		return d.MainLevelIdentifier.text + ": " + d.DescriptionText.text.Split('\n')[0].Substring(0, 60) + "...";
+		string text = d.DescriptionText.text.Split('\n')[0];
+		return d.MainLevelIdentifier.text + ": " + (text.Length > 64 ? text.Substring(0, 60) + "..." : text);
 	}
 
 	public static void Run(Options o)
@@ -374,12 +364,17 @@ public static class LevelSelectJob
 		LevelSelectDisplay display = Open(hub);
 		PlayerData data = hub.playerData;
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "level select open " + (display != null) + ", clearance " + data.GetUpgradeLevel("Airship") + ", " + data.GetDaysRemaining() + " days: " + Shown(display));
-		Scene.Press(KeyCode.S);
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "down: " + Shown(display));
-		Scene.Press(KeyCode.W);
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "up: " + Shown(display));
-		Scene.Press(KeyCode.B);
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "start: \"" + display.DescriptionText.text + "\", level asked: " + string.Join(", ", Scene.LevelsAsked));
+		List<string> keys = Scene.Keys(o);
+		if (keys != null) Scene.Press(keys, () => Shown(display) + " level asked: " + (Scene.LevelsAsked.Count > 0 ? string.Join(", ", Scene.LevelsAsked) : "none") + ", hub screen " + hub.GetIsUIOpen());
+		else
+		{
+			Scene.Press(KeyCode.S);
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "down: " + Shown(display));
+			Scene.Press(KeyCode.W);
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "up: " + Shown(display));
+			Scene.Press(KeyCode.B);
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "start: \"" + display.DescriptionText.text + "\", level asked: " + string.Join(", ", Scene.LevelsAsked));
+		}
 		Scene.Begin(o.Data);
 		data = NewCharacterJob.Profile();
 		data.Load();
@@ -413,7 +408,7 @@ public static class PauseJob
 	{
 		SolviLiaCharacterController p = Object.FindObjectOfType<SolviLiaCharacterController>();
 		MainMenu menu = Object.FindObjectOfType<MainMenu>();
-		return "menu " + (menu == null ? "closed" : string.Join(" | ", menu.TopLevelMenu.buttons.Select(b => b.gameObject == opener.eventSystem.currentSelectedGameObject ? "[" + b.name + "]" : b.name)))
+		return (menu == null ? "menu closed" : TitleJob.Shown(menu))
 			+ "; time scale " + Time.timeScale + ", music volume " + opener.pauseManager.musicPlayer.volume.ToString("0.0") + ", player control " + (p.ShouldProcessCharacterInput ? "on" : "off");
 	}
 
@@ -429,6 +424,12 @@ public static class PauseJob
 		InstantiateMainMenu opener = Setup();
 		PlayerHealth health = Object.FindObjectOfType<PlayerHealth>();
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "heist: " + Shown(opener));
+		List<string> keys = Scene.Keys(o);
+		if (keys != null)
+		{
+			Scene.Press(keys, () => Shown(opener) + (health.Terminating ? ", terminating" : ""));
+			return;
+		}
 		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Pause: " + Shown(opener));
 		Choose("Resume");

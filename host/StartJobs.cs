@@ -148,7 +148,7 @@ public static class TitleJob
 		return opener;
 	}
 
-	static MainMenu MenuPrefab()
+	public static MainMenu MenuPrefab()
 	{
 		MainMenu menu = PlayerLoop.Prefab("MainMenu", typeof(MainMenu), typeof(CanvasGroup)).GetComponent<MainMenu>();
 		menu.ourCanvasGroup = menu.GetComponent<CanvasGroup>();
