@@ -1,4 +1,5 @@
 // Job skills: the upgrade screen opened at the workbench; a level bought from the bank and saved; refusals for too little money and a missing earlier level.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -199,7 +200,8 @@ public static class SkillsJob
 	public static string Shown(SkillUIManager s)
 	{
 		PopupWindow p = s.popupWindow;
-		return "[" + EventSystem.current.currentSelectedGameObject.name + "] " + s.skillTitle.text + " / " + s.skillSubTitle.text + " / " + s.skillCost.text + ", money " + s.moneyDisplay.text
+		GameObject selected = EventSystem.current.currentSelectedGameObject;
+		return "[" + (selected == null ? "" : selected.name) + "] " + s.skillTitle.text + " / " + s.skillSubTitle.text + " / " + s.skillCost.text + ", money " + s.moneyDisplay.text
 			+ (p.isActive ? "; popup \"" + p.Title.text + " " + p.Message.text + "\"" : "");
 	}
 
@@ -212,10 +214,28 @@ public static class SkillsJob
 	public static void Run(Options o)
 	{
 		SkillUIManager skills = Open(int.Parse(o.Get("bank", "2500")));
-		PlayerData data = skills.playerData;
 		PanelRoot panels = Object.FindObjectOfType<PanelRoot>();
 		Scene.Out.WriteLine("held Action at the workbench: in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen()
 			+ ", player input " + (Object.FindObjectOfType<SolviLiaCharacterController>().ShouldProcessCharacterInput ? "on" : "off") + "; category " + panels.currentPanel.name + ": " + Shown(skills));
+		List<string> keys = Scene.Keys(o);
+		if (keys != null) Scene.Press(keys, () =>
+		{
+			GameObject selected = EventSystem.current.currentSelectedGameObject;
+			SkillOrb orb = selected == null ? null : selected.GetComponentInParent<SkillOrb>();
+			return "category " + panels.currentPanel.name + (skills.IsMenuInFocus ? "" : " (screen closed)") + ": " + Shown(skills) + (orb == null ? "" : " | " + Nodes(orb.skillItem.dataName));
+		});
+		else Presses(skills);
+		Scene.Out.WriteLine("popup " + skills.popupWindow.isActive + ", in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen());
+		Scene.Begin(o.Data);
+		PlayerData data = NewCharacterJob.Profile();
+		data.Load();
+		Scene.Out.WriteLine("saved: bank " + data.GetBankCount() + ", " + string.Join(", ", Categories.SelectMany(c => c.Skip(1)).Select(i => i + " level " + data.GetUpgradeLevel(i))));
+	}
+
+	static void Presses(SkillUIManager skills)
+	{
+		PlayerData data = skills.playerData;
+		PanelRoot panels = Object.FindObjectOfType<PanelRoot>();
 		Scene.Press(KeyCode.Joystick1Button5);
 		Scene.Out.WriteLine("RB: category " + panels.currentPanel.name + ": " + Shown(skills));
 		Submit();
@@ -236,10 +256,6 @@ public static class SkillsJob
 		Scene.Out.WriteLine("OK, down, submit on level 3: " + Shown(skills));
 		Scene.Press(KeyCode.Escape);
 		Scene.Press(KeyCode.Escape);
-		Scene.Out.WriteLine("Escape twice: popup " + skills.popupWindow.isActive + ", in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen());
-		Scene.Begin(o.Data);
-		data = NewCharacterJob.Profile();
-		data.Load();
-		Scene.Out.WriteLine("saved: bank " + data.GetBankCount() + ", BombCount level " + data.GetUpgradeLevel("BombCount"));
+		Scene.Out.Write("Escape twice: ");
 	}
 }

@@ -170,6 +170,26 @@ public class StartTests
 	}
 
 	[Fact]
+	public void ARebindingSurvivesARestart()
+	{
+		string folder = TestData.Folder();
+		string Run(params string[] args)
+		{
+			var start = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+			foreach (string a in new[] { System.IO.Path.Combine(System.AppContext.BaseDirectory, "Host.dll"), "controls", "--data", folder }.Concat(args)) start.ArgumentList.Add(a);
+			using var host = System.Diagnostics.Process.Start(start);
+			string output = host.StandardOutput.ReadToEnd();
+			host.WaitForExit();
+			Assert.Equal(0, host.ExitCode);
+			return output;
+		}
+		Assert.Contains("J: menu Controls: Left | Right | Up | Down | [Jump]", Run("--keys", "Down Down Down Down Return J"));
+		string next = Run();
+		Assert.Contains("Jump J/A", next);
+		Assert.Contains("J jumps", next);
+	}
+
+	[Fact]
 	public void PadBindingsShowTheirPadNames()
 	{
 		Scene.Begin(TestData.Folder());

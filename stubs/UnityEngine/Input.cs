@@ -1,4 +1,5 @@
-// Stand-in for Unity's Input (engine): keys, buttons and axes the host sets for each frame.
+// Stand-in for Unity's Input (engine): keys, buttons and axes the host sets for each frame; Unity's default
+// Horizontal, Vertical and Submit also follow their keys.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,12 @@ namespace UnityEngine
 		static readonly HashSet<string> buttons = new HashSet<string>(), lastButtons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static string[] joysticks = new string[0];
+		static readonly Dictionary<string, KeyCode[]> keyAxes = new Dictionary<string, KeyCode[]>
+		{
+			{ "Horizontal", new[] { KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D } },
+			{ "Vertical", new[] { KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W } },
+		};
+		static readonly Dictionary<string, KeyCode[]> keyButtons = new Dictionary<string, KeyCode[]> { { "Submit", new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space } } };
 
 		public static Vector3 mousePosition { get; set; }
 
@@ -59,15 +66,18 @@ namespace UnityEngine
 			return key;
 		}
 
-		public static bool GetButton(string buttonName) { return lastButtons.Contains(buttonName); }
-		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName); }
+		static bool ByKey(string buttonName, Func<KeyCode, bool> key) { return keyButtons.TryGetValue(buttonName, out KeyCode[] k) && k.Any(key); }
+		public static bool GetButton(string buttonName) { return lastButtons.Contains(buttonName) || ByKey(buttonName, GetKey); }
+		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName) || ByKey(buttonName, GetKeyDown); }
+		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName) || ByKey(buttonName, GetKeyUp); }
 
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
 		public static float GetAxisRaw(string axisName)
 		{
 			float v;
-			return axes.TryGetValue(axisName, out v) ? v : 0f;
+			axes.TryGetValue(axisName, out v);
+			if (!keyAxes.TryGetValue(axisName, out KeyCode[] k)) return v;
+			return Mathf.Clamp(v + (GetKey(k[2]) || GetKey(k[3]) ? 1f : 0f) - (GetKey(k[0]) || GetKey(k[1]) ? 1f : 0f), -1f, 1f);
 		}
 
 		public static bool anyKey { get { return lastKeys.Count > 0 || lastButtons.Count > 0; } }
