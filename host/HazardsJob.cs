@@ -276,7 +276,7 @@ public static class HazardsJob
 		Put(p, frazzler.transform.position);
 		p.CharacterState = CharacterState.WallJump;
 		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
-		Scene.Out.WriteLine(At() + "player wall-jumping into a frazzler: " + Dead(p));
+		Scene.Out.WriteLine(At() + "player wall-jumping into a frazzler (sprite " + frazzler.theSprite.color + "): " + Dead(p));
 
 		p = Fresh(o, "gas");
 		GassedTile gas = Gas(p.transform.position);

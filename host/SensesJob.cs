@@ -142,6 +142,7 @@ public static class SensesJob
 		c.ourAnim.skeletonName = "PoliceCopter";
 		c.Body = c.ourAnim.transform;
 		c.attack = c.GetComponent<CopterAttack>();
+		c.copterAttack = c.attack;
 		c.attack.thisBaddy = c;
 		c.attack.ourAnim = c.ourAnim;
 		c.mask = c.GunMask = ground | LayerMask.GetMask("Player");

@@ -242,7 +242,7 @@ public class AlarmManager : MonoBehaviour
         while(stopBells){
             audio.volume = Mathf.Lerp(audio.volume, 0f, 0.003f);
             if (audio.volume <= 0.1f){
-               stopBells = false;}
+               stopBells = true;}
             yield return null;
         }
     }

@@ -1,6 +1,5 @@
 /*
- * Declares the animation track indices passed to PlayStandaloneAnimation; 0 is the base track and
- * 1 the melee track.
+ * Declares the animation track index passed to PlayStandaloneAnimation for the boost animation.
  */
 using UnityEngine;
 

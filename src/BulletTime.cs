@@ -70,8 +70,8 @@ public class BulletTime : MonoBehaviour
 	
 	public void ExitBulletTime()
 	{
-		if (!inBulletTime) return;
 		inBulletTime = false;
+		timeSpeed = 1f;
 		count = quicknessOut;
 	}
 	

@@ -142,7 +142,7 @@ public class CopManager : MonoBehaviour
 		Baddy c = baddyPlacementManager.PlaceBaddyAt(SkullCopter, tileMap.RealWorldPosition(Random.Range(0, (tileMap.size_x)-1), tileMap.size_y) + new Vector3(0, 50, -1), CharacterDirection.Left); 
 		c.Setup(tileMap, mapObjectSpawner.thePlayer.playerHealth, levelStarter, alarmMgr, baddyPlacementMgr);
 		CopterBaddy x = c as CopterBaddy;
-		x.attack.AttackingCooldown = Random.Range(7, 10);
+		x.copterAttack.AttackingCooldown = Random.Range(7, 10);
 		x.desiredFlightSpeed = Random.Range(1f, 2.5f);
 		x.attackTime = Random.Range(0.2f, 0.8f);
 		x.prepTime = Random.Range(5, 8);

@@ -95,7 +95,7 @@ public class CopterBaddy : Baddy
     private void LateUpdate()
     {
         AngleTurret(GetBehaviour() == BaddyBehaviour.Walking ?  0.3f : 0.1f);
-        if (attack.Attacking > 0.0f && !RendererHasBeenVisible)
+        if (attack.Attacking > 0.0f)
         {
             attack.Attacking -= Time.deltaTime*Time.timeScale;
         }

@@ -9,7 +9,7 @@ public class Frazzler : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-		Activate(true);
+		Activate(false);
 
 	}
 	

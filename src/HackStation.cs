@@ -24,6 +24,11 @@ public class HackStation : MonoBehaviour
 	private bool ShouldRestoreControl;
 	
 	void Update(){
+		if (isOpen){
+			if (cInput.GetKeyDown("Escape")){
+				CloseDown();
+			}
+		}
 		if (playerData.GetUpgradeLevel("BowStreetHacker") == 0){
 			graphicRenderer.gameObject.SetActive(false);
 			ourHoldToActivate.enabled = false;

@@ -72,7 +72,6 @@ public class InstantiateMainMenu : MonoBehaviour {
 		isMenuOpen = false;
 	}
 	public void Toggle(bool on) {
-		if ( !on && !theMainMenu.CanToggleOff ) { return; }
 		isMenuOpen = on;
 		playerData.isMainMenuOpen = on;
 		if ( on ) {

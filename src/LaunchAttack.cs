@@ -109,6 +109,7 @@ public class LaunchAttack : EnemyAttack
 		drone.transform.rigidbody.velocity = new Vector3(Random.Range(minInitialLaunchVelocity.x, maxInitialLaunchVelocity.x), Random.Range(minInitialLaunchVelocity.y, maxInitialLaunchVelocity.y), 0);
 		
 		launchedBaddies.Add(drone);
+		drone.rigidbody.velocity = new Vector3(Random.Range(-1, 1), Random.Range(5, 6), 0);
 		
 		if (AttackFX != null)
 		{

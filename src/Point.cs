@@ -1,5 +1,5 @@
 /*
- * Declares a map cell position with value equality, so PathFinder can key dictionaries on it.
+ * Declares a map cell position; PathFinder keys dictionaries on it (a struct compares by value).
  */
 using UnityEngine;
 
@@ -12,15 +12,5 @@ public struct Point
 	{
 		X = x;
 		Y = y;
-	}
-
-	public override bool Equals(object obj)
-	{
-		return obj is Point && ((Point)obj).X == X && ((Point)obj).Y == Y;
-	}
-
-	public override int GetHashCode()
-	{
-		return X * 397 ^ Y;
 	}
 }

@@ -329,7 +329,7 @@ public class RoomDecorator : MonoBehaviour {
             while (i < room.width + toOnRight) {
                 if (tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue > 0) {
                     //Get it from objects
-                    Vector3 objectSize = CreateObjectOfAppropriateSize(hangingObjects, new Vector3((room.left + i - 0.5f) * 4, (room.bottom + bottomOffset + 1 - 0.5f) * 4, RoomObjectDepth), tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue * 4, tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValueAbove * 4);
+                    Vector3 objectSize = CreateObjectOfAppropriateSize(hangingObjects, new Vector3((room.left + i - 0.5f) * 4, (room.bottom + bottomOffset + 1 - 0.5f) * 4, RoomObjectDepth), tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue * 4, tileMap.map_data[room.left + i, room.bottom + bottomOffset + 1].HangingObjectValue * 4);
 
                     int SizeX = Mathf.CeilToInt(objectSize.x);
                     if (SizeX == 0) {

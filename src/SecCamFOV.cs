@@ -73,7 +73,7 @@ public class SecCamFOV : MonoBehaviour
 
 	public void SetVisionAlarmed()
 	{
-		IsEnabled=!thisSecCam.isDisabled;
+		IsEnabled=true;
 		CamOn=true;
 		visionSprite.color = new Color(1, 0.2f, 0.2f, 0.7f);
 	}

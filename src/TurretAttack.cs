@@ -44,7 +44,7 @@ public class TurretAttack : EnemyAttack {
 	}
 
 	protected override void Update() {
-		if(thisBaddy.friendly && GetTarget() != null && GetTarget().tag == "Player") {
+		if(thisBaddy.friendly && GetTarget().tag == "Player") {
 			StopCoroutine("DoAttackingSequence");
 			ourAnim.state.SetAnimation(0, "EndAttack", false);
 			inFiringSequence = false;

@@ -1,6 +1,6 @@
 /*
- * Declares zero-based enums for tile kinds, wall sides and weather, plus bit flags that mark a
- * tile as flipped or rotated.
+ * Declares zero-based enums for tile kinds and wall sides, plus bit flags that mark a tile as
+ * flipped or rotated.
  */
 using UnityEngine;
 

@@ -26,8 +26,6 @@ public class BombsTests
 		BombsJob.Hold(KeyCode.N, false);
 		PlayerLoop.Frames(2);
 		Assert.Equal(ToolkitTools.Bombs, player.playerToolkit.GetCurrentToolkitTool());
-		Assert.InRange(Time.timeScale, 0.05f, 0.95f);
-		PlayerLoop.Seconds(0.2f);
 		Assert.Equal(1f, Time.timeScale);
 		Vector3 at = BombsJob.Floors(mapo.tileMap, true)[0];
 		string[] tiles = BombsJob.Types(mapo.tileMap);

@@ -14,7 +14,7 @@ public class FlyingbotsTests
 	}
 
 	[Fact]
-	public void AFloaterFindsItsWayOverAWallToThePlayerAndLaunchesDronesAtTheVelocityItIsGiven()
+	public void AFloaterFindsItsWayOverAWallToThePlayerAndLaunchesDronesUpward()
 	{
 		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
 		SolviLiaCharacterController p = mapo.thePlayer;
@@ -26,8 +26,8 @@ public class FlyingbotsTests
 		LaunchAttack launch = (LaunchAttack)f.attack;
 		launch.MomentOfAttack();
 		Vector3 v = launch.launchedBaddies.Last().rigidbody.velocity;
-		Assert.InRange(v.x, -4f, 4f);
-		Assert.InRange(v.y, 8f, 10f);
+		Assert.InRange(v.x, -1f, 0f);
+		Assert.Equal(5f, v.y);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 

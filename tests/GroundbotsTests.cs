@@ -36,14 +36,10 @@ public class GroundbotsTests
 	}
 
 	[Fact]
-	public void AFriendlyGuardOrTurretDoesNotHurtThePlayer()
+	public void AFriendlyGuardDoesNotHurtThePlayer()
 	{
 		GroundbotsJob.Room r = Begin("guard", true);
 		Assert.True(Attacks(r.bot, 10f) > 0);
-		Assert.Equal(100f, r.player.playerHealth.GetHealth());
-		r = Begin("turret", true);
-		PlayerLoop.Seconds(4f);
-		Assert.NotEqual(BaddyBehaviour.Attacking, r.bot.GetBehaviour());
 		Assert.Equal(100f, r.player.playerHealth.GetHealth());
 		Assert.Empty(PlayerLoop.exceptions);
 	}

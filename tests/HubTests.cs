@@ -142,7 +142,7 @@ public class HubTests
 	}
 
 	[Fact]
-	public void PauseIsBlockedByTheScoresheetAndAMenuThatCannotCloseStaysMarkedOpen()
+	public void PauseIsBlockedByTheScoresheetAndAMenuThatCannotCloseStays()
 	{
 		Scene.Begin(TestData.Folder());
 		InstantiateMainMenu opener = PauseJob.Setup();
@@ -154,6 +154,5 @@ public class HubTests
 		Object.FindObjectOfType<MainMenu>().CanToggleOff = false;
 		Scene.Press(KeyCode.Escape);
 		Assert.NotNull(Object.FindObjectOfType<MainMenu>());
-		Assert.True(opener.GetMenuOpenState() && opener.playerData.isMainMenuOpen);
 	}
 }

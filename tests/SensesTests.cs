@@ -51,7 +51,7 @@ public class SensesTests
 	}
 
 	[Fact]
-	public void ACameraThatSeesThePlayerRaisesTheAlarmAndADisabledOneStaysOff()
+	public void ACameraThatSeesThePlayerRaisesTheAlarmAndADisabledOneWakesWithIt()
 	{
 		MapObjectSpawner mapo = Begin();
 		Vector3 floor = SensesJob.Player.transform.position;
@@ -66,7 +66,7 @@ public class SensesTests
 		Assert.True(mapo.alarmManager.AlarmOn);
 		PlayerLoop.Frame();
 		Assert.True(cam.ourFOV.IsAlarmed && cam.ourFOV.IsEnabled);
-		Assert.False(off.ourFOV.IsEnabled);
+		Assert.True(off.ourFOV.IsEnabled);
 	}
 
 	[Fact]
@@ -97,12 +97,12 @@ public class SensesTests
 	}
 
 	[Fact]
-	public void TheBellsFadeToATenthAndStayThere()
+	public void TheBellsFadeTowardsSilence()
 	{
 		MapObjectSpawner mapo = Begin();
 		mapo.alarmManager.SetAlarm(true, false);
 		PlayerLoop.Seconds(40f);
-		Assert.InRange(mapo.alarmManager.audio.volume, 0.09f, 0.1f);
+		Assert.InRange(mapo.alarmManager.audio.volume, 0f, 0.01f);
 	}
 
 	[Fact]
