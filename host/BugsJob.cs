@@ -1,4 +1,4 @@
-// Job bugs: a bug placed near a computer fills the bank; at the heist's end it is saved as a legacy bug, loaded by the next scene's profile and earns there.
+// Job bugs: a bug placed near a computer fills the bank; at the heist's end the score sheet saves it as a legacy bug, and the next heist (the next run on the same --data) loads it and it earns there.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,7 +19,7 @@ public static class BugsJob
 		bug.skeletonAnim = Scene.Add<SkeletonAnimation>("Body", bug.transform);
 		bug.text = HazardsJob.Label();
 		mapo.alarmManager.highlighterGUI = mapo.highlighterGUI.GetComponent<RectTransform>();
-		return mapo;
+		return ScoresheetJob.Sheet(mapo);
 	}
 
 	public static float Nearest(Vector3 v) { return Object.FindObjectsOfType<Computer>().Min(c => Vector3.Distance(c.transform.position, v + Vector3.up * 2f)); }
@@ -33,28 +33,15 @@ public static class BugsJob
 		return player.playerData.activePrograms.allBugs.LastOrDefault();
 	}
 
-	public static void EndHeist(MapObjectSpawner mapo)
+	public static ScoreSheet EndHeist(SolviLiaCharacterController player)
 	{
-		ActivePrograms ap = mapo.playerData.activePrograms;
-		ap.StopBugCash();
-		foreach (Bug b in ap.allBugs) b.DetermineChanceOfDiscovery(false, mapo.alarmManager.AreAllEnemiesDead(), mapo.alarmManager.IsAlarmOn());
-		mapo.playerData.SaveLegacyBugs();
-		mapo.playerData.Save();
+		ScoresheetJob.Leave(player);
+		return ScoresheetJob.Sheet();
 	}
 
-	public static PlayerData NextScene()
+	public static string Legacy(ActivePrograms ap)
 	{
-		PlayerData data = NewCharacterJob.Profile();
-		ActivePrograms ap = data.activePrograms = Scene.Add<ActivePrograms>("ActivePrograms");
-		ap.playerData = data;
-		ap.thisAddress = ap.gameObject.AddComponent<HouseNumber>();
-		ap.thisAddress.Setup();
-		ap.bugInfo = Scene.Add<Text>("BugInfo", ap.transform);
-		data.Load();
-		GameObject player = new GameObject("Player");
-		player.SetActive(false);
-		ap.Activate(player.AddComponent<SolviLiaCharacterController>());
-		return data;
+		return ap.allLegacyBugs == null || ap.allLegacyBugs.Count == 0 ? "none" : string.Join(", ", ap.allLegacyBugs.Select(b => b.Address + " £" + b.cashFlow + "/s chance " + b.ChanceOfDiscovery + " " + b.bugStatus));
 	}
 
 	static string Saved<T>(PlayerData data, string key) { return ES2.Exists("SwindleData.txt?tag=" + data.SlotName + key) ? ES2.Load<T>("SwindleData.txt?tag=" + data.SlotName + key).ToString() : "-"; }
@@ -65,6 +52,7 @@ public static class BugsJob
 		SolviLiaCharacterController player = BombsJob.Land(mapo);
 		PlayerData data = mapo.playerData;
 		ActivePrograms ap = data.activePrograms;
+		Scene.Out.WriteLine("heist loaded: employee " + data.GetCharacterName() + ", bank " + data.GetBankCount() + ", legacy bugs: " + Legacy(ap));
 		BombsJob.Choose(3);
 		Scene.Out.WriteLine("tool " + player.playerToolkit.GetCurrentToolDisplayName() + ", bugs " + player.bugRigging.GetBugCount() + "; bank " + data.GetBankCount());
 		Bug bug = Place(player, true);
@@ -74,16 +62,10 @@ public static class BugsJob
 			PlayerLoop.Seconds(2f);
 			Scene.Out.WriteLine(Time.time.ToString("0.0") + "s bank " + data.GetBankCount() + "; " + bug.bugStatus + ", £" + bug.GetCashPerSec() + "/s; HUD: " + ap.ToolText.text + " | " + ap.bugInfo.text.Replace("\n", " | "));
 		}
-		EndHeist(mapo);
-		Scene.Out.WriteLine("heist over: bug chance of discovery " + bug.chanceOfDiscovery + "; saved legacy bugs " + Saved<int>(data, "LegacyBugCount") + ": cash flow " + Saved<int>(data, "_Bug_0_CashFlow") + ", address " + Saved<string>(data, "_Bug_0_Address") + ", chance " + Saved<float>(data, "_Bug_0_Chance") + "; bank " + data.GetBankCount());
-		foreach (System.Exception e in PlayerLoop.exceptions) Scene.Out.WriteLine("exception: " + e);
-		Scene.Begin(o.Data);
-		data = NextScene();
-		Scene.Out.WriteLine("next scene's profile loaded: bank " + data.GetBankCount() + ", legacy bugs: " + string.Join(", ", data.activePrograms.allLegacyBugs.Select(b => b.Address + " £" + b.cashFlow + "/s chance " + b.ChanceOfDiscovery + " " + b.bugStatus)));
-		PlayerLoop.Seconds(3f);
-		Scene.Out.WriteLine("3 s later: bank " + data.GetBankCount() + "; HUD: " + data.activePrograms.bugInfo.text.Replace("\n", " | "));
-		Scene.RunUntil(() => data.activePrograms.allLegacyBugs[0].bugStatus == BugStatus.Discovered, 200f);
-		Scene.Out.WriteLine(Time.time.ToString("0") + "s: legacy bug " + data.activePrograms.allLegacyBugs[0].bugStatus + ", bank " + data.GetBankCount());
+		ScoreSheet sheet = EndHeist(player);
+		int saved = ScoresheetJob.Saved("LegacyBugCount");
+		Scene.Out.WriteLine("left in the pod, " + sheet.HeistComplete.text + ": bug chance of discovery " + bug.chanceOfDiscovery + "; bank " + data.GetBankCount() + "; saved legacy bugs " + saved + ": "
+			+ string.Join(", ", Enumerable.Range(0, saved).Select(i => Saved<string>(data, "_Bug_" + i + "_Address") + " £" + Saved<int>(data, "_Bug_" + i + "_CashFlow") + "/s chance " + Saved<float>(data, "_Bug_" + i + "_Chance"))));
 		foreach (System.Exception e in PlayerLoop.exceptions) Scene.Out.WriteLine("exception: " + e);
 	}
 }

@@ -87,24 +87,19 @@ public static class EndingsJob
 		return f;
 	}
 
-	public static void SaveRun(int heists, int deaths, int teleporter)
+	public static void SaveRun(int? heists, int? deaths, int? teleporter)
 	{
 		PlayerData pd = Scene.Add<PlayerData>("Run");
 		pd.Load();
-		pd.TotalHeists = heists;
-		pd.Deaths = deaths;
-		pd.CharacterName = "Ada Quill";
-		pd.BestRun = heists / 2;
-		pd.BestCharacterName = "Ada Quill";
-		pd.AddToBank(125000 - pd.GetBankCount());
-		pd.AddToDaysRemaining(100 - heists - pd.GetDaysRemainingActual());
-		pd.SetUpgradeLevel("Teleporter", teleporter);
+		pd.TotalHeists = heists ?? pd.TotalHeists;
+		pd.Deaths = deaths ?? pd.Deaths;
+		pd.SetUpgradeLevel("Teleporter", teleporter ?? pd.GetUpgradeLevel("Teleporter"));
 		pd.Save();
 		Object.Destroy(pd.gameObject);
 		PlayerLoop.Frame();
 	}
 
-	public static FinalReport SetupFinalReport(int heists, int deaths, int teleporter)
+	public static FinalReport SetupFinalReport(int? heists, int? deaths, int? teleporter)
 	{
 		SaveRun(heists, deaths, teleporter);
 		Scene.Add<InputManager>("InputManager");
@@ -211,7 +206,7 @@ public static class EndingsJob
 		}
 
 		Scene.Begin(o.Data);
-		FinalReport r = SetupFinalReport(int.Parse(o.Get("heists", "92")), int.Parse(o.Get("deaths", "3")), int.Parse(o.Get("teleporter", "0")));
+		FinalReport r = SetupFinalReport(o.Number("heists"), o.Number("deaths"), o.Number("teleporter"));
 		w.WriteLine("== Final report");
 		w.WriteLine(TypeFinalReport(r));
 		w.WriteLine("achievements: " + Achieved());

@@ -24,13 +24,14 @@ public static class HackJob
 		h.basicLabel = label;
 	}
 
-	public static MapObjectSpawner Setup(int level, string seed, int heists, int skill, int speed, int aptitude)
+	// A null count keeps the profile's own.
+	public static MapObjectSpawner Setup(int level, string seed, int? heists, int? skill, int? speed, int? aptitude)
 	{
 		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, heists);
 		PlayerData data = mapo.playerData;
-		data.SetUpgradeLevel("HackSkill", skill);
-		data.SetUpgradeLevel("HackSpeed", speed);
-		data.SetUpgradeLevel("HackAptitude", aptitude);
+		data.SetUpgradeLevel("HackSkill", skill ?? data.GetUpgradeLevel("HackSkill"));
+		data.SetUpgradeLevel("HackSpeed", speed ?? data.GetUpgradeLevel("HackSpeed"));
+		data.SetUpgradeLevel("HackAptitude", aptitude ?? data.GetUpgradeLevel("HackAptitude"));
 
 		HighlighterGUI h = mapo.highlighterGUI;
 		h.HackHighlighter = h.gameObject.AddComponent<RectTransform>();

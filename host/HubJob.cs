@@ -301,14 +301,10 @@ public static class HubJob
 		Scene.RunUntil(() => radio.radioStatic.isPlaying, 200f);
 		Scene.Out.WriteLine(At(Time.time) + "radio static plays for " + radio.radioStatic.clip.length + "s, then " + radio.musicPlayer.clip.name);
 
-		Scene.Begin(System.IO.Path.Combine(o.Data, "nine-days"));
-		PlayerData late = NewCharacterJob.Profile();
-		late.Load();
-		late.AddToDaysRemaining(9 - late.GetDaysRemaining());
-		late.Save();
+		Scene.Begin(o.Data);
 		hub = Setup();
 		Loaded(hub);
-		Scene.Out.WriteLine("with " + hub.playerData.GetDaysRemaining() + " days left (" + hub.DaysRemainingObject.GetComponent<Text>().text + "), the ambient light pulses: "
+		Scene.Out.WriteLine("with " + hub.playerData.GetDaysRemaining() + " days left (" + hub.DaysRemainingObject.GetComponent<Text>().text + "), the ambient light: "
 			+ string.Join(", ", Enumerable.Range(0, 5).Select(i => { PlayerLoop.Seconds(0.25f); return RenderSettings.ambientLight.r.ToString("0.00"); })));
 	}
 }

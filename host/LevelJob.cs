@@ -24,7 +24,8 @@ public static class LevelJob
 
 	static List<T> PerLevel<T>(Func<int, T> make) { return Enumerable.Range(0, 6).Select(make).ToList(); }
 
-	public static DTileMap Setup(int level, string seed)
+	// programs: the heist scene's ActivePrograms, held by the profile before it loads (null for the level alone).
+	public static DTileMap Setup(int level, string seed, ActivePrograms programs = null)
 	{
 		Camera cam = Scene.Add<Camera>("Main Camera");
 		cam.tag = "MainCamera";
@@ -39,6 +40,7 @@ public static class LevelJob
 		store.SetActive(true);
 		PlayerData player = Scene.Add<PlayerData>("_PlayerData");
 		player.systemData = system;
+		player.activePrograms = programs;
 		player.Load();
 		player.SetLevel(level);
 		player.Save();

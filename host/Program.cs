@@ -38,6 +38,7 @@ public class Options
 	}
 
 	public string Get(string name, string fallback) { return values.TryGetValue(name, out string v) ? v : fallback; }
+	public int? Number(string name) { return values.TryGetValue(name, out string v) ? int.Parse(v) : null; }
 	public int Level { get { return int.Parse(Get("level", "0")); } }
 	public string Seed { get { return Get("seed", "heist"); } }
 	public string Data { get { return Get("data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "heist-save")); } }

@@ -9,21 +9,23 @@ public static class ScoresheetJob
 {
 	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
-	public static MapObjectSpawner Setup(int level, string seed, int run, int days)
+	public static MapObjectSpawner Setup(int level, string seed)
 	{
-		ES2.Save(run, "SwindleData.txt?tag=CurrentRun");
-		ES2.Save(days, "SwindleData.txt?tag=DaysRemaining");
-		ES2.Save(0, "SwindleData.txt?tag=Bank");
-		MapObjectSpawner mapo = HackJob.Setup(level, seed, 0, 0, 0, 0);
-		PlayerData data = mapo.playerData;
-		data.activePrograms.allLegacyBugs = new[] { BugStatus.Free, BugStatus.Discovered }.Select(s => new LegacyBug { cashFlow = 5, Address = "221 Baker Street", ChanceOfDiscovery = 10f, bugStatus = s }).ToList();
-		Scene.Add<SteamManager>("SteamManager");
-		Camera cam = Camera.main;
-		cam.gameObject.AddComponent<CC_HueSaturationValue>();
-		cam.gameObject.AddComponent<BulletTime>();
+		MapObjectSpawner mapo = HackJob.Setup(level, seed, null, null, null, null);
+		Camera.main.gameObject.AddComponent<BulletTime>();
 		PlayerToolkit toolkit = mapo.PlayerPrefab.playerToolkit;
 		toolkit.toolkitMenu = Part<ToolkitMenu>(toolkit, "ToolkitMenu");
 		toolkit.toolkitMenu.playerToolkit = toolkit;
+		return Sheet(mapo);
+	}
+
+	// The heist scene's score sheet, its manager's parts and the pod's exit.
+	public static MapObjectSpawner Sheet(MapObjectSpawner mapo)
+	{
+		PlayerData data = mapo.playerData;
+		Scene.Add<SteamManager>("SteamManager");
+		Camera cam = Camera.main;
+		cam.gameObject.AddComponent<CC_HueSaturationValue>();
 		ScoresheetManager s = mapo.scoresheetManager;
 		s.musicManager = mapo.levelStarter.musicManager;
 		s.activePrograms = data.activePrograms;
@@ -120,11 +122,11 @@ public static class ScoresheetJob
 
 	public static void Run(Options o)
 	{
-		MapObjectSpawner mapo = Setup(o.Level, o.Seed, 9, 10);
+		MapObjectSpawner mapo = Setup(o.Level, o.Seed);
 		SolviLiaCharacterController p = HackJob.Land(mapo);
 		PlayerData data = mapo.playerData;
 		Loot(p);
-		Scene.Out.WriteLine("heist: haul " + data.GetGoldCount() + " of " + mapo.goldLabelSystem.GetInitialWorth() + ", bank " + data.GetBankCount() + ", days " + data.GetDaysRemaining() + ", run " + data.GetCurrentRun() + ", 2 legacy bugs (1 discovered)");
+		Scene.Out.WriteLine("heist: haul " + data.GetGoldCount() + " of " + mapo.goldLabelSystem.GetInitialWorth() + ", bank " + data.GetBankCount() + ", days " + data.GetDaysRemaining() + ", run " + data.GetCurrentRun() + ", employee " + data.GetCharacterName() + ", legacy bugs " + (data.activePrograms.allLegacyBugs?.Count ?? 0));
 		Leave(p);
 		ScoresheetManager s = mapo.scoresheetManager;
 		Scene.Out.WriteLine("Action held in the pod: player input " + p.ShouldProcessCharacterInput + ", movement " + p.ShouldProcessCharacterMovement + ", widescreen bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", music playing " + s.musicManager.musicPlayer.isPlaying);
@@ -136,14 +138,14 @@ public static class ScoresheetJob
 		Choose(false);
 		Scene.Out.WriteLine("Next asks for " + string.Join(", ", Scene.LevelsAsked) + "; saved bank " + Saved("Bank") + ", days " + Saved("DaysRemaining"));
 
-		int days = Saved("DaysRemaining");
 		Scene.Begin(o.Data);
-		mapo = Setup(o.Level, o.Seed, 3, days);
+		mapo = Setup(o.Level, o.Seed);
 		p = HackJob.Land(mapo);
 		data = mapo.playerData;
 		string before = NewCharacterJob.Describe(data);
+		string run = data.GetDaysRemaining() + " days left, run " + data.GetCurrentRun();
 		sheet = Die(p);
-		Scene.Out.WriteLine("death with " + days + " days left, run 3: " + Print(sheet));
+		Scene.Out.WriteLine("death with " + run + ": " + Print(sheet));
 		Scene.Out.WriteLine("employee " + before + "\n  replaced by " + NewCharacterJob.Describe(data));
 		Scene.Out.WriteLine("records: " + Records(data));
 		Choose(true);

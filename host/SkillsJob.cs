@@ -87,12 +87,15 @@ public static class SkillsJob
 		return popup;
 	}
 
-	public static SkillUIManager Setup(int bank)
+	public static SkillUIManager Setup(int? bank)
 	{
 		PlayerData data = NewCharacterJob.Profile();
-		data.ResetData(false);
-		data.AddToBank(bank);
-		data.Save();
+		data.Load();
+		if (bank != null)
+		{
+			data.AddToBank(bank.Value - data.GetBankCount());
+			data.Save();
+		}
 		EventSystem events = Scene.Add<EventSystem>("EventSystem");
 		events.gameObject.AddComponent<StandaloneInputModule>();
 		Scene.Add<InputManager>("0 InputManager");
@@ -169,7 +172,7 @@ public static class SkillsJob
 		return skills;
 	}
 
-	public static SkillUIManager Open(int bank)
+	public static SkillUIManager Open(int? bank)
 	{
 		SkillUIManager skills = Setup(bank);
 		PlayerLoop.Seconds(1f);
@@ -211,10 +214,10 @@ public static class SkillsJob
 
 	public static void Run(Options o)
 	{
-		SkillUIManager skills = Open(int.Parse(o.Get("bank", "2500")));
+		SkillUIManager skills = Open(o.Number("bank"));
 		PlayerData data = skills.playerData;
 		PanelRoot panels = Object.FindObjectOfType<PanelRoot>();
-		Scene.Out.WriteLine("held Action at the workbench: in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen()
+		Scene.Out.WriteLine("held Action at the workbench: " + skills.playerBreakout.text + " " + skills.playerHeistCount.text + ", in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen()
 			+ ", player input " + (Object.FindObjectOfType<SolviLiaCharacterController>().ShouldProcessCharacterInput ? "on" : "off") + "; category " + panels.currentPanel.name + ": " + Shown(skills));
 		Scene.Press(KeyCode.Joystick1Button5);
 		Scene.Out.WriteLine("RB: category " + panels.currentPanel.name + ": " + Shown(skills));

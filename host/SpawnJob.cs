@@ -48,17 +48,17 @@ public static class SpawnJob
 		return b;
 	}
 
-	public static MapObjectSpawner Setup(int level, string seed, int heists)
+	public static MapObjectSpawner Setup(int level, string seed, int? heists)
 	{
 		Application.LoadLevel("Map_01");
 		Scene.LevelsAsked.Clear();
-		DTileMap map = LevelJob.Setup(level, seed);
+		ActivePrograms programs = Scene.Add<ActivePrograms>("ActivePrograms");
+		programs.thisAddress = programs.gameObject.AddComponent<HouseNumber>();
+		programs.bugInfo = Part<Text>(programs, "BugInfo");
+		DTileMap map = LevelJob.Setup(level, seed, programs);
 		PlayerData data = map.playerData;
-		data.TotalCompletedHeists = heists;
-		data.activePrograms = Scene.Add<ActivePrograms>("ActivePrograms");
-		data.activePrograms.playerData = data;
-		data.activePrograms.thisAddress = data.activePrograms.gameObject.AddComponent<HouseNumber>();
-		data.activePrograms.bugInfo = Part<Text>(data.activePrograms, "BugInfo");
+		data.TotalCompletedHeists = heists ?? data.TotalCompletedHeists;
+		programs.playerData = data;
 		data.achievementManager = Scene.Add<AchievementManager>("AchievementManager");
 		Camera cam = Camera.main;
 		map.cameraShake = cam.gameObject.AddComponent<Thinksquirrel.Utilities.CameraShake>();

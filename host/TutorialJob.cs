@@ -95,11 +95,15 @@ public static class TutorialJob
 		SolviLiaCharacterController player = mapo.thePlayer;
 		Vector3 start = player.transform.position;
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "scene " + Application.loadedLevelName + ": audio controller " + (GameObject.Find("_AudioController") != null) + ", player " + player.name + " at " + start + " facing " + player.CurrentFacingDirection + ", profile " + data.GetCharacterName());
-		foreach (string upgrade in new[] { "", "", "HackSkill" })
+		for (int k = 0; k < 3; k++)
 		{
-			if (upgrade != "") data.SetUpgradeLevel(upgrade, 1);
 			TutorialTrigger trigger = Hint(pod);
-			Scene.Out.WriteLine(HubJob.At(Time.time) + "pod hint" + (upgrade != "" ? " with " + upgrade : "") + " placed at " + trigger.transform.position + "; seen: " + Seen(data));
+			if (trigger == null)
+			{
+				Scene.Out.WriteLine(HubJob.At(Time.time) + "no pod hint left for this profile; seen: " + Seen(data));
+				break;
+			}
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "pod hint placed at " + trigger.transform.position + "; seen: " + Seen(data));
 			for (int i = 0; i < 2; i++)
 			{
 				Stand(player, trigger.transform.position);

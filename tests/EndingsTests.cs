@@ -12,7 +12,7 @@ public class EndingsTests
 		Scene.Begin(data);
 		var output = new StringWriter();
 		Scene.Out = output;
-		EndingsJob.Run(new Options("endings", "--data", data));
+		EndingsJob.Run(new Options("endings", "--data", data, "--heists", "92", "--deaths", "3"));
 		Scene.Out = System.Console.Out;
 		string text = output.ToString();
 		Assert.Contains("> GAME OVER.\nlevel asked: Credits", text);

@@ -4,11 +4,18 @@ using Xunit;
 
 public class ScoresheetTests
 {
+	static MapObjectSpawner Setup(string seed, int run)
+	{
+		Scene.Begin(TestData.Folder());
+		ES2.Save(run, "SwindleData.txt?tag=CurrentRun");
+		ES2.Save(10, "SwindleData.txt?tag=DaysRemaining");
+		return ScoresheetJob.Setup(0, seed);
+	}
+
 	[Fact]
 	public void LeavingInThePodPaysOutTheHaulAndNextStartsAnotherHeist()
 	{
-		Scene.Begin(TestData.Folder());
-		MapObjectSpawner mapo = ScoresheetJob.Setup(0, "exit", 9, 10);
+		MapObjectSpawner mapo = Setup("exit", 9);
 		SolviLiaCharacterController p = HackJob.Land(mapo);
 		ScoresheetJob.Loot(p);
 		int haul = mapo.playerData.GetGoldCount();
@@ -23,15 +30,13 @@ public class ScoresheetTests
 		Assert.Equal(new[] { "Map_01" }, Scene.LevelsAsked);
 		Assert.Equal(9, ScoresheetJob.Saved("DaysRemaining"));
 		Assert.Equal("£" + ScoresheetJob.Saved("Bank"), sheet.BankAmount.text);
-		Assert.Equal(1, ScoresheetJob.Saved("LegacyBugCount"));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
 	public void DeathGeneratesANewEmployeeAndBackGivesTheDayBack()
 	{
-		Scene.Begin(TestData.Folder());
-		MapObjectSpawner mapo = ScoresheetJob.Setup(0, "death", 3, 10);
+		MapObjectSpawner mapo = Setup("death", 3);
 		PlayerData data = mapo.playerData;
 		ScoreSheet sheet = ScoresheetJob.Die(HackJob.Land(mapo));
 		Assert.Equal("HEIST FAILED", sheet.HeistComplete.text);
@@ -50,8 +55,7 @@ public class ScoresheetTests
 	[Fact]
 	public void LeavingWithTheBasiliskOnlyGoesToItsEnding()
 	{
-		Scene.Begin(TestData.Folder());
-		MapObjectSpawner mapo = ScoresheetJob.Setup(0, "basilisk", 9, 10);
+		MapObjectSpawner mapo = Setup("basilisk", 9);
 		SolviLiaCharacterController p = HackJob.Land(mapo);
 		ScoresheetJob.Loot(p);
 		mapo.alarmManager.HasBasiliskInPosession = true;
