@@ -18,7 +18,6 @@ public static class BombsJob
 		map.pauseManager = map.bulletTime.pauseManager = Object.FindObjectOfType<PauseManager>();
 		map.tileManager.DebrisParticles = map.tileManager.TileDestroy = map.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
-		p.LandFX = Part<ParticleSystem>(p, "LandFX");
 		PlayerToolkit toolkit = p.playerToolkit;
 		ToolkitMenu menu = toolkit.toolkitMenu = Part<ToolkitMenu>(p, "ToolkitMenu");
 		menu.playerToolkit = toolkit;
@@ -87,9 +86,8 @@ public static class BombsJob
 
 	public static void Put(SolviLiaCharacterController player, Vector3 at)
 	{
-		player.transform.position = at;
+		SpawnJob.Put(player, at);
 		player.myRigidbody.velocity = Vector3.zero;
-		player.jumpControler.fallController.DeclareSafePoint(at);
 		PlayerLoop.Seconds(0.3f);
 	}
 

@@ -18,7 +18,6 @@ public static class BugsJob
 		bug.ourHealth = bug.gameObject.AddComponent<Health>();
 		bug.skeletonAnim = Scene.Add<SkeletonAnimation>("Body", bug.transform);
 		bug.text = HazardsJob.Label();
-		mapo.alarmManager.highlighterGUI = mapo.highlighterGUI.GetComponent<RectTransform>();
 		return mapo;
 	}
 

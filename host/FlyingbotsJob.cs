@@ -201,7 +201,6 @@ public static class FlyingbotsJob
 		baddies.LeechWarningCanvas = Part<CanvasGroup>(mapo.highlighterGUI, "LeechWarning");
 		baddies.LeechTextBG = Part<Image>(baddies.LeechWarningCanvas, "BG");
 		baddies.LeechText = Part<Text>(baddies.LeechWarningCanvas, "Text");
-		Camera.main.gameObject.AddComponent<CC_DoubleVision>();
 		Camera.main.gameObject.AddComponent<CC_HueSaturationValue>();
 		SensesJob.Jetpack(baddies.jetpackBaddy);
 		HazardsJob.Trigger(mapo.PlayerPrefab.noiseGenerator.ourNoiseZone, new Vector3(1f, 1f, 8f)).gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -209,8 +208,7 @@ public static class FlyingbotsJob
 		((JetpackAttack)jet.ourFOV.enemyAttack).Arrow = Star.GetComponent<StarFlyBot>().projectile.gameObject;
 		jet.ourFOV.RaiseAlarmIfSeesPlayer = false;
 		jet.ourAnim.skeletonName = "JetpackBot";
-		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
-		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
+		SpawnJob.Land(mapo);
 		return mapo;
 	}
 

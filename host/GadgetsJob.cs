@@ -15,8 +15,6 @@ public static class GadgetsJob
 		MapObjectSpawner mapo = Mapo = MeleeJob.Setup(level, seed);
 		foreach (string u in new[] { "SteamPurgeDuration", "AutoSteamPurge", "LocalEMP", "BotConfuse", "Teleporter", "Goggles_Computer", "Goggles_Security", "Flashlight" })
 			mapo.playerData.SetUpgradeLevel(u, 1);
-		Camera.main.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		Camera.main.gameObject.AddComponent<CameraManager>();
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		GameObject go = p.gameObject;
 		LocalEMP emp = p.EMP = go.AddComponent<LocalEMP>();
@@ -60,8 +58,6 @@ public static class GadgetsJob
 		marker.label = Part<Text>(marker, "Distance");
 		marker.ComputerColour = Color.cyan;
 		marker.SecurityColour = Color.red;
-		p.LandFX = Part<ParticleSystem>(p, "LandFX");
-		p.LandFX_lines = Part<ParticleSystem>(p, "LandFXLines");
 		SolviLiaCharacterController player = SpawnJob.Land(mapo);
 		Scene.RunUntil(() => player.IsOnGround && player.CharacterState == CharacterState.Idle, 3f);
 		return SensesJob.Player = player;

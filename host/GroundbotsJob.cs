@@ -243,16 +243,13 @@ public static class GroundbotsJob
 		MapObjectSpawner mapo = MeleeJob.Setup(level, seed);
 		mapo.baddyPlacementManager.DontPlaceBaddies = true;
 		Camera cam = Camera.main;
-		cam.gameObject.AddComponent<CC_DoubleVision>();
 		mapo.tileMap.bulletTime = cam.GetComponent<BulletTime>();
 		mapo.Computer.DeadSmoke = PlayerLoop.Prefab("DeadSmoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		SolviLiaCharacterController p = mapo.PlayerPrefab;
-		p.LandFX = Scene.Add<ParticleSystem>("LandFX", p.transform);
-		BoxCollider zone = p.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
+		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(1f, 1f, 4f);
 		zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(cam);
+		SpawnJob.Land(mapo);
 		return mapo;
 	}
 

@@ -32,19 +32,6 @@ public static class HackJob
 		data.SetUpgradeLevel("HackSpeed", speed);
 		data.SetUpgradeLevel("HackAptitude", aptitude);
 
-		HighlighterGUI h = mapo.highlighterGUI;
-		h.HackHighlighter = h.gameObject.AddComponent<RectTransform>();
-		h.HackHighlighterImage = Part<Image>(h, "HackHighlighter");
-		h.HackHighlighterText = Part<Text>(h.HackHighlighterImage, "Text");
-		h.HackHighlighterBlipOut = Blip(h.HackHighlighterImage);
-		h.HackProgressImage = Part<Image>(h, "HackProgress");
-		h.HackProgressBlipOut = Blip(h.HackProgressImage);
-		h.ProgressBarImage = Part<Image>(h.HackProgressImage, "Bar");
-		h.HackingText = Part<Text>(h.HackProgressImage, "Hacking");
-		h.BadSectorImage = Part<Image>(h.HackProgressImage, "BadSector");
-		h.BadSectorText = Part<Text>(h.BadSectorImage, "Text");
-		h.BadSectorHackReplacement = Part<Text>(h.HackProgressImage, "BadSectorReplacement");
-
 		ActivePrograms ap = data.activePrograms;
 		ap.goldLabel = mapo.goldLabelSystem;
 		ap.alarmManager = mapo.alarmManager;
@@ -80,19 +67,7 @@ public static class HackJob
 		foreach (Gold g in mapo.GoldPool.SelectMany(p => p.LevelGoldTypes).Distinct()) g.labelPrefab = label;
 
 		SolviLiaCharacterController player = mapo.PlayerPrefab;
-		Sensor sensor = Part<Sensor>(player, "Sensor");
-		sensor.myTransform = sensor.transform;
-		sensor.transform.localPosition = new Vector3(0.5f, 1.7f, 0f);
-		BoxCollider box = sensor.gameObject.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = new Vector3(3f, 3f, 2f);
-		ObjectInteraction oi = player.gameObject.AddComponent<ObjectInteraction>();
-		oi.sensor = player.sensor = sensor;
-		oi.characterController = player;
-		oi.myRigidbody = player.myRigidbody;
-		oi.myTransform = player.transform;
-		oi.mask = player.mask;
-		player.objectInteraction = oi;
+		SpawnJob.Interaction(player, player.mask);
 		PlayerProjectiles pp = player.gameObject.AddComponent<PlayerProjectiles>();
 		pp.characterController = player;
 		pp.ourHealth = player.playerHealth;
@@ -100,12 +75,6 @@ public static class HackJob
 		pp.myRigidbody = player.myRigidbody;
 		pp.myTransform = player.transform;
 		player.playerProjectiles = pp;
-		ArmHider arms = player.animationController.armHider = player.gameObject.AddComponent<ArmHider>();
-		arms.characterController = player;
-		arms.mask = player.mask;
-		arms.anim = player.animationController.ourAnimation;
-		arms.myRigidbody = player.myRigidbody;
-		arms.myTransform = player.transform;
 		return mapo;
 	}
 
@@ -217,7 +186,7 @@ public static class LootJob
 		Scene.Out.WriteLine("level worth " + worth.GetInitialWorth() + ", cash left " + worth.GetCashAvailable() + "; name over the player: " + mapo.playerNameUI.playerNameText.text.Replace("\n", " ") + "; HUD: " + Hud(ap));
 		foreach (Gold g in Object.FindObjectsOfType<Gold>().OrderBy(g => g.transform.position.x).Take(3))
 		{
-			p.transform.position = g.transform.position;
+			SpawnJob.Put(p, g.transform.position);
 			PlayerLoop.Frames(3);
 			Scene.Out.WriteLine("gold worth " + g.GetWorth() + " at " + g.transform.position + ": picked up " + g.pickedUp + ", label " + string.Join(",", Object.FindObjectsOfType<BasicUILabel>().Select(l => l.theText.text))
 				+ ", cash pickup pitch now " + p.playerToolkit.GoldCounter.ToString("0.0") + ", haul " + data.GetGoldCount() + ", cash left " + worth.GetCashAvailable());

@@ -56,7 +56,6 @@ public static class HazardsJob
 		ES2.Save(20, "SwindleData.txt?tag=TotalCompletedHeists");
 		MapObjectSpawner mapo = SpawnJob.Setup(4, seed, 20);
 		Camera cam = Camera.main;
-		cam.gameObject.AddComponent<CC_DoubleVision>();
 		cam.gameObject.AddComponent<CC_HueSaturationValue>();
 		mapo.tileMap.bulletTime = cam.gameObject.AddComponent<BulletTime>();
 		Mine mine = mapo.hazardPlacementManager.mine;
@@ -77,18 +76,16 @@ public static class HazardsJob
 		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<ShutterCover>();
 		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.gameObject.AddComponent<Health>();
 		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
-		SolviLiaCharacterController player = mapo.PlayerPrefab;
-		player.LandFX = Part<ParticleSystem>(player, "LandFX");
-		player.wallJumpControler.myRigidbody = player.rigidbody;
 		TileManager tiles = mapo.tileMap.tileManager;
 		tiles.DebrisParticles = tiles.TileDestroy = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(cam);
+		SpawnJob.Land(mapo);
 		return mapo;
 	}
 
 	public static void Put(Component c, Vector3 at)
 	{
 		c.transform.position = at;
+		if (c is SolviLiaCharacterController p) SpawnJob.Put(p, at);
 		Camera.main.transform.position = new Vector3(at.x, at.y, -40f);
 	}
 
@@ -189,7 +186,7 @@ public static class HazardsJob
 		MapObjectSpawner m = Setup(seed);
 		for (int i = 1; !Object.FindObjectsOfType<SecurityShutter>().Any(); i++)
 		{
-			Scene.Begin(Application.persistentDataPath);
+			Begin(Application.persistentDataPath);
 			m = Setup(seed + i);
 		}
 		return m;
@@ -201,9 +198,17 @@ public static class HazardsJob
 		return Object.FindObjectsOfType<SecurityShutter>().OrderBy(s => Enumerable.Range(1, 4).TakeWhile(d => map.map_data[Mathf.RoundToInt(s.transform.position.x / size), Mathf.RoundToInt(s.transform.position.y / size) - d].GetTileType() != TileType.Wall).Count()).Last();
 	}
 
+	// Each part begins a fresh scene; the errors are counted over the whole run.
+	static void Begin(string data)
+	{
+		var seen = PlayerLoop.exceptions.ToList();
+		Scene.Begin(data);
+		PlayerLoop.exceptions.AddRange(seen);
+	}
+
 	static SolviLiaCharacterController Fresh(Options o, string what)
 	{
-		Scene.Begin(o.Data);
+		Begin(o.Data);
 		mapo = Setup(o.Seed);
 		Scene.Out.WriteLine(At() + what);
 		return mapo.thePlayer;
@@ -308,7 +313,7 @@ public static class HazardsJob
 		PlayerLoop.Seconds(0.5f);
 		Scene.Out.WriteLine(At() + "grenade exploded " + (g == null) + ": stairs dead " + slope.ourHealth.isDead + ", collider on " + slope.collider.enabled + ", shown " + slope.renderer.enabled + ", steps shown " + slope.transform.GetChild(0).gameObject.activeSelf + ", debris " + (GameObject.Find("SlopeFX(Clone)") != null));
 
-		Scene.Begin(o.Data);
+		Begin(o.Data);
 		p = (mapo = WithShutter(o.Seed)).thePlayer;
 		Scene.Out.WriteLine(At() + "shutter");
 		SecurityShutter shutter = Shutter(mapo.tileMap);

@@ -32,7 +32,7 @@ public static class ScoresheetJob
 		s.theUIOverlay = mapo.goldLabelSystem.transform.parent.gameObject;
 		s.LensFX = cam.GetComponent<SENaturalBloomAndDirtyLens>();
 		s.bloomFX = cam.GetComponent<Bloom>();
-		s.DoubleVision = cam.gameObject.AddComponent<CC_DoubleVision>();
+		s.DoubleVision = cam.GetComponent<CC_DoubleVision>();
 		s.vignetting = cam.gameObject.AddComponent<Vignetting>();
 		s.wideScreen = Scene.Add<WideScreen>("WideScreen");
 		s.wideScreen.WS_bottom = Part<Image>(s.wideScreen, "Bottom");
@@ -86,7 +86,6 @@ public static class ScoresheetJob
 
 	public static ScoreSheet Die(SolviLiaCharacterController p)
 	{
-		p.GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
 		p.playerHealth.DoHit(100f, null, null, 0f);
 		return Sheet();
 	}

@@ -59,12 +59,7 @@ public static class SensesJob
 		Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		Floater = Floating(mapo.mask);
 		Scene.Add<PathFinder>("PathFinder").tileMap = mapo.tileMap;
-		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
-		mapo.PlayerPrefab.LandFX_lines = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFXLines");
 		mapo.tileMap.tileManager.DebrisParticles = mapo.tileMap.tileManager.TileDestroy = mapo.tileMap.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-		UnityEngine.Camera.main.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		UnityEngine.Camera.main.gameObject.AddComponent<CameraManager>();
-		UnityEngine.Camera.main.gameObject.AddComponent<CC_DoubleVision>().enabled = false;
 		mapo.alarmManager.audio.clip = Resources.Load("Audio/AlarmBells") as AudioClip;
 		mapo.alarmManager.audio.loop = true;
 		SecurityShutter shutter = mapo.secShutterManager.secShutterPrefab;

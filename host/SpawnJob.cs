@@ -61,6 +61,9 @@ public static class SpawnJob
 		data.activePrograms.bugInfo = Part<Text>(data.activePrograms, "BugInfo");
 		data.achievementManager = Scene.Add<AchievementManager>("AchievementManager");
 		Camera cam = Camera.main;
+		cam.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		cam.gameObject.AddComponent<CameraManager>();
+		cam.gameObject.AddComponent<CC_DoubleVision>();
 		map.cameraShake = cam.gameObject.AddComponent<Thinksquirrel.Utilities.CameraShake>();
 		map.systemData.systemDataSettings = cam.gameObject.AddComponent<SystemDataSettings>();
 		map.systemData.systemDataSettings.bloomFX = cam.gameObject.AddComponent<Bloom>();
@@ -100,6 +103,17 @@ public static class SpawnJob
 		HighlighterGUI highlighter = Scene.Add<HighlighterGUI>("_Highlighter", canvas.transform);
 		highlighter.TutorialLabel = Part<Image>(highlighter, "TutorialLabel");
 		highlighter.TutorialText = Part<Text>(highlighter, "TutorialText");
+		highlighter.HackHighlighter = highlighter.gameObject.AddComponent<RectTransform>();
+		highlighter.HackHighlighterImage = Part<Image>(highlighter, "HackHighlighter");
+		highlighter.HackHighlighterText = Part<Text>(highlighter.HackHighlighterImage, "Text");
+		highlighter.HackHighlighterBlipOut = Blip(highlighter.HackHighlighterImage);
+		highlighter.HackProgressImage = Part<Image>(highlighter, "HackProgress");
+		highlighter.HackProgressBlipOut = Blip(highlighter.HackProgressImage);
+		highlighter.ProgressBarImage = Part<Image>(highlighter.HackProgressImage, "Bar");
+		highlighter.HackingText = Part<Text>(highlighter.HackProgressImage, "Hacking");
+		highlighter.BadSectorImage = Part<Image>(highlighter.HackProgressImage, "BadSector");
+		highlighter.BadSectorText = Part<Text>(highlighter.BadSectorImage, "Text");
+		highlighter.BadSectorHackReplacement = Part<Text>(highlighter.HackProgressImage, "BadSectorReplacement");
 		mapo.highlighterGUI = highlighter;
 		mapo.playerNameUI = Scene.Add<PlayerNameUI>("PlayerName", canvas.transform);
 		mapo.playerNameUI.theCanvasGroup = mapo.playerNameUI.gameObject.AddComponent<CanvasGroup>();
@@ -306,6 +320,7 @@ public static class SpawnJob
 		Solid(coin, true);
 		coin.ourAnim = Anim(coin, "Gold");
 		coin.pickupFX = Part<ParticleSystem>(coin, "PickupFX");
+		coin.labelPrefab = HazardsJob.Label();
 		for (int l = 0; l < 6; l++) mapo.GoldPool.Add(new GoldPool { LevelGoldTypes = new List<Gold> { coin } });
 
 		mapo.enabled = true;
@@ -368,6 +383,8 @@ public static class SpawnJob
 	{
 		SolviLiaCharacterController p = HubJob.PlayerPrefab();
 		GameObject go = p.gameObject;
+		SkeletonAnimation body = p.bodyRoot.GetComponent<SkeletonAnimation>();
+		body.skeletonName = "Player";
 		p.insideOutside = go.AddComponent<InsideOutside>();
 		p.insideOutside.characterController = p;
 		p.insideOutside.myTransform = go.transform;
@@ -387,7 +404,7 @@ public static class SpawnJob
 		p.noiseGenerator.visibility = p.playerVisibility;
 		p.steamPurge.purgeFG = Part<ParticleSystem>(p, "PurgeFG");
 		p.steamPurge.purgeBG = Part<ParticleSystem>(p, "PurgeBG");
-		p.steamPurge.skeletonAnim = p.bodyRoot.GetComponent<SkeletonAnimation>();
+		p.steamPurge.skeletonAnim = body;
 		p.steamPurge.steamAudio = Part<AudioSource>(p, "SteamAudio");
 		p.remoteDetonation = go.AddComponent<RemoteDetonation>();
 		p.remoteDetonation.playerToolkit = p.playerToolkit;
@@ -395,18 +412,94 @@ public static class SpawnJob
 		p.animationController = go.AddComponent<CharacterAnimationController>();
 		p.animationController.characterControler = p;
 		p.animationController.inputController = p.inputControler;
-		p.animationController.ourAnimation = p.bodyRoot.GetComponent<SkeletonAnimation>();
+		p.animationController.ourAnimation = body;
 		p.animationController.flashlight = go.GetComponent<Flashlight>();
 		PlayerStartupCommunicator startup = go.AddComponent<PlayerStartupCommunicator>();
 		startup.characterController = p;
 		startup.playerCamComm = go.GetComponent<PlayerCameraCommunicator>();
 		startup.alarmLight = Part<Light>(p, "AlarmLight");
 		startup.mouthManager = p.bodyRoot.gameObject.AddComponent<MouthManager>();
-		startup.mouthManager.ourAnim = p.bodyRoot.GetComponent<SkeletonAnimation>();
+		startup.mouthManager.ourAnim = body;
 		startup.mouthManager.characterController = p;
 		startup.BodyRenderer = p.bodyRoot.GetComponent<MeshRenderer>();
 		p.animationController.mouthManager = startup.mouthManager;
+
+		Sensor sensor = p.sensor = Part<Sensor>(p, "Sensor");
+		sensor.myTransform = sensor.transform;
+		sensor.myTransform.localPosition = new Vector3(1f, 2f, 0f);
+		Trigger(sensor, new Vector3(2f, 3f, 4f));
+		ArmHider arms = p.armHider = p.animationController.armHider = body.gameObject.AddComponent<ArmHider>();
+		arms.characterController = p;
+		arms.mask = p.mask;
+		arms.anim = body;
+		arms.myRigidbody = p.myRigidbody;
+		arms.myTransform = p.myTransform;
+		PlayerAudioAnims audio = body.gameObject.AddComponent<PlayerAudioAnims>();
+		audio.ourAnimation = body;
+		audio.characterController = p;
+		audio.runLeftFX = Part<ParticleSystem>(p, "RunLeftFX");
+		audio.runRightFX = Part<ParticleSystem>(p, "RunRightFX");
+		audio.myRigidbody = p.myRigidbody;
+		audio.myTransform = p.myTransform;
+		audio.toolkit = p.playerToolkit;
+		audio.health = p.playerHealth;
+		audio.visibility = p.playerVisibility;
+		audio.ourNoiseZone = p.noiseGenerator.ourNoiseZone;
+
+		PlayerWallJumpControler wall = p.wallJumpControler;
+		wall.myRigidbody = p.myRigidbody;
+		wall.myTransform = p.myTransform;
+		wall.fallController = p.jumpControler.fallController;
+		wall.animController = p.animationController;
+		wall.mask = p.mask;
+		wall.slideFX = Part<ParticleSystem>(p, "SlideFX");
+		wall.WallGrabHitLeftFX = wall.WallGrabHitRightFX = PlayerLoop.Prefab("WallGrabHitFX", typeof(ParticleSystem));
+		PlayerJumpControler jump = (PlayerJumpControler)p.jumpControler;
+		jump.AboveMask = p.mask;
+		jump.doubleJumpFX = Part<ParticleSystem>(p, "DoubleJumpFX");
+		jump.doubleJumpLines = Part<ParticleSystem>(p, "DoubleJumpLines");
+		p.LandFX = Part<ParticleSystem>(p, "LandFX");
+		p.LandFX_lines = Part<ParticleSystem>(p, "LandFXLines");
+		ScrambleController scramble = go.AddComponent<ScrambleController>();
+		scramble.characterController = p;
+		scramble.wallJumpController = wall;
+		scramble.mask = p.mask;
+		scramble.myTransform = p.myTransform;
 		return p;
+	}
+
+	// Where the host moves the player, the fall controller takes the spot as safe, as the game does where it moves the player.
+	public static void Put(SolviLiaCharacterController p, Vector3 at)
+	{
+		p.transform.position = at;
+		p.jumpControler.fallController.DeclareSafePoint(at);
+	}
+
+	public static ObjectInteraction Interaction(SolviLiaCharacterController p, LayerMask mask)
+	{
+		ObjectInteraction interaction = p.objectInteraction = p.gameObject.AddComponent<ObjectInteraction>();
+		interaction.sensor = p.sensor;
+		interaction.characterController = p;
+		interaction.mask = mask;
+		interaction.myRigidbody = p.myRigidbody;
+		interaction.myTransform = p.myTransform;
+		return interaction;
+	}
+
+	static BoxCollider Trigger(Component c, Vector3 size)
+	{
+		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = true;
+		c.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		return box;
+	}
+
+	static GUIBlipDestroy Blip(Component c)
+	{
+		GUIBlipDestroy blip = c.gameObject.AddComponent<GUIBlipDestroy>();
+		blip.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
+		return blip;
 	}
 
 	public static string Counts()
