@@ -4,11 +4,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class BombsJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
 	public static MapObjectSpawner Setup(int level, string seed, params string[] upgrades)
 	{
 		MapObjectSpawner mapo = HackJob.Setup(level, seed, 20, 1, 0, 0);

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class FlyingbotsJob
 {
@@ -12,8 +13,6 @@ public static class FlyingbotsJob
 	public static FloatingBaddy Star, GasFly, BombFly, ElectroFly, FireFly;
 	public static GoombaBaddy GasBot;
 	public static WallBaddy Wall;
-
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
 	static T Flyer<T>(string name) where T : Baddy
 	{
@@ -96,7 +95,7 @@ public static class FlyingbotsJob
 		bomb.explodingBit = BombFly.GetComponent<ExplodingObject>();
 		Ear ear = bomb.ourEar = Part<Ear>(BombFly, "Ear");
 		ear.gameObject.layer = LayerMask.NameToLayer("Character");
-		HazardsJob.Trigger(ear, Vector3.one);
+		Trigger(ear, Vector3.one);
 		ear.health = BombFly.health;
 		ear.enemyAttack = Goomba(BombFly);
 		ear.AttackOnHearing = false;
@@ -128,7 +127,7 @@ public static class FlyingbotsJob
 		fire.theDamageZone = PlayerLoop.Prefab("FireZone", typeof(DamageZone)).GetComponent<DamageZone>();
 		fire.theDamageZone.Damage = 100f;
 		fire.theDamageZone.ownerHealth = FireFly.health;
-		HazardsJob.Trigger(fire.theDamageZone, new Vector3(8f, 8f, 8f));
+		Trigger(fire.theDamageZone, new Vector3(8f, 8f, 8f));
 
 		Wall = Flyer<WallBaddy>("WallBaddy");
 		Wall.myRigidbody = Wall.rigidbody;
@@ -141,7 +140,7 @@ public static class FlyingbotsJob
 	static Collider Gas(Component owner)
 	{
 		GassedTile gas = Part<GassedTile>(owner, "GasZone");
-		return HazardsJob.Trigger(gas, new Vector3(6f, 6f, 8f));
+		return Trigger(gas, new Vector3(6f, 6f, 8f));
 	}
 
 	public static MapObjectSpawner Setup(string seed)
@@ -203,7 +202,7 @@ public static class FlyingbotsJob
 		baddies.LeechText = Part<Text>(baddies.LeechWarningCanvas, "Text");
 		Camera.main.gameObject.AddComponent<CC_HueSaturationValue>();
 		SensesJob.Jetpack(baddies.jetpackBaddy);
-		HazardsJob.Trigger(mapo.PlayerPrefab.noiseGenerator.ourNoiseZone, new Vector3(1f, 1f, 8f)).gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		Trigger(mapo.PlayerPrefab.noiseGenerator.ourNoiseZone, new Vector3(1f, 1f, 8f)).gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 		JetpackBaddy jet = baddies.jetpackBaddy;
 		((JetpackAttack)jet.ourFOV.enemyAttack).Arrow = Star.GetComponent<StarFlyBot>().projectile.gameObject;
 		jet.ourFOV.RaiseAlarmIfSeesPlayer = false;

@@ -3,12 +3,11 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class GadgetsJob
 {
 	public static MapObjectSpawner Mapo;
-
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
 	public static SolviLiaCharacterController Setup(int level, string seed)
 	{

@@ -3,12 +3,11 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class GroundbotsJob
 {
 	public static readonly string[] Kinds = { "guard", "gatbot", "shieldbot", "turret", "flipbot", "brainbot", "jumper", "hopper", "bikebot", "teslabot", "widebot" };
-
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
 	public static SkeletonAnimation Anim(Baddy b) { return b.transform.Find("Anim").GetComponent<SkeletonAnimation>(); }
 

@@ -4,18 +4,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class HackJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
-	static GUIBlipDestroy Blip(Component c)
-	{
-		GUIBlipDestroy b = c.gameObject.AddComponent<GUIBlipDestroy>();
-		b.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
-		return b;
-	}
-
 	static void Hackable(HackableObject h, string type, int skill, BasicUILabel label)
 	{
 		h.gameObject.layer = LayerMask.NameToLayer("InteractiveObject");

@@ -5,19 +5,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Vectrosity;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class HazardsJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
-	public static BoxCollider Trigger(Component c, Vector3 size)
-	{
-		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		return box;
-	}
-
 	public static ExplodingObject Explosive(Component owner)
 	{
 		ExplodingObject bang = owner.gameObject.AddComponent<ExplodingObject>();
@@ -42,13 +33,6 @@ public static class HazardsJob
 		label.glitchSize = label.gameObject.AddComponent<GlitchSize>();
 		label.ourBlipDestroy = Blip(label);
 		return label;
-	}
-
-	static GUIBlipDestroy Blip(Component c)
-	{
-		GUIBlipDestroy blip = c.GetComponent<GUIBlipDestroy>() ?? c.gameObject.AddComponent<GUIBlipDestroy>();
-		blip.ourGlitchSize = c.GetComponent<GlitchSize>() ?? c.gameObject.AddComponent<GlitchSize>();
-		return blip;
 	}
 
 	public static MapObjectSpawner Setup(string seed)

@@ -3,17 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Scene;
 
 public static class LevelJob
 {
 	public const string TileChars = ".%#=|^/_-EDX CWVS!B\\`TO";
 	const string RoomChars = "abcdefghijklmnopqrstuvwxyz0123456789";
 	static readonly string[] PropFolders = { "Generic", "Cellar", "Attic", "Entrance", "Corridor" };
-
-	static T Prefab<T>(string name, params Type[] more) where T : Component
-	{
-		return PlayerLoop.Prefab(name, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
-	}
 
 	static tk2dSprite Sprite(string name, string sprite)
 	{

@@ -3,27 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class MeleeJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
-	static BoxCollider Trigger(Component c, Vector3 size)
-	{
-		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		c.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-		return box;
-	}
-
-	static GUIBlipDestroy Blip(Component c)
-	{
-		GUIBlipDestroy blip = c.gameObject.AddComponent<GUIBlipDestroy>();
-		blip.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
-		return blip;
-	}
-
 	public static MapObjectSpawner Setup(int level, string seed)
 	{
 		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 20);
@@ -39,6 +22,7 @@ public static class MeleeJob
 		hit.transform.SetParent(p.bodyRoot, false);
 		hit.transform.localPosition = new Vector3(-1.5f, 2f, 0f);
 		Trigger(hit, new Vector3(2.5f, 3f, 4f)).enabled = false;
+		hit.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 		hit.characterController = p;
 		hit.blockMask = LayerMask.GetMask("Default");
 		hit.invincibleHit = PlayerLoop.Prefab("InvincibleHit", typeof(ParticleSystem));
@@ -69,7 +53,7 @@ public static class MeleeJob
 		door.gameObject.layer = LayerMask.NameToLayer("Doors");
 		door.SlamParticles = Part<ParticleSystem>(door, "SlamParticles");
 		door.SmackDamage = PlayerLoop.Prefab("SmackDamage", typeof(DamageZone)).GetComponent<DamageZone>();
-		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f)).gameObject.layer = 0;
+		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f));
 		door.SmackDamage.Damage = 100f;
 		door.SmackDamage.force = 20f;
 		return mapo;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Scene
@@ -45,5 +46,28 @@ public static class Scene
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
 		return go.AddComponent<T>();
+	}
+
+	// A prefab's parts, as the jobs build them: a child part, a trigger box, a blip-out with its glitch.
+	public static T Prefab<T>(string name, params Type[] more) where T : Component
+	{
+		return PlayerLoop.Prefab(name, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
+	}
+
+	public static T Part<T>(Component owner, string name) where T : Component { return Add<T>(name, owner.transform); }
+
+	public static BoxCollider Trigger(Component c, Vector3 size)
+	{
+		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
+		box.size = size;
+		box.isTrigger = true;
+		return box;
+	}
+
+	public static GUIBlipDestroy Blip(Component c)
+	{
+		GUIBlipDestroy blip = c.GetComponent<GUIBlipDestroy>() ?? c.gameObject.AddComponent<GUIBlipDestroy>();
+		blip.ourGlitchSize = c.GetComponent<GlitchSize>() ?? c.gameObject.AddComponent<GlitchSize>();
+		return blip;
 	}
 }

@@ -4,11 +4,10 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class ScoresheetJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
 	public static MapObjectSpawner Setup(int level, string seed, int run, int days)
 	{
 		ES2.Save(run, "SwindleData.txt?tag=CurrentRun");

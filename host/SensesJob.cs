@@ -2,14 +2,13 @@
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class SensesJob
 {
 	public static SolviLiaCharacterController Player;
 	public static GoombaBaddy Watcher, Listener;
 	public static FloatingBaddy Floater;
-
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
 	public static GoombaBaddy Guard(string name, bool ear)
 	{

@@ -5,16 +5,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class SpawnJob
 {
-	static T Prefab<T>(string name, params Type[] more) where T : Component
-	{
-		return PlayerLoop.Prefab(name, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
-	}
-
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
 	static Health Solid(Component c, bool trigger)
 	{
 		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
@@ -428,6 +422,7 @@ public static class SpawnJob
 		sensor.myTransform = sensor.transform;
 		sensor.myTransform.localPosition = new Vector3(1f, 2f, 0f);
 		Trigger(sensor, new Vector3(2f, 3f, 4f));
+		sensor.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 		ArmHider arms = p.armHider = p.animationController.armHider = body.gameObject.AddComponent<ArmHider>();
 		arms.characterController = p;
 		arms.mask = p.mask;
@@ -484,22 +479,6 @@ public static class SpawnJob
 		interaction.myRigidbody = p.myRigidbody;
 		interaction.myTransform = p.myTransform;
 		return interaction;
-	}
-
-	static BoxCollider Trigger(Component c, Vector3 size)
-	{
-		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		c.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-		return box;
-	}
-
-	static GUIBlipDestroy Blip(Component c)
-	{
-		GUIBlipDestroy blip = c.gameObject.AddComponent<GUIBlipDestroy>();
-		blip.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
-		return blip;
 	}
 
 	public static string Counts()

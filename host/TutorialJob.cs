@@ -3,11 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class TutorialJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
 	public static MapObjectSpawner Setup()
 	{
 		PlayerData data = HubJob.Data("Tutorial");
