@@ -3,20 +3,17 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class GadgetsJob
 {
 	public static MapObjectSpawner Mapo;
-
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
 
 	public static SolviLiaCharacterController Setup(int level, string seed)
 	{
 		MapObjectSpawner mapo = Mapo = MeleeJob.Setup(level, seed);
 		foreach (string u in new[] { "SteamPurgeDuration", "AutoSteamPurge", "LocalEMP", "BotConfuse", "Teleporter", "Goggles_Computer", "Goggles_Security", "Flashlight" })
 			mapo.playerData.SetUpgradeLevel(u, 1);
-		Camera.main.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		Camera.main.gameObject.AddComponent<CameraManager>();
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		GameObject go = p.gameObject;
 		LocalEMP emp = p.EMP = go.AddComponent<LocalEMP>();
@@ -60,8 +57,6 @@ public static class GadgetsJob
 		marker.label = Part<Text>(marker, "Distance");
 		marker.ComputerColour = Color.cyan;
 		marker.SecurityColour = Color.red;
-		p.LandFX = Part<ParticleSystem>(p, "LandFX");
-		p.LandFX_lines = Part<ParticleSystem>(p, "LandFXLines");
 		SolviLiaCharacterController player = SpawnJob.Land(mapo);
 		Scene.RunUntil(() => player.IsOnGround && player.CharacterState == CharacterState.Idle, 3f);
 		return SensesJob.Player = player;

@@ -3,27 +3,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class MeleeJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
-	static BoxCollider Trigger(Component c, Vector3 size)
-	{
-		BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		c.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-		return box;
-	}
-
-	static GUIBlipDestroy Blip(Component c)
-	{
-		GUIBlipDestroy blip = c.gameObject.AddComponent<GUIBlipDestroy>();
-		blip.ourGlitchSize = c.gameObject.AddComponent<GlitchSize>();
-		return blip;
-	}
-
 	public static MapObjectSpawner Setup(int level, string seed)
 	{
 		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 20);
@@ -31,69 +14,35 @@ public static class MeleeJob
 		data.SetUpgradeLevel("ActionHero", 1);
 		data.SetUpgradeLevel("Scrapyard", 1);
 		Camera.main.gameObject.AddComponent<BulletTime>();
-		HighlighterGUI highlighter = mapo.highlighterGUI;
-		highlighter.HackHighlighterBlipOut = Blip(Part<Image>(highlighter, "HackHighlighter"));
 
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
-		SkeletonAnimation body = p.bodyRoot.GetComponent<SkeletonAnimation>();
-		body.skeletonName = "Player";
 		LayerMask solid = LayerMask.GetMask("Default", "Doors", "Windows");
-		Sensor sensor = p.sensor = Part<Sensor>(p, "Sensor");
-		sensor.myTransform = sensor.transform;
-		sensor.myTransform.localPosition = new Vector3(1f, 2f, 0f);
-		Trigger(sensor, new Vector3(2f, 3f, 4f));
+		p.armHider.mask = solid;
 		HitCollider hit = p.ourHitCollider;
 		hit.transform.SetParent(p.bodyRoot, false);
 		hit.transform.localPosition = new Vector3(-1.5f, 2f, 0f);
 		Trigger(hit, new Vector3(2.5f, 3f, 4f)).enabled = false;
+		hit.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 		hit.characterController = p;
 		hit.blockMask = LayerMask.GetMask("Default");
 		hit.invincibleHit = PlayerLoop.Prefab("InvincibleHit", typeof(ParticleSystem));
-		BasicUILabel label = hit.floatingText = PlayerLoop.Prefab("FloatingText", typeof(RectTransform), typeof(BasicUILabel)).GetComponent<BasicUILabel>();
-		label.ourTransform = label.GetComponent<RectTransform>();
-		label.theText = Part<Text>(label, "Text");
-		label.theImage = Part<Image>(label, "BG");
-		label.ourBlipDestroy = Blip(label);
-		mapo.GoldPool[0].LevelGoldTypes[0].labelPrefab = label;
-		TileManager tiles = mapo.tileMap.tileManager;
-		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-
-		ObjectInteraction interaction = p.objectInteraction = p.gameObject.AddComponent<ObjectInteraction>();
-		interaction.sensor = sensor;
-		interaction.characterController = p;
-		interaction.mask = solid;
-		interaction.myRigidbody = p.myRigidbody;
-		interaction.myTransform = p.myTransform;
+		hit.floatingText = mapo.GoldPool[0].LevelGoldTypes[0].labelPrefab;
 		PlayerAttack attack = hit.playerAttack = p.gameObject.AddComponent<PlayerAttack>();
 		attack.characterController = p;
 		attack.animController = p.animationController;
-		attack.sensor = sensor;
+		attack.sensor = p.sensor;
 		attack.ourHealth = p.playerHealth;
 		attack.attackMask = solid;
-		attack.objectInteraction = interaction;
+		attack.objectInteraction = SpawnJob.Interaction(p, solid);
 		attack.myTransform = p.myTransform;
 		attack.ourHitCollider = hit;
-		ArmHider arms = p.armHider = p.animationController.armHider = p.gameObject.AddComponent<ArmHider>();
-		arms.characterController = p;
-		arms.mask = solid;
-		arms.anim = body;
-		arms.myRigidbody = p.myRigidbody;
-		arms.myTransform = p.myTransform;
-		PlayerAudioAnims audio = p.gameObject.AddComponent<PlayerAudioAnims>();
-		audio.ourAnimation = body;
-		audio.characterController = p;
+		PlayerAudioAnims audio = p.bodyRoot.GetComponent<PlayerAudioAnims>();
 		audio.WeaponCollider = hit.collider;
 		audio.WeaponTrail = Part<TrailRenderer>(hit, "Trail");
 		audio.WeaponTrail.enabled = false;
-		audio.runLeftFX = Part<ParticleSystem>(p, "RunLeftFX");
-		audio.runRightFX = Part<ParticleSystem>(p, "RunRightFX");
 		audio.playerAttack = attack;
-		audio.myRigidbody = p.myRigidbody;
-		audio.myTransform = p.myTransform;
-		audio.toolkit = p.playerToolkit;
-		audio.health = p.playerHealth;
-		audio.visibility = p.playerVisibility;
-		audio.ourNoiseZone = p.noiseGenerator.ourNoiseZone;
+		TileManager tiles = mapo.tileMap.tileManager;
+		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
 		Window window = mapo.Window;
 		window.gameObject.layer = LayerMask.NameToLayer("Windows");
@@ -104,7 +53,7 @@ public static class MeleeJob
 		door.gameObject.layer = LayerMask.NameToLayer("Doors");
 		door.SlamParticles = Part<ParticleSystem>(door, "SlamParticles");
 		door.SmackDamage = PlayerLoop.Prefab("SmackDamage", typeof(DamageZone)).GetComponent<DamageZone>();
-		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f)).gameObject.layer = 0;
+		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f));
 		door.SmackDamage.Damage = 100f;
 		door.SmackDamage.force = 20f;
 		return mapo;

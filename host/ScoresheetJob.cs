@@ -4,11 +4,10 @@ using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using static Scene;
 
 public static class ScoresheetJob
 {
-	static T Part<T>(Component owner, string name) where T : Component { return Scene.Add<T>(name, owner.transform); }
-
 	public static MapObjectSpawner Setup(int level, string seed)
 	{
 		MapObjectSpawner mapo = HackJob.Setup(level, seed, null, null, null, null);
@@ -34,7 +33,7 @@ public static class ScoresheetJob
 		s.theUIOverlay = mapo.goldLabelSystem.transform.parent.gameObject;
 		s.LensFX = cam.GetComponent<SENaturalBloomAndDirtyLens>();
 		s.bloomFX = cam.GetComponent<Bloom>();
-		s.DoubleVision = cam.gameObject.AddComponent<CC_DoubleVision>();
+		s.DoubleVision = cam.GetComponent<CC_DoubleVision>();
 		s.vignetting = cam.gameObject.AddComponent<Vignetting>();
 		s.wideScreen = Scene.Add<WideScreen>("WideScreen");
 		s.wideScreen.WS_bottom = Part<Image>(s.wideScreen, "Bottom");
@@ -88,7 +87,6 @@ public static class ScoresheetJob
 
 	public static ScoreSheet Die(SolviLiaCharacterController p)
 	{
-		p.GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
 		p.playerHealth.DoHit(100f, null, null, 0f);
 		return Sheet();
 	}
