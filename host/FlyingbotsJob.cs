@@ -208,6 +208,7 @@ public static class FlyingbotsJob
 		jet.ourFOV.RaiseAlarmIfSeesPlayer = false;
 		jet.ourAnim.skeletonName = "JetpackBot";
 		SpawnJob.Land(mapo);
+		Camera.main.GetComponent<CameraManager>().enabled = false; // the job points the camera at the bots itself
 		return mapo;
 	}
 

@@ -249,6 +249,7 @@ public static class GroundbotsJob
 		zone.size = new Vector3(1f, 1f, 4f);
 		zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
 		SpawnJob.Land(mapo);
+		Camera.main.GetComponent<CameraManager>().enabled = false; // the job points the camera at the bots itself
 		return mapo;
 	}
 
