@@ -144,9 +144,9 @@ public static class FlyingbotsJob
 		return HazardsJob.Trigger(gas, new Vector3(6f, 6f, 8f));
 	}
 
-	public static MapObjectSpawner Setup(string seed)
+	public static MapObjectSpawner Setup(string seed, int level = 2)
 	{
-		MapObjectSpawner mapo = MeleeJob.Setup(2, seed);
+		MapObjectSpawner mapo = MeleeJob.Setup(level, seed);
 		DTileMap map = mapo.tileMap;
 		map.gameObject.AddComponent<PathFinder>().tileMap = map;
 		map.playerData.activePrograms.alarmManager = mapo.alarmManager;
@@ -271,7 +271,7 @@ public static class FlyingbotsJob
 
 	public static void Run(Options o)
 	{
-		MapObjectSpawner mapo = Setup(o.Seed);
+		MapObjectSpawner mapo = Setup(o.Seed, o.LevelOr(2));
 		DTileMap map = mapo.tileMap;
 		SolviLiaCharacterController p = mapo.thePlayer;
 		PlayerData data = map.playerData;
@@ -401,7 +401,8 @@ public static class FlyingbotsJob
 		Again(mapo, x, Room, x + 2);
 		JetpackBaddy jet = Place(mapo, mapo.baddyPlacementManager.jetpackBaddy, x + 1, 5);
 		Scene.RunUntil(() => Object.FindObjectOfType<Bullet>() != null, 8f);
-		Scene.Out.WriteLine(At() + "jetpack bot at " + jet.transform.position + " sees the player, target " + jet.ourFOV.enemyAttack.GetTarget()?.name + ", shoots an arrow at " + Object.FindObjectOfType<Bullet>().rigidbody.velocity);
+		Bullet arrow = Object.FindObjectOfType<Bullet>();
+		Scene.Out.WriteLine(At() + "jetpack bot at " + jet.transform.position + " sees the player, target " + jet.ourFOV.enemyAttack.GetTarget()?.name + (arrow == null ? ", shot no arrow within 8 s" : ", shoots an arrow at " + arrow.rigidbody.velocity));
 		Object.Destroy(jet.gameObject);
 
 		Again(mapo, x, Room, x + 5);

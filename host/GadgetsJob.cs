@@ -157,7 +157,7 @@ public static class GadgetsJob
 
 	public static void Run(Options o)
 	{
-		SolviLiaCharacterController p = Setup(int.Parse(o.Get("level", "1")), o.Seed);
+		SolviLiaCharacterController p = Setup(o.LevelOr(1), o.Seed);
 		Vector3 start = p.transform.position;
 		GoombaBaddy guard = Guard(start + new Vector3(16f, 0f, 0f));
 		PlayerLoop.Seconds(1f);

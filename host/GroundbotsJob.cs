@@ -283,7 +283,8 @@ public static class GroundbotsJob
 
 	public static void Run(Options o)
 	{
-		foreach (string kind in o.Get("kinds", string.Join(",", Kinds)).Split(','))
+		float seconds = o.Float("seconds", 16f);
+		foreach (string kind in o.Value("kinds", Kinds, s => s.Split(','), k => k.All(Kinds.Contains), "kinds from " + string.Join(",", Kinds)))
 		{
 			Scene.Begin(o.Data);
 			MapObjectSpawner mapo = Setup(o.Level, o.Seed);
@@ -291,7 +292,7 @@ public static class GroundbotsJob
 			Scene.Out.WriteLine(kind + ": room " + r.room.left + ".." + r.room.right + " x " + r.room.bottom + ".." + r.room.top + ", player at " + r.player.transform.position.ToString("0.0") + ", " + r.bot.name + " at " + r.bot.transform.position.ToString("0.0"));
 			Watch(r.bot, r.player.playerHealth, 0.5f);
 			if (kind == "brainbot") Noise(r.player);
-			Watch(r.bot, r.player.playerHealth, float.Parse(o.Get("seconds", "16")) - 0.5f);
+			Watch(r.bot, r.player.playerHealth, seconds - 0.5f);
 			Scene.Out.WriteLine("  exceptions: " + PlayerLoop.exceptions.Count);
 		}
 	}

@@ -172,17 +172,20 @@ public static class HackJob
 
 	public static void Run(Options o)
 	{
-		int level = int.Parse(o.Get("level", "4"));
-		MapObjectSpawner mapo = Setup(level, o.Seed, 20, 3, int.Parse(o.Get("speed", "3")), int.Parse(o.Get("aptitude", "1")));
+		int level = o.LevelOr(4), speed = o.Int("speed", 3), aptitude = o.Int("aptitude", 1);
+		MapObjectSpawner mapo = Setup(level, o.Seed, 20, 3, speed, aptitude);
 		SolviLiaCharacterController p = Land(mapo);
 		Scene.Out.WriteLine(At() + "level " + level + ": " + SpawnJob.Counts());
-		Computer c = Object.FindObjectsOfType<Computer>().OrderBy(x => x.InfluencingSecStations.Count).First();
-		if (c.InfluencingSecStations.Count == 0) HackComputer(p, c);
-		foreach (SecurityStation s in c.InfluencingSecStations.DefaultIfEmpty(Object.FindObjectOfType<SecurityStation>()).ToArray()) HackStation(p, s);
-		if (!c.beenHacked) HackComputer(p, c);
+		Computer c = Object.FindObjectsOfType<Computer>().OrderBy(x => x.InfluencingSecStations.Count).FirstOrDefault();
+		if (MeleeJob.Found(c, "computer"))
+		{
+			if (c.InfluencingSecStations.Count == 0) HackComputer(p, c);
+			foreach (SecurityStation s in c.InfluencingSecStations.DefaultIfEmpty(Object.FindObjectOfType<SecurityStation>()).Where(s => MeleeJob.Found(s, "security station")).ToArray()) HackStation(p, s);
+			if (!c.beenHacked) HackComputer(p, c);
+		}
 
 		Scene.Begin(o.Data);
-		mapo = Setup(5, o.Seed, 20, 3, 3, 1);
+		mapo = Setup(5, o.Seed, 20, 3, speed, aptitude);
 		mapo.playerData.SetUpgradeLevel("TeleporterSteamPurge", 1);
 		p = Land(mapo);
 		Basilisk b = Object.FindObjectOfType<Basilisk>();
@@ -208,7 +211,7 @@ public static class LootJob
 
 	public static void Run(Options o)
 	{
-		MapObjectSpawner mapo = HackJob.Setup(int.Parse(o.Get("level", "1")), o.Seed, int.Parse(o.Get("heists", "20")), 1, 0, 0);
+		MapObjectSpawner mapo = HackJob.Setup(o.LevelOr(1), o.Seed, o.Int("heists", 20), 1, 0, 0);
 		PlayerData data = mapo.playerData;
 		data.SetUpgradeLevel("Goggles_CashRemaining", 1);
 		SolviLiaCharacterController p = HackJob.Land(mapo);

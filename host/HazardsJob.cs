@@ -51,16 +51,17 @@ public static class HazardsJob
 		return blip;
 	}
 
-	public static MapObjectSpawner Setup(string seed)
+	public static MapObjectSpawner Setup(string seed, int level = 4)
 	{
 		ES2.Save(20, "SwindleData.txt?tag=TotalCompletedHeists");
-		MapObjectSpawner mapo = SpawnJob.Setup(4, seed, 20);
+		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 20);
 		Camera cam = Camera.main;
 		cam.gameObject.AddComponent<CC_DoubleVision>();
 		cam.gameObject.AddComponent<CC_HueSaturationValue>();
 		mapo.tileMap.bulletTime = cam.gameObject.AddComponent<BulletTime>();
 		Mine mine = mapo.hazardPlacementManager.mine;
 		mine.labelPrefab = mapo.ElecTrap.labelPrefab = mapo.Computer.labelPrefab = Label();
+		foreach (Gold g in mapo.GoldPool.SelectMany(p => p.LevelGoldTypes)) g.labelPrefab = mine.labelPrefab;
 		Blip(mapo.playerNameUI);
 		Blip(mapo.useUI);
 		mine.gameObject.AddComponent<AudioSource>();
@@ -138,7 +139,8 @@ public static class HazardsJob
 
 	public static Slope Slope()
 	{
-		GameObject stairs = Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith("Slope_")).gameObject;
+		GameObject stairs = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name.StartsWith("Slope_"))?.gameObject;
+		if (stairs == null) return null;
 		stairs.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 2f);
 		stairs.AddComponent<MeshRenderer>();
 		Slope slope = stairs.AddComponent<Slope>();
@@ -183,14 +185,16 @@ public static class HazardsJob
 	static string Dead(SolviLiaCharacterController p) { return "player health " + p.playerHealth.GetHealth() + ", dead " + p.playerHealth.isDead + (p.playerHealth.ourAttacker == null ? "" : " by " + p.playerHealth.ourAttacker.name); }
 
 	static MapObjectSpawner mapo;
+	static int level;
 
-	public static MapObjectSpawner WithShutter(string seed)
+	// Tries other seeds until the building holds a shutter; a level may place none (level 5 never does).
+	public static MapObjectSpawner WithShutter(string seed, int level = 4)
 	{
-		MapObjectSpawner m = Setup(seed);
-		for (int i = 1; !Object.FindObjectsOfType<SecurityShutter>().Any(); i++)
+		MapObjectSpawner m = Setup(seed, level);
+		for (int i = 1; i < 20 && !Object.FindObjectsOfType<SecurityShutter>().Any(); i++)
 		{
 			Scene.Begin(Application.persistentDataPath);
-			m = Setup(seed + i);
+			m = Setup(seed + i, level);
 		}
 		return m;
 	}
@@ -198,77 +202,93 @@ public static class HazardsJob
 	public static SecurityShutter Shutter(DTileMap map)
 	{
 		float size = map.GetColliderSize();
-		return Object.FindObjectsOfType<SecurityShutter>().OrderBy(s => Enumerable.Range(1, 4).TakeWhile(d => map.map_data[Mathf.RoundToInt(s.transform.position.x / size), Mathf.RoundToInt(s.transform.position.y / size) - d].GetTileType() != TileType.Wall).Count()).Last();
+		return Object.FindObjectsOfType<SecurityShutter>().OrderBy(s => Enumerable.Range(1, 4).TakeWhile(d => map.map_data[Mathf.RoundToInt(s.transform.position.x / size), Mathf.RoundToInt(s.transform.position.y / size) - d].GetTileType() != TileType.Wall).Count()).LastOrDefault();
 	}
 
 	static SolviLiaCharacterController Fresh(Options o, string what)
 	{
 		Scene.Begin(o.Data);
-		mapo = Setup(o.Seed);
+		mapo = Setup(o.Seed, level);
 		Scene.Out.WriteLine(At() + what);
 		return mapo.thePlayer;
 	}
 
 	public static void Run(Options o)
 	{
+		level = o.LevelOr(4);
 		SolviLiaCharacterController p = Fresh(o, "spikes");
-		Scene.Out.WriteLine("level 4, seed " + o.Seed + ", 20 heists in the profile; placed: " + SpawnJob.Counts());
-		Spikes spikes = Object.FindObjectsOfType<Spikes>().First();
-		Fall(p, spikes.transform.position);
-		Scene.Out.WriteLine(At() + "player dropped onto spikes at " + spikes.transform.position + ": " + Dead(p));
-		ExplodingObject bomb = Explosive(Scene.Add<Transform>("Bomb"));
-		bomb.transform.position = spikes.transform.position;
-		bomb.GoBang(1, 1, 0, mapo.tileMap);
-		PlayerLoop.Frames(2);
-		Scene.Out.WriteLine(At() + "explosion at the spikes: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
+		Scene.Out.WriteLine("level " + level + ", seed " + o.Seed + ", 20 heists in the profile; placed: " + SpawnJob.Counts());
+		Spikes spikes = Object.FindObjectsOfType<Spikes>().FirstOrDefault();
+		if (MeleeJob.Found(spikes, "spikes"))
+		{
+			Fall(p, spikes.transform.position);
+			Scene.Out.WriteLine(At() + "player dropped onto spikes at " + spikes.transform.position + ": " + Dead(p));
+			ExplodingObject bomb = Explosive(Scene.Add<Transform>("Bomb"));
+			bomb.transform.position = spikes.transform.position;
+			bomb.GoBang(1, 1, 0, mapo.tileMap);
+			PlayerLoop.Frames(2);
+			Scene.Out.WriteLine(At() + "explosion at the spikes: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
+		}
 
 		p = Fresh(o, "laser");
-		Laser laser = Object.FindObjectsOfType<Laser>().First();
-		Put(p, laser.transform.position + new Vector3(6f, 2f, 0f));
-		PlayerLoop.Frames(10);
-		Put(p, laser.transform.position + new Vector3(0f, 2f, 0f));
-		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
-		Scene.Out.WriteLine(At() + "player walked into the laser at " + laser.transform.position + ": " + Dead(p) + ", blackout " + mapo.hazardPlacementManager.blackoutMgr.Blackout);
-		laser.Activate(false);
-		Scene.Out.WriteLine(At() + "laser switched off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
-		laser.Activate(true);
-		Scene.Out.WriteLine(At() + "laser switched on: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
-		laser.OnHackComplete();
-		laser.Activate(true);
-		Scene.Out.WriteLine(At() + "laser hacked, then asked on: on " + laser.isOn);
+		Laser laser = Object.FindObjectsOfType<Laser>().FirstOrDefault();
+		if (MeleeJob.Found(laser, "laser"))
+		{
+			Put(p, laser.transform.position + new Vector3(6f, 2f, 0f));
+			PlayerLoop.Frames(10);
+			Put(p, laser.transform.position + new Vector3(0f, 2f, 0f));
+			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+			Scene.Out.WriteLine(At() + "player walked into the laser at " + laser.transform.position + ": " + Dead(p) + ", blackout " + mapo.hazardPlacementManager.blackoutMgr.Blackout);
+			laser.Activate(false);
+			Scene.Out.WriteLine(At() + "laser switched off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+			laser.Activate(true);
+			Scene.Out.WriteLine(At() + "laser switched on: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+			laser.OnHackComplete();
+			laser.Activate(true);
+			Scene.Out.WriteLine(At() + "laser hacked, then asked on: on " + laser.isOn);
+		}
 
 		p = Fresh(o, "mine");
-		Mine mine = Object.FindObjectsOfType<Mine>().First();
-		Vector3 minePos = mine.transform.position;
-		Put(p, minePos + new Vector3(0f, 1f, 0f));
-		PlayerLoop.Frames(2);
-		Scene.Out.WriteLine(At() + "player stepped on the mine at " + minePos + ": counting down, " + mine.ourAnim.state.GetCurrent(0).animation.Name);
-		Scene.RunUntil(() => mine == null, 2f);
-		PlayerLoop.Frames(2);
-		Scene.Out.WriteLine(At() + "mine exploded " + (mine == null) + ": " + Dead(p));
+		Mine mine = Object.FindObjectsOfType<Mine>().FirstOrDefault();
+		if (MeleeJob.Found(mine, "mine"))
+		{
+			Vector3 minePos = mine.transform.position;
+			Put(p, minePos + new Vector3(0f, 1f, 0f));
+			PlayerLoop.Frames(2);
+			Scene.Out.WriteLine(At() + "player stepped on the mine at " + minePos + ": counting down, " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+			Scene.RunUntil(() => mine == null, 2f);
+			PlayerLoop.Frames(2);
+			Scene.Out.WriteLine(At() + "mine exploded " + (mine == null) + ": " + Dead(p));
+		}
 
 		p = Fresh(o, "hacked mine");
-		mine = Object.FindObjectsOfType<Mine>().First();
-		mine.OnHackComplete();
-		mine.ShowRemoteDetSymbol(true);
-		PlayerLoop.Frame();
-		Scene.Out.WriteLine(At() + "remote detonation in reach of the mine: labels " + RemoteDetLabels() + ", showing " + mine.remoteDetShowing);
-		mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", p.collider);
-		Scene.Out.WriteLine(At() + "player on a hacked mine: mine friendly " + mine.isFriendly + ", " + mine.ourAnim.state.GetCurrent(0).animation.Name);
-		mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(mine.transform.position).collider);
-		Scene.Out.WriteLine(At() + "a Cubebot onto the hacked mine: " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+		mine = Object.FindObjectsOfType<Mine>().FirstOrDefault();
+		if (MeleeJob.Found(mine, "mine"))
+		{
+			mine.OnHackComplete();
+			mine.ShowRemoteDetSymbol(true);
+			PlayerLoop.Frame();
+			Scene.Out.WriteLine(At() + "remote detonation in reach of the mine: labels " + RemoteDetLabels() + ", showing " + mine.remoteDetShowing);
+			mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", p.collider);
+			Scene.Out.WriteLine(At() + "player on a hacked mine: mine friendly " + mine.isFriendly + ", " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+			mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(mine.transform.position).collider);
+			Scene.Out.WriteLine(At() + "a Cubebot onto the hacked mine: " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+		}
 
 		p = Fresh(o, "electric trap");
-		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().First();
-		trap.ShowRemoteDetSymbol(true);
-		PlayerLoop.Frame();
-		Scene.Out.WriteLine(At() + "remote detonation in reach of the electric trap: labels " + RemoteDetLabels());
-		trap.ShowRemoteDetSymbol(false);
-		PlayerLoop.Seconds(1f);
-		Scene.Out.WriteLine(At() + "out of reach: labels " + RemoteDetLabels());
-		Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
-		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
-		Scene.Out.WriteLine(At() + "player onto the electric trap at " + trap.transform.position + ": " + Dead(p));
+		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().FirstOrDefault();
+		if (MeleeJob.Found(trap, "electric trap"))
+		{
+			trap.ShowRemoteDetSymbol(true);
+			PlayerLoop.Frame();
+			Scene.Out.WriteLine(At() + "remote detonation in reach of the electric trap: labels " + RemoteDetLabels());
+			trap.ShowRemoteDetSymbol(false);
+			PlayerLoop.Seconds(1f);
+			Scene.Out.WriteLine(At() + "out of reach: labels " + RemoteDetLabels());
+			Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
+			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
+			Scene.Out.WriteLine(At() + "player onto the electric trap at " + trap.transform.position + ": " + Dead(p));
+		}
 
 		p = Fresh(o, "frazzler");
 		Frazzler frazzler = Frazzler(mapo, SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
@@ -299,34 +319,40 @@ public static class HazardsJob
 
 		Fresh(o, "grenade");
 		Slope slope = Slope();
-		Grenade g = Grenade(slope.transform.position + new Vector3(0f, 3f, 0f), new Vector3(0f, -15f, 0f));
-		PlayerLoop.Seconds(1f);
-		Scene.Out.WriteLine(At() + "grenade thrown down onto the stairs at " + slope.transform.position + ": sparks " + g.impactFX.particleCount + ", animations " + Track(g.ourAnim, 1) + ", " + Track(g.ourAnim, 2));
-		PlayerLoop.Seconds(2.5f);
-		Scene.Out.WriteLine(At() + "fuse burnt down: " + Track(g.ourAnim, 2) + ", smoke " + g.smokeFX.enableEmission + ", stairs dead " + slope.ourHealth.isDead);
-		Scene.RunUntil(() => g == null, 3f);
-		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "grenade exploded " + (g == null) + ": stairs dead " + slope.ourHealth.isDead + ", collider on " + slope.collider.enabled + ", shown " + slope.renderer.enabled + ", steps shown " + slope.transform.GetChild(0).gameObject.activeSelf + ", debris " + (GameObject.Find("SlopeFX(Clone)") != null));
+		if (MeleeJob.Found(slope, "stairs"))
+		{
+			Grenade g = Grenade(slope.transform.position + new Vector3(0f, 3f, 0f), new Vector3(0f, -15f, 0f));
+			PlayerLoop.Seconds(1f);
+			Scene.Out.WriteLine(At() + "grenade thrown down onto the stairs at " + slope.transform.position + ": sparks " + g.impactFX.particleCount + ", animations " + Track(g.ourAnim, 1) + ", " + Track(g.ourAnim, 2));
+			PlayerLoop.Seconds(2.5f);
+			Scene.Out.WriteLine(At() + "fuse burnt down: " + Track(g.ourAnim, 2) + ", smoke " + g.smokeFX.enableEmission + ", stairs dead " + slope.ourHealth.isDead);
+			Scene.RunUntil(() => g == null, 3f);
+			PlayerLoop.Seconds(0.5f);
+			Scene.Out.WriteLine(At() + "grenade exploded " + (g == null) + ": stairs dead " + slope.ourHealth.isDead + ", collider on " + slope.collider.enabled + ", shown " + slope.renderer.enabled + ", steps shown " + slope.transform.GetChild(0).gameObject.activeSelf + ", debris " + (GameObject.Find("SlopeFX(Clone)") != null));
+		}
 
 		Scene.Begin(o.Data);
-		p = (mapo = WithShutter(o.Seed)).thePlayer;
+		p = (mapo = WithShutter(o.Seed, level)).thePlayer;
 		Scene.Out.WriteLine(At() + "shutter");
 		SecurityShutter shutter = Shutter(mapo.tileMap);
-		Vector3 top = shutter.transform.position;
-		Put(p, top + new Vector3(8f, -4f, 0f));
-		Put(shutter, top);
-		Health under = Body(top + new Vector3(0f, -4f, 0f));
-		mapo.alarmManager.AlarmOn = true;
-		Scene.Out.WriteLine(At() + "alarm on " + mapo.alarmManager.IsAlarmOn() + "; shutter at " + top);
-		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
-		PlayerLoop.Seconds(3f);
-		Health late = Body(shutter.transform.position + new Vector3(0f, -2f, 0f));
-		PlayerLoop.Frames(3);
-		Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count + "; guard under it crushed " + under.isDead + (under.ourAttacker == null ? "" : " by " + under.ourAttacker.name) + ", one put under it after it stopped crushed " + late.isDead);
-		shutter.OnHackComplete();
-		Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
-		PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
-		Scene.Out.WriteLine(At() + "after its hack the shutter rose to " + shutter.transform.position + ", covers left " + shutter.ourCovers.Count);
+		if (MeleeJob.Found(shutter, "shutter"))
+		{
+			Vector3 top = shutter.transform.position;
+			Put(p, top + new Vector3(8f, -4f, 0f));
+			Put(shutter, top);
+			Health under = Body(top + new Vector3(0f, -4f, 0f));
+			mapo.alarmManager.AlarmOn = true;
+			Scene.Out.WriteLine(At() + "alarm on " + mapo.alarmManager.IsAlarmOn() + "; shutter at " + top);
+			Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
+			PlayerLoop.Seconds(3f);
+			Health late = Body(shutter.transform.position + new Vector3(0f, -2f, 0f));
+			PlayerLoop.Frames(3);
+			Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count + "; guard under it crushed " + under.isDead + (under.ourAttacker == null ? "" : " by " + under.ourAttacker.name) + ", one put under it after it stopped crushed " + late.isDead);
+			shutter.OnHackComplete();
+			Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
+			PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
+			Scene.Out.WriteLine(At() + "after its hack the shutter rose to " + shutter.transform.position + ", covers left " + shutter.ourCovers.Count);
+		}
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
 	}
 }

@@ -161,7 +161,10 @@ public static class MeleeJob
 	{
 		int x = (int)(t.position.x / 4f), y = (int)(t.position.y / 4f);
 		foreach (int side in new[] { -1, 1 })
-			if (mapo.tileMap.map_data[x + side, y].IsEmpty() && !mapo.tileMap.map_data[x + side, y - 1].IsEmpty()) return side;
+		{
+			Tile beside = mapo.tileMap.GetTileIncEdges(x + side, y), under = mapo.tileMap.GetTileIncEdges(x + side, y - 1);
+			if (beside != null && under != null && beside.IsEmpty() && !under.IsEmpty()) return side;
+		}
 		return 0;
 	}
 
@@ -171,6 +174,13 @@ public static class MeleeJob
 	}
 
 	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	// Whether the building holds what the next step needs; if not, a line says so and the step is passed over.
+	public static bool Found(Object thing, string what)
+	{
+		if (thing == null) Scene.Out.WriteLine(At() + "no " + what + " in this building; step passed over");
+		return thing != null;
+	}
 
 	public static void Run(Options o)
 	{
@@ -197,38 +207,47 @@ public static class MeleeJob
 		PlayerLoop.Seconds(0.5f);
 		Scene.Out.WriteLine("  guard behaviour " + guard.GetBehaviour() + ", layer " + LayerMask.LayerToName(guard.gameObject.layer) + "; Scrapyard bank " + bank + " -> " + data.GetBankCount());
 
-		Window window = Object.FindObjectsOfType<Window>().First(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && Side(mapo, w.transform) != 0);
-		Beside(p, window.transform, Side(mapo, window.transform), 2.5f);
-		for (int i = 0; i < 3 && window.collider.enabled; i++)
+		Window window = Object.FindObjectsOfType<Window>().FirstOrDefault(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && Side(mapo, w.transform) != 0);
+		if (Found(window, "plain window with floor beside it"))
 		{
+			Beside(p, window.transform, Side(mapo, window.transform), 2.5f);
+			for (int i = 0; i < 3 && window.collider.enabled; i++)
+			{
+				Swing();
+				Scene.Out.WriteLine(At() + "Attack at the window: health " + window.health.GetHealth() + ", glass " + window.frontGlass.color + ", broken " + !window.collider.enabled);
+			}
+			Window strong = Object.Instantiate(mapo.Window, window.transform.position, Quaternion.identity) as Window;
+			strong.Setup(data);
+			strong.Reinforce(1);
+			Beside(p, strong.transform, Side(mapo, strong.transform), 2.5f);
 			Swing();
-			Scene.Out.WriteLine(At() + "Attack at the window: health " + window.health.GetHealth() + ", glass " + window.frontGlass.color + ", broken " + !window.collider.enabled);
+			Swing();
+			Scene.Out.WriteLine(At() + "Attack twice at a reinforced window: health " + strong.health.GetHealth() + ", broken " + !strong.collider.enabled);
 		}
-		Window strong = Object.Instantiate(mapo.Window, window.transform.position, Quaternion.identity) as Window;
-		strong.Setup(data);
-		strong.Reinforce(1);
-		Beside(p, strong.transform, Side(mapo, strong.transform), 2.5f);
-		Swing();
-		Swing();
-		Scene.Out.WriteLine(At() + "Attack twice at a reinforced window: health " + strong.health.GetHealth() + ", broken " + !strong.collider.enabled);
 
-		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().First(d => Side(mapo, d.transform) != 0);
-		int side = Side(mapo, door.transform);
-		Beside(p, door.transform, side, 2.5f);
-		Scene.Press(KeyCode.B);
-		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "Action at the door: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", layer " + LayerMask.LayerToName(door.gameObject.layer));
-		Scene.Press(KeyCode.B);
-		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "Action again: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", player put at " + p.transform.position);
-		Slam(p, door, side);
-		Scene.Out.WriteLine(At() + "running at it holding Action: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
-		PlayerLoop.Seconds(2f);
-		InteriorDoor other = Object.FindObjectsOfType<InteriorDoor>().First(d => d != door && !d.health.isDead);
-		Tile floor = mapo.tileMap.map_data[(int)(other.transform.position.x / 4f), (int)(other.transform.position.y / 4f) - 1];
-		floor.Destroy_Explosion(null, 10, 1f, 2f, 1f, 2f);
-		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "tile under another door blown: " + floor.GetTileType() + ", its neighbours " + string.Join(" ", new[] { floor.N, floor.E, floor.W, floor.S }.Select(t => t.GetTileType() + " " + t.damageStatus)) + "; the door " + (other == null ? "dead, removed off screen" : "dead " + other.health.isDead + ", layer " + LayerMask.LayerToName(other.gameObject.layer)));
+		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => Side(mapo, d.transform) != 0);
+		if (Found(door, "interior door with floor beside it"))
+		{
+			int side = Side(mapo, door.transform);
+			Beside(p, door.transform, side, 2.5f);
+			Scene.Press(KeyCode.B);
+			PlayerLoop.Seconds(0.5f);
+			Scene.Out.WriteLine(At() + "Action at the door: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", layer " + LayerMask.LayerToName(door.gameObject.layer));
+			Scene.Press(KeyCode.B);
+			PlayerLoop.Seconds(0.5f);
+			Scene.Out.WriteLine(At() + "Action again: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", player put at " + p.transform.position);
+			Slam(p, door, side);
+			Scene.Out.WriteLine(At() + "running at it holding Action: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
+			PlayerLoop.Seconds(2f);
+		}
+		InteriorDoor other = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => d != door && !d.health.isDead);
+		if (Found(other, "other interior door"))
+		{
+			Tile floor = mapo.tileMap.map_data[(int)(other.transform.position.x / 4f), (int)(other.transform.position.y / 4f) - 1];
+			floor.Destroy_Explosion(null, 10, 1f, 2f, 1f, 2f);
+			PlayerLoop.Seconds(0.5f);
+			Scene.Out.WriteLine(At() + "tile under another door blown: " + floor.GetTileType() + ", its neighbours " + string.Join(" ", new[] { floor.N, floor.E, floor.W, floor.S }.Select(t => t == null ? "map edge" : t.GetTileType() + " " + t.damageStatus)) + "; the door " + (other == null ? "dead, removed off screen" : "dead " + other.health.isDead + ", layer " + LayerMask.LayerToName(other.gameObject.layer)));
+		}
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
 	}
 }

@@ -13,15 +13,20 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		var options = new Options(args);
-		if (!Jobs.TryGetValue(options.Job, out Action<Options> job))
+		string wrong = "jobs: " + string.Join(", ", Jobs.Keys);
+		try
 		{
-			Console.WriteLine("usage: dotnet run --project host -- [JOB] [--data DIR] [--level N] [--seed TEXT] [--keys SCRIPT]");
-			Console.WriteLine("jobs: " + string.Join(", ", Jobs.Keys));
-			return 2;
+			if (Jobs.TryGetValue(options.Job, out Action<Options> job))
+			{
+				Scene.Begin(options.Data);
+				job(options);
+				return UnityEngine.PlayerLoop.exceptions.Count == 0 ? 0 : 1;
+			}
 		}
-		Scene.Begin(options.Data);
-		job(options);
-		return UnityEngine.PlayerLoop.exceptions.Count == 0 ? 0 : 1;
+		catch (UsageException e) { wrong = e.Message; }
+		Console.WriteLine("usage: dotnet run --project host -- [JOB] [--data DIR] [--level N] [--seed TEXT] [--keys SCRIPT]");
+		Console.WriteLine(wrong);
+		return 2;
 	}
 }
 
@@ -38,7 +43,29 @@ public class Options
 	}
 
 	public string Get(string name, string fallback) { return values.TryGetValue(name, out string v) ? v : fallback; }
-	public int Level { get { return int.Parse(Get("level", "0")); } }
+
+	// An option's value read by parse, which throws or answers false on a value the job can't take: then the usage line and exit 2.
+	public T Value<T>(string name, T fallback, Func<string, T> parse, Func<T, bool> takes = null, string expected = "a number")
+	{
+		if (!values.TryGetValue(name, out string text)) return fallback;
+		try
+		{
+			T v = parse(text);
+			if (takes == null || takes(v)) return v;
+		}
+		catch (Exception) { }
+		throw new UsageException("--" + name + " takes " + expected + ", not \"" + text + "\"");
+	}
+
+	public int Int(string name, int fallback) { return Value(name, fallback, int.Parse); }
+	public float Float(string name, float fallback) { return Value(name, fallback, float.Parse); }
+	public int LevelOr(int fallback) { return Value("level", fallback, int.Parse, l => l >= 0 && l <= 5, "a level 0-5"); }
+	public int Level { get { return LevelOr(0); } }
 	public string Seed { get { return Get("seed", "heist"); } }
 	public string Data { get { return Get("data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "heist-save")); } }
+}
+
+public class UsageException : Exception
+{
+	public UsageException(string message) : base(message) { }
 }

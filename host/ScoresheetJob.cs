@@ -129,6 +129,11 @@ public static class ScoresheetJob
 		ScoresheetManager s = mapo.scoresheetManager;
 		Scene.Out.WriteLine("Action held in the pod: player input " + p.ShouldProcessCharacterInput + ", movement " + p.ShouldProcessCharacterMovement + ", widescreen bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", music playing " + s.musicManager.musicPlayer.isPlaying);
 		ScoreSheet sheet = Sheet();
+		if (sheet == null)
+		{
+			Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s no score sheet: the pod did not leave, haul " + data.GetGoldCount());
+			return;
+		}
 		Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s: bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", HUD shown " + s.theUIOverlay.activeSelf + ", bloom " + s.bloomFX.bloomIntensity + ", vignetting " + s.vignetting.intensity);
 		Scene.Out.WriteLine("sheet: " + Print(sheet));
 		PlayerLoop.Frames(2);

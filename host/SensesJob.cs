@@ -59,6 +59,7 @@ public static class SensesJob
 		Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		Floater = Floating(mapo.mask);
 		Scene.Add<PathFinder>("PathFinder").tileMap = mapo.tileMap;
+		mapo.Computer.labelPrefab = HazardsJob.Label();
 		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
 		mapo.PlayerPrefab.LandFX_lines = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFXLines");
 		mapo.tileMap.tileManager.DebrisParticles = mapo.tileMap.tileManager.TileDestroy = mapo.tileMap.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -329,12 +330,13 @@ public static class PoliceJob
 
 	public static void Run(Options o)
 	{
-		int level = int.Parse(o.Get("level", "5"));
+		int level = o.LevelOr(5);
+		float seconds = o.Float("seconds", 25f);
 		MapObjectSpawner mapo = SensesJob.Setup(level, o.Seed);
 		mapo.alarmManager.SetAlarm(true, false);
 		Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  alarm raised on level " + level + " at the player " + SensesJob.Player.transform.position.ToString("0"));
 		string last = "";
-		for (float t = 0f; t < float.Parse(o.Get("seconds", "25")); t += 1f)
+		for (float t = 0f; t < seconds; t += 1f)
 		{
 			PlayerLoop.Seconds(1f);
 			string now = Arrived();

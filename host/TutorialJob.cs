@@ -99,6 +99,11 @@ public static class TutorialJob
 		{
 			if (upgrade != "") data.SetUpgradeLevel(upgrade, 1);
 			TutorialTrigger trigger = Hint(pod);
+			if (trigger == null)
+			{
+				Scene.Out.WriteLine(HubJob.At(Time.time) + "no pod hint left to show" + (upgrade != "" ? " with " + upgrade : "") + "; seen: " + Seen(data));
+				continue;
+			}
 			Scene.Out.WriteLine(HubJob.At(Time.time) + "pod hint" + (upgrade != "" ? " with " + upgrade : "") + " placed at " + trigger.transform.position + "; seen: " + Seen(data));
 			for (int i = 0; i < 2; i++)
 			{
