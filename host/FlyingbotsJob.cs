@@ -209,7 +209,7 @@ public static class FlyingbotsJob
 		((JetpackAttack)jet.ourFOV.enemyAttack).Arrow = Star.GetComponent<StarFlyBot>().projectile.gameObject;
 		jet.ourFOV.RaiseAlarmIfSeesPlayer = false;
 		jet.ourAnim.skeletonName = "JetpackBot";
-		mapo.PlayerPrefab.LandFX = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
+		mapo.PlayerPrefab.LandFX = mapo.PlayerPrefab.LandFX_lines = Part<ParticleSystem>(mapo.PlayerPrefab, "LandFX");
 		SpawnJob.Land(mapo).GetComponent<PlayerCameraCommunicator>().Target.OnStart(Camera.main);
 		return mapo;
 	}

@@ -232,12 +232,12 @@ public static class MeleeJob
 			Beside(p, door.transform, side, 2.5f);
 			Scene.Press(KeyCode.B);
 			PlayerLoop.Seconds(0.5f);
-			Scene.Out.WriteLine(At() + "Action at the door: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", layer " + LayerMask.LayerToName(door.gameObject.layer));
+			Scene.Out.WriteLine(At() + "Action at the door: open " + door.isOpen + ", animation " + HazardsJob.Track(door.ourAnimation, 0) + ", layer " + LayerMask.LayerToName(door.gameObject.layer));
 			Scene.Press(KeyCode.B);
 			PlayerLoop.Seconds(0.5f);
-			Scene.Out.WriteLine(At() + "Action again: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", player put at " + p.transform.position);
+			Scene.Out.WriteLine(At() + "Action again: open " + door.isOpen + ", animation " + HazardsJob.Track(door.ourAnimation, 0) + ", player put at " + p.transform.position);
 			Slam(p, door, side);
-			Scene.Out.WriteLine(At() + "running at it holding Action: open " + door.isOpen + ", animation " + door.ourAnimation.state.GetCurrent(0).animation.Name + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
+			Scene.Out.WriteLine(At() + "running at it holding Action: open " + door.isOpen + ", animation " + HazardsJob.Track(door.ourAnimation, 0) + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
 			PlayerLoop.Seconds(2f);
 		}
 		InteriorDoor other = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => d != door && !d.health.isDead);

@@ -161,4 +161,18 @@ public class HackTests
 		Assert.Equal(gold[0].GetWorth(), p.playerData.GetGoldCount());
 		Assert.Empty(PlayerLoop.exceptions);
 	}
+
+	[Fact]
+	public void AtLevel0WithNoStationTheJobHacksTheComputerAndSaysSo()
+	{
+		string data = TestData.Folder();
+		Scene.Begin(data);
+		var output = new System.IO.StringWriter();
+		Scene.Out = output;
+		HackJob.Run(new Options("hack", "--level", "0", "--data", data));
+		Scene.Out = System.Console.Out;
+		Assert.Contains("no security station in this building", output.ToString());
+		Assert.Matches("computer at .*hacked True", output.ToString());
+		Assert.Empty(PlayerLoop.exceptions);
+	}
 }

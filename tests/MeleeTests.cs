@@ -80,4 +80,13 @@ public class MeleeTests
 		Assert.Equal(0f, door.health.GetHealth());
 		Assert.Empty(PlayerLoop.exceptions);
 	}
+
+	[Fact]
+	public void TheJobRunsThroughALevel0BuildingWhoseDoorStandsOnTheMapsEdge()
+	{
+		string data = TestData.Folder();
+		Scene.Begin(data);
+		MeleeJob.Run(new Options("melee", "--level", "0", "--data", data));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
 }
