@@ -13,17 +13,19 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		var options = new Options(args);
-		if (!Jobs.TryGetValue(options.Job, out Action<Options> job)) return Usage();
-		Scene.Begin(options.Data);
-		try { job(options); }
-		catch (FormatException) { return Usage(); }
-		return UnityEngine.PlayerLoop.exceptions.Count == 0 ? 0 : 1;
-	}
-
-	static int Usage()
-	{
+		string wrong = "jobs: " + string.Join(", ", Jobs.Keys);
+		try
+		{
+			if (Jobs.TryGetValue(options.Job, out Action<Options> job))
+			{
+				Scene.Begin(options.Data);
+				job(options);
+				return UnityEngine.PlayerLoop.exceptions.Count == 0 ? 0 : 1;
+			}
+		}
+		catch (UsageException e) { wrong = e.Message; }
 		Console.WriteLine("usage: dotnet run --project host -- [JOB] [--data DIR] [--level N] [--seed TEXT] [--keys SCRIPT]");
-		Console.WriteLine("jobs: " + string.Join(", ", Jobs.Keys));
+		Console.WriteLine(wrong);
 		return 2;
 	}
 }
@@ -41,8 +43,30 @@ public class Options
 	}
 
 	public string Get(string name, string fallback) { return values.TryGetValue(name, out string v) ? v : fallback; }
-	public int? Number(string name) { return values.TryGetValue(name, out string v) ? int.Parse(v) : null; }
-	public int Level { get { return int.Parse(Get("level", "0")); } }
+
+	// An option's value read by parse, which throws or answers false on a value the job can't take: then the usage line and exit 2.
+	public T Value<T>(string name, T fallback, Func<string, T> parse, Func<T, bool> takes = null, string expected = "a number")
+	{
+		if (!values.TryGetValue(name, out string text)) return fallback;
+		try
+		{
+			T v = parse(text);
+			if (takes == null || takes(v)) return v;
+		}
+		catch (Exception) { }
+		throw new UsageException("--" + name + " takes " + expected + ", not \"" + text + "\"");
+	}
+
+	public int? Number(string name) { return Value<int?>(name, null, t => int.Parse(t)); }
+	public int Int(string name, int fallback) { return Value(name, fallback, int.Parse); }
+	public float Float(string name, float fallback) { return Value(name, fallback, float.Parse); }
+	public int LevelOr(int fallback) { return Value("level", fallback, int.Parse, l => l >= 0 && l <= 5, "a level 0-5"); }
+	public int Level { get { return LevelOr(0); } }
 	public string Seed { get { return Get("seed", "heist"); } }
 	public string Data { get { return Get("data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "heist-save")); } }
+}
+
+public class UsageException : Exception
+{
+	public UsageException(string message) : base(message) { }
 }

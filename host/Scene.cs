@@ -49,7 +49,7 @@ public static class Scene
 	}
 
 	// --keys "KEY KEY ...": key names or game action names (the key the action is bound to when it is pressed), pressed
-	// one after another; null without --keys. A name that is neither stops the job with FormatException (usage, exit 2).
+	// one after another; null without --keys. A name that is neither stops the job with the usage line and exit 2.
 	public static List<string> Keys(Options o)
 	{
 		string script = o.Get("keys", null);
@@ -61,7 +61,7 @@ public static class Scene
 	public static KeyCode Key(string name)
 	{
 		string key = new[] { cInput.GetText(name), cInput.GetText(name, 2), name }.FirstOrDefault(n => n != "None" && Enum.GetNames(typeof(KeyCode)).Contains(n));
-		if (key == null) throw new FormatException("neither a key nor an action: " + name);
+		if (key == null) throw new UsageException("--keys takes key or action names, not \"" + name + "\"");
 		return Enum.Parse<KeyCode>(key);
 	}
 
