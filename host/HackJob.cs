@@ -81,9 +81,10 @@ public static class HackJob
 
 	public static KeyCode Key(string action) { return (KeyCode)Enum.Parse(typeof(KeyCode), cInput.GetText(action)); }
 
+	// The player stands behind the way it faces, so that its Sensor (on the facing side) holds the thing.
 	public static void Beside(SolviLiaCharacterController p, Component c)
 	{
-		p.transform.position = c.transform.position + new Vector3(-1f, -2f, 0f);
+		p.transform.position = c.transform.position + new Vector3(p.CurrentFacingDirection == CharacterDirection.Left ? 1f : -1f, -2f, 0f);
 		p.myRigidbody.velocity = Vector3.zero;
 		PlayerLoop.Frames(20);
 	}
