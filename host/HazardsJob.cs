@@ -119,7 +119,10 @@ public static class HazardsJob
 
 	public static Slope Slope()
 	{
-		GameObject stairs = Object.FindObjectsOfType<Transform>().First(t => t.name.StartsWith("Slope_")).gameObject;
+		// A building with no stairs gets a flight on a floor, where a Steps tile would put it.
+		DTileMap map = Object.FindObjectOfType<MapObjectSpawner>().tileMap;
+		GameObject stairs = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(t => t.name.StartsWith("Slope_"))
+			?? (GameObject)Object.Instantiate(map.tileManager.InteriorStairs, Floor(map) + new Vector3(0f, 0.05f, 0f), Quaternion.identity);
 		stairs.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 2f);
 		stairs.AddComponent<MeshRenderer>();
 		Slope slope = stairs.AddComponent<Slope>();
