@@ -2,6 +2,5 @@
 namespace Spine {
 	public class AtlasPage {
 		public string name;
-		public object rendererObject;
 	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	public static class Application

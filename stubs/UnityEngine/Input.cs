@@ -19,12 +19,9 @@ namespace UnityEngine
 		};
 		static readonly Dictionary<string, KeyCode[]> keyButtons = new Dictionary<string, KeyCode[]> { { "Submit", new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space } } };
 
-		public static Vector3 mousePosition { get; set; }
-
 		public static void SetKey(KeyCode key, bool held) { if (held) keys.Add(key); else keys.Remove(key); }
 		public static void SetButton(string buttonName, bool held) { if (held) buttons.Add(buttonName); else buttons.Remove(buttonName); }
 		public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-		public static void SetJoystickNames(params string[] names) { joysticks = names; }
 		public static void Clear()
 		{
 			keys.Clear();
@@ -80,8 +77,6 @@ namespace UnityEngine
 			return Mathf.Clamp(v + (GetKey(k[2]) || GetKey(k[3]) ? 1f : 0f) - (GetKey(k[0]) || GetKey(k[1]) ? 1f : 0f), -1f, 1f);
 		}
 
-		public static bool anyKey { get { return lastKeys.Count > 0 || lastButtons.Count > 0; } }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0; } }
 
 		public static string[] GetJoystickNames() { return joysticks.ToArray(); }
 	}

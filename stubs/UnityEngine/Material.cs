@@ -32,7 +32,6 @@ namespace UnityEngine
 		T Get<T>(string property) { return properties.TryGetValue(property, out object v) && v is T t ? t : default(T); }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public bool HasProperty(string property) { return properties.ContainsKey(property); }
 		public void SetFloat(string property, float value) { properties[property] = value; }
 		public float GetFloat(string property) { return Get<float>(property); }
@@ -42,9 +41,6 @@ namespace UnityEngine
 		public Color GetColor(string property) { return Get<Color>(property); }
 		public void SetVector(string property, Vector4 value) { properties[property] = value; }
 		public Vector4 GetVector(string property) { return Get<Vector4>(property); }
-		public void SetTexture(string property, Texture value) { properties[property] = value; }
-		public Texture GetTexture(string property) { return Get<Texture>(property); }
 		public void SetTextureOffset(string property, Vector2 offset) { properties[property + "_Offset"] = offset; }
-		public Vector2 GetTextureOffset(string property) { return Get<Vector2>(property + "_Offset"); }
 	}
 }

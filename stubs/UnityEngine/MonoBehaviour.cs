@@ -10,10 +10,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<PlayerLoop.Invocation> invocations = new List<PlayerLoop.Invocation>();
 
-		public bool useGUILayout { get; set; }
-
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -21,18 +17,9 @@ namespace UnityEngine
 			IEnumerator routine = Messages.Invoke(this, methodName, value) as IEnumerator;
 			return routine == null ? null : PlayerLoop.StartCoroutine(this, routine, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.Stop(); }
 
-		public void Invoke(string methodName, float time) { invocations.Add(new PlayerLoop.Invocation(methodName, Time.time + time, -1f)); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { invocations.Add(new PlayerLoop.Invocation(methodName, Time.time + time, repeatRate)); }
-		public void CancelInvoke() { invocations.Clear(); }
-		public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.methodName == methodName); }
-		public bool IsInvoking() { return invocations.Count > 0; }
-		public bool IsInvoking(string methodName) { return invocations.Exists(i => i.methodName == methodName); }
 	}
 
 	public class YieldInstruction { }

@@ -62,11 +62,6 @@ namespace UnityEngine
 		{
 			if (ignore) ignoredPairs.Add(PairKey(collider1, collider2)); else ignoredPairs.Remove(PairKey(collider1, collider2));
 		}
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			if (ignore) { layerCollisions[layer1] &= ~(1 << layer2); layerCollisions[layer2] &= ~(1 << layer1); }
-			else { layerCollisions[layer1] |= 1 << layer2; layerCollisions[layer2] |= 1 << layer1; }
-		}
 
 		static long PairKey(Collider a, Collider b)
 		{

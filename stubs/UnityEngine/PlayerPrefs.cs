@@ -42,25 +42,9 @@ namespace UnityEngine
 			return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		}
 		public static void SetInt(string key, int value) { Set(key, "i:", value.ToString(CultureInfo.InvariantCulture)); }
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			string v = Get(key, "f:");
-			return v != null ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-		}
 		public static void SetFloat(string key, float value) { Set(key, "f:", value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
 		public static void SetString(string key, string value) { Set(key, "s:", value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-			Save();
-		}
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
 	}
 }

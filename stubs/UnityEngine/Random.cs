@@ -29,32 +29,6 @@ namespace UnityEngine
 			return min;
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float a = value * 2f * Mathf.PI, r = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
-			}
-		}
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				Vector3 v;
-				do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				Vector3 v;
-				do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f);
-				return v.normalized;
-			}
-		}
 		public static Quaternion rotation
 		{
 			get

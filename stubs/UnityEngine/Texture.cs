@@ -21,9 +21,6 @@ namespace UnityEngine
 		Texture2D() { }
 		public Texture2D(int width, int height) { Resize(width, height); }
 
-		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-		public void Apply() { }
 	}
 
 	public class RenderTexture : Texture
@@ -34,17 +31,11 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Rect rect { get; private set; }
-		public Texture2D texture { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-		{
-			return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
-		}
 	}
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { Blit(source, dest, null, -1); }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
 		{
 			if (source == null || dest == null) return;

@@ -75,7 +75,6 @@ public static class cInput
 
 	public static bool GetKey(string action) { return GetButton(action); }
 	public static bool GetKeyDown(string action) { return GetButtonDown(action); }
-	public static bool GetKeyUp(string action) { return GetButtonUp(action); }
 
 	public static bool GetButton(string action)
 	{

@@ -29,10 +29,6 @@ public class tk2dBaseSprite : MonoBehaviour, tk2dRuntime.ISpriteCollectionForceB
 		}
 	}
 
-	public void SetSprite (int newSpriteId) {
-		_spriteId = newSpriteId;
-	}
-
 	public void SetSprite (string spriteName) {
 		_spriteId = Collection.GetSpriteIdByName(spriteName);
 	}

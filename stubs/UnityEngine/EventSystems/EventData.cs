@@ -9,8 +9,6 @@ namespace UnityEngine.EventSystems
 
 		public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
 
-		public bool used { get; private set; }
-		public void Use() { used = true; }
 
 		public GameObject selectedObject
 		{

@@ -5,7 +5,6 @@ namespace UnityEngine.UI
 {
 	public class ScrollRect : UIBehaviour
 	{
-		public RectTransform content;
 		public Scrollbar horizontalScrollbar;
 		public Scrollbar verticalScrollbar;
 		Vector2 position;
