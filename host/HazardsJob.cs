@@ -80,6 +80,7 @@ public static class HazardsJob
 		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
 		SolviLiaCharacterController player = mapo.PlayerPrefab;
 		player.LandFX = Part<ParticleSystem>(player, "LandFX");
+		player.sensor = Part<Sensor>(player, "Sensor");
 		player.wallJumpControler.myRigidbody = player.rigidbody;
 		TileManager tiles = mapo.tileMap.tileManager;
 		tiles.DebrisParticles = tiles.TileDestroy = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
@@ -255,7 +256,7 @@ public static class HazardsJob
 			Vector3 minePos = mine.transform.position;
 			Put(p, minePos + new Vector3(0f, 1f, 0f));
 			PlayerLoop.Frames(2);
-			Scene.Out.WriteLine(At() + "player stepped on the mine at " + minePos + ": counting down, " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+			Scene.Out.WriteLine(At() + "player stepped on the mine at " + minePos + ": counting down, " + Track(mine.ourAnim, 0));
 			Scene.RunUntil(() => mine == null, 2f);
 			PlayerLoop.Frames(2);
 			Scene.Out.WriteLine(At() + "mine exploded " + (mine == null) + ": " + Dead(p));
@@ -270,9 +271,9 @@ public static class HazardsJob
 			PlayerLoop.Frame();
 			Scene.Out.WriteLine(At() + "remote detonation in reach of the mine: labels " + RemoteDetLabels() + ", showing " + mine.remoteDetShowing);
 			mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", p.collider);
-			Scene.Out.WriteLine(At() + "player on a hacked mine: mine friendly " + mine.isFriendly + ", " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+			Scene.Out.WriteLine(At() + "player on a hacked mine: mine friendly " + mine.isFriendly + ", " + Track(mine.ourAnim, 0));
 			mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(mine.transform.position).collider);
-			Scene.Out.WriteLine(At() + "a Cubebot onto the hacked mine: " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+			Scene.Out.WriteLine(At() + "a Cubebot onto the hacked mine: " + Track(mine.ourAnim, 0));
 		}
 
 		p = Fresh(o, "electric trap");
