@@ -104,6 +104,7 @@ public class FlyingbotsTests
 	public void TheStarBotFiresFiveWaysOnFireActualAndHackedExplodesAfterItsHits()
 	{
 		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
+		FlyingbotsJob.Stand(mapo.thePlayer, mapo.tileMap, x + 5, 3);
 		FloatingBaddy star = FlyingbotsJob.Place(mapo, FlyingbotsJob.Star, x + 1, 6);
 		Assert.True(Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f));
 		Assert.Equal(5, Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity).Distinct().Count());
