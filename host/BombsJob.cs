@@ -79,7 +79,12 @@ public static class BombsJob
 		return spots;
 	}
 
-	public static Vector3 Away(DTileMap map, params Vector3[] from) { return Floors(map, false).Concat(Floors(map, true)).First(v => from.All(f => Vector3.Distance(v, f) > 20f)); }
+	// A floor spot 20 away from each given point; in a building with none, the farthest.
+	public static Vector3 Away(DTileMap map, params Vector3[] from)
+	{
+		List<Vector3> spots = Floors(map, false).Concat(Floors(map, true)).ToList();
+		return spots.FirstOrDefault(v => from.All(f => Vector3.Distance(v, f) > 20f), spots.OrderByDescending(v => from.Min(f => Vector3.Distance(v, f))).First());
+	}
 
 	public static string[] Types(DTileMap map) { return map.map_data.Cast<Tile>().Select(t => t.mapX + "," + t.mapY + " " + t.GetTileType()).ToArray(); }
 
