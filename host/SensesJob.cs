@@ -58,7 +58,6 @@ public static class SensesJob
 		Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		Floater = Floating(mapo.mask);
 		Scene.Add<PathFinder>("PathFinder").tileMap = mapo.tileMap;
-		mapo.Computer.labelPrefab = HazardsJob.Label();
 		mapo.tileMap.tileManager.DebrisParticles = mapo.tileMap.tileManager.TileDestroy = mapo.tileMap.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		mapo.alarmManager.audio.clip = Resources.Load("Audio/AlarmBells") as AudioClip;
 		mapo.alarmManager.audio.loop = true;

@@ -314,7 +314,7 @@ public static class SpawnJob
 		Solid(coin, true);
 		coin.ourAnim = Anim(coin, "Gold");
 		coin.pickupFX = Part<ParticleSystem>(coin, "PickupFX");
-		coin.labelPrefab = HazardsJob.Label();
+		coin.labelPrefab = mapo.Computer.labelPrefab = HazardsJob.Label();
 		for (int l = 0; l < 6; l++) mapo.GoldPool.Add(new GoldPool { LevelGoldTypes = new List<Gold> { coin } });
 
 		mapo.enabled = true;
