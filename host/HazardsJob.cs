@@ -62,7 +62,8 @@ public static class HazardsJob
 		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.gameObject.AddComponent<Health>();
 		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
 		TileManager tiles = mapo.tileMap.tileManager;
-		tiles.DebrisParticles = tiles.TileDestroy = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		SensesJob.Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		SpawnJob.Land(mapo);
 		return mapo;
 	}
