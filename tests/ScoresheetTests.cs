@@ -12,11 +12,19 @@ public class ScoresheetTests
 		return ScoresheetJob.Setup(0, seed);
 	}
 
+	// No guard, trap or police of this building (it differs per process) may end the heist before the pod leaves.
+	static SolviLiaCharacterController Land(MapObjectSpawner mapo)
+	{
+		SolviLiaCharacterController p = HackJob.Land(mapo);
+		p.playerHealth.isInvincible = true;
+		return p;
+	}
+
 	[Fact]
 	public void LeavingInThePodPaysOutTheHaulAndNextStartsAnotherHeist()
 	{
 		MapObjectSpawner mapo = Setup("exit", 9);
-		SolviLiaCharacterController p = HackJob.Land(mapo);
+		SolviLiaCharacterController p = Land(mapo);
 		ScoresheetJob.Loot(p);
 		int haul = mapo.playerData.GetGoldCount();
 		ScoresheetJob.Leave(p);
@@ -56,7 +64,7 @@ public class ScoresheetTests
 	public void LeavingWithTheBasiliskOnlyGoesToItsEnding()
 	{
 		MapObjectSpawner mapo = Setup("basilisk", 9);
-		SolviLiaCharacterController p = HackJob.Land(mapo);
+		SolviLiaCharacterController p = Land(mapo);
 		ScoresheetJob.Loot(p);
 		mapo.alarmManager.HasBasiliskInPosession = true;
 		ScoresheetJob.Leave(p);
