@@ -41,6 +41,22 @@ public static class FlyingbotsJob
 		return f;
 	}
 
+	// The floater's vision cone, as the floating guards' prefab holds it.
+	static FloaterFOV Eye(FloatingBaddy f)
+	{
+		FloaterFOV fov = f.fov = Part<FloaterFOV>(f, "FOV");
+		fov.thisBaddy = f;
+		fov.enemyAttack = f.attack;
+		fov.anim = f.ourAnim;
+		fov.mask = f.mask;
+		fov.visionSprite = fov.gameObject.AddComponent<tk2dSlicedSprite>();
+		fov.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		fov.RaiseAlarmIfSeesPlayer = false; // as the jetpack bot's here: the alarm is the senses job's
+		BoxCollider cone = Trigger(fov, new Vector3(f.VisionDistance, f.VisionDistance, 4f));
+		cone.center = new Vector3(f.VisionDistance / 2f, 0f, 0f);
+		return fov;
+	}
+
 	static GoombaAttack Goomba(FloatingBaddy f)
 	{
 		GoombaAttack a = f.gameObject.AddComponent<GoombaAttack>();
@@ -53,6 +69,7 @@ public static class FlyingbotsJob
 	static void Kinds(BasicUILabel label)
 	{
 		FloatingBaddy s = Star = Floaty("StarFlyBot", label);
+		s.gameObject.layer = LayerMask.NameToLayer("Character"); // the layer its hack gives back, and that a downed bot leaves for the player's sensor
 		StarFlyBot star = s.gameObject.AddComponent<StarFlyBot>();
 		star.ourAnim = s.ourAnim;
 		star.ourHealth = s.health;
@@ -112,6 +129,7 @@ public static class FlyingbotsJob
 		electro.ourLightning = Part<Lightning>(ElectroFly, "Lightning");
 		electro.mask = LayerMask.GetMask("Default", "Player");
 		electro.smoulderFX = electro.elecHit = PlayerLoop.Prefab("Smoulder", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		Eye(ElectroFly);
 
 		FireFlyBot fire = (FireFly = Floaty("FireFlyBot", label)).gameObject.AddComponent<FireFlyBot>();
 		fire.thisBaddy = fire.thisFloatingBaddy = FireFly;
@@ -162,6 +180,12 @@ public static class FlyingbotsJob
 		launch.ourAnimation = f.ourAnim;
 		launch.minInitialLaunchVelocity = new Vector3(-4f, 8f, 0f);
 		launch.maxInitialLaunchVelocity = new Vector3(4f, 10f, 0f);
+		AudioAnimEventManager events = f.ourAnim.gameObject.AddComponent<AudioAnimEventManager>();
+		events.ourAnimation = f.ourAnim;
+		events.enemyAttack = launch;
+		events.thisBaddy = f;
+		f.ProximityBeforeFiring = 6f;
+		Eye(f);
 		MiniDrone drone = launch.ObjectToLaunch = Flyer<MiniDrone>("MiniDrone");
 		drone.myRigidbody = drone.rigidbody;
 		drone.attack = drone.gameObject.AddComponent<GoombaAttack>();
@@ -242,6 +266,23 @@ public static class FlyingbotsJob
 		PlayerLoop.Seconds(0.3f);
 	}
 
+	// As HackJob.Beside, for a bot lying on the floor: the player stands on the same floor, its Sensor holding the bot.
+	public static void Beside(SolviLiaCharacterController p, Component c)
+	{
+		SpawnJob.Put(p, c.transform.position + new Vector3(p.CurrentFacingDirection == CharacterDirection.Left ? 1.6f : -1.6f, -0.5f, 0f));
+		p.myRigidbody.velocity = Vector3.zero;
+		PlayerLoop.Frames(20);
+	}
+
+	// The player runs left until the ear hears its footsteps (a second at most).
+	public static void RunLeft(SolviLiaCharacterController p, Ear ear)
+	{
+		Input.SetKey(HackJob.Key("Left"), true);
+		Scene.RunUntil(() => ear.HeardNoise, 1f);
+		Input.SetKey(HackJob.Key("Left"), false);
+		PlayerLoop.Frames(2);
+	}
+
 	public static readonly string[] Room = { "#######", "#.....#", "#.....#", "#..#..#", "#..#..#", "#..#..#", "#######" };
 
 	public static readonly string[] Hall = { "#######", "#.....#", "#.....#", "#######" }, Tunnel = { "#######", "#.....#", "#######" }, Shaft = { "###", "#.#", "#.#", "#.#", "###" };
@@ -275,23 +316,24 @@ public static class FlyingbotsJob
 		PlayerData data = map.playerData;
 		int x = map.size_x / 2 - 3;
 		Carve(map, x, 2, Room);
-		Point from = new Point(x + 1, 3), me = new Point(x + 5, 3);
+		Point from = new Point(x + 2, 4), me = new Point(x + 4, 3);
 		Stand(p, map, me.X, me.Y);
 		FloatingBaddy f = Place(mapo, Floater, from.X, from.Y);
 		List<Point> path = PathFinder.Instance.GetPath(from, me);
 		Scene.Out.WriteLine(At() + "a room carved at (" + x + ",2), a wall in its middle; floater at tile (" + from.X + "," + from.Y + "), player at (" + me.X + "," + me.Y + "); path " + Path(path) + ", " + (path.Count - 1) + " steps, " + PathFinder.Instance.costSoFar.Count + " tiles searched");
-		PlayerLoop.Frame();
-		f.attack.SetTarget(p.gameObject);
-		bool reached = Scene.RunUntil(() => Vector3.Distance(f.transform.position, p.transform.position) < 5f, 30f);
-		Scene.Out.WriteLine(At() + "floater reached the player " + reached + " at " + f.transform.position);
-		f.attack.MomentOfAttack();
-		MiniDrone drone = ((LaunchAttack)f.attack).launchedBaddies.Last();
-		Scene.Out.WriteLine(At() + "drone launched at " + drone.rigidbody.velocity);
+		LaunchAttack launch = (LaunchAttack)f.attack;
+		bool seen = Scene.RunUntil(() => launch.GetTarget() != null, 30f);
+		Scene.Out.WriteLine(At() + "floater's sweeping cone " + (seen ? "sees the player: target " + launch.GetTarget().name : "saw no one within 30 s"));
+		bool launched = Scene.RunUntil(() => launch.launchedBaddies.Count > 0, 20f);
+		MiniDrone drone = launch.launchedBaddies.FirstOrDefault();
+		Scene.Out.WriteLine(At() + "floater at " + f.transform.position + ", " + Vector3.Distance(f.transform.position, p.transform.position).ToString("0.0") + " from the player, plays " + f.ourAnim.state.GetCurrent(0)?.animation.Name + (launched ? ": drone launched at " + drone.rigidbody.velocity : ": launched nothing"));
+		Scene.RunUntil(() => p.playerHealth.isDead, 10f);
+		Scene.Out.WriteLine(At() + "drones launched " + launch.launchedBaddies.Count + ", " + Dead(p));
 		Object.Destroy(f.gameObject);
-		Object.Destroy(drone.gameObject);
+		launch.launchedBaddies.ForEach(d => { if (d != null) Object.Destroy(d.gameObject); });
+		PlayerLoop.Frame();
 
-		Carve(map, x, 2, Hall);
-		Stand(p, map, x + 4, 3);
+		Again(mapo, x, Hall, x + 4);
 		data.AddGold(1000);
 		int gold = data.GetGoldCount();
 		ThiefBot t = Thief(mapo, p, 3f);
@@ -335,9 +377,11 @@ public static class FlyingbotsJob
 		Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f);
 		Scene.Out.WriteLine(At() + "star bot fires a burst: " + string.Join(" ", Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity.ToString())));
 		star.health.DoHit(100f, p.transform, null, 0f);
-		star.hackComponent.Hacked();
+		PlayerLoop.Seconds(3f);
+		Beside(p, star);
+		Scene.Out.WriteLine(At() + "star bot downed at " + star.transform.position + ", hackable " + star.hackComponent.isActive + "; Action held beside it: " + HackJob.Hack(p, star.hackComponent, 10f));
 		Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f);
-		Scene.Out.WriteLine(At() + "star bot hacked, friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
+		Scene.Out.WriteLine(At() + "star bot friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
 		Scene.RunUntil(() => star == null, 6f);
 		Scene.Out.WriteLine(At() + "star bot exploded " + (star == null) + ", " + Dead(p));
 		Others(mapo, x);
@@ -384,10 +428,9 @@ public static class FlyingbotsJob
 
 		Again(mapo, x, Room, x + 5);
 		FloatingBaddy ef = Place(mapo, ElectroFly, x + 5, 5);
-		PlayerLoop.Frame();
-		ef.attack.SetTarget(p.gameObject);
 		Scene.RunUntil(() => p.playerHealth.isDead, 6f);
-		Scene.Out.WriteLine(At() + "electro fly bot over the player at " + p.transform.position + " strikes: " + Dead(p) + ", lightning blackout " + Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
+		PlayerLoop.Frames(2);
+		Scene.Out.WriteLine(At() + "electro fly bot over the player at " + p.transform.position + ", its cone's target " + (ef.attack.GetTarget()?.name ?? "none") + ", strikes down: " + Dead(p) + ", lightning blackout " + Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
 		Object.Destroy(ef.gameObject);
 
 		Again(mapo, x, Hall, x + 5);
@@ -416,9 +459,9 @@ public static class FlyingbotsJob
 		Again(mapo, x, Hall, x + 5);
 		FloatingBaddy bf = Place(mapo, BombFly, x + 3, 4);
 		PlayerLoop.Seconds(0.5f);
-		p.noiseGenerator.MakeNoise(p.transform.position, 20f);
-		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "bomb fly bot hears the player " + bf.GetComponentInChildren<Ear>().HeardNoise + ", danger light " + bf.GetComponent<BombFlyBot>().ourDangerLight.color);
+		Ear ear = bf.GetComponentInChildren<Ear>();
+		RunLeft(p, ear);
+		Scene.Out.WriteLine(At() + "the player runs left to " + p.transform.position.ToString("0.0") + ": bomb fly bot hears the player " + ear.HeardNoise + ", danger light " + bf.GetComponent<BombFlyBot>().ourDangerLight.color);
 		Scene.RunUntil(() => bf == null, 6f);
 		PlayerLoop.Seconds(0.5f);
 		Scene.Out.WriteLine(At() + "bomb fly bot flew at the noise and exploded " + (bf == null) + ", " + Dead(p));

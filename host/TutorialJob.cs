@@ -1,4 +1,4 @@
-// Job tutorial: the tutorial scene's spawner and player, the pod's hints chosen by what was seen and the upgrades, shown while the player stands inside.
+// Job tutorial: the tutorial scene's spawner and player; in heists, the hint the pod places as it lands with ShowTutorial on (--showtutorial 0|1, else the saved setting), chosen by what was seen and the upgrades, shown while the player stands inside.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -43,31 +43,16 @@ public static class TutorialJob
 		return mapo;
 	}
 
-	public static Teleporter Land(MapObjectSpawner mapo)
+	// A heist as the spawn job builds it, ShowTutorial as --showtutorial says (the saved setting without it); the pod lands and opens.
+	public static MapObjectSpawner Heist(int level, string seed, int? show)
 	{
-		Scene.RunUntil(() => GameObject.Find("Player") != null, 1f);
-		mapo.thePlayer = GameObject.Find("Player").GetComponent<SolviLiaCharacterController>();
-		Teleporter pod = PlayerLoop.Prefab("Teleporter", typeof(Teleporter)).GetComponent<Teleporter>();
-		pod.anim = Part<SkeletonAnimation>(pod, "Anim");
-		pod.anim.skeletonName = "Teleporter";
-		pod.SteamPurgeFX = Part<ParticleSystem>(pod, "SteamPurgeFX").gameObject;
-		pod.SteamPurgeFX.SetActive(false);
-		pod.ourSensor = Part<TeleporterSensor>(pod, "Sensor");
-		pod.ourSensor.anim = pod.anim;
-		pod.ourSensor.ourExit = pod.ourSensor.gameObject.AddComponent<Exit>();
-		pod.tutTriggerPrefab = PlayerLoop.Prefab("TutorialTrigger", typeof(TutorialTrigger), typeof(BoxCollider)).GetComponent<TutorialTrigger>();
-		pod.tutTriggerPrefab.collider.isTrigger = true;
-		pod = Object.Instantiate(pod, new Vector3(12f, 0f, 0f), Quaternion.identity) as Teleporter;
-		pod.Setup(mapo);
-		return pod;
+		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, null);
+		if (show != null) mapo.tileMap.systemData.SetInt("ShowTutorial", show.Value);
+		SpawnJob.Land(mapo);
+		return mapo;
 	}
 
-	public static TutorialTrigger Hint(Teleporter pod)
-	{
-		pod.DoTutorialObject();
-		PlayerLoop.Frame();
-		return Object.FindObjectsOfType<TutorialTrigger>().LastOrDefault();
-	}
+	public static TutorialTrigger Hint() { return Object.FindObjectOfType<TutorialTrigger>(); }
 
 	public static void Stand(SolviLiaCharacterController player, Vector3 at)
 	{
@@ -88,21 +73,26 @@ public static class TutorialJob
 
 	public static void Run(Options o)
 	{
+		int? show = o.Value<int?>("showtutorial", null, t => int.Parse(t), v => v == 0 || v == 1, "0 or 1");
+		int level = o.Level;
 		MapObjectSpawner mapo = Setup();
 		PlayerData data = mapo.playerData;
-		Teleporter pod = Land(mapo);
-		SolviLiaCharacterController player = mapo.thePlayer;
-		Vector3 start = player.transform.position;
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "scene " + Application.loadedLevelName + ": audio controller " + (GameObject.Find("_AudioController") != null) + ", player " + player.name + " at " + start + " facing " + player.CurrentFacingDirection + ", profile " + data.GetCharacterName());
+		Scene.RunUntil(() => GameObject.Find("Player") != null, 1f);
+		SolviLiaCharacterController player = GameObject.Find("Player").GetComponent<SolviLiaCharacterController>();
+		Scene.Out.WriteLine(HubJob.At(Time.time) + "scene " + Application.loadedLevelName + ": audio controller " + (GameObject.Find("_AudioController") != null) + ", player " + player.name + " at " + player.transform.position + " facing " + player.CurrentFacingDirection + ", profile " + data.GetCharacterName());
+		int exceptions = 0;
 		for (int k = 0; k < 3; k++)
 		{
-			TutorialTrigger trigger = Hint(pod);
-			if (trigger == null)
-			{
-				Scene.Out.WriteLine(HubJob.At(Time.time) + "no pod hint left for this profile; seen: " + Seen(data));
-				break;
-			}
-			Scene.Out.WriteLine(HubJob.At(Time.time) + "pod hint placed at " + trigger.transform.position + "; seen: " + Seen(data));
+			exceptions += PlayerLoop.exceptions.Count;
+			Scene.Begin(o.Data);
+			mapo = Heist(level, o.Seed, show);
+			data = mapo.playerData;
+			player = mapo.thePlayer;
+			Vector3 start = player.transform.position;
+			Teleporter pod = Object.FindObjectOfType<Teleporter>();
+			TutorialTrigger trigger = Hint();
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "heist " + (k + 1) + " at level " + level + ": pod landed at " + pod.transform.position + " and opened, player at " + start + "; " + (trigger == null ? "no pod hint (ShowTutorial " + data.systemData.GetInt("ShowTutorial") + "); seen: " + Seen(data) : "pod hint placed at " + trigger.transform.position + "; seen: " + Seen(data)));
+			if (trigger == null) break;
 			for (int i = 0; i < 2; i++)
 			{
 				Stand(player, trigger.transform.position);
@@ -112,9 +102,9 @@ public static class TutorialJob
 			}
 			Scene.RunUntil(() => trigger == null, 25f);
 			Scene.Out.WriteLine(HubJob.At(Time.time) + "hint gone: " + (trigger == null));
+			data.Save();
 		}
-		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
-		data.Save();
+		Scene.Out.WriteLine("exceptions: " + (exceptions + PlayerLoop.exceptions.Count));
 		Scene.Begin(o.Data);
 		data = NewCharacterJob.Profile();
 		data.Load();

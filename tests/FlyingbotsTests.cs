@@ -14,18 +14,18 @@ public class FlyingbotsTests
 	}
 
 	[Fact]
-	public void AFloaterFindsItsWayOverAWallToThePlayerAndLaunchesDronesUpward()
+	public void AFloaterSeesThePlayerFindsItsWayOverAWallAndLaunchesDronesOnItsShotAnimation()
 	{
 		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
 		SolviLiaCharacterController p = mapo.thePlayer;
-		FlyingbotsJob.Stand(p, mapo.tileMap, x + 5, 3);
-		FloatingBaddy f = FlyingbotsJob.Place(mapo, FlyingbotsJob.Floater, x + 1, 3);
-		PlayerLoop.Frame();
-		f.attack.SetTarget(p.gameObject);
-		Assert.True(Scene.RunUntil(() => Vector3.Distance(f.transform.position, p.transform.position) < 5f, 20f), f.transform.position + " " + p.transform.position);
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 4, 3);
+		FloatingBaddy f = FlyingbotsJob.Place(mapo, FlyingbotsJob.Floater, x + 2, 4);
 		LaunchAttack launch = (LaunchAttack)f.attack;
-		launch.MomentOfAttack();
-		Vector3 v = launch.launchedBaddies.Last().rigidbody.velocity;
+		Assert.True(Scene.RunUntil(() => launch.GetTarget() == p.gameObject, 30f));
+		Assert.True(Scene.RunUntil(() => launch.launchedBaddies.Count > 0, 20f), f.transform.position + " " + p.transform.position);
+		Assert.InRange(Vector3.Distance(f.transform.position, p.transform.position), 0f, f.ProximityBeforeFiring);
+		Assert.Equal("Shoot_01", f.ourAnim.state.GetCurrent(0).animation.Name);
+		Vector3 v = launch.launchedBaddies[0].rigidbody.velocity;
 		Assert.InRange(v.x, -1f, 0f);
 		Assert.Equal(5f, v.y);
 		Assert.Empty(PlayerLoop.exceptions);
@@ -109,7 +109,9 @@ public class FlyingbotsTests
 		Assert.True(Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f));
 		Assert.Equal(5, Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity).Distinct().Count());
 		star.health.DoHit(100f, null, null, 0f);
-		star.hackComponent.Hacked();
+		PlayerLoop.Seconds(3f);
+		FlyingbotsJob.Beside(mapo.thePlayer, star);
+		Assert.EndsWith("hacked True", HackJob.Hack(mapo.thePlayer, star.hackComponent, 10f));
 		Assert.True(Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f) && star.friendly);
 		Assert.True(Scene.RunUntil(() => star == null, 6f));
 		Assert.Empty(PlayerLoop.exceptions);
@@ -139,8 +141,6 @@ public class FlyingbotsTests
 		SolviLiaCharacterController p = mapo.thePlayer;
 		FlyingbotsJob.Stand(p, mapo.tileMap, x + 5, 3);
 		FloatingBaddy e = FlyingbotsJob.Place(mapo, FlyingbotsJob.ElectroFly, x + 5, 5);
-		PlayerLoop.Frame();
-		e.attack.SetTarget(p.gameObject);
 		Assert.True(Scene.RunUntil(() => p.playerHealth.isDead, 6f));
 		Assert.Equal(e.transform, p.playerHealth.ourAttacker);
 		Assert.True(Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
@@ -149,7 +149,7 @@ public class FlyingbotsTests
 		FloatingBaddy b = FlyingbotsJob.Place(mapo, FlyingbotsJob.BombFly, x + 3, 4);
 		PlayerLoop.Seconds(1f);
 		Assert.False(b == null);
-		p.noiseGenerator.MakeNoise(p.transform.position, 20f);
+		FlyingbotsJob.RunLeft(p, b.GetComponentInChildren<Ear>());
 		Assert.True(Scene.RunUntil(() => b == null, 6f));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
