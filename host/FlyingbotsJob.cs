@@ -315,9 +315,9 @@ public static class FlyingbotsJob
 		SolviLiaCharacterController p = mapo.thePlayer;
 		PlayerData data = map.playerData;
 		int x = map.size_x / 2 - 3;
-		Carve(map, x, 2, Room);
+		Live(mapo, x);
 		Point from = new Point(x + 2, 4), me = new Point(x + 4, 3);
-		Stand(p, map, me.X, me.Y);
+		Again(mapo, x, Room, me.X);
 		FloatingBaddy f = Place(mapo, Floater, from.X, from.Y);
 		List<Point> path = PathFinder.Instance.GetPath(from, me);
 		Scene.Out.WriteLine(At() + "a room carved at (" + x + ",2), a wall in its middle; floater at tile (" + from.X + "," + from.Y + "), player at (" + me.X + "," + me.Y + "); path " + Path(path) + ", " + (path.Count - 1) + " steps, " + PathFinder.Instance.costSoFar.Count + " tiles searched");
@@ -369,21 +369,6 @@ public static class FlyingbotsJob
 		Scene.Out.WriteLine(At() + "cubebot in a shaft climbs to " + cube.transform.position + " playing " + cube.ourAnim.state.GetCurrent(0).animation.Name + ", landing dust on the " + (cube.landParticles.transform.position.x > cube.transform.position.x ? "right" : "left"));
 		Object.Destroy(cube.gameObject);
 
-		p.playerHealth.ChangeHealth(100f);
-		p.playerHealth.isDead = false;
-		Carve(map, x, 2, Room);
-		Stand(p, map, x + 5, 3);
-		FloatingBaddy star = Place(mapo, Star, x + 1, 6);
-		Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f);
-		Scene.Out.WriteLine(At() + "star bot fires a burst: " + string.Join(" ", Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity.ToString())));
-		star.health.DoHit(100f, p.transform, null, 0f);
-		PlayerLoop.Seconds(3f);
-		Beside(p, star);
-		Scene.Out.WriteLine(At() + "star bot downed at " + star.transform.position + ", hackable " + star.hackComponent.isActive + "; Action held beside it: " + HackJob.Hack(p, star.hackComponent, 10f));
-		Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f);
-		Scene.Out.WriteLine(At() + "star bot friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
-		Scene.RunUntil(() => star == null, 6f);
-		Scene.Out.WriteLine(At() + "star bot exploded " + (star == null) + ", " + Dead(p));
 		Others(mapo, x);
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
 	}
@@ -455,6 +440,26 @@ public static class FlyingbotsJob
 		for (int i = 0; i < 480; i++) { PlayerLoop.Frame(); lo = Mathf.Min(lo, w.transform.position.y); hi = Mathf.Max(hi, w.transform.position.y); }
 		Scene.Out.WriteLine(At() + "wall baddy attached at x " + w.transform.position.x + " crawls the wall between y " + lo.ToString("0.0") + " and " + hi.ToString("0.0"));
 		Object.Destroy(w.gameObject);
+	}
+
+	// The bots the player acts on, first, while it lives: the host's revivals (Again) leave a dead player's input off.
+	static void Live(MapObjectSpawner mapo, int x)
+	{
+		SolviLiaCharacterController p = mapo.thePlayer;
+		DTileMap map = mapo.tileMap;
+		Carve(map, x, 2, Room);
+		Stand(p, map, x + 5, 3);
+		FloatingBaddy star = Place(mapo, Star, x + 1, 6);
+		Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f);
+		Scene.Out.WriteLine(At() + "star bot fires a burst: " + string.Join(" ", Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity.ToString())));
+		star.health.DoHit(100f, p.transform, null, 0f);
+		PlayerLoop.Seconds(3f);
+		Beside(p, star);
+		Scene.Out.WriteLine(At() + "star bot downed at " + star.transform.position + ", hackable " + star.hackComponent.isActive + "; Action held beside it: " + HackJob.Hack(p, star.hackComponent, 10f));
+		Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f);
+		Scene.Out.WriteLine(At() + "star bot friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
+		Scene.RunUntil(() => star == null, 6f);
+		Scene.Out.WriteLine(At() + "star bot exploded " + (star == null) + ", " + Dead(p));
 
 		Again(mapo, x, Hall, x + 5);
 		FloatingBaddy bf = Place(mapo, BombFly, x + 3, 4);

@@ -47,6 +47,7 @@ public static class TutorialJob
 	public static MapObjectSpawner Heist(int level, string seed, int? show)
 	{
 		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, null);
+		mapo.highlighterGUI.TutorialLabel.gameObject.SetActive(false); // the scene holds the hint label hidden
 		if (show != null) mapo.tileMap.systemData.SetInt("ShowTutorial", show.Value);
 		SpawnJob.Land(mapo);
 		return mapo;

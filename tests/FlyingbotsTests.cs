@@ -135,7 +135,23 @@ public class FlyingbotsTests
 	}
 
 	[Fact]
-	public void TheElectroBotStrikesThePlayerBelowWithABlackoutAndTheBombBotExplodesOnlyAfterHearingANoise()
+	public void TheBombBotExplodesOnlyAfterHearingThePlayerRun()
+	{
+		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Hall);
+		SolviLiaCharacterController p = mapo.thePlayer;
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 5, 3);
+		FloatingBaddy b = FlyingbotsJob.Place(mapo, FlyingbotsJob.BombFly, x + 3, 4);
+		PlayerLoop.Seconds(1f);
+		Ear ear = b.GetComponentInChildren<Ear>();
+		Assert.False(b == null || ear.HeardNoise);
+		FlyingbotsJob.RunLeft(p, ear);
+		Assert.True(ear.HeardNoise);
+		Assert.True(Scene.RunUntil(() => b == null, 6f));
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheElectroBotStrikesThePlayerBelowWithABlackout()
 	{
 		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
 		SolviLiaCharacterController p = mapo.thePlayer;
@@ -144,13 +160,6 @@ public class FlyingbotsTests
 		Assert.True(Scene.RunUntil(() => p.playerHealth.isDead, 6f));
 		Assert.Equal(e.transform, p.playerHealth.ourAttacker);
 		Assert.True(Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
-		Object.Destroy(e.gameObject);
-		FlyingbotsJob.Again(mapo, x, FlyingbotsJob.Hall, x + 5);
-		FloatingBaddy b = FlyingbotsJob.Place(mapo, FlyingbotsJob.BombFly, x + 3, 4);
-		PlayerLoop.Seconds(1f);
-		Assert.False(b == null);
-		FlyingbotsJob.RunLeft(p, b.GetComponentInChildren<Ear>());
-		Assert.True(Scene.RunUntil(() => b == null, 6f));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 }

@@ -1,44 +1,68 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
+	static PlayerData Profile(string folder)
+	{
+		Scene.Begin(folder);
+		PlayerData data = NewCharacterJob.Profile();
+		data.Load();
+		return data;
+	}
+
 	[Fact]
-	public void TheSpawnedPlayerStandsInThePodsHintAndCountsIt()
+	public void TheTutorialSceneSpawnsThePlayerFacingRight()
 	{
 		Scene.Begin(TestData.Folder());
-		MapObjectSpawner mapo = TutorialJob.Setup();
-		Teleporter pod = TutorialJob.Land(mapo);
-		SolviLiaCharacterController player = mapo.thePlayer;
+		TutorialJob.Setup();
+		Assert.True(Scene.RunUntil(() => GameObject.Find("Player") != null, 1f));
 		Assert.NotNull(GameObject.Find("_AudioController"));
+		SolviLiaCharacterController player = GameObject.Find("Player").GetComponent<SolviLiaCharacterController>();
 		Assert.Equal(-8f, player.transform.position.x);
 		Assert.Equal(CharacterDirection.Right, player.CurrentFacingDirection);
-		TutorialTrigger trigger = TutorialJob.Hint(pod);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void ThePodPlacesAHintAsItLandsOnlyWithShowTutorialAndThePlayerInsideCountsIt()
+	{
+		Scene.Begin(TestData.Folder());
+		MapObjectSpawner mapo = TutorialJob.Heist(0, "tutorial", 0);
+		Assert.True(mapo.levelStarter.spawnedPlayer);
+		Assert.Null(TutorialJob.Hint());
+		Scene.Begin(TestData.Folder());
+		mapo = TutorialJob.Heist(0, "tutorial", null);
+		SolviLiaCharacterController player = mapo.thePlayer;
+		Vector3 start = player.transform.position;
+		TutorialTrigger trigger = TutorialJob.Hint();
 		Assert.Equal("no hint", TutorialJob.Shown(mapo));
 		TutorialJob.Stand(player, trigger.transform.position);
 		Assert.StartsWith("\"> It is your decision when to end a HEIST.", TutorialJob.Shown(mapo));
 		Assert.Equal(1, mapo.playerData.GetTutorialSeenAmount("LeaveWhenever"));
-		TutorialJob.Stand(player, new Vector3(-8f, 0f, 0f));
+		TutorialJob.Stand(player, start);
 		Assert.Equal("no hint", TutorialJob.Shown(mapo));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
-	public void ThePodChoosesItsHintByWhatWasSeenAndTheUpgrades()
+	public void ThePodChoosesItsHintByWhatWasSeenTheLevelAndTheUpgrades()
 	{
-		Scene.Begin(TestData.Folder());
-		MapObjectSpawner mapo = TutorialJob.Setup();
-		Teleporter pod = TutorialJob.Land(mapo);
-		PlayerData data = mapo.playerData;
+		string folder = TestData.Folder();
+		PlayerData data = Profile(folder);
 		data.SetTutorialSeenAmount("LeaveWhenever", 2);
-		TutorialJob.Stand(mapo.thePlayer, TutorialJob.Hint(pod).transform.position);
+		data.Save();
+		Scene.Begin(folder);
+		MapObjectSpawner mapo = TutorialJob.Heist(0, "tutorial", null);
+		TutorialJob.Stand(mapo.thePlayer, TutorialJob.Hint().transform.position);
 		Assert.StartsWith("\"> Move slowly by holding", TutorialJob.Shown(mapo));
-		PlayerLoop.Seconds(20.1f);
-		data.SetUpgradeLevel("DoubleJumping", 1);
-		data.SetLevel(2);
-		TutorialJob.Stand(mapo.thePlayer, TutorialJob.Hint(pod).transform.position);
-		Assert.Equal("DoubleJumping 1, LearnSneak 1, LeaveWhenever 2, Sneak 1", TutorialJob.Seen(data));
+		mapo.playerData.SetUpgradeLevel("DoubleJumping", 1);
+		mapo.playerData.Save();
+		Scene.Begin(folder);
+		mapo = TutorialJob.Heist(2, "tutorial", null);
+		Assert.Equal(2, Object.FindObjectsOfType<TutorialTrigger>().Length);
+		foreach (TutorialTrigger t in Object.FindObjectsOfType<TutorialTrigger>()) TutorialJob.Stand(mapo.thePlayer, t.transform.position);
+		Assert.Equal("DoubleJumping 1, LearnSneak 1, LeaveWhenever 2, Sneak 1", TutorialJob.Seen(mapo.playerData));
 	}
 
 	[Fact]
@@ -46,16 +70,13 @@ public class TutorialTests
 	{
 		string folder = TestData.Folder();
 		Scene.Begin(folder);
-		MapObjectSpawner mapo = TutorialJob.Setup();
-		TutorialTrigger trigger = TutorialJob.Hint(TutorialJob.Land(mapo));
+		MapObjectSpawner mapo = TutorialJob.Heist(1, "tutorial", 1);
+		TutorialTrigger trigger = TutorialJob.Hint();
 		TutorialJob.Stand(mapo.thePlayer, trigger.transform.position);
 		PlayerLoop.Seconds(20.1f);
 		Assert.True(trigger == null);
 		Assert.Equal("no hint", TutorialJob.Shown(mapo));
 		mapo.playerData.Save();
-		Scene.Begin(folder);
-		PlayerData data = NewCharacterJob.Profile();
-		data.Load();
-		Assert.Equal("LeaveWhenever 1", TutorialJob.Seen(data));
+		Assert.Equal("LeaveWhenever 1", TutorialJob.Seen(Profile(folder)));
 	}
 }
