@@ -1,4 +1,4 @@
-// Job melee: the landed player hits a guard until it dies, smashes a window, opens, closes and slams a door; a reinforced window holds.
+// Job melee: the landed player hits a guard until it dies, smashes a window, opens, closes and slams a door, blows the floor under another with a bomb; a reinforced window holds.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,11 +9,9 @@ public static class MeleeJob
 {
 	public static MapObjectSpawner Setup(int level, string seed)
 	{
-		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 20);
-		PlayerData data = mapo.tileMap.playerData;
-		data.SetUpgradeLevel("ActionHero", 1);
-		data.SetUpgradeLevel("Scrapyard", 1);
-		Camera.main.gameObject.AddComponent<BulletTime>();
+		MapObjectSpawner mapo = BombsJob.Setup(level, seed, "ActionHero", "Scrapyard");
+		mapo.baddyPlacementManager.DontPlaceBaddies = true;
+		mapo.Computer.DeadSmoke = mapo.SecurityStation.DeadSmoke = PlayerLoop.Prefab("DeadSmoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		LayerMask solid = LayerMask.GetMask("Default", "Doors", "Windows");
@@ -33,7 +31,8 @@ public static class MeleeJob
 		attack.sensor = p.sensor;
 		attack.ourHealth = p.playerHealth;
 		attack.attackMask = solid;
-		attack.objectInteraction = SpawnJob.Interaction(p, solid);
+		attack.objectInteraction = p.objectInteraction;
+		p.objectInteraction.mask = solid;
 		attack.myTransform = p.myTransform;
 		attack.ourHitCollider = hit;
 		PlayerAudioAnims audio = p.bodyRoot.GetComponent<PlayerAudioAnims>();
@@ -41,8 +40,6 @@ public static class MeleeJob
 		audio.WeaponTrail = Part<TrailRenderer>(hit, "Trail");
 		audio.WeaponTrail.enabled = false;
 		audio.playerAttack = attack;
-		TileManager tiles = mapo.tileMap.tileManager;
-		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
 		Window window = mapo.Window;
 		window.gameObject.layer = LayerMask.NameToLayer("Windows");
@@ -106,15 +103,19 @@ public static class MeleeJob
 		PlayerLoop.Seconds(1.2f);
 	}
 
-	public static int Side(MapObjectSpawner mapo, Transform t)
+	// The side with floor over the given number of tiles beside the thing (a door's run-up takes two, to start outside the player's sensor).
+	public static int Side(MapObjectSpawner mapo, Transform t, int tiles = 1)
 	{
 		int x = (int)(t.position.x / 4f), y = (int)(t.position.y / 4f);
 		foreach (int side in new[] { -1, 1 })
-		{
-			Tile beside = mapo.tileMap.GetTileIncEdges(x + side, y), under = mapo.tileMap.GetTileIncEdges(x + side, y - 1);
-			if (beside != null && under != null && beside.IsEmpty() && !under.IsEmpty()) return side;
-		}
+			if (Enumerable.Range(1, tiles).All(i => Floor(mapo.tileMap, x + i * side, y))) return side;
 		return 0;
+	}
+
+	static bool Floor(DTileMap map, int x, int y)
+	{
+		Tile beside = map.GetTileIncEdges(x, y), under = map.GetTileIncEdges(x, y - 1);
+		return beside != null && under != null && beside.IsEmpty() && !under.IsEmpty();
 	}
 
 	public static void Beside(SolviLiaCharacterController p, Transform t, int side, float away)
@@ -123,6 +124,19 @@ public static class MeleeJob
 	}
 
 	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
+
+	// Bombs chosen through the toolkit, one laid on the floor beside the door, the player steps away until it goes off.
+	public static Tile Blow(SolviLiaCharacterController p, MapObjectSpawner mapo, InteriorDoor door)
+	{
+		int x = (int)(door.transform.position.x / 4f), y = (int)(door.transform.position.y / 4f);
+		BombsJob.Choose(1);
+		Vector3 at = new Vector3((x + Side(mapo, door.transform)) * 4f, y * 4f - 2f, 0.4f);
+		Bomb bomb = BombsJob.LayBomb(p, at);
+		BombsJob.Put(p, BombsJob.Away(mapo.tileMap, at));
+		Scene.RunUntil(() => bomb == null, 4f);
+		PlayerLoop.Seconds(0.5f);
+		return mapo.tileMap.map_data[x, y - 1];
+	}
 
 	// Whether the building holds what the next step needs; if not, a line says so and the step is passed over.
 	public static bool Found(Object thing, string what)
@@ -139,7 +153,7 @@ public static class MeleeJob
 		PlayerData data = mapo.tileMap.playerData;
 		Vector3 start = p.transform.position;
 		Scene.Out.WriteLine(At() + "doors dead at the start: " + (Object.FindObjectsOfType<InteriorDoor>().Count(d => d.health.isDead) + Object.FindObjectsOfType<ExteriorDoor>().Count(d => d.ourHealth.isDead)));
-		Scene.Out.WriteLine(At() + "player landed at " + start + " facing " + p.CurrentFacingDirection);
+		Scene.Out.WriteLine(At() + "player landed at " + start + " facing " + p.CurrentFacingDirection + "; the building holds no guards of its own");
 
 		GoombaBaddy far = Guard(mapo, start + new Vector3(8f, 1f, -0.6f));
 		Swing();
@@ -174,10 +188,10 @@ public static class MeleeJob
 			Scene.Out.WriteLine(At() + "Attack twice at a reinforced window: health " + strong.health.GetHealth() + ", broken " + !strong.collider.enabled);
 		}
 
-		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => Side(mapo, d.transform) != 0);
+		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => d.transform.position.x > 0f && Side(mapo, d.transform, 2) != 0);
 		if (Found(door, "interior door with floor beside it"))
 		{
-			int side = Side(mapo, door.transform);
+			int side = Side(mapo, door.transform, 2);
 			Beside(p, door.transform, side, 2.5f);
 			Scene.Press(KeyCode.B);
 			PlayerLoop.Seconds(0.5f);
@@ -189,13 +203,13 @@ public static class MeleeJob
 			Scene.Out.WriteLine(At() + "running at it holding Action: open " + door.isOpen + ", animation " + HazardsJob.Track(door.ourAnimation, 0) + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
 			PlayerLoop.Seconds(2f);
 		}
-		InteriorDoor other = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => d != door && !d.health.isDead);
-		if (Found(other, "other interior door"))
+		InteriorDoor other = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => d != door && !d.health.isDead && Side(mapo, d.transform) != 0);
+		if (Found(other, "other interior door with floor beside it"))
 		{
-			Tile floor = mapo.tileMap.map_data[(int)(other.transform.position.x / 4f), (int)(other.transform.position.y / 4f) - 1];
-			floor.Destroy_Explosion(null, 10, 1f, 2f, 1f, 2f);
-			PlayerLoop.Seconds(0.5f);
-			Scene.Out.WriteLine(At() + "tile under another door blown: " + floor.GetTileType() + ", its neighbours " + string.Join(" ", new[] { floor.N, floor.E, floor.W, floor.S }.Select(t => t == null ? "map edge" : t.GetTileType() + " " + t.damageStatus)) + "; the door " + (other == null ? "dead, removed off screen" : "dead " + other.health.isDead + ", layer " + LayerMask.LayerToName(other.gameObject.layer)));
+			int bombs = p.playerProjectiles.GetbombCount();
+			Tile floor = Blow(p, mapo, other);
+			Scene.Out.WriteLine(At() + "bomb chosen in the toolkit (" + p.playerToolkit.GetCurrentToolDisplayName() + "), laid beside another door (bombs " + bombs + " -> " + p.playerProjectiles.GetbombCount() + "), the player away at " + p.transform.position + "; player health " + p.playerHealth.GetHealth());
+			Scene.Out.WriteLine(At() + "the bomb went off: tile under the door " + floor.GetTileType() + ", its neighbours " + string.Join(" ", new[] { floor.N, floor.E, floor.W, floor.S }.Select(t => t == null ? "map edge" : t.GetTileType() + " " + t.damageStatus)) + "; the door " + (other == null ? "dead, removed off screen" : "dead " + other.health.isDead + ", layer " + LayerMask.LayerToName(other.gameObject.layer)));
 		}
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
 	}

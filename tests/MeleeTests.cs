@@ -4,10 +4,10 @@ using Xunit;
 
 public class MeleeTests
 {
-	static SolviLiaCharacterController Landed(out MapObjectSpawner mapo)
+	static SolviLiaCharacterController Landed(out MapObjectSpawner mapo, string seed = "melee")
 	{
 		Scene.Begin(TestData.Folder());
-		mapo = MeleeJob.Setup(1, "melee");
+		mapo = MeleeJob.Setup(1, seed);
 		SolviLiaCharacterController p = SpawnJob.Land(mapo);
 		Scene.RunUntil(() => p.IsOnGround, 5f);
 		PlayerLoop.Seconds(1f);
@@ -62,11 +62,18 @@ public class MeleeTests
 	}
 
 	[Fact]
-	public void ActionOpensAndClosesADoorRunningAtItWithActionHeroSlamsItAndItFallsWhenItsFloorIsBlown()
+	public void ActionOpensAndClosesADoorRunningAtItWithActionHeroSlamsItAndABombLaidBesideItBlowsItsFloor()
 	{
-		SolviLiaCharacterController p = Landed(out MapObjectSpawner mapo);
-		InteriorDoor door = Object.FindObjectsOfType<InteriorDoor>().First(d => MeleeJob.Side(mapo, d.transform) != 0);
-		int side = MeleeJob.Side(mapo, door.transform);
+		SolviLiaCharacterController p = null;
+		MapObjectSpawner mapo = null;
+		InteriorDoor door = null;
+		foreach (string seed in new[] { "melee", "a", "b", "c", "d" })
+		{
+			p = Landed(out mapo, seed);
+			door = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => MeleeJob.Side(mapo, d.transform, 2) != 0);
+			if (door != null) break;
+		}
+		int side = MeleeJob.Side(mapo, door.transform, 2);
 		MeleeJob.Beside(p, door.transform, side, 2.5f);
 		Scene.Press(KeyCode.B);
 		Assert.True(door.isOpen);
@@ -75,9 +82,12 @@ public class MeleeTests
 		MeleeJob.Slam(p, door, side);
 		Assert.Equal("SlamOpen", door.ourAnimation.state.GetCurrent(0).animation.Name);
 		Assert.False(door.health.isDead);
-		mapo.tileMap.map_data[(int)(door.transform.position.x / 4f), (int)(door.transform.position.y / 4f) + 1].Destroy_Explosion(null, 10, 1f, 2f, 1f, 2f);
-		PlayerLoop.Frame();
-		Assert.Equal(0f, door.health.GetHealth());
+		int bombs = p.playerProjectiles.GetbombCount();
+		Tile floor = MeleeJob.Blow(p, mapo, door);
+		Assert.Equal(bombs - 1, p.playerProjectiles.GetbombCount());
+		Assert.Equal(TileType.Empty, floor.GetTileType());
+		Assert.True(door == null || door.health.isDead);
+		Assert.False(p.playerHealth.isDead);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
