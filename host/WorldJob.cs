@@ -1,4 +1,4 @@
-// Job world: the level's weather and time of day, rain, scenery, the music before and after an alarm, the camera following the player, bullet time, ambient effects.
+// Job world: the level's weather and time of day, rain, scenery, the camera following the player, ambient effects; in the heist scene, the music before and after a guard raises the alarm and bullet time while the toolkit is open.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +10,6 @@ public static class WorldJob
 		public DTileMap map;
 		public WeatherManager weather;
 		public RainManager rain;
-		public MusicManager music;
 		public SolviLiaCharacterController player;
 		public PlayerCameraCommunicator communicator;
 		public Camera cam;
@@ -19,8 +18,6 @@ public static class WorldJob
 		public RawImageTextureScroll scroll;
 		public SkyThing skyThing;
 		public Transform sky, hud;
-		public BulletTime bulletTime;
-		public slowAudio slow;
 		public BigBen bigBen;
 		public AudioSource titleMusic;
 		public HubMusicPlayer radio;
@@ -178,14 +175,6 @@ public static class WorldJob
 		w.weather.InteriorRain = w.rain.interiorRain;
 		rainGo.SetActive(true);
 
-		GameObject musicGo = new GameObject("_MusicManager");
-		musicGo.SetActive(false);
-		w.music = musicGo.AddComponent<MusicManager>();
-		w.music.playerData = w.map.playerData;
-		w.music.musicPlayer = musicGo.AddComponent<AudioSource>();
-		w.music.musicPlayer.loop = true;
-		musicGo.SetActive(true);
-
 		GameObject go = new GameObject("Player");
 		go.SetActive(false);
 		go.tag = "Player";
@@ -225,12 +214,10 @@ public static class WorldJob
 		w.skyThing.maxStartOffset = new Vector3(0f, 10f, 0f);
 		w.rotate.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
 		Scenery(w, level);
-		w.bulletTime = w.map.bulletTime = w.cam.gameObject.AddComponent<BulletTime>();
 		foreach (System.Type t in new[] { typeof(CC_BleachBypass), typeof(CC_DoubleVision), typeof(CC_FastVignette), typeof(CC_Led), typeof(CC_PhotoFilter), typeof(CC_Pixelate), typeof(CC_Posterize), typeof(CC_RGBSplit) })
-			((CC_Base)w.cam.gameObject.AddComponent(t)).enabled = false;
+			w.cam.gameObject.AddComponent(t);
 		foreach (CC_Base e in w.cam.GetComponents<CC_Base>()) e.shader = Shader.Find("Colorful/" + e.GetType().Name.Substring(3));
 		w.cam.GetComponent<CC_RGBSplit>().amount = 5f;
-		w.slow = Sound("Siren", "Siren", 3f).gameObject.AddComponent<slowAudio>();
 		w.bigBen = Sound("BigBen", "BigBenBells", 16f).gameObject.AddComponent<BigBen>();
 		w.bigBen.playerData = w.map.playerData;
 		w.titleMusic = Sound("TitleMusic", "TitleIntro", 2f);
@@ -258,9 +245,9 @@ public static class WorldJob
 		return e.GetType().Name + (m == null ? ": no material" : ": " + string.Join(", ", Props.Where(m.HasProperty).Select(p => p + " " + (p == "_rgb" ? m.GetColor(p).ToString() : p == "_displace" ? m.GetVector(p).x.ToString("0.00000") : m.GetFloat(p).ToString("0.###")))));
 	}
 
-	static void Music(World w, string when)
+	static void Music(MusicManager music, string when)
 	{
-		AudioSource s = w.music.musicPlayer;
+		AudioSource s = music.musicPlayer;
 		Scene.Out.WriteLine("music " + when + ": " + (s.clip != null ? s.clip.name : "none") + ", playing " + s.isPlaying + ", volume " + s.volume.ToString("0.00"));
 	}
 
@@ -285,14 +272,6 @@ public static class WorldJob
 		Scene.Out.WriteLine("sky: board \"" + board.theLabel.text + "\" in " + board.theLabel.font.name + " " + board.theLabel.color + ", width " + board.theSprite.dimensions.x + "; windows " + In<tk2dSprite>(w, "Windows").CurrentSprite.name + "; water tank " + In<tk2dSprite>(w, "WaterTank").color + "; chimney " + In<tk2dSprite>(w, "Chimney").CurrentSprite.name + " under " + In<Transform>(w, "Chimney").parent.name
 			+ "; poster " + poster.CurrentSprite.name + " at " + V(poster.transform.localPosition) + " scale " + F(poster.scale.x) + " flipped " + (poster.transform.localScale.x < 0) + " order " + poster.SortingOrder + "; vent shown " + In<MeshRenderer>(w, "Vent").enabled + " order " + In<MeshRenderer>(w, "Vent").sortingOrder
 			+ "; aerial kept " + (In<Transform>(w, "Aerial") != null) + "; blimp skin " + In<SkeletonAnimation>(w, "Blimp").skeleton.skin.Name + ", hull " + In<SkeletonAnimation>(w, "Blimp").skeleton.FindSlot("Hull").r);
-		Music(w, "before start");
-		w.music.PlayMusic();
-		PlayerLoop.Seconds(1f);
-		Music(w, "calm");
-		w.music.SetAlarmedMusic();
-		Music(w, "alarm raised");
-		PlayerLoop.Seconds(1f);
-		Music(w, "after alarm");
 		Follow(w, "at the entrance");
 		TieParticlesToRain[] drips = Object.FindObjectsOfType<TieParticlesToRain>();
 		Scene.Out.WriteLine("drainpipes: " + Object.FindObjectsOfType<Drainpipe>().Length + ", drips kept on " + string.Join(", ", drips.Select(d => d.theSprite.CurrentSprite.name).Distinct()) + " (" + drips.Length + "), emitting " + drips.Any(d => d.GetComponent<ParticleSystem>().enableEmission));
@@ -308,18 +287,58 @@ public static class WorldJob
 			Scene.Out.WriteLine("  fan angle " + w.rotate.transform.localEulerAngles.z.ToString("0.0") + " facing " + w.rotate.transform.localEulerAngles.y.ToString("0") + ", flicker light " + w.perlin.lightComponent.intensity.ToString("0.00") + ", scanlines uv y " + w.scroll.theRawImage.uvRect.y.ToString("0.00") + ", sky thing y " + w.skyThing.transform.localPosition.y.ToString("0.0"));
 			PlayerLoop.Seconds(0.5f);
 		}
-		w.bulletTime.EnterBulletTime(0.05f, 0.01f, 0.001f, 0.05f);
+		foreach (CC_Base e in w.cam.GetComponents<CC_Base>().Where(e => e.enabled).Append(w.weather.bgCamHueSat)) Scene.Out.WriteLine("effect, as the camera's render step left it: " + Values(e));
+		PlayerLoop.Seconds(3f);
+		Scene.Out.WriteLine("title music: " + w.titleMusic.clip.name + ", loop " + w.titleMusic.loop + ", playing " + w.titleMusic.isPlaying + "; hub radio: " + w.radio.musicPlayer.clip.name + ", static playing " + w.radio.radioStatic.isPlaying + "; Big Ben at " + System.DateTime.Now.ToString("HH:mm:ss") + " waits for xx:59:44, bells playing " + w.bigBen.audio.isPlaying);
+		Heist(o.Level, o.Seed);
+		foreach (System.Exception e in PlayerLoop.exceptions) Scene.Out.WriteLine("exception: " + e.Message);
+	}
+
+	// The heist scene of the same level: the music the landing starts, bullet time while the player holds the toolkit open, a guard seeing the player.
+	public static SolviLiaCharacterController Landed(int level, string seed)
+	{
+		MapObjectSpawner mapo = BombsJob.Setup(level, seed);
+		mapo.baddyPlacementManager.DontPlaceBaddies = true;
+		Sound("Siren", "Siren", 3f).gameObject.AddComponent<slowAudio>();
+		SolviLiaCharacterController p = SpawnJob.Land(mapo);
+		Scene.RunUntil(() => p.IsOnGround, 5f);
+		PlayerLoop.Seconds(1f);
+		return p;
+	}
+
+	// A guard 16 ahead, facing the player, who runs at it until the alarm is on.
+	public static GoombaBaddy Spotted(SolviLiaCharacterController p)
+	{
+		bool right = p.CurrentFacingDirection == CharacterDirection.Right;
+		GoombaBaddy guard = (GoombaBaddy)p.mapo.baddyPlacementManager.PlaceBaddyAt(SensesJob.Guard("Guard", false), p.transform.position + new Vector3(right ? 16f : -16f, 0f, 0f), right ? CharacterDirection.Left : CharacterDirection.Right);
+		PlayerLoop.Seconds(0.5f);
+		Input.SetKey(right ? KeyCode.D : KeyCode.A, true);
+		Scene.RunUntil(() => p.mapo.alarmManager.AlarmOn, 4f);
+		Input.SetKey(right ? KeyCode.D : KeyCode.A, false);
+		return guard;
+	}
+
+	static void Heist(int level, string seed)
+	{
+		SolviLiaCharacterController p = Landed(level, seed);
+		MusicManager music = p.mapo.alarmManager.musicManager;
+		AudioSource siren = GameObject.Find("Siren").audio;
+		Scene.Out.WriteLine("the heist scene of this level: player landed at " + V(p.transform.position) + ", facing " + p.CurrentFacingDirection);
+		Music(music, "calm, after the landing");
+		Input.SetKey(KeyCode.N, true);
 		for (int i = 0; i < 5; i++)
 		{
-			Scene.Out.WriteLine("bullet time " + (i * 0.3f).ToString("0.0") + " s: time scale " + Time.timeScale.ToString("0.000") + ", fixed step " + Time.fixedDeltaTime.ToString("0.0000") + ", siren pitch " + w.slow.audio.pitch.ToString("0.000"));
+			PlayerLoop.Frame();
+			Scene.Out.WriteLine("toolkit held open " + (i * 0.3f).ToString("0.0") + " s (open " + p.playerToolkit.toolkitOpen + "): bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime + ", time scale " + Time.timeScale.ToString("0.000") + ", fixed step " + Time.fixedDeltaTime.ToString("0.0000") + ", siren pitch " + siren.pitch.ToString("0.000"));
 			PlayerLoop.Seconds(0.3f);
 		}
-		CC_Base[] effects = w.cam.GetComponents<CC_Base>().Where(e => !e.enabled).ToArray();
-		foreach (CC_Base e in effects) e.enabled = true;
-		PlayerLoop.Frame();
-		foreach (CC_Base e in effects.Append(w.weather.bgCamHueSat)) Scene.Out.WriteLine("effect " + Values(e));
-		foreach (CC_Base e in effects) e.enabled = false;
-		Scene.Out.WriteLine("title music: " + w.titleMusic.clip.name + ", loop " + w.titleMusic.loop + ", playing " + w.titleMusic.isPlaying + "; hub radio: " + w.radio.musicPlayer.clip.name + ", static playing " + w.radio.radioStatic.isPlaying + "; Big Ben at " + System.DateTime.Now.ToString("HH:mm:ss") + " waits for xx:59:44, bells playing " + w.bigBen.audio.isPlaying);
-		foreach (System.Exception e in PlayerLoop.exceptions) Scene.Out.WriteLine("exception: " + e.Message);
+		Input.SetKey(KeyCode.N, false);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine("toolkit closed: bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime + ", time scale " + Time.timeScale.ToString("0.000") + ", siren pitch " + siren.pitch.ToString("0.000"));
+		GoombaBaddy guard = Spotted(p);
+		Scene.Out.WriteLine("a guard placed 16 ahead, the player runs at it: player at " + V(p.transform.position) + ", seen " + guard.seenPlayer + ", alarm " + p.mapo.alarmManager.AlarmOn);
+		Music(music, "alarm raised");
+		PlayerLoop.Seconds(1f);
+		Music(music, "after alarm");
 	}
 }

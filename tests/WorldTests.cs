@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +14,7 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void JobPrintsWeatherMusicCameraAndEffects()
+	public void JobPrintsWeatherCameraEffectsAndTheHeistsMusicAndBulletTime()
 	{
 		Scene.Begin(TestData.Folder());
 		var text = new StringWriter();
@@ -22,17 +23,19 @@ public class WorldTests
 		finally { Scene.Out = System.Console.Out; }
 		string s = text.ToString();
 		Assert.Contains("level 1, seed heist: weather ", s);
-		Assert.Contains("music calm: 1_Calm_1, playing True", s);
-		Assert.Contains("music after alarm: 1_Alarm_1, playing True, volume 1.00", s);
 		Assert.Contains("running left in a room: player", s);
 		Assert.Contains("distant buildings: 20, turbines ", s);
-		Assert.Contains("bullet time 0.3 s: time scale 0.050, fixed step 0.0010, siren pitch 0.050", s);
-		Assert.Contains("effect CC_Posterize: _levels 4", s);
-		Assert.Contains("effect CC_DoubleVision: _amount 1, _displace 0.00036", s);
+		Assert.Contains("effect, as the camera's render step left it: CC_Posterize: _levels 4", s);
+		Assert.Contains("effect, as the camera's render step left it: CC_DoubleVision: _amount 1, _displace 0.00036", s);
 		Assert.Contains("title music: TitleLoop, loop True, playing True", s);
-		Vector3 gap = Camera.main.transform.position - GameObject.Find("Player").transform.position;
-		Assert.Equal(-6f, gap.x, 1);
-		Assert.Equal(2f, gap.y, 1);
+		Match m = Regex.Match(s, @"running left in a room: player \((.+?), (.+?)\), camera \((.+?), (.+?)\)");
+		Assert.InRange(float.Parse(m.Groups[3].Value) - float.Parse(m.Groups[1].Value), -6.2f, -5.8f);
+		Assert.InRange(float.Parse(m.Groups[4].Value) - float.Parse(m.Groups[2].Value), 1.8f, 2.2f);
+		Assert.Contains("music calm, after the landing: 1_Calm_1, playing True", s);
+		Assert.Contains("toolkit held open 0.3 s (open True): bullet time True, time scale 0.040, fixed step 0.0008, siren pitch 0.040", s);
+		Assert.Contains("toolkit closed: bullet time False, time scale 1.000, siren pitch 1.000", s);
+		Assert.Contains("seen True, alarm True", s);
+		Assert.Contains("music after alarm: 1_Alarm_1, playing True, volume 1.00", s);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
@@ -81,16 +84,15 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void AlarmSwitchesTheMusic()
+	public void AGuardSeeingThePlayerSwitchesTheCalmMusicToTheAlarm()
 	{
-		MusicManager music = Build(4, "heist").music;
-		PlayerLoop.Frame();
-		music.PlayMusic();
-		PlayerLoop.Frame();
+		Scene.Begin(TestData.Folder());
+		SolviLiaCharacterController p = WorldJob.Landed(4, "heist");
+		MusicManager music = p.mapo.alarmManager.musicManager;
 		Assert.Equal("4_Calm_1", music.musicPlayer.clip.name);
-		music.SetAlarmedMusic();
+		WorldJob.Spotted(p);
+		Assert.True(p.mapo.alarmManager.AlarmOn);
 		Assert.Equal("4_Alarm_1", music.musicPlayer.clip.name);
-		Assert.Equal(0f, music.musicPlayer.volume);
 		PlayerLoop.Seconds(1f);
 		Assert.True(music.musicPlayer.isPlaying);
 		Assert.Equal(1f, music.musicPlayer.volume, 3);
