@@ -17,14 +17,7 @@ public static class BombsJob
 		map.pauseManager = map.bulletTime.pauseManager = Object.FindObjectOfType<PauseManager>();
 		map.tileManager.DebrisParticles = map.tileManager.TileDestroy = map.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
-		PlayerToolkit toolkit = p.playerToolkit;
-		ToolkitMenu menu = toolkit.toolkitMenu = Part<ToolkitMenu>(p, "ToolkitMenu");
-		menu.playerToolkit = toolkit;
-		ToolkitItem item = menu.ItemPrefab = PlayerLoop.Prefab("ToolkitItem", typeof(ToolkitItem), typeof(Image)).GetComponent<ToolkitItem>();
-		item.theImage = item.GetComponent<Image>();
-		item.FillSprite = Part<Image>(item, "Fill");
-		item.IconSprite = Part<Image>(item, "Icon");
-		item.theText = Part<Text>(item, "Text");
+		Menu(p);
 
 		Bomb bomb = p.playerProjectiles.Bomb = PlayerLoop.Prefab("Bomb", typeof(Bomb), typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource)).GetComponent<Bomb>();
 		bomb.myAudio = bomb.audio;
@@ -40,6 +33,19 @@ public static class BombsJob
 		mine.ourExplodingObject = HazardsJob.Explosive(mine);
 		mine.labelPrefab = mapo.ElecTrap.labelPrefab = HazardsJob.Label();
 		return mapo;
+	}
+
+	// The player prefab's toolkit menu and the item prefab it lays out.
+	public static void Menu(SolviLiaCharacterController p)
+	{
+		PlayerToolkit toolkit = p.playerToolkit;
+		ToolkitMenu menu = toolkit.toolkitMenu = Part<ToolkitMenu>(p, "ToolkitMenu");
+		menu.playerToolkit = toolkit;
+		ToolkitItem item = menu.ItemPrefab = PlayerLoop.Prefab("ToolkitItem", typeof(ToolkitItem), typeof(Image)).GetComponent<ToolkitItem>();
+		item.theImage = item.GetComponent<Image>();
+		item.FillSprite = Part<Image>(item, "Fill");
+		item.IconSprite = Part<Image>(item, "Icon");
+		item.theText = Part<Text>(item, "Text");
 	}
 
 	public static SolviLiaCharacterController Land(MapObjectSpawner mapo)

@@ -16,23 +16,10 @@ public static class GadgetsJob
 			mapo.playerData.SetUpgradeLevel(u, 1);
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		GameObject go = p.gameObject;
-		LocalEMP emp = p.EMP = go.AddComponent<LocalEMP>();
-		emp.ourHealth = p.playerHealth;
-		emp.playerToolkit = p.playerToolkit;
-		EmpZone zone = emp.ourEMPZone = Part<EmpZone>(p, "EMPZone");
-		zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
-		zone.gameObject.AddComponent<AudioSource>();
-		SphereCollider reach = zone.gameObject.AddComponent<SphereCollider>();
-		reach.isTrigger = true;
-		reach.radius = 8f;
-		zone.EMPHit = Part<ParticleSystem>(zone, "EMPHit");
-		zone.EMPPost = Part<ParticleSystem>(zone, "EMPPost");
-		zone.EMPLightning = Part<ParticleSystem>(zone, "EMPLightning");
-		zone.Darken = Part<ParticleSystem>(zone, "Darken");
-		zone.force = 10f;
+		BombsJob.Menu(p);
+		Emp(mapo);
 		mapo.hazardPlacementManager.mine.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 		mapo.hazardPlacementManager.mine.gameObject.AddComponent<AudioSource>();
-		mapo.baddyPlacementManager.SecurityCamera.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 
 		BotConfuse confuse = p.botConfuse = go.AddComponent<BotConfuse>();
 		confuse.ourHealth = p.playerHealth;
@@ -62,6 +49,27 @@ public static class GadgetsJob
 		return SensesJob.Player = player;
 	}
 
+	// The player prefab's EMP and its zone; a security camera the zone reaches by its body.
+	public static void Emp(MapObjectSpawner mapo)
+	{
+		SolviLiaCharacterController p = mapo.PlayerPrefab;
+		LocalEMP emp = p.EMP = p.gameObject.AddComponent<LocalEMP>();
+		emp.ourHealth = p.playerHealth;
+		emp.playerToolkit = p.playerToolkit;
+		EmpZone zone = emp.ourEMPZone = Part<EmpZone>(p, "EMPZone");
+		zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		zone.gameObject.AddComponent<AudioSource>();
+		SphereCollider reach = zone.gameObject.AddComponent<SphereCollider>();
+		reach.isTrigger = true;
+		reach.radius = 8f;
+		zone.EMPHit = Part<ParticleSystem>(zone, "EMPHit");
+		zone.EMPPost = Part<ParticleSystem>(zone, "EMPPost");
+		zone.EMPLightning = Part<ParticleSystem>(zone, "EMPLightning");
+		zone.Darken = Part<ParticleSystem>(zone, "Darken");
+		zone.force = 10f;
+		mapo.baddyPlacementManager.SecurityCamera.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+	}
+
 	public static GoombaBaddy Guard(Vector3 at)
 	{
 		GoombaBaddy g = SensesJob.Guard("Guard", false);
@@ -79,9 +87,20 @@ public static class GadgetsJob
 		return (GoombaBaddy)Mapo.baddyPlacementManager.PlaceBaddyAt(g, at, CharacterDirection.Left);
 	}
 
-	public static void Use(ToolkitTools tool, float hold)
+	// Holds the toolkit key, turns the menu left until the tool's entry is selected (round to Cancel when the menu holds
+	// none) and lets go, so the game takes the selected entry; gives the entries the menu showed.
+	public static string Choose(string command)
 	{
-		SensesJob.Player.playerToolkit.SetCurrentToolkitTool(tool);
+		ToolkitMenu menu = SensesJob.Player.playerToolkit.toolkitMenu;
+		BombsJob.Hold(KeyCode.N, true);
+		string shown = string.Join(" ", menu.toolkitItems.Select(i => i.command));
+		for (int i = 0; i < menu.toolkitItems.Count && menu.toolkitItems[menu.selected].command != command; i++) Scene.Press(KeyCode.A);
+		BombsJob.Hold(KeyCode.N, false);
+		return shown;
+	}
+
+	public static void Use(float hold)
+	{
 		Input.SetKey(KeyCode.V, true);
 		PlayerLoop.Seconds(hold);
 		Input.SetKey(KeyCode.V, false);
@@ -164,13 +183,14 @@ public static class GadgetsJob
 		Scene.RunUntil(() => !p.steamPurge.UsingPurge(), 10f);
 		Scene.Out.WriteLine(At() + "purge ran out: " + Purge(p) + ", " + SensesJob.Alarm(Mapo.alarmManager));
 		SensesJob.Purge();
-		Scene.Out.WriteLine(At() + "UseTool with the purge tool: " + Purge(p));
+		Scene.Out.WriteLine(At() + "purge chosen in the toolkit menu, UseTool: " + Purge(p));
 		PlayerLoop.Seconds(4f);
 		Scene.Out.WriteLine(At() + "4 s later: " + Purge(p));
 
-		Use(ToolkitTools.BotConfuse, 0.5f);
-		Scene.Out.WriteLine(At() + "BotConfuse, UseTool held 0.5 s with the guard " + Vector3.Distance(guard.transform.position, p.transform.position).ToString("0") + " away: data lines " + Object.FindObjectsOfType<DataLine>().Length + ", guard confused " + guard.ourFOV.IsConfused + ", charge " + p.botConfuse.GetPercentCount());
-		Use(ToolkitTools.BotConfuse, 4f);
+		string menu = Choose("BotConfuse");
+		Use(0.5f);
+		Scene.Out.WriteLine(At() + "toolkit menu " + menu + ": chose " + p.playerToolkit.GetCurrentToolDisplayName() + ", UseTool held 0.5 s with the guard " + Vector3.Distance(guard.transform.position, p.transform.position).ToString("0") + " away: data lines " + Object.FindObjectsOfType<DataLine>().Length + ", guard confused " + guard.ourFOV.IsConfused + ", charge " + p.botConfuse.GetPercentCount());
+		Use(4f);
 		BotConfuseGUI ui = guard.GetComponentInChildren<BotConfuseGUI>();
 		Scene.Out.WriteLine(At() + "held 4 s more: guard confused " + guard.ourFOV.IsConfused + ", shows '" + (ui.ConfusedText.enabled ? ui.ConfusedText.text : ui.RunBotConfuseText.text) + "', charge " + p.botConfuse.GetPercentCount() + ", data lines " + Object.FindObjectsOfType<DataLine>().Length);
 
@@ -181,9 +201,14 @@ public static class GadgetsJob
 		guard.transform.position = at + new Vector3(3f, 0f, 0f);
 		PlayerLoop.Seconds(0.5f);
 		Scene.Out.WriteLine(At() + "mine at " + mine.transform.position + " friendly " + mine.isFriendly + ", camera at " + cam.transform.position + " enabled " + cam.ourFOV.IsEnabled + ", guard beside, health " + guard.health.GetHealth());
-		Use(ToolkitTools.LocalEMP, 0.1f);
+		menu = Choose("BotConfuse");
+		Scene.Out.WriteLine(At() + "toolkit menu " + menu + ": BotConfuse (charge " + p.botConfuse.GetPercentCount() + ") not offered, tool " + p.playerToolkit.GetCurrentToolDisplayName());
+		menu = Choose("EMP");
+		Use(0.1f);
 		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "EMP: mine friendly " + mine.isFriendly + " " + mine.ourAnim.state.GetCurrent(0).animation.Name + ", camera enabled " + cam.ourFOV.IsEnabled + " " + cam.ouranim.state.GetCurrent(0).animation.Name + ", guard dead " + guard.health.isDead + ", EMP charge " + p.EMP.GetPercentCount() + ", " + SensesJob.Alarm(Mapo.alarmManager));
+		Scene.Out.WriteLine(At() + "toolkit menu " + menu + ": chose " + p.playerToolkit.GetCurrentToolDisplayName() + ", UseTool: mine friendly " + mine.isFriendly + " " + mine.ourAnim.state.GetCurrent(0).animation.Name + ", camera enabled " + cam.ourFOV.IsEnabled + " " + cam.ouranim.state.GetCurrent(0).animation.Name + ", guard dead " + guard.health.isDead + ", EMP charge " + p.EMP.GetPercentCount() + ", " + SensesJob.Alarm(Mapo.alarmManager));
+		menu = Choose("EMP");
+		Scene.Out.WriteLine(At() + "toolkit menu " + menu + ": EMP (charge " + p.EMP.GetPercentCount() + ") not offered, tool " + p.playerToolkit.GetCurrentToolDisplayName());
 
 		Vector3 moved = Teleport(Room(false), true);
 		Scene.Out.WriteLine(At() + "teleport (double tap Right) in a room: moved " + moved);

@@ -66,9 +66,15 @@ public static class SensesJob
 		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(Health)).GetComponent<ShutterCover>();
 		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.GetComponent<Health>();
 		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
+		mapo.Window.DirectionalSmash = Part<ParticleSystem>(mapo.Window, "DirectionalSmash");
 		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(1f, 1f, 4f);
+		zone.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+		foreach (string u in new[] { "SteamPurgeDuration", "LocalEMP" }) mapo.playerData.SetUpgradeLevel(u, 1);
+		UnityEngine.Camera.main.gameObject.AddComponent<BulletTime>();
+		BombsJob.Menu(mapo.PlayerPrefab);
+		GadgetsJob.Emp(mapo);
 		Player = SpawnJob.Land(mapo);
 		Vector3 at = Player.transform.position;
 		BaddyPlacementManager baddies = mapo.baddyPlacementManager;
@@ -185,6 +191,9 @@ public static class SensesJob
 		return cam;
 	}
 
+	// A spot 5 in front of the guard with eyes.
+	public static Vector3 InView() { return Watcher.transform.position + new Vector3(Watcher.direction == CharacterDirection.Left ? -5f : 5f, 0f, 0f); }
+
 	public static void Place(Vector3 at)
 	{
 		Player.transform.position = at;
@@ -216,14 +225,26 @@ public static class SensesJob
 
 	public static void Purge()
 	{
-		Player.playerToolkit.SetCurrentToolkitTool(ToolkitTools.Purge);
+		GadgetsJob.Choose("Purge");
 		Scene.Press(KeyCode.V);
 	}
 
-	public static void Noise(float size)
+	// The player runs, holding Left or Right, until it is past x (or the seconds run out), then lets go and stops.
+	public static void RunTo(float x, float seconds = 5f)
 	{
-		Player.noiseGenerator.MakeNoise(Player.transform.position, size);
-		PlayerLoop.Seconds(0.2f);
+		bool left = x < Player.transform.position.x;
+		KeyCode key = left ? KeyCode.A : KeyCode.D;
+		Input.SetKey(key, true);
+		Scene.RunUntil(() => left ? Player.transform.position.x <= x : Player.transform.position.x >= x, seconds);
+		Input.SetKey(key, false);
+		PlayerLoop.Seconds(0.5f);
+	}
+
+	// The player runs into the view of the guard with eyes, which raises the alarm.
+	public static void Spotted(AlarmManager alarm)
+	{
+		RunTo(Watcher.transform.position.x - 5f);
+		Scene.RunUntil(() => alarm.AlarmOn, 2f);
 	}
 
 	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
@@ -255,23 +276,36 @@ public static class SensesJob
 		AlarmManager alarm = mapo.alarmManager;
 		Vector3 start = Player.transform.position;
 		Scene.Out.WriteLine(At() + "player at " + start + "; guard with eyes at " + Watcher.transform.position + " facing " + Watcher.direction + ", guard with an ear at " + Listener.transform.position + "; " + Alarm(alarm));
-		SecCam watching = Camera(mapo, Listener.transform.position + new Vector3(0f, 10f, 0f)), off = Camera(mapo, Listener.transform.position + new Vector3(8f, 10f, 0f));
-		off.Disable(true);
-		Scene.Out.WriteLine(At() + "two security cameras above the guard with an ear, the second disabled");
 		Purge();
-		Place(Watcher.transform.position + new Vector3(-5f, 0f, 0f));
-		Scene.Out.WriteLine(At() + "steam purge on (visible " + Player.playerVisibility.GetVisibility() + "), player in the guard's view at " + Player.transform.position + ": seen " + Watcher.seenPlayer + ", " + Alarm(alarm));
+		Place(InView());
+		Scene.Out.WriteLine(At() + "steam purge on (visible " + Player.playerVisibility.GetVisibility() + "), player put in the guard's view at " + Player.transform.position + ": seen " + Watcher.seenPlayer + ", " + Alarm(alarm));
+		DTileMap map = mapo.tileMap;
+		Place(new Vector3(map.size_x * 4f + 30f, map.groundLevel_right * 4f + 2f, start.z));
 		Purge();
-		Place(start);
-		Place(Watcher.transform.position + new Vector3(-5f, 0f, 0f));
-		Scene.Out.WriteLine(At() + "purge off (visible " + Player.playerVisibility.GetVisibility() + "), player in view again: seen " + Watcher.seenPlayer + ", target " + Watcher.ourFOV.enemyAttack.GetTarget()?.name + ", " + Alarm(alarm));
+		Vector3 street = Player.transform.position;
+		SecCam off = Camera(mapo, street + new Vector3(6f, 6f, 0f)), watching = Camera(mapo, street + new Vector3(24f, 6f, 0f));
+		Scene.Out.WriteLine(At() + "player put on the street right of the building at " + street + ", purge off (visible " + Player.playerVisibility.GetVisibility() + "); security cameras at " + off.transform.position + " and " + watching.transform.position + ", sweeping (" + off.ouranim.state.GetCurrent(0).animation.Name + ")");
+		string menu = GadgetsJob.Choose("EMP");
+		Scene.Press(KeyCode.V);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "toolkit menu " + menu + ": chose " + Player.playerToolkit.GetCurrentToolDisplayName() + ", UseTool: first camera enabled " + off.ourFOV.IsEnabled + " (" + off.ouranim.state.GetCurrent(0).animation.Name + "), second enabled " + watching.ourFOV.IsEnabled + ", EMP charge " + Player.EMP.GetPercentCount());
+		RunTo(off.transform.position.x);
+		PlayerLoop.Seconds(4f);
+		Scene.Out.WriteLine(At() + "ran under the disabled camera to " + Player.transform.position + " and stood 4 s: camera alarmed " + off.ourFOV.IsAlarmed + ", " + Alarm(alarm));
+		RunTo(watching.transform.position.x);
+		Scene.RunUntil(() => alarm.AlarmOn, 4f);
+		float guard = Object.FindObjectsOfType<Baddy>().Min(b => Vector3.Distance(b.transform.position, Player.transform.position));
+		Scene.Out.WriteLine(At() + "ran into the second camera's cone at " + Player.transform.position + ", nearest guard " + guard.ToString("0") + " away: camera alarmed " + watching.ourFOV.IsAlarmed + " (" + watching.ouranim.state.GetCurrent(0).animation.Name + "), " + Alarm(alarm) + "; disabled one " + off.ouranim.state.GetCurrent(0).animation.Name + ", enabled " + off.ourFOV.IsEnabled);
 		PlayerLoop.Seconds(2f);
 		Scene.Out.WriteLine(At() + Effects(mapo));
-		Scene.Out.WriteLine(At() + "cameras: first " + (watching.ourFOV.IsAlarmed ? "alarmed, " : "calm, ") + watching.ouranim.state.GetCurrent(0).animation.Name + ", enabled " + watching.ourFOV.IsEnabled + "; disabled one " + off.ouranim.state.GetCurrent(0).animation.Name + ", enabled " + off.ourFOV.IsEnabled);
+		Into(Watcher.ourFOV);
+		Scene.Out.WriteLine(At() + "player put in the guard's view again at " + Player.transform.position + ": seen " + Watcher.seenPlayer + ", target " + Watcher.ourFOV.enemyAttack.GetTarget()?.name);
 		Ear ear = Listener.GetComponent<Ear>();
-		Place(Listener.transform.position + new Vector3(-3f, 0f, 0f));
-		Noise(6f);
-		Scene.Out.WriteLine(At() + "a running footstep (noise 6) at " + Player.transform.position + " beside the guard with an ear: heard " + ear.HeardNoise + " at " + ear.LastNoisePosition + ", ear badge " + Listener.GetComponentInChildren<EarUI>().bgImage.color + ", " + Alarm(alarm));
+		Scene.RunUntil(() => !ear.HeardNoise, 5f);
+		Vector3 from = Player.transform.position;
+		RunTo(Listener.transform.position.x - 3f);
+		Scene.RunUntil(() => ear.HeardNoise, 1f);
+		Scene.Out.WriteLine(At() + "ran from " + from + " to " + Player.transform.position + " towards the guard with an ear, now at " + Listener.transform.position + ": heard " + ear.HeardNoise + " at " + ear.LastNoisePosition + ", ear badge " + Listener.GetComponentInChildren<EarUI>().bgImage.color + ", " + Alarm(alarm));
 		Place(start);
 		FloatingBaddy floater = Floats(mapo);
 		JetpackBaddy jet = Jet(mapo);
@@ -327,8 +361,8 @@ public static class PoliceJob
 		int level = o.LevelOr(5);
 		float seconds = o.Float("seconds", 25f);
 		MapObjectSpawner mapo = SensesJob.Setup(level, o.Seed);
-		mapo.alarmManager.SetAlarm(true, false);
-		Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  alarm raised on level " + level + " at the player " + SensesJob.Player.transform.position.ToString("0"));
+		SensesJob.Spotted(mapo.alarmManager);
+		Scene.Out.WriteLine(Time.time.ToString("0.0").PadLeft(6) + "s  on level " + level + " the player ran into the guard's view at " + SensesJob.Player.transform.position.ToString("0") + ": seen " + SensesJob.Watcher.seenPlayer + ", " + SensesJob.Alarm(mapo.alarmManager));
 		string last = "";
 		for (float t = 0f; t < seconds; t += 1f)
 		{
