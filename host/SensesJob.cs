@@ -229,6 +229,14 @@ public static class SensesJob
 		Scene.Press(KeyCode.V);
 	}
 
+	// The player put on the street right of the building, far from the guards.
+	public static Vector3 Street(MapObjectSpawner mapo)
+	{
+		DTileMap map = mapo.tileMap;
+		Place(new Vector3(map.size_x * 4f + 30f, map.groundLevel_right * 4f + 2f, Player.transform.position.z));
+		return Player.transform.position;
+	}
+
 	// The player runs, holding Left or Right, until it is past x (or the seconds run out), then lets go and stops.
 	public static void RunTo(float x, float seconds = 5f)
 	{
@@ -279,10 +287,8 @@ public static class SensesJob
 		Purge();
 		Place(InView());
 		Scene.Out.WriteLine(At() + "steam purge on (visible " + Player.playerVisibility.GetVisibility() + "), player put in the guard's view at " + Player.transform.position + ": seen " + Watcher.seenPlayer + ", " + Alarm(alarm));
-		DTileMap map = mapo.tileMap;
-		Place(new Vector3(map.size_x * 4f + 30f, map.groundLevel_right * 4f + 2f, start.z));
+		Vector3 street = Street(mapo);
 		Purge();
-		Vector3 street = Player.transform.position;
 		SecCam off = Camera(mapo, street + new Vector3(6f, 6f, 0f)), watching = Camera(mapo, street + new Vector3(24f, 6f, 0f));
 		Scene.Out.WriteLine(At() + "player put on the street right of the building at " + street + ", purge off (visible " + Player.playerVisibility.GetVisibility() + "); security cameras at " + off.transform.position + " and " + watching.transform.position + ", sweeping (" + off.ouranim.state.GetCurrent(0).animation.Name + ")");
 		string menu = GadgetsJob.Choose("EMP");

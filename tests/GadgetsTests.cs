@@ -34,19 +34,24 @@ public class GadgetsTests
 		Vector3 at = p.transform.position;
 		GoombaBaddy guard = GadgetsJob.Guard(at + new Vector3(16f, 0f, 0f));
 		PlayerLoop.Seconds(1f);
-		GadgetsJob.Use(ToolkitTools.BotConfuse, 4f);
+		Assert.Contains("BotConfuse", GadgetsJob.Choose("BotConfuse").Split(' '));
+		GadgetsJob.Use(4f);
 		Assert.True(guard.ourFOV.IsConfused);
 		Assert.Equal(0, p.botConfuse.GetPercentCount());
+		Assert.DoesNotContain("BotConfuse", GadgetsJob.Choose("BotConfuse").Split(' '));
 		at = p.transform.position;
 		Mine mine = Object.Instantiate(GadgetsJob.Mapo.hazardPlacementManager.mine, at + new Vector3(-5f, 0f, 0f), Quaternion.identity) as Mine;
 		mine.Setup(GadgetsJob.Mapo.levelStarter, GadgetsJob.Mapo.playerData);
 		SecCam cam = SensesJob.Camera(GadgetsJob.Mapo, at + new Vector3(4f, 6f, 0f));
 		PlayerLoop.Seconds(0.5f);
-		GadgetsJob.Use(ToolkitTools.LocalEMP, 0.1f);
+		GadgetsJob.Choose("EMP");
+		GadgetsJob.Use(0.1f);
 		PlayerLoop.Seconds(0.5f);
 		Assert.True(mine.isFriendly);
 		Assert.False(cam.ourFOV.IsEnabled);
 		Assert.Equal(0, p.EMP.GetPercentCount());
+		Assert.Equal("Cancel Purge", GadgetsJob.Choose("EMP"));
+		Assert.Equal(ToolkitTools.LocalEMP, p.playerToolkit.GetCurrentToolkitTool());
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 

@@ -10,20 +10,18 @@ public class SensesTests
 		return SensesJob.Setup(level, "heist");
 	}
 
-	static Vector3 InView() { return SensesJob.Watcher.transform.position + new Vector3(-5f, 0f, 0f); }
-
 	[Fact]
 	public void AGuardThatSeesTheVisiblePlayerRaisesTheAlarmButNotThroughTheSteamPurge()
 	{
 		MapObjectSpawner mapo = Begin();
 		AlarmManager alarm = mapo.alarmManager;
 		SensesJob.Purge();
-		SensesJob.Place(InView());
+		SensesJob.Place(SensesJob.InView());
 		Assert.False(SensesJob.Watcher.seenPlayer);
 		Assert.False(alarm.AlarmOn);
 		SensesJob.Purge();
-		SensesJob.Place(InView() + new Vector3(-20f, 0f, 0f));
-		SensesJob.Place(InView());
+		SensesJob.Place(SensesJob.InView() + new Vector3(-20f, 0f, 0f));
+		SensesJob.Place(SensesJob.InView());
 		Assert.True(SensesJob.Watcher.seenPlayer);
 		Assert.True(alarm.AlarmOn);
 		Assert.True(alarm.audio.isPlaying);
@@ -36,37 +34,39 @@ public class SensesTests
 	}
 
 	[Fact]
-	public void ANoiseNearAGuardWithAnEarRaisesTheAlarmUnlessThePlayerIsHidden()
+	public void TheRunningPlayersFootstepsReachAGuardWithAnEarWhichRaisesTheAlarmUnlessThePlayerIsHidden()
 	{
 		MapObjectSpawner mapo = Begin();
-		SensesJob.Place(SensesJob.Listener.transform.position + new Vector3(-3f, 0f, 0f));
+		SensesJob.Watcher.gameObject.SetActive(false);
+		Ear ear = SensesJob.Listener.GetComponent<Ear>();
 		SensesJob.Purge();
-		SensesJob.Noise(6f);
-		Assert.False(SensesJob.Listener.GetComponent<Ear>().HeardNoise);
+		SensesJob.Place(SensesJob.Listener.transform.position + new Vector3(-8f, 0f, 0f));
+		SensesJob.RunTo(SensesJob.Listener.transform.position.x - 2f);
+		Assert.False(ear.HeardNoise);
 		SensesJob.Purge();
-		SensesJob.Noise(6f);
-		Assert.True(SensesJob.Listener.GetComponent<Ear>().HeardNoise);
+		SensesJob.RunTo(SensesJob.Listener.transform.position.x - 8f);
+		Assert.True(ear.HeardNoise);
 		Assert.True(mapo.alarmManager.AlarmOn);
 		Assert.Equal(Color.red, SensesJob.Listener.GetComponentInChildren<EarUI>().bgImage.color);
 	}
 
 	[Fact]
-	public void ACameraThatSeesThePlayerRaisesTheAlarmAndADisabledOneWakesWithIt()
+	public void ACameraSeesThePlayerRunIntoItsConeAndRaisesTheAlarmButOneTheEMPDisabledDoesNot()
 	{
 		MapObjectSpawner mapo = Begin();
-		Vector3 floor = SensesJob.Player.transform.position;
-		SecCam off = SensesJob.Camera(mapo, floor + new Vector3(-20f, 10f, 0f));
-		off.Disable(true);
-		SecCam cam = SensesJob.Camera(mapo, floor + new Vector3(0f, 10f, 0f));
-		SensesJob.Place(floor + new Vector3(-20f, 0f, 0f));
+		Vector3 street = SensesJob.Street(mapo);
+		SecCam off = SensesJob.Camera(mapo, street + new Vector3(6f, 6f, 0f)), cam = SensesJob.Camera(mapo, street + new Vector3(24f, 6f, 0f));
+		GadgetsJob.Choose("EMP");
+		Scene.Press(KeyCode.V);
+		Assert.False(off.ourFOV.IsEnabled);
+		SensesJob.RunTo(off.transform.position.x);
 		PlayerLoop.Seconds(4f);
 		Assert.False(mapo.alarmManager.AlarmOn);
-		SensesJob.Place(floor);
-		Scene.RunUntil(() => mapo.alarmManager.AlarmOn, 5f);
-		Assert.True(mapo.alarmManager.AlarmOn);
+		SensesJob.RunTo(cam.transform.position.x);
+		Assert.True(Scene.RunUntil(() => mapo.alarmManager.AlarmOn, 4f));
 		PlayerLoop.Frame();
-		Assert.True(cam.ourFOV.IsAlarmed && cam.ourFOV.IsEnabled);
-		Assert.True(off.ourFOV.IsEnabled);
+		Assert.True(cam.ourFOV.IsAlarmed && off.ourFOV.IsEnabled);
+		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
@@ -100,7 +100,8 @@ public class SensesTests
 	public void TheBellsFadeTowardsSilence()
 	{
 		MapObjectSpawner mapo = Begin();
-		mapo.alarmManager.SetAlarm(true, false);
+		SensesJob.Spotted(mapo.alarmManager);
+		Assert.True(mapo.alarmManager.AlarmOn);
 		PlayerLoop.Seconds(40f);
 		Assert.InRange(mapo.alarmManager.audio.volume, 0f, 0.01f);
 	}
@@ -109,7 +110,8 @@ public class SensesTests
 	public void PoliceJobVansBotsAndTheCopterArriveAfterTheAlarm()
 	{
 		MapObjectSpawner mapo = Begin(5);
-		mapo.alarmManager.SetAlarm(true, false);
+		SensesJob.Spotted(mapo.alarmManager);
+		Assert.True(mapo.alarmManager.AlarmOn);
 		PlayerLoop.Seconds(25f);
 		Assert.Equal(2, Object.FindObjectsOfType<CopVan>().Length);
 		Assert.Equal(10, Object.FindObjectsOfType<CopBaddy>().Length);
