@@ -123,9 +123,16 @@ public static class GadgetsJob
 		return Vector3.zero;
 	}
 
+	// The player put in a room facing right, the spot taken as safe (a fall from the last one killed it).
+	public static void Stand(Vector3 at)
+	{
+		SpawnJob.Put(SensesJob.Player, at);
+		MeleeJob.Stand(SensesJob.Player, at, CharacterDirection.Right);
+	}
+
 	public static Vector3 Teleport(Vector3 from, bool doubleTap)
 	{
-		MeleeJob.Stand(SensesJob.Player, from, CharacterDirection.Right);
+		Stand(from);
 		PlayerLoop.Seconds(1f);
 		Vector3 before = SensesJob.Player.transform.position;
 		if (doubleTap)
@@ -224,7 +231,7 @@ public static class GadgetsJob
 		Scene.RunUntil(() => pickup == null, 1f);
 		Scene.Out.WriteLine(At() + "player onto it: pickup gone " + (pickup == null) + ", bullet time " + Camera.main.GetComponent<BulletTime>().inBulletTime);
 
-		MeleeJob.Stand(p, Room(false), CharacterDirection.Right);
+		Stand(Room(false));
 		Scene.RunUntil(() => p.CharacterState == CharacterState.Idle, 3f);
 		PlayerLoop.Seconds(2f);
 		CharacterTarget view = p.GetComponent<PlayerCameraCommunicator>().Target;

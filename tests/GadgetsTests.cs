@@ -85,7 +85,7 @@ public class GadgetsTests
 	public void TheFlashlightMovesAndZoomsTheCameraAndGoesOffWhenTheDpadIsReleased()
 	{
 		SolviLiaCharacterController p = Begin();
-		MeleeJob.Stand(p, GadgetsJob.Room(false), CharacterDirection.Right);
+		GadgetsJob.Stand(GadgetsJob.Room(false));
 		Scene.RunUntil(() => p.CharacterState == CharacterState.Idle, 3f);
 		CharacterTarget view = p.GetComponent<PlayerCameraCommunicator>().Target;
 		Assert.True(GadgetsJob.Flash(true, 0f, 1f));
