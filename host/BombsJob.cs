@@ -16,6 +16,24 @@ public static class BombsJob
 		map.bulletTime = Camera.main.gameObject.AddComponent<BulletTime>();
 		map.pauseManager = map.bulletTime.pauseManager = Object.FindObjectOfType<PauseManager>();
 		map.tileManager.DebrisParticles = map.tileManager.TileDestroy = map.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		SolviLiaCharacterController p = Remote(mapo);
+
+		Bomb bomb = p.playerProjectiles.Bomb = PlayerLoop.Prefab("Bomb", typeof(Bomb), typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource)).GetComponent<Bomb>();
+		bomb.myAudio = bomb.audio;
+		bomb.theAnim = Part<SkeletonAnimation>(bomb, "Anim");
+		bomb.theAnim.skeletonName = "Bomb";
+		bomb.explodingObject = HazardsJob.Explosive(bomb);
+		Mine mine = mapo.hazardPlacementManager.mine;
+		mine.gameObject.AddComponent<AudioSource>();
+		mine.ourExplodingObject = HazardsJob.Explosive(mine);
+		mine.labelPrefab = mapo.ElecTrap.labelPrefab = HazardsJob.Label();
+		return mapo;
+	}
+
+	// The player holds the remote detonator: its upgrade, the toolkit menu to choose it from, its data lines.
+	public static SolviLiaCharacterController Remote(MapObjectSpawner mapo)
+	{
+		mapo.playerData.SetUpgradeLevel("RemoteDetonate", 1);
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		PlayerToolkit toolkit = p.playerToolkit;
 		ToolkitMenu menu = toolkit.toolkitMenu = Part<ToolkitMenu>(p, "ToolkitMenu");
@@ -25,21 +43,11 @@ public static class BombsJob
 		item.FillSprite = Part<Image>(item, "Fill");
 		item.IconSprite = Part<Image>(item, "Icon");
 		item.theText = Part<Text>(item, "Text");
-
-		Bomb bomb = p.playerProjectiles.Bomb = PlayerLoop.Prefab("Bomb", typeof(Bomb), typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource)).GetComponent<Bomb>();
-		bomb.myAudio = bomb.audio;
-		bomb.theAnim = Part<SkeletonAnimation>(bomb, "Anim");
-		bomb.theAnim.skeletonName = "Bomb";
-		bomb.explodingObject = HazardsJob.Explosive(bomb);
 		RemoteDetonation remote = p.remoteDetonation;
 		remote.myTransform = p.transform;
 		remote.ourSensor = p.sensor;
 		remote.DataLinePrefab = PlayerLoop.Prefab("DataLine", typeof(DataLine)).GetComponent<DataLine>();
-		Mine mine = mapo.hazardPlacementManager.mine;
-		mine.gameObject.AddComponent<AudioSource>();
-		mine.ourExplodingObject = HazardsJob.Explosive(mine);
-		mine.labelPrefab = mapo.ElecTrap.labelPrefab = HazardsJob.Label();
-		return mapo;
+		return p;
 	}
 
 	public static SolviLiaCharacterController Land(MapObjectSpawner mapo)

@@ -8,7 +8,7 @@ using static Scene;
 
 public static class HackJob
 {
-	static void Hackable(HackableObject h, string type, int skill, BasicUILabel label)
+	public static void Hackable(HackableObject h, string type, int skill, BasicUILabel label)
 	{
 		h.gameObject.layer = LayerMask.NameToLayer("InteractiveObject");
 		h.ObjectType = type;

@@ -1,4 +1,4 @@
-// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; a shutter dropping on the alarm, crushing what is under it, rising after its hack.
+// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -38,7 +38,7 @@ public static class HazardsJob
 	public static MapObjectSpawner Setup(string seed, int level = 4)
 	{
 		ES2.Save(20, "SwindleData.txt?tag=TotalCompletedHeists");
-		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 20);
+		MapObjectSpawner mapo = HackJob.Setup(level, seed, 20, 2, null, null);
 		Camera cam = Camera.main;
 		cam.gameObject.AddComponent<CC_HueSaturationValue>();
 		mapo.tileMap.bulletTime = cam.gameObject.AddComponent<BulletTime>();
@@ -49,9 +49,12 @@ public static class HazardsJob
 		Blip(mapo.useUI);
 		mine.gameObject.AddComponent<AudioSource>();
 		mine.ourExplodingObject = Explosive(mine);
+		HackJob.Hackable(mine.gameObject.AddComponent<HackableObject>(), "mine", 0, mine.labelPrefab);
+		Trigger(mine, new Vector3(2f, 2f, 2f));
 		MineSensor sensor = Part<MineSensor>(mine, "Sensor");
 		sensor.theMine = mine;
-		Trigger(sensor, new Vector3(4f, 4f, 8f));
+		Trigger(sensor, new Vector3(2f, 4f, 8f));
+		HackJob.Hackable(mapo.hazardPlacementManager.laser.ourHack, "laser", 0, mine.labelPrefab);
 		SecurityShutter shutter = mapo.secShutterManager.secShutterPrefab;
 		shutter.gameObject.AddComponent<AudioSource>();
 		shutter.LandFX = Part<ParticleSystem>(shutter, "LandFX");
@@ -63,8 +66,10 @@ public static class HazardsJob
 		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
 		TileManager tiles = mapo.tileMap.tileManager;
 		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+		SensesJob.Cops(mapo);
 		SensesJob.Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
-		SpawnJob.Land(mapo);
+		BombsJob.Remote(mapo);
+		HackJob.Land(mapo);
 		return mapo;
 	}
 
@@ -164,6 +169,50 @@ public static class HazardsJob
 		return Object.FindObjectsOfType<BasicUILabel>().Count(l => l.gameObject.activeInHierarchy && l.theText.text == "> run REMOTEDET.EXE");
 	}
 
+	static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
+
+	// A spot on the floor 2 off the thing, on a side that is open and clear of other hazards; null where neither is.
+	public static Vector3? Side(Component c)
+	{
+		DTileMap map = Object.FindObjectOfType<MapObjectSpawner>().tileMap;
+		Vector3 at = c.transform.position;
+		int x = Mathf.RoundToInt(at.x / 4f), y = Mathf.FloorToInt((at.y + 2f) / 4f);
+		Component[] hazards = Hazards();
+		foreach (int s in new[] { -1, 1 })
+		{
+			Vector3 v = new Vector3(at.x + 2f * s, y * 4f - 2f, at.z);
+			if (map.map_data[x + s, y].IsEmpty() && hazards.All(h => h == c || Vector3.Distance(h.transform.position, v) > 3f)) return v;
+		}
+		return null;
+	}
+
+	// The player stands there facing the thing: its Sensor holds the thing, its body keeps out of the thing's own trigger.
+	public static void Before(SolviLiaCharacterController p, Component c)
+	{
+		Vector3 at = Side(c) ?? c.transform.position + new Vector3(-2f, -2f, 0f);
+		p.faceDirection(at.x < c.transform.position.x ? CharacterDirection.Right : CharacterDirection.Left);
+		BombsJob.Put(p, at);
+	}
+
+	// The player holds Tools and turns the toolkit menu with Left until the tool is chosen.
+	public static string Tool(SolviLiaCharacterController p, string command)
+	{
+		ToolkitMenu menu = p.playerToolkit.toolkitMenu;
+		BombsJob.Hold(KeyCode.N, true);
+		for (int i = 0; i < menu.toolkitItems.Count && menu.toolkitItems[menu.selected].command != command; i++) Scene.Press(KeyCode.A);
+		BombsJob.Hold(KeyCode.N, false);
+		PlayerLoop.Seconds(0.5f);
+		return p.playerToolkit.GetCurrentToolDisplayName();
+	}
+
+	// A floor spot clear of hazards, the nearest one farther than the distance from the point; where none is, the farthest.
+	public static Vector3 Spot(DTileMap map, Vector3 to, float beyond)
+	{
+		Component[] hazards = Hazards();
+		var spots = BombsJob.Floors(map, null).Where(v => hazards.All(h => Vector3.Distance(h.transform.position, v) > 4f)).OrderBy(v => Vector3.Distance(v, to)).ToList();
+		return spots.Where(v => Vector3.Distance(v, to) > beyond).DefaultIfEmpty(spots.Last()).First();
+	}
+
 	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
 
 	static string Dead(SolviLiaCharacterController p) { return "player health " + p.playerHealth.GetHealth() + ", dead " + p.playerHealth.isDead + (p.playerHealth.ourAttacker == null ? "" : " by " + p.playerHealth.ourAttacker.name); }
@@ -171,11 +220,23 @@ public static class HazardsJob
 	static MapObjectSpawner mapo;
 	static int level;
 
-	// Tries other seeds until the building holds a shutter; a level may place none (level 5 never does).
+	// The player starts hacking the station with Action and lets go before the end.
+	public static string Interrupt(SolviLiaCharacterController p, SecurityStation station)
+	{
+		HackJob.Beside(p, station);
+		Input.SetKey(HackJob.Key("Action"), true);
+		PlayerLoop.Seconds(0.3f);
+		bool hacking = station.hackComponent.beingHacked;
+		Input.SetKey(HackJob.Key("Action"), false);
+		PlayerLoop.Frames(2);
+		return "hacking " + hacking + ", then alarm on " + p.mapo.alarmManager.IsAlarmOn();
+	}
+
+	// Tries other seeds until the building holds a shutter and a security station; a level may place none (level 5 never does).
 	public static MapObjectSpawner WithShutter(string seed, int level = 4)
 	{
 		MapObjectSpawner m = Setup(seed, level);
-		for (int i = 1; i < 20 && !Object.FindObjectsOfType<SecurityShutter>().Any(); i++)
+		for (int i = 1; i < 20 && !(Object.FindObjectsOfType<SecurityShutter>().Any() && Object.FindObjectsOfType<SecurityStation>().Any()); i++)
 		{
 			Begin(Application.persistentDataPath);
 			m = Setup(seed + i, level);
@@ -235,7 +296,14 @@ public static class HazardsJob
 			Scene.Out.WriteLine(At() + "laser switched off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
 			laser.Activate(true);
 			Scene.Out.WriteLine(At() + "laser switched on: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
-			laser.OnHackComplete();
+		}
+
+		p = Fresh(o, "hacked laser");
+		laser = Object.FindObjectsOfType<Laser>().OrderBy(l => Side(l) == null).FirstOrDefault();
+		if (MeleeJob.Found(laser, "laser"))
+		{
+			Before(p, laser);
+			Scene.Out.WriteLine(At() + "player beside the laser at " + laser.transform.position + " holding Action: " + HackJob.Hack(p, laser.ourHack, 10f) + "; on " + laser.isOn + ", " + Dead(p));
 			laser.Activate(true);
 			Scene.Out.WriteLine(At() + "laser hacked, then asked on: on " + laser.isOn);
 		}
@@ -254,29 +322,38 @@ public static class HazardsJob
 		}
 
 		p = Fresh(o, "hacked mine");
-		mine = Object.FindObjectsOfType<Mine>().FirstOrDefault();
+		mine = Object.FindObjectsOfType<Mine>().OrderBy(m => Side(m) == null).FirstOrDefault();
 		if (MeleeJob.Found(mine, "mine"))
 		{
-			mine.OnHackComplete();
-			mine.ShowRemoteDetSymbol(true);
+			Vector3 minePos = mine.transform.position;
+			Before(p, mine);
+			Scene.Out.WriteLine(At() + "player beside the mine at " + minePos + " holding Action: " + HackJob.Hack(p, mine.GetComponent<HackableObject>(), 10f) + "; mine friendly " + mine.isFriendly + ", " + Track(mine.ourAnim, 0));
+			BombsJob.Put(p, Spot(mapo.tileMap, minePos, 20f));
+			Scene.Out.WriteLine(At() + "player " + Vector3.Distance(p.transform.position, minePos).ToString("0.0") + " away chose the tool " + Tool(p, "RemoteDet") + ": labels " + RemoteDetLabels() + ", mine marked " + mine.remoteDetShowing);
+			Before(p, mine);
+			Scene.Out.WriteLine(At() + "player came within " + Vector3.Distance(p.transform.position, minePos).ToString("0.0") + " of the mine: labels " + RemoteDetLabels() + ", mine marked " + mine.remoteDetShowing + ", data lines " + Object.FindObjectsOfType<DataLine>().Count(d => d.GetEndObject() == mine.gameObject));
+			Put(p, minePos + new Vector3(0f, 1f, 0f));
+			PlayerLoop.Frames(2);
+			Scene.Out.WriteLine(At() + "player onto the hacked mine: mine friendly " + mine.isFriendly + ", " + Track(mine.ourAnim, 0));
+			GameObject bot = AchievementsJob.Cubebot(minePos + new Vector3(6f, 0f, 0f));
 			PlayerLoop.Frame();
-			Scene.Out.WriteLine(At() + "remote detonation in reach of the mine: labels " + RemoteDetLabels() + ", showing " + mine.remoteDetShowing);
-			mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", p.collider);
-			Scene.Out.WriteLine(At() + "player on a hacked mine: mine friendly " + mine.isFriendly + ", " + Track(mine.ourAnim, 0));
-			mine.GetComponentInChildren<MineSensor>().SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(mine.transform.position).collider);
-			Scene.Out.WriteLine(At() + "a Cubebot onto the hacked mine: " + Track(mine.ourAnim, 0));
+			bot.transform.position = minePos;
+			PlayerLoop.Frames(2);
+			Scene.Out.WriteLine(At() + "a Cubebot moved onto the hacked mine: " + Track(mine.ourAnim, 0));
 		}
 
 		p = Fresh(o, "electric trap");
-		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().FirstOrDefault();
+		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().OrderBy(t => Side(t) == null).FirstOrDefault();
 		if (MeleeJob.Found(trap, "electric trap"))
 		{
-			trap.ShowRemoteDetSymbol(true);
-			PlayerLoop.Frame();
-			Scene.Out.WriteLine(At() + "remote detonation in reach of the electric trap: labels " + RemoteDetLabels());
-			trap.ShowRemoteDetSymbol(false);
+			Vector3 trapPos = trap.transform.position;
+			BombsJob.Put(p, Spot(mapo.tileMap, trapPos, 20f));
+			Scene.Out.WriteLine(At() + "player " + Vector3.Distance(p.transform.position, trapPos).ToString("0.0") + " away chose the tool " + Tool(p, "RemoteDet") + ": labels " + RemoteDetLabels() + ", trap marked " + trap.remoteDetShowing);
+			Before(p, trap);
+			Scene.Out.WriteLine(At() + "player came within " + Vector3.Distance(p.transform.position, trapPos).ToString("0.0") + " of the electric trap: labels " + RemoteDetLabels() + ", trap marked " + trap.remoteDetShowing);
+			BombsJob.Put(p, Spot(mapo.tileMap, trapPos, 20f));
 			PlayerLoop.Seconds(1f);
-			Scene.Out.WriteLine(At() + "out of reach: labels " + RemoteDetLabels());
+			Scene.Out.WriteLine(At() + "player " + Vector3.Distance(p.transform.position, trapPos).ToString("0.0") + " away again: labels " + RemoteDetLabels() + ", trap marked " + trap.remoteDetShowing);
 			Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
 			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 			Scene.Out.WriteLine(At() + "player onto the electric trap at " + trap.transform.position + ": " + Dead(p));
@@ -327,20 +404,21 @@ public static class HazardsJob
 		p = (mapo = WithShutter(o.Seed, level)).thePlayer;
 		Scene.Out.WriteLine(At() + "shutter");
 		SecurityShutter shutter = Shutter(mapo.tileMap);
-		if (MeleeJob.Found(shutter, "shutter"))
+		SecurityStation station = Object.FindObjectOfType<SecurityStation>();
+		if (MeleeJob.Found(shutter, "shutter") && MeleeJob.Found(station, "security station"))
 		{
 			Vector3 top = shutter.transform.position;
+			Health under = Body(top + new Vector3(0f, -4f, 0f));
+			Scene.Out.WriteLine(At() + "player beside the security station at " + station.transform.position + " lets go of Action 0.3s into its hack: " + Interrupt(p, station) + "; shutter at " + top);
 			Put(p, top + new Vector3(8f, -4f, 0f));
 			Put(shutter, top);
-			Health under = Body(top + new Vector3(0f, -4f, 0f));
-			mapo.alarmManager.AlarmOn = true;
-			Scene.Out.WriteLine(At() + "alarm on " + mapo.alarmManager.IsAlarmOn() + "; shutter at " + top);
 			Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
 			PlayerLoop.Seconds(3f);
 			Health late = Body(shutter.transform.position + new Vector3(0f, -2f, 0f));
 			PlayerLoop.Frames(3);
 			Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count + "; guard under it crushed " + under.isDead + (under.ourAttacker == null ? "" : " by " + under.ourAttacker.name) + ", one put under it after it stopped crushed " + late.isDead);
-			shutter.OnHackComplete();
+			Before(p, shutter);
+			Scene.Out.WriteLine(At() + "player beside the shutter holding Action: " + HackJob.Hack(p, shutter.hackComponent, 10f));
 			Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
 			PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
 			Scene.Out.WriteLine(At() + "after its hack the shutter rose to " + shutter.transform.position + ", covers left " + shutter.ourCovers.Count);

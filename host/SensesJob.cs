@@ -148,7 +148,7 @@ public static class SensesJob
 		return c;
 	}
 
-	static void Cops(MapObjectSpawner mapo)
+	public static void Cops(MapObjectSpawner mapo)
 	{
 		CopManager cops = mapo.alarmManager.copManager;
 		LayerMask ground = LayerMask.GetMask("Default");
