@@ -1,7 +1,8 @@
-// Job achievements: a Cubebot sets off a hacked mine, MineFurore goes through AchievementManager to the Steam stand-in, once.
+// Job achievements: in a heist the player hacks a mine with Action held and a Cubebot moving onto it sets it off; MineFurore goes through AchievementManager to the Steam stand-in, once.
 using System.Linq;
 using Steamworks;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class AchievementsJob
 {
@@ -14,25 +15,19 @@ public static class AchievementsJob
 		return playerData;
 	}
 
-	public static Mine Mine(PlayerData playerData)
+	// The heist scene with Steam running; the player lands.
+	public static MapObjectSpawner Heist(string seed, int level)
 	{
-		GameObject starter = new GameObject("LevelStarter");
-		starter.SetActive(false);
-		LevelStarter levelStarter = starter.AddComponent<LevelStarter>();
-		levelStarter.AudioControllerPrefab = PlayerLoop.Prefab("AudioController");
-		levelStarter.FadeInCanvas = Scene.Add<CanvasGroup>("FadeIn");
-		starter.SetActive(true);
-		Mine mine = Scene.Add<Mine>("Mine");
-		mine.gameObject.AddComponent<AudioSource>();
-		mine.theLight = mine.gameObject.AddComponent<Light>();
-		mine.ourAnim = Scene.Add<SkeletonAnimation>("Anim", mine.transform);
-		mine.Body = mine.ourAnim.transform;
-		mine.BeamSprite = Scene.Add<tk2dSlicedSprite>("Beam", mine.transform);
-		MineSensor sensor = Scene.Add<MineSensor>("Sensor", mine.transform);
-		sensor.theMine = mine;
-		sensor.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		mine.Setup(levelStarter, playerData);
-		return mine;
+		MapObjectSpawner mapo = HazardsJob.Setup(seed, level);
+		mapo.playerData.achievementManager.gameObject.AddComponent<SteamManager>();
+		return mapo;
+	}
+
+	// The building's mine, one the player can stand beside; a building with none gets one on a floor, where the hazard placement puts them.
+	public static Mine MineIn(MapObjectSpawner mapo)
+	{
+		return Object.FindObjectsOfType<Mine>().OrderBy(m => HazardsJob.Side(m) == null).FirstOrDefault()
+			?? BombsJob.PlaceMine(mapo, HazardsJob.Spot(mapo.tileMap, SpawnJob.StartPoint(), 8f) + new Vector3(0f, 2f, 0.1f));
 	}
 
 	public static GameObject Cubebot(Vector3 at)
@@ -44,19 +39,29 @@ public static class AchievementsJob
 		return bot;
 	}
 
+	// A Cubebot moves in from the side onto the spot.
+	public static void Roll(Vector3 onto)
+	{
+		GameObject bot = Cubebot(onto + new Vector3(6f, 0f, 0f));
+		PlayerLoop.Frame();
+		bot.transform.position = onto;
+		PlayerLoop.Frames(2);
+	}
+
 	public static void Run(Options o)
 	{
-		PlayerData playerData = Setup(true);
-		Mine mine = Mine(playerData);
+		MapObjectSpawner mapo = Heist(o.Seed, o.LevelOr(4));
+		SolviLiaCharacterController p = mapo.thePlayer;
+		Mine mine = MineIn(mapo);
 		PlayerLoop.Frames(2);
-		mine.OnHackComplete();
-		Cubebot(Vector3.zero);
-		PlayerLoop.Frames(2);
-		Scene.Out.WriteLine("mine: " + mine.ourAnim.state.GetCurrent(0).animation.Name);
+		Vector3 at = mine.transform.position;
+		HazardsJob.Before(p, mine);
+		Scene.Out.WriteLine("player beside the mine at " + at + " holding Action: " + HackJob.Hack(p, mine.GetComponent<HackableObject>(), 10f) + "; mine friendly " + mine.isFriendly);
+		Roll(at);
+		Scene.Out.WriteLine("a Cubebot moved onto the hacked mine: " + mine.ourAnim.state.GetCurrent(0).animation.Name);
 		Scene.Out.WriteLine("MineFurore achieved: " + SteamManager.StatsAndAchievements.Achievements.First(a => a.m_strAchievementID == "MineFurore").m_bAchieved);
 		Scene.Out.WriteLine("stored by Steam: " + string.Join(", ", SteamUserStats.stored));
-		Cubebot(Vector3.zero);
-		PlayerLoop.Frames(2);
+		Roll(at);
 		Scene.Out.WriteLine("after a second Cubebot, stored by Steam: " + string.Join(", ", SteamUserStats.stored));
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
 	}

@@ -67,6 +67,7 @@ public static class HazardsJob
 		TileManager tiles = mapo.tileMap.tileManager;
 		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		SensesJob.Cops(mapo);
+		mapo.baddyPlacementManager.CubeBot.explodingObject = Explosive(mapo.baddyPlacementManager.CubeBot);
 		SensesJob.Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		BombsJob.Remote(mapo);
 		HackJob.Land(mapo);
@@ -335,10 +336,7 @@ public static class HazardsJob
 			Put(p, minePos + new Vector3(0f, 1f, 0f));
 			PlayerLoop.Frames(2);
 			Scene.Out.WriteLine(At() + "player onto the hacked mine: mine friendly " + mine.isFriendly + ", " + Track(mine.ourAnim, 0));
-			GameObject bot = AchievementsJob.Cubebot(minePos + new Vector3(6f, 0f, 0f));
-			PlayerLoop.Frame();
-			bot.transform.position = minePos;
-			PlayerLoop.Frames(2);
+			AchievementsJob.Roll(minePos);
 			Scene.Out.WriteLine(At() + "a Cubebot moved onto the hacked mine: " + Track(mine.ourAnim, 0));
 		}
 

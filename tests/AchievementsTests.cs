@@ -5,16 +5,16 @@ using Xunit;
 public class AchievementsTests
 {
 	[Fact]
-	public void CubebotSettingOffAHackedMineStoresMineFuroreOnce()
+	public void CubebotSettingOffAMineThePlayerHackedStoresMineFuroreOnce()
 	{
 		Scene.Begin(TestData.Folder());
-		Mine mine = AchievementsJob.Mine(AchievementsJob.Setup(true));
-		PlayerLoop.Frames(2);
-		mine.OnHackComplete();
-		AchievementsJob.Cubebot(Vector3.zero);
-		PlayerLoop.Frames(2);
-		AchievementsJob.Cubebot(Vector3.zero);
-		PlayerLoop.Frames(2);
+		MapObjectSpawner mapo = AchievementsJob.Heist("achievements", 4);
+		Mine mine = AchievementsJob.MineIn(mapo);
+		HazardsJob.Before(mapo.thePlayer, mine);
+		Assert.EndsWith("hacked True", HackJob.Hack(mapo.thePlayer, mine.GetComponent<HackableObject>(), 10f));
+		Assert.Empty(SteamUserStats.stored);
+		AchievementsJob.Roll(mine.transform.position);
+		AchievementsJob.Roll(mine.transform.position);
 		Assert.Equal(new[] { "MineFurore" }, SteamUserStats.stored);
 		Assert.Empty(PlayerLoop.exceptions);
 	}

@@ -40,44 +40,59 @@ public class HazardsTests
 		Assert.False(HazardsJob.BoltsShown(laser));
 		laser.Activate(true);
 		Assert.True(HazardsJob.BoltsShown(laser));
-		laser.OnHackComplete();
-		laser.Activate(true);
-		Assert.False(laser.isOn);
 	}
 
 	[Fact]
-	public void AMineExplodesUnderThePlayerOnceHackedOnlyUnderEnemiesAndShowsItsRemoteDetLabel()
+	public void ALaserHackedWithActionHeldGoesOffAndStaysOff()
 	{
 		SolviLiaCharacterController p = Player();
-		Mine hacked = Object.FindObjectsOfType<Mine>().First();
-		hacked.OnHackComplete();
-		hacked.ShowRemoteDetSymbol(true);
-		PlayerLoop.Frame();
-		Assert.Equal(1, HazardsJob.RemoteDetLabels());
-		MineSensor sensor = hacked.GetComponentInChildren<MineSensor>();
-		sensor.SendMessage("OnTriggerEnter", p.collider);
+		Laser laser = Object.FindObjectsOfType<Laser>().OrderBy(l => HazardsJob.Side(l) == null).First();
+		HazardsJob.Before(p, laser);
+		Assert.EndsWith("hacked True", HackJob.Hack(p, laser.ourHack, 10f));
+		Assert.False(laser.isOn);
+		laser.Activate(true);
+		Assert.False(laser.isOn);
+		Assert.False(p.playerHealth.isDead);
+	}
+
+	[Fact]
+	public void AMineExplodesUnderThePlayerOnceHackedOnlyUnderEnemiesAndIsMarkedByTheRemoteDetonatorInReach()
+	{
+		SolviLiaCharacterController p = Player();
+		MapObjectSpawner mapo = Object.FindObjectOfType<MapObjectSpawner>();
+		Mine hacked = AchievementsJob.MineIn(mapo);
+		Vector3 at = hacked.transform.position;
+		HazardsJob.Before(p, hacked);
+		Assert.EndsWith("hacked True", HackJob.Hack(p, hacked.GetComponent<HackableObject>(), 10f));
+		Assert.True(hacked.isFriendly);
+		Assert.False(hacked.remoteDetShowing);
+		Assert.Equal("RemoteDet", HazardsJob.Tool(p, "RemoteDet"));
+		Assert.True(hacked.remoteDetShowing);
+		HazardsJob.Put(p, at + new Vector3(0f, 1f, 0f));
+		PlayerLoop.Frames(2);
 		Assert.Equal("Idle_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
-		sensor.SendMessage("OnTriggerEnter", AchievementsJob.Cubebot(hacked.transform.position).collider);
-		Assert.Equal("AboutToGoOff_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
-		Mine mine = Object.FindObjectsOfType<Mine>().First(m => m != hacked);
+		Mine mine = Object.FindObjectsOfType<Mine>().Where(m => m != hacked).OrderByDescending(m => Vector3.Distance(m.transform.position, at)).FirstOrDefault()
+			?? BombsJob.PlaceMine(mapo, HazardsJob.Spot(mapo.tileMap, at, 20f) + new Vector3(0f, 2f, 0.1f));
 		HazardsJob.Put(p, mine.transform.position + new Vector3(0f, 1f, 0f));
 		Scene.RunUntil(() => mine == null, 2f);
 		PlayerLoop.Frames(2);
 		Assert.True(mine == null);
 		Assert.True(p.playerHealth.isDead);
+		AchievementsJob.Roll(at);
+		Assert.Equal("AboutToGoOff_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
 	}
 
 	[Fact]
-	public void AnElectricTrapKillsThePlayerAndShowsAndDropsItsRemoteDetLabel()
+	public void AnElectricTrapKillsThePlayerAndIsMarkedByTheRemoteDetonatorOnlyInReach()
 	{
 		SolviLiaCharacterController p = Player();
-		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().First();
-		trap.ShowRemoteDetSymbol(true);
-		PlayerLoop.Frame();
-		Assert.Equal(1, HazardsJob.RemoteDetLabels());
-		trap.ShowRemoteDetSymbol(false);
+		ElecTrap trap = Object.FindObjectsOfType<ElecTrap>().OrderBy(t => HazardsJob.Side(t) == null).First();
+		HazardsJob.Tool(p, "RemoteDet");
+		HazardsJob.Before(p, trap);
+		Assert.True(trap.remoteDetShowing);
+		BombsJob.Put(p, HazardsJob.Spot(p.tileMap, trap.transform.position, 20f));
 		PlayerLoop.Seconds(1f);
-		Assert.Equal(0, HazardsJob.RemoteDetLabels());
+		Assert.False(trap.remoteDetShowing);
 		HazardsJob.Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
 		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 		Assert.True(p.playerHealth.isDead);
@@ -154,9 +169,9 @@ public class HazardsTests
 		SolviLiaCharacterController p = HazardsJob.WithShutter("hazards").thePlayer;
 		SecurityShutter shutter = HazardsJob.Shutter(Object.FindObjectOfType<MapObjectSpawner>().tileMap);
 		Vector3 top = shutter.transform.position;
-		HazardsJob.Put(p, top + new Vector3(8f, -4f, 0f));
 		Health under = HazardsJob.Body(top + new Vector3(0f, -4f, 0f));
-		Object.FindObjectOfType<AlarmManager>().AlarmOn = true;
+		Assert.EndsWith("alarm on True", HazardsJob.Interrupt(p, Object.FindObjectOfType<SecurityStation>()));
+		HazardsJob.Put(p, top + new Vector3(8f, -4f, 0f));
 		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
 		PlayerLoop.Seconds(3f);
 		Assert.InRange(shutter.transform.position.y, -100f, top.y - 3.9f);
@@ -166,7 +181,8 @@ public class HazardsTests
 		Assert.True(under.isDead);
 		Assert.Equal("Damage", under.ourAttacker.name);
 		Assert.False(late.isDead);
-		shutter.OnHackComplete();
+		HazardsJob.Before(p, shutter);
+		Assert.EndsWith("hacked True", HackJob.Hack(p, shutter.hackComponent, 10f));
 		Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
 		PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
 		Assert.Equal(top.y, shutter.transform.position.y, 1);
