@@ -20,6 +20,7 @@ public static class AchievementsJob
 	{
 		MapObjectSpawner mapo = HazardsJob.Setup(seed, level);
 		mapo.playerData.achievementManager.gameObject.AddComponent<SteamManager>();
+		HazardsJob.Alone();
 		return mapo;
 	}
 

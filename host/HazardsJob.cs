@@ -170,6 +170,9 @@ public static class HazardsJob
 		return Object.FindObjectsOfType<BasicUILabel>().Count(l => l.gameObject.activeInHierarchy && l.theText.text == "> run REMOTEDET.EXE");
 	}
 
+	// The building's bots are sent away, as in the bombs job, so that none walks in on the player's hack.
+	public static void Alone() { foreach (Baddy b in Object.FindObjectsOfType<Baddy>()) b.gameObject.SetActive(false); }
+
 	static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
 
 	// A spot on the floor 2 off the thing, on a side that is open and clear of other hazards; null where neither is.
@@ -300,6 +303,7 @@ public static class HazardsJob
 		}
 
 		p = Fresh(o, "hacked laser");
+		Alone();
 		laser = Object.FindObjectsOfType<Laser>().OrderBy(l => Side(l) == null).FirstOrDefault();
 		if (MeleeJob.Found(laser, "laser"))
 		{
@@ -323,6 +327,7 @@ public static class HazardsJob
 		}
 
 		p = Fresh(o, "hacked mine");
+		Alone();
 		mine = Object.FindObjectsOfType<Mine>().OrderBy(m => Side(m) == null).FirstOrDefault();
 		if (MeleeJob.Found(mine, "mine"))
 		{
@@ -401,6 +406,7 @@ public static class HazardsJob
 		Begin(o.Data);
 		p = (mapo = WithShutter(o.Seed, level)).thePlayer;
 		Scene.Out.WriteLine(At() + "shutter");
+		Alone();
 		SecurityShutter shutter = Shutter(mapo.tileMap);
 		SecurityStation station = Object.FindObjectOfType<SecurityStation>();
 		if (MeleeJob.Found(shutter, "shutter") && MeleeJob.Found(station, "security station"))
@@ -416,7 +422,7 @@ public static class HazardsJob
 			PlayerLoop.Frames(3);
 			Scene.Out.WriteLine(At() + "shutter dropped to " + shutter.transform.position + ", covers " + shutter.ourCovers.Count + "; guard under it crushed " + under.isDead + (under.ourAttacker == null ? "" : " by " + under.ourAttacker.name) + ", one put under it after it stopped crushed " + late.isDead);
 			Before(p, shutter);
-			Scene.Out.WriteLine(At() + "player beside the shutter holding Action: " + HackJob.Hack(p, shutter.hackComponent, 10f));
+			Scene.Out.WriteLine(At() + "player beside the shutter holding Action: " + HackJob.Hack(p, shutter.hackComponent, 10f) + "; " + Dead(p));
 			Camera.main.transform.position = new Vector3(-400f, 0f, -40f);
 			PlayerLoop.Seconds(2f * shutter.ourCovers.Count + 3f);
 			Scene.Out.WriteLine(At() + "after its hack the shutter rose to " + shutter.transform.position + ", covers left " + shutter.ourCovers.Count);

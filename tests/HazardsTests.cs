@@ -7,7 +7,9 @@ public class HazardsTests
 	static SolviLiaCharacterController Player()
 	{
 		Scene.Begin(TestData.Folder());
-		return HazardsJob.Setup("hazards").thePlayer;
+		SolviLiaCharacterController p = HazardsJob.Setup("hazards").thePlayer;
+		HazardsJob.Alone();
+		return p;
 	}
 
 	[Fact]
@@ -167,6 +169,7 @@ public class HazardsTests
 	{
 		Scene.Begin(TestData.Folder());
 		SolviLiaCharacterController p = HazardsJob.WithShutter("hazards").thePlayer;
+		HazardsJob.Alone();
 		SecurityShutter shutter = HazardsJob.Shutter(Object.FindObjectOfType<MapObjectSpawner>().tileMap);
 		Vector3 top = shutter.transform.position;
 		Health under = HazardsJob.Body(top + new Vector3(0f, -4f, 0f));
