@@ -224,6 +224,15 @@ public static class HazardsJob
 	static MapObjectSpawner mapo;
 	static int level;
 
+	// The floor spot below the shutter nearest it, clear of hazards and out of its way, from where the player sees it.
+	public static Vector3 Inside(SecurityShutter shutter)
+	{
+		Vector3 top = shutter.transform.position;
+		Component[] hazards = Hazards();
+		return BombsJob.Floors(Object.FindObjectOfType<MapObjectSpawner>().tileMap, null).Where(v => v.y < top.y && Mathf.Abs(v.x - top.x) > 3f && hazards.All(h => Vector3.Distance(h.transform.position, v) > 4f))
+			.OrderBy(v => Vector3.Distance(v, top)).DefaultIfEmpty(top + new Vector3(8f, -4f, 0f)).First();
+	}
+
 	// The player starts hacking the station with Action and lets go before the end.
 	public static string Interrupt(SolviLiaCharacterController p, SecurityStation station)
 	{
@@ -414,7 +423,7 @@ public static class HazardsJob
 			Vector3 top = shutter.transform.position;
 			Health under = Body(top + new Vector3(0f, -4f, 0f));
 			Scene.Out.WriteLine(At() + "player beside the security station at " + station.transform.position + " lets go of Action 0.3s into its hack: " + Interrupt(p, station) + "; shutter at " + top);
-			Put(p, top + new Vector3(8f, -4f, 0f));
+			Put(p, Inside(shutter));
 			Put(shutter, top);
 			Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
 			PlayerLoop.Seconds(3f);

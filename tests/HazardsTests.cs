@@ -174,7 +174,8 @@ public class HazardsTests
 		Vector3 top = shutter.transform.position;
 		Health under = HazardsJob.Body(top + new Vector3(0f, -4f, 0f));
 		Assert.EndsWith("alarm on True", HazardsJob.Interrupt(p, Object.FindObjectOfType<SecurityStation>()));
-		HazardsJob.Put(p, top + new Vector3(8f, -4f, 0f));
+		HazardsJob.Put(p, HazardsJob.Inside(shutter));
+		HazardsJob.Put(shutter, top);
 		Scene.RunUntil(() => shutter.gameObject.layer == LayerMask.NameToLayer("InteractiveObject"), 30f);
 		PlayerLoop.Seconds(3f);
 		Assert.InRange(shutter.transform.position.y, -100f, top.y - 3.9f);
