@@ -68,6 +68,7 @@ public static class HazardsJob
 		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		SensesJob.Cops(mapo);
 		mapo.baddyPlacementManager.CubeBot.explodingObject = Explosive(mapo.baddyPlacementManager.CubeBot);
+		mapo.Window.DirectionalSmash = Part<ParticleSystem>(mapo.Window, "DirectionalSmash");
 		SensesJob.Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		BombsJob.Remote(mapo);
 		HackJob.Land(mapo);
