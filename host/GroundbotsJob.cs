@@ -243,7 +243,6 @@ public static class GroundbotsJob
 		mapo.baddyPlacementManager.DontPlaceBaddies = true;
 		Camera cam = Camera.main;
 		mapo.tileMap.bulletTime = cam.GetComponent<BulletTime>();
-		mapo.Computer.DeadSmoke = PlayerLoop.Prefab("DeadSmoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(1f, 1f, 4f);

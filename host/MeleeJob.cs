@@ -11,7 +11,6 @@ public static class MeleeJob
 	{
 		MapObjectSpawner mapo = BombsJob.Setup(level, seed, "ActionHero", "Scrapyard");
 		mapo.baddyPlacementManager.DontPlaceBaddies = true;
-		mapo.Computer.DeadSmoke = mapo.SecurityStation.DeadSmoke = PlayerLoop.Prefab("DeadSmoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		LayerMask solid = LayerMask.GetMask("Default", "Doors", "Windows");
@@ -45,7 +44,6 @@ public static class MeleeJob
 		window.gameObject.layer = LayerMask.NameToLayer("Windows");
 		window.health.StartingHealth = 20f;
 		window.DamagedColour = Color.grey;
-		window.DirectionalSmash = Part<ParticleSystem>(window, "DirectionalSmash");
 		InteriorDoor door = mapo.InteriorDoor;
 		door.gameObject.layer = LayerMask.NameToLayer("Doors");
 		door.SlamParticles = Part<ParticleSystem>(door, "SlamParticles");

@@ -66,7 +66,6 @@ public static class SensesJob
 		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(Health)).GetComponent<ShutterCover>();
 		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.GetComponent<Health>();
 		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
-		mapo.Window.DirectionalSmash = Part<ParticleSystem>(mapo.Window, "DirectionalSmash");
 		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(1f, 1f, 4f);
@@ -154,7 +153,7 @@ public static class SensesJob
 		return c;
 	}
 
-	static void Cops(MapObjectSpawner mapo)
+	public static void Cops(MapObjectSpawner mapo)
 	{
 		CopManager cops = mapo.alarmManager.copManager;
 		LayerMask ground = LayerMask.GetMask("Default");

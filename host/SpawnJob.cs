@@ -282,6 +282,7 @@ public static class SpawnJob
 		mapo.Window.frontShutter = Part<tk2dSprite>(mapo.Window, "FrontShutter");
 		mapo.Window.backShutter = Part<tk2dSprite>(mapo.Window, "BackShutter");
 		mapo.Window.bars = Part<tk2dSprite>(mapo.Window, "Bars");
+		mapo.Window.DirectionalSmash = Part<ParticleSystem>(mapo.Window, "DirectionalSmash");
 		mapo.Exit = PlayerLoop.Prefab("LevelStart").transform;
 		mapo.Spikes = Prefab<Spikes>("Spikes");
 		mapo.Spikes.health = Solid(mapo.Spikes, true);
@@ -305,6 +306,7 @@ public static class SpawnJob
 		mapo.SecurityStation.hackComponent = Hack(mapo.SecurityStation, mapo.SecurityStation.ourHealth);
 		mapo.SecurityStation.ourAnim = Anim(mapo.SecurityStation, "SecurityStation");
 		mapo.SecurityStation.monitorsAnim = Anim(mapo.SecurityStation, "SecurityMonitors");
+		mapo.Computer.DeadSmoke = mapo.SecurityStation.DeadSmoke = PlayerLoop.Prefab("DeadSmoke", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		mapo.SecurityStation.ourLight = Part<Light>(mapo.SecurityStation, "Light");
 		mapo.DevilsBasilisk = Prefab<Basilisk>("Basilisk");
 		mapo.DevilsBasilisk.ourHackComponent = Hack(mapo.DevilsBasilisk, Solid(mapo.DevilsBasilisk, true));
