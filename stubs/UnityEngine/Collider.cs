@@ -30,17 +30,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Rigidbody attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent)
-					foreach (Component c in t.gameObject.components)
-						if (c is Rigidbody rb && !rb.destroyed) return rb;
-				return null;
-			}
-		}
-
 		internal bool Live { get { return !destroyed && enabled && gameObject.activeInHierarchy; } }
 	}
 

@@ -49,24 +49,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return lastKeys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-		static KeyCode KeyFromName(string name)
-		{
-			string n = name.Replace(" ", "");
-			if (n.Length == 1 && char.IsDigit(n[0])) n = "Alpha" + n;
-			else if (n == "up" || n == "down" || n == "left" || n == "right") n += "Arrow";
-			KeyCode key;
-			if (!Enum.TryParse(n, true, out key)) throw new ArgumentException("Input Key named: " + name + " is unknown");
-			return key;
-		}
 
 		static bool ByKey(string buttonName, Func<KeyCode, bool> key) { return keyButtons.TryGetValue(buttonName, out KeyCode[] k) && k.Any(key); }
-		public static bool GetButton(string buttonName) { return lastButtons.Contains(buttonName) || ByKey(buttonName, GetKey); }
 		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName) || ByKey(buttonName, GetKeyDown); }
-		public static bool GetButtonUp(string buttonName) { return buttonsUp.Contains(buttonName) || ByKey(buttonName, GetKeyUp); }
 
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
 		public static float GetAxisRaw(string axisName)

@@ -31,12 +31,9 @@ namespace UnityEngine
 
 		T Get<T>(string property) { return properties.TryGetValue(property, out object v) && v is T t ? t : default(T); }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public bool HasProperty(string property) { return properties.ContainsKey(property); }
 		public void SetFloat(string property, float value) { properties[property] = value; }
 		public float GetFloat(string property) { return Get<float>(property); }
-		public void SetInt(string property, int value) { properties[property] = (float)value; }
-		public int GetInt(string property) { return (int)Get<float>(property); }
 		public void SetColor(string property, Color value) { properties[property] = value; }
 		public Color GetColor(string property) { return Get<Color>(property); }
 		public void SetVector(string property, Vector4 value) { properties[property] = value; }

@@ -15,9 +15,7 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
 		public float duration { get; set; } = 5f;
-		public bool loop { get; set; } = true;
 
-		public bool isPlaying { get { return playing && (loop || Time.time < playStart + duration + startLifetime); } }
 		public int particleCount
 		{
 			get

@@ -42,7 +42,6 @@ namespace UnityEngine
 			return v != null ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
 		}
 		public static void SetInt(string key, int value) { Set(key, "i:", value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, "f:", value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
 		public static void SetString(string key, string value) { Set(key, "s:", value); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }

@@ -21,7 +21,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void AddPersistentListener(Object target, string methodName) { m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke()
 		{
 			foreach (PersistentCall p in m_PersistentCalls.ToArray()) if (p.target != null) p.target.GetType().GetMethod(p.methodName, System.Type.EmptyTypes).Invoke(p.target, null);

@@ -19,7 +19,6 @@ namespace UnityEngine.UI
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		public float spacing;
 	}
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
