@@ -8,6 +8,7 @@ public class HackTests
 	{
 		Scene.Begin(TestData.Folder());
 		MapObjectSpawner mapo = HackJob.Setup(level, "heist", 20, skill, 3, 1);
+		mapo.baddyPlacementManager.DontPlaceBaddies = true; // no guard of this building (it differs per process) walks into a hack
 		return HackJob.Land(mapo);
 	}
 
