@@ -252,10 +252,14 @@ public static class GroundbotsJob
 		return mapo;
 	}
 
-	public static void Noise(SolviLiaCharacterController p)
+	// The player runs a few steps behind the bot, on the floor between them; its footsteps make the noise.
+	public static void Noise(Room r)
 	{
-		p.noiseGenerator.MakeNoise(p.transform.position, 30f);
-		Scene.Out.WriteLine(At() + "the player makes a noise at " + p.transform.position.ToString("0.0"));
+		KeyCode key = HackJob.Key(r.toward == CharacterDirection.Left ? "Right" : "Left");
+		Input.SetKey(key, true);
+		Scene.RunUntil(() => r.bot.GetComponent<Ear>().HeardNoise, 1f);
+		Input.SetKey(key, false);
+		Scene.Out.WriteLine(At() + "the player runs to " + r.player.transform.position.ToString("0.0") + ", its footsteps heard: " + r.bot.GetComponent<Ear>().HeardNoise);
 	}
 
 	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
@@ -287,7 +291,7 @@ public static class GroundbotsJob
 			Room r = Place(mapo, kind);
 			Scene.Out.WriteLine(kind + ": room " + r.room.left + ".." + r.room.right + " x " + r.room.bottom + ".." + r.room.top + ", player at " + r.player.transform.position.ToString("0.0") + ", " + r.bot.name + " at " + r.bot.transform.position.ToString("0.0"));
 			Watch(r.bot, r.player.playerHealth, 0.5f);
-			if (kind == "brainbot") Noise(r.player);
+			if (kind == "brainbot") Noise(r);
 			Watch(r.bot, r.player.playerHealth, seconds - 0.5f);
 			Scene.Out.WriteLine("  exceptions: " + PlayerLoop.exceptions.Count);
 		}

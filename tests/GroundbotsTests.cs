@@ -63,7 +63,7 @@ public class GroundbotsTests
 	public void ABrainBotHurriesToANoiseAndAHopperBlowsUpWithThePlayer()
 	{
 		GroundbotsJob.Room r = Begin("brainbot");
-		GroundbotsJob.Noise(r.player);
+		GroundbotsJob.Noise(r);
 		PlayerLoop.Seconds(2.5f);
 		Assert.Equal(10f, r.bot.movementSpeed);
 		Assert.Equal(r.toward, r.bot.direction);
