@@ -229,7 +229,7 @@ public static class HazardsJob
 	{
 		Vector3 top = shutter.transform.position;
 		Component[] hazards = Hazards();
-		return BombsJob.Floors(Object.FindObjectOfType<MapObjectSpawner>().tileMap, null).Where(v => v.y < top.y && Mathf.Abs(v.x - top.x) > 3f && hazards.All(h => Vector3.Distance(h.transform.position, v) > 4f))
+		return BombsJob.Floors(Object.FindObjectOfType<MapObjectSpawner>().tileMap, null).Where(v => v.y < top.y && Mathf.Abs(v.x - top.x) > 6f && hazards.All(h => Vector3.Distance(h.transform.position, v) > 4f))
 			.OrderBy(v => Vector3.Distance(v, top)).DefaultIfEmpty(top + new Vector3(8f, -4f, 0f)).First();
 	}
 

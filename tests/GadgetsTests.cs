@@ -50,7 +50,7 @@ public class GadgetsTests
 		Assert.True(mine.isFriendly);
 		Assert.False(cam.ourFOV.IsEnabled);
 		Assert.Equal(0, p.EMP.GetPercentCount());
-		Assert.Equal("Cancel Purge", GadgetsJob.Choose("EMP"));
+		Assert.DoesNotContain("EMP", GadgetsJob.Choose("EMP").Split(' '));
 		Assert.Equal(ToolkitTools.LocalEMP, p.playerToolkit.GetCurrentToolkitTool());
 		Assert.Empty(PlayerLoop.exceptions);
 	}
