@@ -59,7 +59,7 @@ public static class BombsJob
 	public static SolviLiaCharacterController Land(MapObjectSpawner mapo)
 	{
 		SolviLiaCharacterController player = HackJob.Land(mapo);
-		foreach (Baddy b in Object.FindObjectsOfType<Baddy>()) b.gameObject.SetActive(false);
+		HazardsJob.Alone();
 		foreach (Component c in new[] { typeof(Mine), typeof(ElecTrap), typeof(Laser), typeof(Spikes), typeof(SecCam) }.SelectMany(t => Object.FindObjectsOfType(t))) Object.Destroy(c.gameObject);
 		PlayerLoop.Frame();
 		return player;

@@ -274,12 +274,12 @@ public static class FlyingbotsJob
 		PlayerLoop.Frames(20);
 	}
 
-	// The player runs left until the ear hears its footsteps (a second at most).
-	public static void RunLeft(SolviLiaCharacterController p, Ear ear)
+	// The player runs the way (Left or Right) until the ear hears its footsteps (a second at most).
+	public static void RunUntilHeard(SolviLiaCharacterController p, string way, Ear ear)
 	{
-		Input.SetKey(HackJob.Key("Left"), true);
+		Input.SetKey(HackJob.Key(way), true);
 		Scene.RunUntil(() => ear.HeardNoise, 1f);
-		Input.SetKey(HackJob.Key("Left"), false);
+		Input.SetKey(HackJob.Key(way), false);
 		PlayerLoop.Frames(2);
 	}
 
@@ -465,7 +465,7 @@ public static class FlyingbotsJob
 		FloatingBaddy bf = Place(mapo, BombFly, x + 3, 4);
 		PlayerLoop.Seconds(0.5f);
 		Ear ear = bf.GetComponentInChildren<Ear>();
-		RunLeft(p, ear);
+		RunUntilHeard(p, "Left", ear);
 		Scene.Out.WriteLine(At() + "the player runs left to " + p.transform.position.ToString("0.0") + ": bomb fly bot hears the player " + ear.HeardNoise + ", danger light " + bf.GetComponent<BombFlyBot>().ourDangerLight.color);
 		Scene.RunUntil(() => bf == null, 6f);
 		PlayerLoop.Seconds(0.5f);

@@ -87,11 +87,13 @@ public static class GadgetsJob
 		return (GoombaBaddy)Mapo.baddyPlacementManager.PlaceBaddyAt(g, at, CharacterDirection.Left);
 	}
 
+	public static string Choose(string command) { return Choose(SensesJob.Player, command); }
+
 	// Holds the toolkit key, turns the menu left until the tool's entry is selected (round to Cancel when the menu holds
 	// none) and lets go, so the game takes the selected entry; gives the entries the menu showed.
-	public static string Choose(string command)
+	public static string Choose(SolviLiaCharacterController p, string command)
 	{
-		ToolkitMenu menu = SensesJob.Player.playerToolkit.toolkitMenu;
+		ToolkitMenu menu = p.playerToolkit.toolkitMenu;
 		BombsJob.Hold(KeyCode.N, true);
 		string shown = string.Join(" ", menu.toolkitItems.Select(i => i.command));
 		for (int i = 0; i < menu.toolkitItems.Count && menu.toolkitItems[menu.selected].command != command; i++) Scene.Press(KeyCode.A);

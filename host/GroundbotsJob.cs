@@ -255,10 +255,7 @@ public static class GroundbotsJob
 	// The player runs a few steps behind the bot, on the floor between them; its footsteps make the noise.
 	public static void Noise(Room r)
 	{
-		KeyCode key = HackJob.Key(r.toward == CharacterDirection.Left ? "Right" : "Left");
-		Input.SetKey(key, true);
-		Scene.RunUntil(() => r.bot.GetComponent<Ear>().HeardNoise, 1f);
-		Input.SetKey(key, false);
+		FlyingbotsJob.RunUntilHeard(r.player, r.toward == CharacterDirection.Left ? "Right" : "Left", r.bot.GetComponent<Ear>());
 		Scene.Out.WriteLine(At() + "the player runs to " + r.player.transform.position.ToString("0.0") + ", its footsteps heard: " + r.bot.GetComponent<Ear>().HeardNoise);
 	}
 

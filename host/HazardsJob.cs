@@ -201,10 +201,7 @@ public static class HazardsJob
 	// The player holds Tools and turns the toolkit menu with Left until the tool is chosen.
 	public static string Tool(SolviLiaCharacterController p, string command)
 	{
-		ToolkitMenu menu = p.playerToolkit.toolkitMenu;
-		BombsJob.Hold(KeyCode.N, true);
-		for (int i = 0; i < menu.toolkitItems.Count && menu.toolkitItems[menu.selected].command != command; i++) Scene.Press(KeyCode.A);
-		BombsJob.Hold(KeyCode.N, false);
+		GadgetsJob.Choose(p, command);
 		PlayerLoop.Seconds(0.5f);
 		return p.playerToolkit.GetCurrentToolDisplayName();
 	}

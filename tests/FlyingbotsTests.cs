@@ -144,7 +144,7 @@ public class FlyingbotsTests
 		PlayerLoop.Seconds(1f);
 		Ear ear = b.GetComponentInChildren<Ear>();
 		Assert.False(b == null || ear.HeardNoise);
-		FlyingbotsJob.RunLeft(p, ear);
+		FlyingbotsJob.RunUntilHeard(p, "Left", ear);
 		Assert.True(ear.HeardNoise);
 		Assert.True(Scene.RunUntil(() => b == null, 6f));
 		Assert.Empty(PlayerLoop.exceptions);
