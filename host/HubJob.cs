@@ -361,7 +361,7 @@ public static class LevelSelectJob
 		PlayerData data = hub.playerData;
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "level select open " + (display != null) + ", clearance " + data.GetUpgradeLevel("Airship") + ", " + data.GetDaysRemaining() + " days: " + Shown(display));
 		List<string> keys = Scene.Keys(o);
-		if (keys != null) Scene.Press(keys, () => Shown(display) + " level asked: " + (Scene.LevelsAsked.Count > 0 ? string.Join(", ", Scene.LevelsAsked) : "none") + ", hub screen " + hub.GetIsUIOpen());
+		if (keys != null) Scene.Press(keys, () => Shown(display) + " level asked: " + (Scene.LevelsAsked.Count > 0 ? string.Join(", ", Scene.LevelsAsked) : "none") + ", hub screen " + hub.GetIsUIOpen() + "; " + TitleJob.Shown(Object.FindObjectOfType<MainMenu>()));
 		else
 		{
 			Scene.Press(KeyCode.S);
@@ -405,7 +405,7 @@ public static class PauseJob
 		SolviLiaCharacterController p = Object.FindObjectOfType<SolviLiaCharacterController>();
 		MainMenu menu = Object.FindObjectOfType<MainMenu>();
 		return (menu == null ? "menu closed" : TitleJob.Shown(menu))
-			+ "; time scale " + Time.timeScale + ", music volume " + opener.pauseManager.musicPlayer.volume.ToString("0.0") + ", player control " + (p.ShouldProcessCharacterInput ? "on" : "off");
+			+ "; time scale " + Time.timeScale + ", music volume " + opener.pauseManager.musicPlayer.volume.ToString("0.0") + ", player control " + (p == null ? "gone" : p.ShouldProcessCharacterInput ? "on" : "off");
 	}
 
 	public static void Choose(string button)
@@ -423,7 +423,7 @@ public static class PauseJob
 		List<string> keys = Scene.Keys(o);
 		if (keys != null)
 		{
-			Scene.Press(keys, () => Shown(opener) + (health.Terminating ? ", terminating" : ""));
+			Scene.Press(keys, () => Shown(opener) + (health.Terminating ? ", terminating" : "") + (Scene.LevelsAsked.Count > 0 ? "; level asked: " + string.Join(", ", Scene.LevelsAsked) : ""));
 			return;
 		}
 		Scene.Press(KeyCode.Escape);
@@ -433,10 +433,6 @@ public static class PauseJob
 		Scene.Press(KeyCode.Escape);
 		Scene.Press(KeyCode.Escape);
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Pause twice: " + Shown(opener));
-		opener.scoresheetManager.scoresheetShowing = true;
-		Scene.Press(KeyCode.Escape);
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "Pause with the scoresheet showing: " + Shown(opener));
-		opener.scoresheetManager.scoresheetShowing = false;
 		Scene.Press(KeyCode.Escape);
 		Choose("Terminate Employee");
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "Terminate Employee: " + Shown(opener) + ", terminating " + health.Terminating);

@@ -155,7 +155,9 @@ public static class TitleJob
 		menu.normalColour = Color.white;
 		menu.highlightedColour = Color.yellow;
 		menu.pressedColour = Color.red;
-		BasicMenu top = Menu(menu, "TopLevel"), confirm = Menu(menu, "ConfirmNewGame"), options = Menu(menu, "Options"), controls = Menu(menu, "Controls");
+		BasicMenu top = Menu(menu, "TopLevel"), confirm = Confirm(menu, top, "ConfirmNewGame", "NewGameEstablisher"), options = Menu(menu, "Options"), controls = Menu(menu, "Controls");
+		BasicMenu toTitle = Confirm(menu, top, "ConfirmReturnToTitle", "TitleScreen");
+		menu.ReturnToTitleText = Scene.Add<Text>("Question", toTitle.transform);
 		menu.TopLevelMenu = top;
 
 		Item<btn_LoadLevel>(top, "Continue", "OnClick").LevelToLoad = "Hub_01";
@@ -167,10 +169,7 @@ public static class TitleJob
 		Item<btn_TerminateEmployee>(top, "Terminate Employee", "OnClick").mainMenu = menu;
 		Opens(top, "Options", options);
 		Item<btn_QuitGame>(top, "Quit", "OnClick");
-		Item<Button>(top, "Return To Title", null);
-
-		Item<btn_LoadLevel>(confirm, "Yes", "OnClick").LevelToLoad = "NewGameEstablisher";
-		Opens(confirm, "No", top);
+		Opens(top, "Return To Title", toTitle);
 
 		foreach (string key in new[] { "SoundVolume", "MusicVolume", "Bloom", "CameraDirt", "Deadzone" })
 		{
@@ -211,6 +210,14 @@ public static class TitleJob
 		m.ourCanvasGroup = m.gameObject.AddComponent<CanvasGroup>();
 		m.ourCanvasGroup.alpha = 0f;
 		menu.allMenus.Add(m);
+		return m;
+	}
+
+	static BasicMenu Confirm(MainMenu menu, BasicMenu top, string name, string level)
+	{
+		BasicMenu m = Menu(menu, name);
+		Item<btn_LoadLevel>(m, "Yes", "OnClick").LevelToLoad = level;
+		Opens(m, "No", top);
 		return m;
 	}
 
@@ -268,7 +275,7 @@ public static class TitleJob
 	{
 		BasicMenu m = menu == null ? null : Active(menu);
 		GameObject selected = m == null ? null : menu.GetEventSystem().currentSelectedGameObject;
-		return "menu " + (m == null ? "none" : m.name + ": " + string.Join(" | ", m.buttons.Select(b => b.gameObject == selected ? "[" + b.name + "]" : b.name)));
+		return "menu " + (m == null ? "none" : m.name + ": " + (m.transform == menu.ReturnToTitleText.transform.parent ? "\"" + menu.ReturnToTitleText.text + "\" " : "") + string.Join(" | ", m.buttons.Select(b => b.gameObject == selected ? "[" + b.name + "]" : b.name)));
 	}
 
 	public static void Show(MainMenu menu) { Scene.Out.WriteLine(SplashJob.At() + Shown(menu)); }

@@ -46,6 +46,8 @@ public class HubTests
 		Scene.Press(KeyCode.Escape);
 		Assert.False(hub.GetIsUIOpen() || hub.MainCamGlitch.enabled || hub.tvEffect.enabled || hub.credits.pause);
 		Assert.True(player.ShouldProcessCharacterInput && player.ShouldProcessCharacterMovement);
+		Scene.Press(KeyCode.Escape);
+		Assert.Equal("> RETURN TO TITLE SCREEN?", Object.FindObjectOfType<MainMenu>().ReturnToTitleText.text);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
@@ -112,7 +114,7 @@ public class HubTests
 	}
 
 	[Fact]
-	public void PauseStopsTimeDucksMusicAndResumeGivesThemBack()
+	public void PauseStopsTimeDucksMusicResumeGivesThemBackAndReturnToTitleAsksForTheTitle()
 	{
 		Scene.Begin(TestData.Folder());
 		InstantiateMainMenu opener = PauseJob.Setup();
@@ -123,6 +125,10 @@ public class HubTests
 		PauseJob.Choose("Resume");
 		Assert.Null(Object.FindObjectOfType<MainMenu>());
 		Assert.Equal((1f, 1f, true), (Time.timeScale, opener.pauseManager.musicPlayer.volume, player.ShouldProcessCharacterInput));
+		Scene.Press(KeyCode.Escape);
+		PauseJob.Choose("Return To Title");
+		TitleJob.Choose(Object.FindObjectOfType<MainMenu>(), "Yes");
+		Assert.Equal(new[] { "TitleScreen" }, Scene.LevelsAsked);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
