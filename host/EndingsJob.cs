@@ -151,6 +151,7 @@ public static class EndingsJob
 
 	public static void Run(Options o)
 	{
+		int? heists = o.Number("heists"), deaths = o.Number("deaths"), teleporter = o.Number("teleporter");
 		int seed = 0;
 		foreach (char ch in o.Seed) seed = seed * 31 + ch;
 		Random.seed = seed;
@@ -206,7 +207,7 @@ public static class EndingsJob
 		}
 
 		Scene.Begin(o.Data);
-		FinalReport r = SetupFinalReport(o.Number("heists"), o.Number("deaths"), o.Number("teleporter"));
+		FinalReport r = SetupFinalReport(heists, deaths, teleporter);
 		w.WriteLine("== Final report");
 		w.WriteLine(TypeFinalReport(r));
 		w.WriteLine("achievements: " + Achieved());

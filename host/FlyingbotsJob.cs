@@ -207,7 +207,6 @@ public static class FlyingbotsJob
 		guard.movementSpeed = 13f;
 
 		CubebotBaddy cube = baddies.CubeBot;
-		cube.explodingObject = HazardsJob.Explosive(cube);
 		cube.myRigidbody.isKinematic = true;
 
 		Leech leech = baddies.Leech = PlayerLoop.Prefab("Leech", typeof(Leech), typeof(AudioSource)).GetComponent<Leech>();

@@ -90,6 +90,7 @@ public static class MoveJob
 	{
 		int every = o.Int("every", 10);
 		string keys = o.Get("keys", null);
+		if (keys != null) o.Value("keys", keys, s => s, s => Parse(s).All(k => k.Item2.All(n => Scene.Key(n) >= 0)), "FRAME:KEY,KEY ... of game actions or key names");
 		string upgrades = o.Value("upgrades", "", s => s, s => s.Split(' ', StringSplitOptions.RemoveEmptyEntries).All(h => new[] { "wall", "ledge", "drop" }.Contains(h) || Resources.LoadAll<Item>("Items").Any(i => i.dataName == h)), "upgrade names and wall, ledge or drop");
 		for (int i = 0; i < (keys == null ? Presets.GetLength(0) : 1); i++)
 		{
@@ -98,7 +99,6 @@ public static class MoveJob
 			SolviLiaCharacterController p = Setup(o.Level, o.Seed, how.Where(h => char.IsUpper(h[0])).ToArray());
 			foreach (string kind in how.Where(h => char.IsLower(h[0]))) Course(p, kind);
 			Scene.Out.WriteLine((keys == null ? Presets[i, 0] : "keys") + " (" + (how.Length == 0 ? "spawned building" : string.Join(", ", how)) + "): " + (keys ?? Presets[i, 2]));
-			if (keys != null) o.Value("keys", keys, s => s, s => Parse(s).All(k => k.Item2.All(n => Scene.Key(n) >= 0)), "FRAME:KEY,KEY ... of game actions or key names");
 			foreach (string line in Play(p, keys ?? Presets[i, 2], every)) Scene.Out.WriteLine(line);
 		}
 		foreach (Exception e in PlayerLoop.exceptions) Scene.Out.WriteLine("exception: " + e);

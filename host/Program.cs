@@ -19,8 +19,11 @@ public static class Program
 			if (Jobs.TryGetValue(options.Job, out Action<Options> job))
 			{
 				Scene.Begin(options.Data);
+				Scene.Add<InputManager>("0 InputManager"); // the game's actions, declared by the first InputManager that starts: --keys is read before a job's scenes
+				UnityEngine.PlayerLoop.Frame();
+				Scene.Begin(options.Data);
 				job(options);
-				return UnityEngine.PlayerLoop.exceptions.Count == 0 ? 0 : 1;
+				return UnityEngine.PlayerLoop.exceptionsReported == 0 ? 0 : 1;
 			}
 		}
 		catch (UsageException e) { wrong = e.Message; }

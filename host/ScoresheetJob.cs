@@ -76,9 +76,28 @@ public static class ScoresheetJob
 		}
 	}
 
+	// The pod takes Action only from a player who has left it (TeleporterSensor): put in it, he walks out of its reach, away from the building, and back beside it.
+	static void WalkOut(SolviLiaCharacterController p, Transform pod)
+	{
+		p.transform.position = pod.position + Vector3.up * 3f;
+		string away = pod.position.x < p.tileMap.size_x * 2f ? "Left" : "Right";
+		Walk(HackJob.Key(away), () => Mathf.Abs(p.transform.position.x - pod.position.x) > 6f);
+		Walk(HackJob.Key(away == "Left" ? "Right" : "Left"), () => Mathf.Abs(p.transform.position.x - pod.position.x) < 3f);
+	}
+
+	static void Walk(KeyCode key, System.Func<bool> done)
+	{
+		Input.SetKey(key, true);
+		Scene.RunUntil(done, 5f);
+		Input.SetKey(key, false);
+		PlayerLoop.Frames(10);
+	}
+
 	public static void Leave(SolviLiaCharacterController p)
 	{
-		p.transform.position = Object.FindObjectOfType<Teleporter>().transform.position + Vector3.up * 3f;
+		Transform pod = Object.FindObjectOfType<Teleporter>().transform;
+		WalkOut(p, pod);
+		p.transform.position = pod.position + Vector3.up * 3f;
 		p.myRigidbody.WakeUp();
 		Input.SetKey(HackJob.Key("Action"), true);
 		Scene.RunUntil(() => p.mapo.scoresheetManager.scoresheetShowing, 15f);
@@ -129,17 +148,16 @@ public static class ScoresheetJob
 		ScoresheetManager s = mapo.scoresheetManager;
 		Scene.Out.WriteLine("Action held in the pod: player input " + p.ShouldProcessCharacterInput + ", movement " + p.ShouldProcessCharacterMovement + ", widescreen bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", music playing " + s.musicManager.musicPlayer.isPlaying);
 		ScoreSheet sheet = Sheet();
-		if (sheet == null)
+		if (sheet == null) Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s no score sheet: the pod did not leave, haul " + data.GetGoldCount());
+		else
 		{
-			Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s no score sheet: the pod did not leave, haul " + data.GetGoldCount());
-			return;
+			Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s: bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", HUD shown " + s.theUIOverlay.activeSelf + ", bloom " + s.bloomFX.bloomIntensity + ", vignetting " + s.vignetting.intensity);
+			Scene.Out.WriteLine("sheet: " + Print(sheet));
+			PlayerLoop.Frames(2);
+			Scene.Out.WriteLine("records: " + Records(data));
+			Choose(false);
+			Scene.Out.WriteLine("Next asks for " + string.Join(", ", Scene.LevelsAsked) + "; saved bank " + Saved("Bank") + ", days " + Saved("DaysRemaining"));
 		}
-		Scene.Out.WriteLine("after " + Time.time.ToString("0.0") + "s: bars " + s.wideScreen.WS_top.canvasRenderer.GetAlpha() + ", HUD shown " + s.theUIOverlay.activeSelf + ", bloom " + s.bloomFX.bloomIntensity + ", vignetting " + s.vignetting.intensity);
-		Scene.Out.WriteLine("sheet: " + Print(sheet));
-		PlayerLoop.Frames(2);
-		Scene.Out.WriteLine("records: " + Records(data));
-		Choose(false);
-		Scene.Out.WriteLine("Next asks for " + string.Join(", ", Scene.LevelsAsked) + "; saved bank " + Saved("Bank") + ", days " + Saved("DaysRemaining"));
 
 		Scene.Begin(o.Data);
 		mapo = Setup(o.Level, o.Seed);

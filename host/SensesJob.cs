@@ -53,7 +53,7 @@ public static class SensesJob
 
 	public static MapObjectSpawner Setup(int level, string seed)
 	{
-		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, 0);
+		MapObjectSpawner mapo = HackJob.Setup(level, seed, 0, null, null, null);
 		Cops(mapo);
 		Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		Floater = Floating(mapo.mask);

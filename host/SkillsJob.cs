@@ -216,11 +216,11 @@ public static class SkillsJob
 
 	public static void Run(Options o)
 	{
+		List<string> keys = Scene.Keys(o);
 		SkillUIManager skills = Open(o.Number("bank"));
 		PanelRoot panels = Object.FindObjectOfType<PanelRoot>();
 		Scene.Out.WriteLine("held Action at the workbench: " + skills.playerBreakout.text + " " + skills.playerHeistCount.text + ", in focus " + skills.IsMenuInFocus + ", hub UI open " + skills.GetComponentInParent<WorkBench>().hubManager.GetIsUIOpen()
 			+ ", player input " + (Object.FindObjectOfType<SolviLiaCharacterController>().ShouldProcessCharacterInput ? "on" : "off") + "; category " + panels.currentPanel.name + ": " + Shown(skills));
-		List<string> keys = Scene.Keys(o);
 		if (keys != null) Scene.Press(keys, () =>
 		{
 			GameObject selected = EventSystem.current.currentSelectedGameObject;

@@ -21,6 +21,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> running = new List<Coroutine>();
 		static readonly List<(Object obj, float at)> doomed = new List<(Object, float)>();
 		public static readonly List<Exception> exceptions = new List<Exception>();
+		public static int exceptionsReported; // all of a run's, which Reset keeps
 
 		public static float frameTime = 1f / 60f;
 
@@ -120,6 +121,7 @@ namespace UnityEngine
 		internal static void Report(Exception e)
 		{
 			exceptions.Add(e);
+			exceptionsReported++;
 			Debug.LogException(e);
 		}
 
