@@ -8,10 +8,12 @@ using static Scene;
 
 public static class BombsJob
 {
+	// The premise, in memory: 20 heists done and each upgrade at level 1, or what the profile holds where it holds more.
 	public static MapObjectSpawner Setup(int level, string seed, params string[] upgrades)
 	{
-		MapObjectSpawner mapo = HackJob.Setup(level, seed, 20, 1, 0, 0);
-		foreach (string u in new[] { "BombCount", "BombStrength", "BombRigSpeed", "RemoteDetonate" }.Concat(upgrades)) mapo.playerData.SetUpgradeLevel(u, 1);
+		string heists = "SwindleData.txt?tag=TotalCompletedHeists";
+		MapObjectSpawner mapo = HackJob.Setup(level, seed, System.Math.Max(20, ES2.Exists(heists) ? ES2.Load<int>(heists) : 0), null, null, null);
+		foreach (string u in new[] { "HackSkill", "BombCount", "BombStrength", "BombRigSpeed", "RemoteDetonate" }.Concat(upgrades)) AtLeast(mapo.playerData, u);
 		DTileMap map = mapo.tileMap;
 		map.bulletTime = Camera.main.gameObject.AddComponent<BulletTime>();
 		map.pauseManager = map.bulletTime.pauseManager = Object.FindObjectOfType<PauseManager>();
@@ -33,7 +35,7 @@ public static class BombsJob
 	// The player holds the remote detonator: its upgrade, the toolkit menu to choose it from, its data lines.
 	public static SolviLiaCharacterController Remote(MapObjectSpawner mapo)
 	{
-		mapo.playerData.SetUpgradeLevel("RemoteDetonate", 1);
+		AtLeast(mapo.playerData, "RemoteDetonate");
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		Menu(p);
 		RemoteDetonation remote = p.remoteDetonation;
@@ -42,6 +44,8 @@ public static class BombsJob
 		remote.DataLinePrefab = PlayerLoop.Prefab("DataLine", typeof(DataLine)).GetComponent<DataLine>();
 		return p;
 	}
+
+	public static void AtLeast(PlayerData data, string upgrade) { data.SetUpgradeLevel(upgrade, System.Math.Max(1, data.GetUpgradeLevel(upgrade))); }
 
 	// The player prefab's toolkit menu and the item prefab it lays out.
 	public static void Menu(SolviLiaCharacterController p)

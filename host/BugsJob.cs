@@ -54,16 +54,20 @@ public static class BugsJob
 		Scene.Out.WriteLine("heist loaded: employee " + data.GetCharacterName() + ", bank " + data.GetBankCount() + ", legacy bugs: " + Legacy(ap));
 		BombsJob.Choose(3);
 		Scene.Out.WriteLine("tool " + player.playerToolkit.GetCurrentToolDisplayName() + ", bugs " + player.bugRigging.GetBugCount() + "; bank " + data.GetBankCount());
-		Bug bug = Place(player, true);
-		Scene.Out.WriteLine("bug placed at " + bug.transform.position + ", computers within reach " + Object.FindObjectsOfType<Computer>().Count(c => c.GetBugCount() > 0) + ", bugs left " + player.bugRigging.GetBugCount());
-		for (int i = 0; i < 3; i++)
+		Bug bug = null;
+		if (MeleeJob.Found(Object.FindObjectOfType<Computer>(), "computer"))
 		{
-			PlayerLoop.Seconds(2f);
-			Scene.Out.WriteLine(Time.time.ToString("0.0") + "s bank " + data.GetBankCount() + "; " + bug.bugStatus + ", £" + bug.GetCashPerSec() + "/s; HUD: " + ap.ToolText.text + " | " + ap.bugInfo.text.Replace("\n", " | "));
+			bug = Place(player, true);
+			Scene.Out.WriteLine("bug placed at " + bug.transform.position + ", computers within reach " + Object.FindObjectsOfType<Computer>().Count(c => c.GetBugCount() > 0) + ", bugs left " + player.bugRigging.GetBugCount());
+			for (int i = 0; i < 3; i++)
+			{
+				PlayerLoop.Seconds(2f);
+				Scene.Out.WriteLine(Time.time.ToString("0.0") + "s bank " + data.GetBankCount() + "; " + bug.bugStatus + ", £" + bug.GetCashPerSec() + "/s; HUD: " + ap.ToolText.text + " | " + ap.bugInfo.text.Replace("\n", " | "));
+			}
 		}
 		ScoreSheet sheet = EndHeist(player);
 		int saved = ScoresheetJob.Saved("LegacyBugCount");
-		Scene.Out.WriteLine("left in the pod, " + sheet.HeistComplete.text + ": bug chance of discovery " + bug.chanceOfDiscovery + "; bank " + data.GetBankCount() + "; saved legacy bugs " + saved + ": "
+		Scene.Out.WriteLine("left in the pod, " + sheet.HeistComplete.text + ": " + (bug == null ? "no bug" : "bug chance of discovery " + bug.chanceOfDiscovery) + "; bank " + data.GetBankCount() + "; saved heists done " + ScoresheetJob.Saved("TotalCompletedHeists") + ", legacy bugs " + saved + ": "
 			+ string.Join(", ", Enumerable.Range(0, saved).Select(i => Saved<string>(data, "_Bug_" + i + "_Address") + " £" + Saved<int>(data, "_Bug_" + i + "_CashFlow") + "/s chance " + Saved<float>(data, "_Bug_" + i + "_Chance"))));
 		foreach (System.Exception e in PlayerLoop.exceptions) Scene.Out.WriteLine("exception: " + e);
 	}

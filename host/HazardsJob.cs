@@ -37,7 +37,6 @@ public static class HazardsJob
 
 	public static MapObjectSpawner Setup(string seed, int level = 4)
 	{
-		ES2.Save(20, "SwindleData.txt?tag=TotalCompletedHeists");
 		MapObjectSpawner mapo = HackJob.Setup(level, seed, 20, 2, null, null);
 		Camera cam = Camera.main;
 		cam.gameObject.AddComponent<CC_HueSaturationValue>();
@@ -67,7 +66,6 @@ public static class HazardsJob
 		TileManager tiles = mapo.tileMap.tileManager;
 		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		SensesJob.Cops(mapo);
-		mapo.baddyPlacementManager.CubeBot.explodingObject = Explosive(mapo.baddyPlacementManager.CubeBot);
 		SensesJob.Jetpack(mapo.baddyPlacementManager.jetpackBaddy);
 		BombsJob.Remote(mapo);
 		HackJob.Land(mapo);

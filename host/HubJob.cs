@@ -295,10 +295,14 @@ public static class HubJob
 
 public static class HackStationJob
 {
-	public static HackStationDisplay Open(HubManager hub)
+	// Once the hub has loaded the profile, the job's premise in memory: the station unlocked, and the bank at --bank when given.
+	public static HackStationDisplay Open(HubManager hub, int? bank)
 	{
 		HoldToActivate zone = GameObject.Find("HackZone").GetComponent<HoldToActivate>();
-		HubJob.WalkTo(HubJob.Loaded(hub), zone);
+		SolviLiaCharacterController player = HubJob.Loaded(hub);
+		hub.playerData.SetUpgradeLevel("BowStreetHacker", 1);
+		if (bank != null) hub.playerData.AddToBank(bank.Value - hub.playerData.GetBankCount());
+		HubJob.WalkTo(player, zone);
 		HubJob.Hold(KeyCode.B, 1.1f);
 		return Object.FindObjectOfType<HackStationDisplay>();
 	}
@@ -310,15 +314,11 @@ public static class HackStationJob
 
 	public static void Run(Options o)
 	{
-		HubManager hub = HubJob.Setup();
-		PlayerData data = hub.playerData;
-		data.Load();
-		data.SetUpgradeLevel("BowStreetHacker", 1);
-		data.AddToBank(int.Parse(o.Get("bank", "1000")));
-		data.Save();
-		HackStationDisplay display = Open(hub);
-		Scene.Out.WriteLine(HubJob.At(Time.time) + "hack station open " + (display != null) + ": " + Shown(display) + "; hub screen " + hub.GetIsUIOpen());
+		int? bank = o.Number("bank");
 		List<string> keys = Scene.Keys(o);
+		HubManager hub = HubJob.Setup();
+		HackStationDisplay display = Open(hub, bank);
+		Scene.Out.WriteLine(HubJob.At(Time.time) + "hack station open " + (display != null) + ": " + Shown(display) + "; hub screen " + hub.GetIsUIOpen());
 		if (keys != null) Scene.Press(keys, () => Shown(display) + "; open " + display.gameObject.activeSelf + ", hub screen " + hub.GetIsUIOpen());
 		else
 		{
@@ -332,7 +332,7 @@ public static class HackStationJob
 			Scene.Out.WriteLine(HubJob.At(Time.time) + "Escape: open " + display.gameObject.activeSelf + ", hub screen " + hub.GetIsUIOpen() + ", UIBack played " + Object.FindObjectsOfType<AudioObject>().Count(a => a.audioID == "UIBack") + " time(s)");
 		}
 		Scene.Begin(o.Data);
-		data = NewCharacterJob.Profile();
+		PlayerData data = NewCharacterJob.Profile();
 		data.Load();
 		Scene.Out.WriteLine("saved: " + data.GetDaysRemaining() + " days, bank " + data.GetBankCount() + ", next hack cost " + data.GetNextHackCost());
 	}
@@ -356,11 +356,11 @@ public static class LevelSelectJob
 
 	public static void Run(Options o)
 	{
+		List<string> keys = Scene.Keys(o);
 		HubManager hub = HubJob.Setup();
 		LevelSelectDisplay display = Open(hub);
 		PlayerData data = hub.playerData;
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "level select open " + (display != null) + ", clearance " + data.GetUpgradeLevel("Airship") + ", " + data.GetDaysRemaining() + " days: " + Shown(display));
-		List<string> keys = Scene.Keys(o);
 		if (keys != null) Scene.Press(keys, () => Shown(display) + " level asked: " + (Scene.LevelsAsked.Count > 0 ? string.Join(", ", Scene.LevelsAsked) : "none") + ", hub screen " + hub.GetIsUIOpen());
 		else
 		{

@@ -20,8 +20,9 @@ public static class LevelJob
 
 	static List<T> PerLevel<T>(Func<int, T> make) { return Enumerable.Range(0, 6).Select(make).ToList(); }
 
-	// programs: the heist scene's ActivePrograms, held by the profile before it loads (null for the level alone).
-	public static DTileMap Setup(int level, string seed, ActivePrograms programs = null)
+	// programs: the heist scene's ActivePrograms, held by the profile before it loads (null for the level alone);
+	// heists: the completed heists the building is made for, in memory (null keeps the profile's).
+	public static DTileMap Setup(int level, string seed, ActivePrograms programs = null, int? heists = null)
 	{
 		Camera cam = Scene.Add<Camera>("Main Camera");
 		cam.tag = "MainCamera";
@@ -40,6 +41,11 @@ public static class LevelJob
 		player.Load();
 		player.SetLevel(level);
 		player.Save();
+		if (heists != null)
+		{
+			player.gameObject.AddComponent<HeistsPremise>().heists = heists.Value;
+			player.ToTellPostLoad.Add(player.gameObject);
+		}
 		LayerMask ground = LayerMask.GetMask("Default");
 
 		GameObject go = new GameObject("_LevelGenerator");
@@ -234,4 +240,13 @@ public static class LevelJob
 			Scene.Out.WriteLine();
 		}
 	}
+}
+
+// A job's premise, kept in memory: the completed heists, set again each time the game loads the profile (as the map does before it builds)
+// and tells this PostLoad.
+public class HeistsPremise : MonoBehaviour
+{
+	public int heists;
+
+	void PostLoad() { GetComponent<PlayerData>().TotalCompletedHeists = heists; }
 }

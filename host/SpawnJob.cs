@@ -49,9 +49,8 @@ public static class SpawnJob
 		ActivePrograms programs = Scene.Add<ActivePrograms>("ActivePrograms");
 		programs.thisAddress = programs.gameObject.AddComponent<HouseNumber>();
 		programs.bugInfo = Part<Text>(programs, "BugInfo");
-		DTileMap map = LevelJob.Setup(level, seed, programs);
+		DTileMap map = LevelJob.Setup(level, seed, programs, heists);
 		PlayerData data = map.playerData;
-		data.TotalCompletedHeists = heists ?? data.TotalCompletedHeists;
 		programs.playerData = data;
 		data.achievementManager = Scene.Add<AchievementManager>("AchievementManager");
 		Camera cam = Camera.main;
@@ -195,6 +194,7 @@ public static class SpawnJob
 		baddies.CubeBot.ourAnim = Anim(baddies.CubeBot, "CubeBot");
 		baddies.CubeBot.Body = baddies.CubeBot.ourAnim.transform;
 		baddies.CubeBot.landParticles = Part<ParticleSystem>(baddies.CubeBot, "LandParticles");
+		baddies.CubeBot.explodingObject = HazardsJob.Explosive(baddies.CubeBot);
 		baddies.thiefBaddy = Guard<GoombaBaddy>("Thief");
 		baddies.GatBotBaddy = Guard<GoombaBaddy>("GatBot");
 		baddies.ShieldBot = Guard<GoombaBaddy>("ShieldBot");
@@ -503,10 +503,9 @@ public static class SpawnJob
 
 	public static void Run(Options o)
 	{
-		int heists = int.Parse(o.Get("heists", "0"));
-		MapObjectSpawner mapo = Setup(o.Level, o.Seed, heists);
+		MapObjectSpawner mapo = Setup(o.Level, o.Seed, o.Number("heists"));
 		Scene.RunUntil(() => mapo.isFinished, 1f);
-		Scene.Out.WriteLine("level " + o.Level + ", seed " + o.Seed + ", " + heists + " heists done; placed: " + Counts());
+		Scene.Out.WriteLine("level " + o.Level + ", seed " + o.Seed + ", " + mapo.playerData.TotalCompletedHeists + " heists done; placed: " + Counts());
 		Scene.Out.WriteLine("worth of the level: " + mapo.TotalLevelWorth + " (computers and gold); GoldLabel initial worth " + mapo.goldLabelSystem.GetInitialWorth() + " (computers count with HackSkill)");
 		Teleporter pod = null;
 		Scene.RunUntil(() => (pod = Object.FindObjectOfType<Teleporter>()) != null && pod.Dirt.renderer.enabled, 10f);

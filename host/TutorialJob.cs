@@ -43,17 +43,22 @@ public static class TutorialJob
 		return mapo;
 	}
 
-	// A heist as the spawn job builds it, ShowTutorial as --showtutorial says (the saved setting without it); the pod lands and opens.
+	// A heist as the score sheet job builds it, ShowTutorial as --showtutorial says (the saved setting without it); the pod lands and opens.
 	public static MapObjectSpawner Heist(int level, string seed, int? show)
 	{
-		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, null);
+		MapObjectSpawner mapo = ScoresheetJob.Setup(level, seed);
 		mapo.highlighterGUI.TutorialLabel.gameObject.SetActive(false); // the scene holds the hint label hidden
 		if (show != null) mapo.tileMap.systemData.SetInt("ShowTutorial", show.Value);
 		SpawnJob.Land(mapo);
 		return mapo;
 	}
 
-	public static TutorialTrigger Hint() { return Object.FindObjectOfType<TutorialTrigger>(); }
+	// The hint the pod placed as it landed, 16 beside it (Teleporter.DoTutorialObject); a computer places its own where it stands.
+	public static TutorialTrigger Hint()
+	{
+		Vector3 pod = Object.FindObjectOfType<Teleporter>().transform.position;
+		return Object.FindObjectsOfType<TutorialTrigger>().FirstOrDefault(t => Vector3.Distance(t.transform.position, pod + new Vector3(pod.x < 0 ? 16 : -16, 0, 0)) < 0.1f);
+	}
 
 	public static void Stand(SolviLiaCharacterController player, Vector3 at)
 	{
@@ -103,7 +108,8 @@ public static class TutorialJob
 			}
 			Scene.RunUntil(() => trigger == null, 25f);
 			Scene.Out.WriteLine(HubJob.At(Time.time) + "hint gone: " + (trigger == null));
-			data.Save();
+			ScoresheetJob.Leave(player);
+			Scene.Out.WriteLine(HubJob.At(Time.time) + "left in the pod: " + (ScoresheetJob.Sheet()?.HeistComplete.text ?? "no score sheet"));
 		}
 		Scene.Out.WriteLine("exceptions: " + (exceptions + PlayerLoop.exceptions.Count));
 		Scene.Begin(o.Data);

@@ -30,6 +30,7 @@ public class BugsTests
 		var placed = (bug.Address, bug.GetCashPerSec(), bug.chanceOfDiscovery);
 		Assert.Empty(PlayerLoop.exceptions);
 		Start(folder, out mapo);
+		Assert.Equal(21, mapo.playerData.TotalCompletedHeists);
 		ActivePrograms ap = mapo.playerData.activePrograms;
 		LegacyBug legacy = ap.allLegacyBugs.Single();
 		Assert.Equal(placed, (legacy.Address, legacy.cashFlow, legacy.ChanceOfDiscovery));

@@ -66,9 +66,9 @@ public class HubTests
 	public void HackStationBuysTwoDaysThenRefusesWhenTheBankIsShort()
 	{
 		Scene.Begin(TestData.Folder());
-		Saved(p => { p.SetUpgradeLevel("BowStreetHacker", 1); p.AddToBank(1000); });
+		Saved(p => p.AddToBank(1000));
 		HubManager hub = HubJob.Setup();
-		HackStationDisplay display = HackStationJob.Open(hub);
+		HackStationDisplay display = HackStationJob.Open(hub, null);
 		Scene.Press(KeyCode.B);
 		Assert.Equal("102 DAYS REMAIN | HACK.COST :: £750 | BANK: £ 500", HackStationJob.Shown(display));
 		Scene.Press(KeyCode.B);

@@ -76,7 +76,7 @@ public class TutorialTests
 		PlayerLoop.Seconds(20.1f);
 		Assert.True(trigger == null);
 		Assert.Equal("no hint", TutorialJob.Shown(mapo));
-		mapo.playerData.Save();
+		BugsJob.EndHeist(mapo.thePlayer);
 		Assert.Equal("LeaveWhenever 1", TutorialJob.Seen(Profile(folder)));
 	}
 }
