@@ -417,10 +417,10 @@ public static class PauseJob
 
 	public static void Run(Options o)
 	{
+		List<string> keys = Scene.Keys(o);
 		InstantiateMainMenu opener = Setup();
 		PlayerHealth health = Object.FindObjectOfType<PlayerHealth>();
 		Scene.Out.WriteLine(HubJob.At(Time.time) + "heist: " + Shown(opener));
-		List<string> keys = Scene.Keys(o);
 		if (keys != null)
 		{
 			Scene.Press(keys, () => Shown(opener) + (health.Terminating ? ", terminating" : "") + (Scene.LevelsAsked.Count > 0 ? "; level asked: " + string.Join(", ", Scene.LevelsAsked) : ""));

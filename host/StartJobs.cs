@@ -297,8 +297,8 @@ public static class TitleJob
 
 	public static void Run(Options o)
 	{
-		MainMenu menu = Start();
 		List<string> keys = Scene.Keys(o);
+		MainMenu menu = Start();
 		if (keys != null)
 		{
 			bool quit = false;
@@ -346,11 +346,11 @@ public static class OptionsJob
 
 	public static void Run(Options o)
 	{
+		List<string> keys = Scene.Keys(o);
 		MainMenu menu = TitleJob.Open(TitleJob.Setup());
 		Scene.Out.WriteLine("settings loaded: " + Applied(menu.GetSystemData()));
 		TitleJob.Choose(menu, "Options");
 		TitleJob.Show(menu);
-		List<string> keys = Scene.Keys(o);
 		if (keys != null) Scene.Press(keys, () => TitleJob.Shown(menu) + Value(menu.GetEventSystem().currentSelectedGameObject) + "; " + Applied(menu.GetSystemData()));
 		else Steps(menu);
 		Scene.Out.WriteLine("saved in " + System.IO.Path.Combine(Application.persistentDataPath, "SwindleSystemData.txt"));
