@@ -95,6 +95,7 @@ public static class FlyingbotsJob
 		vial.dangerCollider.enabled = false;
 
 		GasBot = SensesJob.Guard("GasBot", false);
+		GasBot.ourFOV.RaiseAlarmIfSeesPlayer = false; // as the floaters' here: the alarm is the senses job's
 		GasBot gasBot = GasBot.gameObject.AddComponent<GasBot>();
 		gasBot.thisBaddy = GasBot;
 		gasBot.ourParticles = Part<ParticleSystem>(GasBot, "Gas");
@@ -212,6 +213,7 @@ public static class FlyingbotsJob
 		Leech leech = baddies.Leech = PlayerLoop.Prefab("Leech", typeof(Leech), typeof(AudioSource)).GetComponent<Leech>();
 		leech.ourAnim = Part<SkeletonAnimation>(leech, "Anim");
 		leech.ourHealth = leech.gameObject.AddComponent<Health>();
+		Trigger(leech, new Vector3(3f, 3f, 4f)).gameObject.layer = LayerMask.NameToLayer("FloatingCharacter"); // the body the player's Attack finds
 		leech.hackComponent = leech.gameObject.AddComponent<HackableObject>();
 		leech.hackComponent.ourHealth = leech.ourHealth;
 		leech.basicLabel = label;
@@ -220,6 +222,7 @@ public static class FlyingbotsJob
 		ShieldGenerator shield = PlayerLoop.Prefab("ShieldGenerator", typeof(ShieldGenerator)).GetComponent<ShieldGenerator>();
 		leech.ShieldGenerator = shield.ourHealth = shield.gameObject.AddComponent<Health>();
 		shield.ourSprite = Part<tk2dSprite>(shield, "Sprite");
+		Trigger(shield, new Vector3(2f, 2f, 4f)).gameObject.layer = LayerMask.NameToLayer("FloatingCharacter");
 		baddies.LeechWarningCanvas = Part<CanvasGroup>(mapo.highlighterGUI, "LeechWarning");
 		baddies.LeechTextBG = Part<Image>(baddies.LeechWarningCanvas, "BG");
 		baddies.LeechText = Part<Text>(baddies.LeechWarningCanvas, "Text");
@@ -309,14 +312,12 @@ public static class FlyingbotsJob
 
 	public static void Run(Options o)
 	{
-		MapObjectSpawner mapo = Setup(o.Seed, o.LevelOr(2));
+		Live(o);
+		MapObjectSpawner mapo = Fresh(o, Room, 4, out int x);
 		DTileMap map = mapo.tileMap;
 		SolviLiaCharacterController p = mapo.thePlayer;
 		PlayerData data = map.playerData;
-		int x = map.size_x / 2 - 3;
-		Live(mapo, x);
 		Point from = new Point(x + 2, 4), me = new Point(x + 4, 3);
-		Again(mapo, x, Room, me.X);
 		FloatingBaddy f = Place(mapo, Floater, from.X, from.Y);
 		List<Point> path = PathFinder.Instance.GetPath(from, me);
 		Scene.Out.WriteLine(At() + "a room carved at (" + x + ",2), a wall in its middle; floater at tile (" + from.X + "," + from.Y + "), player at (" + me.X + "," + me.Y + "); path " + Path(path) + ", " + (path.Count - 1) + " steps, " + PathFinder.Instance.costSoFar.Count + " tiles searched");
@@ -328,11 +329,10 @@ public static class FlyingbotsJob
 		Scene.Out.WriteLine(At() + "floater at " + f.transform.position + ", " + Vector3.Distance(f.transform.position, p.transform.position).ToString("0.0") + " from the player, plays " + f.ourAnim.state.GetCurrent(0)?.animation.Name + (launched ? ": drone launched at " + drone.rigidbody.velocity : ": launched nothing"));
 		Scene.RunUntil(() => p.playerHealth.isDead, 10f);
 		Scene.Out.WriteLine(At() + "drones launched " + launch.launchedBaddies.Count + ", " + Dead(p));
-		Object.Destroy(f.gameObject);
-		launch.launchedBaddies.ForEach(d => { if (d != null) Object.Destroy(d.gameObject); });
-		PlayerLoop.Frame();
 
-		Again(mapo, x, Hall, x + 4);
+		mapo = Fresh(o, Hall, 4, out x);
+		p = mapo.thePlayer;
+		data = mapo.tileMap.playerData;
 		data.AddGold(1000);
 		int gold = data.GetGoldCount();
 		ThiefBot t = Thief(mapo, p, 3f);
@@ -347,45 +347,72 @@ public static class FlyingbotsJob
 		Leech leech = Leech(mapo);
 		PlayerLoop.Seconds(5f);
 		Scene.Out.WriteLine(At() + "leech dropped; bank " + bank + ", after 5s " + data.GetBankCount() + ", leech invincible " + leech.ourHealth.isInvincible);
-		foreach (ShieldGenerator g in Object.FindObjectsOfType<ShieldGenerator>()) g.ourHealth.DoHit(100f, p.transform, null, 0f);
+		int swings = Strike(p, leech.ourHealth, 2);
+		Scene.Out.WriteLine(At() + "the player's Attack at the shielded leech, " + swings + " swings: health " + leech.ourHealth.GetHealth());
+		ShieldGenerator[] shields = Object.FindObjectsOfType<ShieldGenerator>();
+		foreach (ShieldGenerator g in shields) Strike(p, g.ourHealth);
 		PlayerLoop.Frames(2);
-		Scene.Out.WriteLine(At() + "shield generators destroyed: leech invincible " + leech.ourHealth.isInvincible + ", hackable " + leech.hackComponent.enabled);
-		leech.ourHealth.DoHit(100f, p.transform, null, 0f);
+		Scene.Out.WriteLine(At() + "the player's Attack at the " + shields.Length + " shield generators: " + shields.Count(g => g.ourHealth.isDead) + " destroyed; leech invincible " + leech.ourHealth.isInvincible + ", hackable " + leech.hackComponent.enabled);
+		swings = Strike(p, leech.ourHealth);
 		bank = data.GetBankCount();
 		PlayerLoop.Seconds(5f);
-		Scene.Out.WriteLine(At() + "leech hit: dead " + leech.ourHealth.isDead + ", bank " + bank + ", after 5s " + data.GetBankCount());
+		Scene.Out.WriteLine(At() + "the player's Attack at the leech, " + swings + " swings: dead " + leech.ourHealth.isDead + ", bank " + bank + ", after 5s " + data.GetBankCount());
 
-		p.playerHealth.ChangeHealth(100f);
-		p.playerHealth.isDead = false;
-		Carve(map, x, 2, Tunnel);
-		Stand(p, map, x + 2, 3);
+		mapo = Fresh(o, Tunnel, 2, out x);
+		p = mapo.thePlayer;
 		CubebotBaddy cube = Place(mapo, mapo.baddyPlacementManager.CubeBot, x + 1, 3);
 		Scene.RunUntil(() => p.playerHealth.isDead, 5f);
 		Scene.Out.WriteLine(At() + "cubebot crawls at " + cube.transform.position + ": " + Dead(p));
-		Carve(map, x, 2, Shaft);
+		Carve(mapo.tileMap, x, 2, Shaft);
 		cube = Place(mapo, mapo.baddyPlacementManager.CubeBot, x + 1, 3);
 		PlayerLoop.Seconds(1f);
 		Scene.Out.WriteLine(At() + "cubebot in a shaft climbs to " + cube.transform.position + " playing " + cube.ourAnim.state.GetCurrent(0).animation.Name + ", landing dust on the " + (cube.landParticles.transform.position.x > cube.transform.position.x ? "right" : "left"));
-		Object.Destroy(cube.gameObject);
 
-		Others(mapo, x);
-		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
+		Others(o);
+		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptionsReported);
 	}
 
-	public static void Again(MapObjectSpawner mapo, int x, string[] rows, int px)
+	// Each part starts in a fresh scene with a fresh player, carved rows at (x, 2) and the player standing dx tiles in: the game heals no dead player.
+	public static MapObjectSpawner Fresh(Options o, string[] rows, int dx, out int x)
 	{
-		SolviLiaCharacterController p = mapo.thePlayer;
-		p.playerHealth.SetHealth(100f);
-		p.playerHealth.isDead = false;
-		p.transform.rotation = Quaternion.identity;
+		Begin(o.Data);
+		MapObjectSpawner mapo = Setup(o.Seed, o.LevelOr(2));
+		x = mapo.tileMap.size_x / 2 - 3;
 		Carve(mapo.tileMap, x, 2, rows);
-		Stand(p, mapo.tileMap, px, 3);
+		Stand(mapo.thePlayer, mapo.tileMap, x + dx, 3);
+		return mapo;
 	}
 
-	static void Others(MapObjectSpawner mapo, int x)
+	// The player's own Attack (M) at a thing's health: once he and it are out of their hit states, he is put beside it facing it and held
+	// there through the swing, then put back where he stood; again until it dies or the swings run out. Gives the swings made.
+	public static int Strike(SolviLiaCharacterController p, Health h, int swings = 15)
 	{
+		Vector3 was = p.transform.position;
+		int made = 0;
+		for (; made < swings && !h.isDead; made++)
+		{
+			Scene.RunUntil(() => !p.playerHealth.InHitState && !h.InHitState, 2f);
+			for (int f = 0; f < 30; f++)
+			{
+				Vector3 at = h.collider.bounds.center;
+				int side = was.x < at.x ? -1 : 1;
+				SpawnJob.Put(p, new Vector3(at.x + side * 2f, at.y - 1.5f, was.z));
+				p.myRigidbody.velocity = Vector3.zero;
+				p.faceDirection(side < 0 ? CharacterDirection.Right : CharacterDirection.Left);
+				Input.SetKey(KeyCode.M, f == 1);
+				PlayerLoop.Frame();
+			}
+			SpawnJob.Put(p, was);
+			p.myRigidbody.velocity = Vector3.zero;
+			PlayerLoop.Seconds(0.3f);
+		}
+		return made;
+	}
+
+	static void Others(Options o)
+	{
+		MapObjectSpawner mapo = Fresh(o, Hall, 3, out int x);
 		SolviLiaCharacterController p = mapo.thePlayer;
-		Again(mapo, x, Hall, x + 3);
 		FloatingBaddy gf = Place(mapo, GasFly, x + 3, 4);
 		Scene.RunUntil(() => Object.FindObjectOfType<GasVial>() != null, 3f);
 		GasVial vial = Object.FindObjectOfType<GasVial>();
@@ -397,40 +424,39 @@ public static class FlyingbotsJob
 		bool on = vial.dangerCollider.enabled;
 		Scene.RunUntil(() => p.playerHealth.isDead, 20f);
 		Scene.Out.WriteLine(At() + "6s on, gas on " + on + "; gassed " + Dead(p));
-		Object.Destroy(gf.gameObject);
 
-		Again(mapo, x, Hall, x + 1);
+		mapo = Fresh(o, Hall, 1, out x);
+		p = mapo.thePlayer;
 		GoombaBaddy gb = Place(mapo, GasBot, x + 4, 3);
 		PlayerLoop.Frame();
-		gb.health.DoHit(100f, p.transform, null, 0f);
+		int swings = Strike(p, gb.health);
 		GasBot trump = gb.GetComponent<GasBot>();
 		Scene.RunUntil(() => trump.ourParticles.enableEmission, 5f);
-		Scene.Out.WriteLine(At() + "gas bot killed, lying still it gasses: " + trump.ourParticles.enableEmission);
+		Scene.Out.WriteLine(At() + "gas bot killed by the player's Attack in " + swings + " swings (dead " + gb.health.isDead + "), lying still it gasses: " + trump.ourParticles.enableEmission);
 		Scene.RunUntil(() => !trump.gasTile.enabled, 12f);
 		Scene.Out.WriteLine(At() + "gas bot's cloud emitting " + trump.ourParticles.enableEmission + ", gas tile on " + trump.gasTile.enabled);
-		Object.Destroy(gb.gameObject);
 
-		Again(mapo, x, Room, x + 5);
+		mapo = Fresh(o, Room, 5, out x);
+		p = mapo.thePlayer;
 		FloatingBaddy ef = Place(mapo, ElectroFly, x + 5, 5);
 		Scene.RunUntil(() => p.playerHealth.isDead, 6f);
 		PlayerLoop.Frames(2);
 		Scene.Out.WriteLine(At() + "electro fly bot over the player at " + p.transform.position + ", its cone's target " + (ef.attack.GetTarget()?.name ?? "none") + ", strikes down: " + Dead(p) + ", lightning blackout " + Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
-		Object.Destroy(ef.gameObject);
 
-		Again(mapo, x, Hall, x + 5);
+		mapo = Fresh(o, Hall, 5, out x);
+		p = mapo.thePlayer;
 		FloatingBaddy ff = Place(mapo, FireFly, x + 4, 4);
 		Scene.RunUntil(() => p.playerHealth.isDead, 10f);
 		Scene.Out.WriteLine(At() + "fire fly bot targets " + ff.attack.GetTarget()?.name + ", burns: " + Dead(p));
-		Object.Destroy(ff.gameObject);
 
-		Again(mapo, x, Room, x + 2);
+		mapo = Fresh(o, Room, 2, out x);
 		JetpackBaddy jet = Place(mapo, mapo.baddyPlacementManager.jetpackBaddy, x + 1, 5);
 		Scene.RunUntil(() => Object.FindObjectOfType<Bullet>() != null, 8f);
 		Bullet arrow = Object.FindObjectOfType<Bullet>();
 		Scene.Out.WriteLine(At() + "jetpack bot at " + jet.transform.position + " sees the player, target " + jet.ourFOV.enemyAttack.GetTarget()?.name + (arrow == null ? ", shot no arrow within 8 s" : ", shoots an arrow at " + arrow.rigidbody.velocity));
-		Object.Destroy(jet.gameObject);
 
-		Again(mapo, x, Room, x + 5);
+		mapo = Fresh(o, Room, 5, out x);
+		p = mapo.thePlayer;
 		WallBaddy w = Look((WallBaddy)Object.Instantiate(Wall, mapo.tileMap.RealWorldPosition(x + 1, 4), Quaternion.identity));
 		w.direction = CharacterDirection.Right;
 		w.AttachToWall();
@@ -438,29 +464,27 @@ public static class FlyingbotsJob
 		float lo = 99f, hi = 0f;
 		for (int i = 0; i < 480; i++) { PlayerLoop.Frame(); lo = Mathf.Min(lo, w.transform.position.y); hi = Mathf.Max(hi, w.transform.position.y); }
 		Scene.Out.WriteLine(At() + "wall baddy attached at x " + w.transform.position.x + " crawls the wall between y " + lo.ToString("0.0") + " and " + hi.ToString("0.0"));
-		Object.Destroy(w.gameObject);
 	}
 
-	// The bots the player acts on, first, while it lives: the host's revivals (Again) leave a dead player's input off.
-	static void Live(MapObjectSpawner mapo, int x)
+	// The bots the player acts on: the star bot he downs with his Attack and hacks, the bomb fly bot that hears him run.
+	static void Live(Options o)
 	{
+		MapObjectSpawner mapo = Fresh(o, Room, 5, out int x);
 		SolviLiaCharacterController p = mapo.thePlayer;
-		DTileMap map = mapo.tileMap;
-		Carve(map, x, 2, Room);
-		Stand(p, map, x + 5, 3);
 		FloatingBaddy star = Place(mapo, Star, x + 1, 6);
 		Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f);
 		Scene.Out.WriteLine(At() + "star bot fires a burst: " + string.Join(" ", Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity.ToString())));
-		star.health.DoHit(100f, p.transform, null, 0f);
+		int swings = Strike(p, star.health);
 		PlayerLoop.Seconds(3f);
 		Beside(p, star);
-		Scene.Out.WriteLine(At() + "star bot downed at " + star.transform.position + ", hackable " + star.hackComponent.isActive + "; Action held beside it: " + HackJob.Hack(p, star.hackComponent, 10f));
+		Scene.Out.WriteLine(At() + "the player's Attack, " + swings + " swings: star bot dead " + star.health.isDead + ", downed at " + star.transform.position + ", hackable " + star.hackComponent.isActive + "; Action held beside it: " + HackJob.Hack(p, star.hackComponent, 10f));
 		Scene.RunUntil(() => star.attack.friendlyAttacksRemaining <= 0, 12f);
 		Scene.Out.WriteLine(At() + "star bot friendly " + star.friendly + ": hits left " + star.attack.friendlyAttacksRemaining);
 		Scene.RunUntil(() => star == null, 6f);
 		Scene.Out.WriteLine(At() + "star bot exploded " + (star == null) + ", " + Dead(p));
 
-		Again(mapo, x, Hall, x + 5);
+		mapo = Fresh(o, Hall, 5, out x);
+		p = mapo.thePlayer;
 		FloatingBaddy bf = Place(mapo, BombFly, x + 3, 4);
 		PlayerLoop.Seconds(0.5f);
 		Ear ear = bf.GetComponentInChildren<Ear>();
