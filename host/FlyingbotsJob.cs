@@ -348,7 +348,7 @@ public static class FlyingbotsJob
 		PlayerLoop.Seconds(5f);
 		Scene.Out.WriteLine(At() + "leech dropped; bank " + bank + ", after 5s " + data.GetBankCount() + ", leech invincible " + leech.ourHealth.isInvincible);
 		int swings = Strike(p, leech.ourHealth, 2);
-		Scene.Out.WriteLine(At() + "the player's Attack at the shielded leech, " + swings + " swings: health " + leech.ourHealth.GetHealth());
+		Scene.Out.WriteLine(At() + "the player's Attack at the leech, " + swings + " swings: health " + leech.ourHealth.GetHealth());
 		ShieldGenerator[] shields = Object.FindObjectsOfType<ShieldGenerator>();
 		foreach (ShieldGenerator g in shields) Strike(p, g.ourHealth);
 		PlayerLoop.Frames(2);

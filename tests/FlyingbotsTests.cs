@@ -64,24 +64,29 @@ public class FlyingbotsTests
 	}
 
 	[Fact]
-	public void TheLeechDrainsTheBankUntilItsShieldsFallAndItIsDestroyed()
+	public void TheLeechDrainsTheBankShieldedFromTheAttackUntilItsShieldGeneratorsFallToItAndThenItDies()
 	{
 		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Hall);
+		SolviLiaCharacterController p = mapo.thePlayer;
+		FlyingbotsJob.Stand(p, mapo.tileMap, x + 3, 3);
 		PlayerData data = mapo.tileMap.playerData;
 		data.AddToBank(1000);
 		int bank = data.GetBankCount();
 		Leech leech = FlyingbotsJob.Leech(mapo);
 		PlayerLoop.Seconds(5f);
 		Assert.True(data.GetBankCount() < bank);
-		leech.ourHealth.DoHit(100f, null, null, 0f);
-		Assert.False(leech.ourHealth.isDead);
-		foreach (ShieldGenerator g in Object.FindObjectsOfType<ShieldGenerator>()) g.ourHealth.DoHit(100f, null, null, 0f);
-		PlayerLoop.Frames(2);
-		leech.ourHealth.DoHit(100f, null, null, 0f);
+		FlyingbotsJob.Strike(p, leech.ourHealth, 2);
+		Assert.Equal(100f, leech.ourHealth.GetHealth());
+		ShieldGenerator[] shields = Object.FindObjectsOfType<ShieldGenerator>();
+		Assert.NotEmpty(shields);
+		foreach (ShieldGenerator g in shields) FlyingbotsJob.Strike(p, g.ourHealth);
+		Assert.All(shields, g => Assert.True(g.ourHealth.isDead));
+		FlyingbotsJob.Strike(p, leech.ourHealth);
 		bank = data.GetBankCount();
 		PlayerLoop.Seconds(3f);
 		Assert.True(leech.ourHealth.isDead);
 		Assert.Equal(bank, data.GetBankCount());
+		Assert.Empty(PlayerLoop.exceptions);
 	}
 
 	[Fact]
@@ -101,14 +106,15 @@ public class FlyingbotsTests
 	}
 
 	[Fact]
-	public void TheStarBotFiresFiveWaysOnFireActualAndHackedExplodesAfterItsHits()
+	public void TheStarBotFiresFiveWaysOnFireActualFallsToTheAttackAndHackedExplodesAfterItsHits()
 	{
 		MapObjectSpawner mapo = Room(out int x, FlyingbotsJob.Room);
 		FlyingbotsJob.Stand(mapo.thePlayer, mapo.tileMap, x + 5, 3);
 		FloatingBaddy star = FlyingbotsJob.Place(mapo, FlyingbotsJob.Star, x + 1, 6);
 		Assert.True(Scene.RunUntil(() => Object.FindObjectsOfType<Bullet>().Length > 0, 6f));
 		Assert.Equal(5, Object.FindObjectsOfType<Bullet>().Select(b => b.rigidbody.velocity).Distinct().Count());
-		star.health.DoHit(100f, null, null, 0f);
+		FlyingbotsJob.Strike(mapo.thePlayer, star.health);
+		Assert.True(star.health.isDead);
 		PlayerLoop.Seconds(3f);
 		FlyingbotsJob.Beside(mapo.thePlayer, star);
 		Assert.EndsWith("hacked True", HackJob.Hack(mapo.thePlayer, star.hackComponent, 10f));
