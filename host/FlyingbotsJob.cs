@@ -1,4 +1,4 @@
-// Job flyingbots: a floater finds its way around walls to the player and launches drones, the thief steals beside the player, the leech drains the bank until its shields fall, the cubebot climbs and squishes.
+// Job flyingbots: a floater finds its way around walls to the player and launches drones, the thief steals beside the player, the leech drains the bank until the player's Attack fells its shields and it, the star and gas bots fall to that Attack, the cubebot climbs and squishes.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -373,10 +373,11 @@ public static class FlyingbotsJob
 	}
 
 	// Each part starts in a fresh scene with a fresh player, carved rows at (x, 2) and the player standing dx tiles in: the game heals no dead player.
-	public static MapObjectSpawner Fresh(Options o, string[] rows, int dx, out int x)
+	static MapObjectSpawner Fresh(Options o, string[] rows, int dx, out int x)
 	{
+		int level = o.LevelOr(2);
 		Begin(o.Data);
-		MapObjectSpawner mapo = Setup(o.Seed, o.LevelOr(2));
+		MapObjectSpawner mapo = Setup(o.Seed, level);
 		x = mapo.tileMap.size_x / 2 - 3;
 		Carve(mapo.tileMap, x, 2, rows);
 		Stand(mapo.thePlayer, mapo.tileMap, x + dx, 3);
