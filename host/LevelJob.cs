@@ -21,8 +21,9 @@ public static class LevelJob
 	static List<T> PerLevel<T>(Func<int, T> make) { return Enumerable.Range(0, 6).Select(make).ToList(); }
 
 	// programs: the heist scene's ActivePrograms, held by the profile before it loads (null for the level alone);
-	// heists: the completed heists the building is made for, in memory (null keeps the profile's).
-	public static DTileMap Setup(int level, string seed, ActivePrograms programs = null, int? heists = null)
+	// heists: the completed heists the building is made for, in memory (null keeps the profile's);
+	// scene: what else the job's scene and prefabs hold, built before the building is (null for none).
+	public static DTileMap Setup(int level, string seed, ActivePrograms programs = null, int? heists = null, Action<DTileMap> scene = null)
 	{
 		Camera cam = Scene.Add<Camera>("Main Camera");
 		cam.tag = "MainCamera";
@@ -200,6 +201,7 @@ public static class LevelJob
 		weather.SnowStorm = PlayerLoop.Prefab("SnowStorm");
 		weather.Wind = PlayerLoop.Prefab("Wind", typeof(AudioSource));
 
+		scene?.Invoke(map);
 		go.SetActive(true);
 		Scene.RunUntil(() => map.isFinished, 1f);
 		return map;

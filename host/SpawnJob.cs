@@ -42,14 +42,16 @@ public static class SpawnJob
 		return b;
 	}
 
-	public static MapObjectSpawner Setup(int level, string seed, int? heists)
+	public static MapObjectSpawner Setup(int level, string seed, int? heists, Action<DTileMap> scene = null)
 	{
 		Application.LoadLevel("Map_01");
 		Scene.LevelsAsked.Clear();
 		ActivePrograms programs = Scene.Add<ActivePrograms>("ActivePrograms");
 		programs.thisAddress = programs.gameObject.AddComponent<HouseNumber>();
 		programs.bugInfo = Part<Text>(programs, "BugInfo");
-		DTileMap map = LevelJob.Setup(level, seed, programs, heists);
+		RainManager rain = Scene.Add<RainManager>("RainManager");
+		rain.enabled = false;
+		DTileMap map = LevelJob.Setup(level, seed, programs, heists, scene);
 		PlayerData data = map.playerData;
 		programs.playerData = data;
 		data.achievementManager = Scene.Add<AchievementManager>("AchievementManager");
@@ -86,8 +88,7 @@ public static class SpawnJob
 		fader.EndAlpha = 0f;
 		fader.AlphaTime = 0.5f;
 		fader.DelayTime = 0.5f;
-		weather.rainMan = Scene.Add<RainManager>("RainManager");
-		weather.rainMan.enabled = false;
+		weather.rainMan = rain;
 		weather.rainMan.fadeInCanvasGroup = fade;
 
 		GoldLabel gold = Scene.Add<GoldLabel>("GoldLabel", canvas.transform);

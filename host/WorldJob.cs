@@ -119,16 +119,6 @@ public static class WorldJob
 		go.GetComponent<PerlinUIImageAlpha>().theSprite = go.GetComponent<Image>();
 		go.GetComponent<PerlinUIImageAlpha>().randomer = 0.5f;
 		w.hud = Object.Instantiate(hud);
-
-		BackgroundGenerator bg = Scene.Add<BackgroundGenerator>("BackgroundGenerator");
-		bg.tileMap = w.map;
-		bg.playerData = w.map.playerData;
-		bg.DistantBGBatcher = Scene.Add<tk2dStaticSpriteBatcher>("DistantBGBatcher");
-		bg.LondonSkyline = new GameObject("LondonSkyline").transform;
-		w.map.mapObjectSpawner.backgroundGenerator = bg;
-		bg.SetupBackgrounds();
-		bg.SetupSky();
-		w.sky = GameObject.Find(sky.name + "(Clone)").transform;
 	}
 
 	static T Off<T>(GameObject go) where T : Behaviour
@@ -140,61 +130,37 @@ public static class WorldJob
 
 	public static World Setup(int level, string seed)
 	{
-		Application.LoadLevel("Map_01");
-		Scene.LevelsAsked.Clear();
 		World w = new World();
-		w.map = LevelJob.Setup(level, seed);
+		MapObjectSpawner mapo = SpawnJob.Setup(level, seed, null, map => Part(map.roofTopManager.drainPipe.DrainPipePart.transform, "Drips", typeof(ParticleSystem), typeof(TieParticlesToRain)).GetComponent<TieParticlesToRain>().theSprite = (tk2dSprite)map.roofTopManager.drainPipe.DrainPipePart);
+		mapo.baddyPlacementManager.DontPlaceBaddies = true;
+		w.map = mapo.tileMap;
 		w.weather = w.map.weatherManager;
 		w.cam = Camera.main;
-		w.cam.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		w.cam.gameObject.AddComponent<CameraManager>();
-		Camera bg = w.map.todManager.backgroundCamera;
-		w.weather.bgCamHueSat = bg.gameObject.AddComponent<CC_HueSaturationValue>();
 		w.weather.bgCamHueSat.shader = Shader.Find("Colorful/HueSaturationValue");
-		RooftopManager roof = w.map.roofTopManager;
-		Part(roof.drainPipe.DrainPipePart.transform, "Drips", typeof(ParticleSystem), typeof(TieParticlesToRain)).GetComponent<TieParticlesToRain>().theSprite = (tk2dSprite)roof.drainPipe.DrainPipePart;
-		foreach (Drainpipe d in Object.FindObjectsOfType<Drainpipe>()) Object.DestroyImmediate(d.gameObject);
-		roof.SendMessage("AddDrainpipes");
-		w.weather.theBGblur = bg.gameObject.AddComponent<Blur>();
 
-		GameObject rainGo = new GameObject("RainManager");
-		rainGo.SetActive(false);
-		w.rain = rainGo.AddComponent<RainManager>();
+		w.rain = w.weather.rainMan;
+		GameObject rainGo = w.rain.gameObject;
 		w.rain.weatherManager = w.weather;
-		w.rain.theAudio = rainGo.AddComponent<AudioSource>();
-		w.rain.interiorRain = Scene.Add<AudioSource>("InteriorRain", rainGo.transform);
+		w.rain.theAudio = w.weather.Rain = rainGo.AddComponent<AudioSource>();
+		w.rain.interiorRain = w.weather.InteriorRain;
 		w.rain.RainFallSystem = Scene.Add<ParticleSystem>("RainFall", w.cam.transform);
 		w.rain.uvRain = Scene.Add<MeshRenderer>("UVRain", w.cam.transform).gameObject;
 		w.rain.Lightning = PlayerLoop.Prefab("Lightning").transform;
-		w.rain.fadeInCanvasGroup = Scene.Add<CanvasGroup>("FadeIn");
-		w.rain.fadeInCanvasGroup.alpha = 0f;
 		w.rain.mainCam = w.cam.transform;
 		w.rain.InteriorCameraBrightness = Off<CC_BrightnessContrastGamma>(w.cam.gameObject);
-		w.weather.rainMan = w.rain;
-		w.weather.Rain = w.rain.theAudio;
-		w.weather.InteriorRain = w.rain.interiorRain;
-		rainGo.SetActive(true);
+		w.rain.enabled = true;
+		foreach (System.Type t in new[] { typeof(CC_BleachBypass), typeof(CC_FastVignette), typeof(CC_Led), typeof(CC_PhotoFilter), typeof(CC_Pixelate), typeof(CC_Posterize), typeof(CC_RGBSplit) })
+			w.cam.gameObject.AddComponent(t);
+		foreach (CC_Base e in w.cam.GetComponents<CC_Base>()) e.shader = Shader.Find("Colorful/" + e.GetType().Name.Substring(3));
+		w.cam.GetComponent<CC_RGBSplit>().amount = 5f;
 
-		GameObject go = new GameObject("Player");
-		go.SetActive(false);
-		go.tag = "Player";
-		w.player = Off<SolviLiaCharacterController>(go);
-		w.player.playerHealth = Off<PlayerHealth>(go);
-		w.player.wallJumpControler = Off<PlayerWallJumpControler>(go);
-		w.player.CurrentFacingDirection = CharacterDirection.Right;
-		w.communicator = go.AddComponent<PlayerCameraCommunicator>();
-		w.communicator.characterController = w.player;
-		w.communicator.toolkit = Off<PlayerToolkit>(go);
-		w.communicator.flashlight = Off<Flashlight>(go);
-		w.communicator.cameraOffset = new Vector3(6f, 2f, 0f);
-		w.communicator.zoomOnMove = 5f;
-		w.player.insideOutside = go.AddComponent<InsideOutside>();
-		w.player.insideOutside.characterController = w.player;
-		w.player.insideOutside.mask = LayerMask.GetMask("Default");
-		w.player.insideOutside.myTransform = go.transform;
-		go.transform.position = new Vector3(w.map.GetColliderSize() * -8, w.map.groundLevel_left * w.map.GetColliderSize(), 0.4f);
-		go.SetActive(true);
-		w.player.insideOutside.Setup(w.weather);
+		PlayerCameraCommunicator view = mapo.PlayerPrefab.GetComponent<PlayerCameraCommunicator>();
+		view.cameraOffset = new Vector3(6f, 2f, 0f);
+		view.zoomOnMove = 5f;
+		Scenery(w, level);
+		w.player = SpawnJob.Land(mapo);
+		w.communicator = w.player.GetComponent<PlayerCameraCommunicator>();
+		w.sky = GameObject.Find("SkyElements_" + level + "(Clone)").transform;
 
 		w.rotate = Scene.Add<SimpleRotate>("Fan");
 		w.rotate.speed = 3f;
@@ -213,11 +179,6 @@ public static class WorldJob
 		w.skyThing.transform.localPosition = new Vector3(0f, 30f, 200f);
 		w.skyThing.maxStartOffset = new Vector3(0f, 10f, 0f);
 		w.rotate.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
-		Scenery(w, level);
-		foreach (System.Type t in new[] { typeof(CC_BleachBypass), typeof(CC_DoubleVision), typeof(CC_FastVignette), typeof(CC_Led), typeof(CC_PhotoFilter), typeof(CC_Pixelate), typeof(CC_Posterize), typeof(CC_RGBSplit) })
-			w.cam.gameObject.AddComponent(t);
-		foreach (CC_Base e in w.cam.GetComponents<CC_Base>()) e.shader = Shader.Find("Colorful/" + e.GetType().Name.Substring(3));
-		w.cam.GetComponent<CC_RGBSplit>().amount = 5f;
 		w.bigBen = Sound("BigBen", "BigBenBells", 16f).gameObject.AddComponent<BigBen>();
 		w.bigBen.playerData = w.map.playerData;
 		w.titleMusic = Sound("TitleMusic", "TitleIntro", 2f);

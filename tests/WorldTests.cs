@@ -26,7 +26,7 @@ public class WorldTests
 		Assert.Contains("running left in a room: player", s);
 		Assert.Contains("distant buildings: 20, turbines ", s);
 		Assert.Contains("effect, as the camera's render step left it: CC_Posterize: _levels 4", s);
-		Assert.Contains("effect, as the camera's render step left it: CC_DoubleVision: _amount 1, _displace 0.00036", s);
+		Assert.Contains("effect, as the camera's render step left it: CC_DoubleVision: _amount 0, _displace 0.00036", s);
 		Assert.Contains("title music: TitleLoop, loop True, playing True", s);
 		Match m = Regex.Match(s, @"running left in a room: player \((.+?), (.+?)\), camera \((.+?), (.+?)\)");
 		Assert.InRange(float.Parse(m.Groups[3].Value) - float.Parse(m.Groups[1].Value), -6.2f, -5.8f);
@@ -68,16 +68,17 @@ public class WorldTests
 		w.weather.WeatherPools[1] = new WeatherPool { PotentialWeathers = new List<WeatherSystem> { WeatherSystem.Wind }, DoWeatherIfOver = 0f };
 		w.weather.ChooseWeather();
 		AudioSource wind = Camera.main.GetComponentsInChildren<AudioSource>().Last(a => a.name == "Wind(Clone)");
+		Vector3 landed = w.player.transform.position;
 		foreach (DRoom room in w.map.GetRooms())
 		{
-			w.player.transform.position = new Vector3((room.left + 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f);
+			SpawnJob.Put(w.player, new Vector3((room.left + 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f));
 			PlayerLoop.Seconds(0.5f);
 			if (w.player.insideOutside.Inside) break;
 		}
 		PlayerLoop.Seconds(2f);
 		Assert.True(w.player.insideOutside.Inside);
 		Assert.True(wind.volume < 0.01f);
-		w.player.transform.position = new Vector3(w.map.GetColliderSize() * -8, w.map.groundLevel_left * w.map.GetColliderSize(), 0.4f);
+		SpawnJob.Put(w.player, landed + new Vector3(-12f, 0f, 0f));
 		PlayerLoop.Seconds(2f);
 		Assert.False(w.player.insideOutside.Inside);
 		Assert.True(wind.volume > 0.99f);
