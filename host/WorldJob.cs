@@ -215,7 +215,7 @@ public static class WorldJob
 	static void Follow(World w, string what)
 	{
 		PlayerLoop.Seconds(2f);
-		Scene.Out.WriteLine(what + ": player " + V(w.player.transform.position) + ", camera " + V(w.cam.transform.position) + ", field of view " + w.cam.fieldOfView.ToString("0.0") + ", inside " + w.player.insideOutside.Inside + ", rain volume " + w.rain.theAudio.volume.ToString("0.00") + ", interior rain " + w.rain.interiorRain.volume.ToString("0.00") + ", background saturation " + F(Mat(w.weather.bgCamHueSat).GetFloat("_saturation")));
+		Scene.Out.WriteLine(what + ": player " + w.player.CharacterState + " at " + V(w.player.transform.position) + ", camera " + V(w.cam.transform.position) + ", field of view " + w.cam.fieldOfView.ToString("0.0") + ", inside " + w.player.insideOutside.Inside + ", rain volume " + w.rain.theAudio.volume.ToString("0.00") + ", interior rain " + w.rain.interiorRain.volume.ToString("0.00") + ", background saturation " + F(Mat(w.weather.bgCamHueSat).GetFloat("_saturation")));
 	}
 
 	public static void Run(Options o)
@@ -237,10 +237,10 @@ public static class WorldJob
 		TieParticlesToRain[] drips = Object.FindObjectsOfType<TieParticlesToRain>();
 		Scene.Out.WriteLine("drainpipes: " + Object.FindObjectsOfType<Drainpipe>().Length + ", drips kept on " + string.Join(", ", drips.Select(d => d.theSprite.CurrentSprite.name).Distinct()) + " (" + drips.Length + "), emitting " + drips.Any(d => d.GetComponent<ParticleSystem>().enableEmission));
 		DRoom room = w.map.GetRooms()[0];
-		w.player.transform.position = new Vector3((room.left + 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f);
-		w.player.CurrentFacingDirection = CharacterDirection.Left;
-		w.player.CharacterState = CharacterState.Running;
-		Follow(w, "running left in a room");
+		SpawnJob.Put(w.player, new Vector3((room.right - 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f));
+		Input.SetKey(Scene.Key("Left"), true);
+		Follow(w, "ran left across a room");
+		Input.SetKey(Scene.Key("Left"), false);
 		for (int i = 0; i < 3; i++)
 		{
 			Scene.Out.WriteLine("t " + Time.time.ToString("0.00") + ": airship y " + F(In<Transform>(w, "Airship").position.y) + ", searchlight " + F(In<Transform>(w, "Searchlight").eulerAngles.z) + ", smoke scale " + F(In<Transform>(w, "Smoke").localScale.x) + ", beacon alpha " + F(In<tk2dSprite>(w, "Beacon").color.a)

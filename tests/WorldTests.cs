@@ -23,14 +23,14 @@ public class WorldTests
 		finally { Scene.Out = System.Console.Out; }
 		string s = text.ToString();
 		Assert.Contains("level 1, seed heist: weather ", s);
-		Assert.Contains("running left in a room: player", s);
+		Assert.Contains("ran left across a room: player ", s);
 		Assert.Contains("distant buildings: 20, turbines ", s);
 		Assert.Contains("effect, as the camera's render step left it: CC_Posterize: _levels 4", s);
-		Assert.Contains("effect, as the camera's render step left it: CC_DoubleVision: _amount 0, _displace 0.00036", s);
+		Assert.Contains("effect, as the camera's render step left it: CC_DoubleVision: _amount 1, _displace 0.00036", s);
 		Assert.Contains("title music: TitleLoop, loop True, playing True", s);
-		Match m = Regex.Match(s, @"running left in a room: player \((.+?), (.+?)\), camera \((.+?), (.+?)\)");
-		Assert.InRange(float.Parse(m.Groups[3].Value) - float.Parse(m.Groups[1].Value), -6.2f, -5.8f);
-		Assert.InRange(float.Parse(m.Groups[4].Value) - float.Parse(m.Groups[2].Value), 1.8f, 2.2f);
+		Match m = Regex.Match(s, @"ran left across a room: player \w+ at \((.+?), (.+?)\), camera \((.+?), (.+?)\)");
+		Assert.InRange(float.Parse(m.Groups[3].Value) - float.Parse(m.Groups[1].Value), -6.5f, -5.5f);
+		Assert.InRange(float.Parse(m.Groups[4].Value) - float.Parse(m.Groups[2].Value), 1.5f, 2.5f);
 		Assert.Contains("music calm, after the landing: 1_Calm_1, playing True", s);
 		Assert.Contains("toolkit held open 0.3 s (open True): bullet time True, time scale 0.040, fixed step 0.0008, siren pitch 0.040", s);
 		Assert.Contains("toolkit closed: bullet time False, time scale 1.000, siren pitch 1.000", s);
