@@ -1,4 +1,4 @@
-// Jobs splash, title, options and controls: the splash and logo screens, then the title screen and its MainMenu prefab.
+// Jobs splash, title, options and controls: the splash and logo screens, then the title screen and its MainMenu prefab; controls moves the move job's heist player on the bound keys.
 using System;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
@@ -389,47 +389,54 @@ public static class ControlsJob
 			.Select(b => b.name + " " + b.transform.Find("Key").GetComponent<btn_changeInput>().ourText.text + "/" + b.transform.Find("Pad").GetComponent<btn_changeInput>().ourText.text));
 	}
 
-	public static PlayerInputControler Player(PlayerData playerData)
+	// The title screen's controls menu, through Options.
+	public static MainMenu Menu()
 	{
-		PlayerInputControler input = Scene.Add<PlayerInputControler>("Player");
-		input.characterControler = input.gameObject.AddComponent<SolviLiaCharacterController>();
-		input.characterControler.enabled = false;
-		input.characterControler.underPlayerControl = true;
-		input.characterControler.playerData = playerData;
-		return input;
+		MainMenu menu = TitleJob.Open(TitleJob.Setup());
+		TitleJob.Choose(menu, "Options");
+		TitleJob.Choose(menu, "Controls");
+		return menu;
 	}
 
-	public static string Acts(PlayerInputControler input, KeyCode key)
+	// What the player of the move job's heist does on a key held for 20 frames, run by his character controller.
+	public static string Acts(SolviLiaCharacterController p, KeyCode key)
 	{
+		Vector3 from = p.transform.position;
+		var states = new List<CharacterState>();
 		Input.SetKey(key, true);
-		PlayerLoop.Frame();
-		input.UpdateInput();
+		for (int f = 0; f < 20; f++)
+		{
+			PlayerLoop.Frame();
+			if (!states.Contains(p.CharacterState)) states.Add(p.CharacterState);
+		}
 		Input.SetKey(key, false);
-		string acts = input.JumpPressed ? "jumps" : input.MovementStick != Vector2.zero ? "moves " + input.MovementStick : "does nothing";
-		PlayerLoop.Frame();
-		input.UpdateInput();
-		return acts;
+		Vector3 by = p.transform.position - from;
+		Scene.RunUntil(() => p.IsOnGround && p.CharacterState == CharacterState.Idle, 3f);
+		return (states.Contains(CharacterState.Jumping) ? "jumps" : by.x < -0.1f ? "moves left" : by.x > 0.1f ? "moves right" : "does nothing") + " (" + string.Join("/", states) + ", by " + by.x.ToString("0.0") + ", " + by.y.ToString("0.0") + ")";
 	}
 
-	public static bool Jumps(PlayerInputControler input, KeyCode key) { return Acts(input, key) == "jumps"; }
+	public static bool Jumps(SolviLiaCharacterController p, KeyCode key) { return Acts(p, key).StartsWith("jumps"); }
 
-	public static string Acts(PlayerInputControler input)
+	public static string Acts(SolviLiaCharacterController p)
 	{
-		return string.Join(", ", new[] { "Left", "Right", "Up", "Down", "Jump" }.Select(a => Scene.Key(a) + " " + Acts(input, Scene.Key(a))));
+		return string.Join("; ", new[] { "Right", "Left", "Up", "Down", "Jump" }.Select(a => Scene.Key(a) + " " + Acts(p, Scene.Key(a))));
+	}
+
+	static SolviLiaCharacterController Player(Options o)
+	{
+		Scene.Begin(o.Data);
+		return MoveJob.Setup(o.Level, o.Seed);
 	}
 
 	public static void Run(Options o)
 	{
-		InstantiateMainMenu opener = TitleJob.Setup();
-		PlayerInputControler player = Player(opener.playerData);
-		PlayerLoop.Frame();
-		Scene.Out.WriteLine("player on the bound keys, before the menu takes keys: " + Acts(player));
-		MainMenu menu = TitleJob.Open(opener);
-		TitleJob.Choose(menu, "Options");
-		TitleJob.Choose(menu, "Controls");
+		List<string> keys = Scene.Keys(o);
+		SolviLiaCharacterController player = MoveJob.Setup(o.Level, o.Seed);
+		Scene.Out.WriteLine("the heist's player on the bound keys, before the menu takes keys: " + Acts(player));
+		Scene.Begin(o.Data);
+		MainMenu menu = Menu();
 		TitleJob.Show(menu);
 		Scene.Out.WriteLine("bindings: " + Bindings(menu));
-		List<string> keys = Scene.Keys(o);
 		if (keys != null)
 		{
 			Scene.Press(keys, () => TitleJob.Shown(menu) + (cInput.scanning ? "; waiting for a key" : "") + "; " + Bindings(menu));
@@ -439,9 +446,13 @@ public static class ControlsJob
 		Scene.Out.WriteLine("rebinding Jump, waiting for a key: " + cInput.scanning);
 		Scene.Press(KeyCode.J);
 		Scene.Out.WriteLine("Jump bound to " + cInput.GetText("Jump") + "; label: " + Bindings(menu).Split(", ").First(b => b.StartsWith("Jump")));
-		Scene.Out.WriteLine("player jumps on J: " + Jumps(player, KeyCode.J) + ", on Space: " + Jumps(player, KeyCode.Space));
+		player = Player(o);
+		Scene.Out.WriteLine("the heist's player jumps on J: " + Jumps(player, KeyCode.J) + ", on Space: " + Jumps(player, KeyCode.Space));
+		Scene.Begin(o.Data);
+		menu = Menu();
 		TitleJob.Choose(menu, "Reset");
 		Scene.Out.WriteLine("after reset: " + Bindings(menu));
-		Scene.Out.WriteLine("player jumps on Space: " + Jumps(player, KeyCode.Space));
+		player = Player(o);
+		Scene.Out.WriteLine("the heist's player jumps on Space: " + Jumps(player, KeyCode.Space));
 	}
 }

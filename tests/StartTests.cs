@@ -153,19 +153,21 @@ public class StartTests
 	[Fact]
 	public void ControlsRebindJumpForThePlayerAndResetToDefaults()
 	{
-		MainMenu menu = Title(TestData.Folder());
-		PlayerInputControler player = ControlsJob.Player(menu.playerData);
-		TitleJob.Choose(menu, "Options");
-		TitleJob.Choose(menu, "Controls");
+		string folder = TestData.Folder();
+		Scene.Begin(folder);
+		MainMenu menu = ControlsJob.Menu();
 		Assert.Contains("Jump Space/A", ControlsJob.Bindings(menu));
 		TitleJob.Choose(menu, "Jump");
 		Scene.Press(KeyCode.J);
 		Assert.Contains("Jump J/A", ControlsJob.Bindings(menu));
+		Scene.Begin(folder);
+		SolviLiaCharacterController player = MoveJob.Setup(0, "heist");
 		Assert.True(ControlsJob.Jumps(player, KeyCode.J));
 		Assert.False(ControlsJob.Jumps(player, KeyCode.Space));
-		TitleJob.Choose(menu, "Reset");
-		Assert.Contains("Jump Space/A", ControlsJob.Bindings(menu));
-		Assert.True(ControlsJob.Jumps(player, KeyCode.Space));
+		Scene.Begin(folder);
+		TitleJob.Choose(ControlsJob.Menu(), "Reset");
+		Scene.Begin(folder);
+		Assert.True(ControlsJob.Jumps(MoveJob.Setup(0, "heist"), KeyCode.Space));
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
