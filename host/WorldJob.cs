@@ -236,11 +236,12 @@ public static class WorldJob
 		Follow(w, "at the entrance");
 		TieParticlesToRain[] drips = Object.FindObjectsOfType<TieParticlesToRain>();
 		Scene.Out.WriteLine("drainpipes: " + Object.FindObjectsOfType<Drainpipe>().Length + ", drips kept on " + string.Join(", ", drips.Select(d => d.theSprite.CurrentSprite.name).Distinct()) + " (" + drips.Length + "), emitting " + drips.Any(d => d.GetComponent<ParticleSystem>().enableEmission));
-		DRoom room = w.map.GetRooms()[0];
-		SpawnJob.Put(w.player, new Vector3((room.right - 2) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize(), 0.4f));
+		DRoom room = w.map.GetRooms().FirstOrDefault(r => Enumerable.Range(r.right - 4, 4).All(x => BombsJob.Stand(w.map, x, r.bottom + 1))) ?? w.map.GetRooms()[0];
+		SpawnJob.Put(w.player, new Vector3((room.right - 1) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize() - 2f, 0.4f));
 		Input.SetKey(Scene.Key("Left"), true);
-		Follow(w, "ran left across a room");
+		PlayerLoop.Seconds(0.5f);
 		Input.SetKey(Scene.Key("Left"), false);
+		Follow(w, "ran left across a room");
 		for (int i = 0; i < 3; i++)
 		{
 			Scene.Out.WriteLine("t " + Time.time.ToString("0.00") + ": airship y " + F(In<Transform>(w, "Airship").position.y) + ", searchlight " + F(In<Transform>(w, "Searchlight").eulerAngles.z) + ", smoke scale " + F(In<Transform>(w, "Smoke").localScale.x) + ", beacon alpha " + F(In<tk2dSprite>(w, "Beacon").color.a)
