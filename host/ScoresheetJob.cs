@@ -40,6 +40,9 @@ public static class ScoresheetJob
 		s.wideScreen.WS_top = Part<Image>(s.wideScreen, "Top");
 		s.wideScreen.playerData = data;
 		s.mainMenuInstantiater = HubJob.Opener(data);
+		s.mainMenuInstantiater.pauseManager = Object.FindObjectOfType<PauseManager>();
+		s.mainMenuInstantiater.scoresheetManager = s;
+		s.mainMenuInstantiater.levelStarter = mapo.levelStarter;
 		s.eventSystem = s.mainMenuInstantiater.eventSystem;
 		s.nameGenerator = Scene.Add<NameGenerator>("NameGenerator");
 		s.characterGenerator = Scene.Add<CharacterGenerator>("CharacterGenerator");
@@ -104,9 +107,11 @@ public static class ScoresheetJob
 		Input.SetKey(HackJob.Key("Action"), false);
 	}
 
-	public static ScoreSheet Die(SolviLiaCharacterController p)
+	// The player terminates himself as the pause menu lets him: Escape, then Terminate Employee chosen with the keys.
+	public static ScoreSheet Die()
 	{
-		p.playerHealth.DoHit(100f, null, null, 0f);
+		Scene.Press(KeyCode.Escape);
+		PauseJob.Choose("Terminate Employee");
 		return Sheet();
 	}
 
@@ -161,12 +166,12 @@ public static class ScoresheetJob
 
 		Scene.Begin(o.Data);
 		mapo = Setup(o.Level, o.Seed);
-		p = HackJob.Land(mapo);
+		HackJob.Land(mapo);
 		data = mapo.playerData;
 		string before = NewCharacterJob.Describe(data);
 		string run = data.GetDaysRemaining() + " days left, run " + data.GetCurrentRun();
-		sheet = Die(p);
-		Scene.Out.WriteLine("death with " + run + ": " + Print(sheet));
+		sheet = Die();
+		Scene.Out.WriteLine("Escape, Terminate Employee with " + run + ": " + Print(sheet));
 		Scene.Out.WriteLine("employee " + before + "\n  replaced by " + NewCharacterJob.Describe(data));
 		Scene.Out.WriteLine("records: " + Records(data));
 		Choose(true);

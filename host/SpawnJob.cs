@@ -144,6 +144,7 @@ public static class SpawnJob
 		music.playerData = data;
 		music.musicPlayer = music.gameObject.AddComponent<AudioSource>();
 		music.musicPlayer.loop = true;
+		pause.musicPlayer = music.musicPlayer;
 		alarm.musicManager = music;
 		ScoresheetManager scores = Scene.Add<ScoresheetManager>("ScoresheetManager");
 		scores.alarmManager = alarm;

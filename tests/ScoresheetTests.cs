@@ -46,7 +46,8 @@ public class ScoresheetTests
 	{
 		MapObjectSpawner mapo = Setup("death", 3);
 		PlayerData data = mapo.playerData;
-		ScoreSheet sheet = ScoresheetJob.Die(HackJob.Land(mapo));
+		HackJob.Land(mapo);
+		ScoreSheet sheet = ScoresheetJob.Die();
 		Assert.Equal("HEIST FAILED", sheet.HeistComplete.text);
 		Assert.Equal("Henry Beresford is deceased.", sheet.CharacterName.text);
 		Assert.NotEqual("Henry Beresford", data.GetCharacterName());
