@@ -11,7 +11,25 @@ public static class MeleeJob
 	{
 		MapObjectSpawner mapo = BombsJob.Setup(level, seed, "ActionHero", "Scrapyard");
 		mapo.baddyPlacementManager.DontPlaceBaddies = true;
+		Arm(mapo);
 
+		Window window = mapo.Window;
+		window.gameObject.layer = LayerMask.NameToLayer("Windows");
+		window.health.StartingHealth = 20f;
+		window.DamagedColour = Color.grey;
+		InteriorDoor door = mapo.InteriorDoor;
+		door.gameObject.layer = LayerMask.NameToLayer("Doors");
+		door.SlamParticles = Part<ParticleSystem>(door, "SlamParticles");
+		door.SmackDamage = PlayerLoop.Prefab("SmackDamage", typeof(DamageZone)).GetComponent<DamageZone>();
+		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f));
+		door.SmackDamage.Damage = 100f;
+		door.SmackDamage.force = 20f;
+		return mapo;
+	}
+
+	// The player prefab's attack parts: its hit collider on the body, PlayerAttack and the weapon trail its animation events show.
+	public static void Arm(MapObjectSpawner mapo)
+	{
 		SolviLiaCharacterController p = mapo.PlayerPrefab;
 		LayerMask solid = LayerMask.GetMask("Default", "Doors", "Windows");
 		p.armHider.mask = solid;
@@ -39,19 +57,6 @@ public static class MeleeJob
 		audio.WeaponTrail = Part<TrailRenderer>(hit, "Trail");
 		audio.WeaponTrail.enabled = false;
 		audio.playerAttack = attack;
-
-		Window window = mapo.Window;
-		window.gameObject.layer = LayerMask.NameToLayer("Windows");
-		window.health.StartingHealth = 20f;
-		window.DamagedColour = Color.grey;
-		InteriorDoor door = mapo.InteriorDoor;
-		door.gameObject.layer = LayerMask.NameToLayer("Doors");
-		door.SlamParticles = Part<ParticleSystem>(door, "SlamParticles");
-		door.SmackDamage = PlayerLoop.Prefab("SmackDamage", typeof(DamageZone)).GetComponent<DamageZone>();
-		Trigger(door.SmackDamage, new Vector3(4f, 4f, 4f));
-		door.SmackDamage.Damage = 100f;
-		door.SmackDamage.force = 20f;
-		return mapo;
 	}
 
 	public static GoombaBaddy Guard(MapObjectSpawner mapo, Vector3 at)

@@ -74,6 +74,7 @@ public static class SensesJob
 		UnityEngine.Camera.main.gameObject.AddComponent<BulletTime>();
 		BombsJob.Menu(mapo.PlayerPrefab);
 		GadgetsJob.Emp(mapo);
+		MeleeJob.Arm(mapo);
 		Player = SpawnJob.Land(mapo);
 		Vector3 at = Player.transform.position;
 		BaddyPlacementManager baddies = mapo.baddyPlacementManager;
@@ -254,6 +255,19 @@ public static class SensesJob
 		Scene.RunUntil(() => alarm.AlarmOn, 2f);
 	}
 
+	// The player stands beside the guard, facing it, and swings Attack until it is dead.
+	public static int Kill(GoombaBaddy guard)
+	{
+		int swings = 0;
+		for (; swings < 20 && !guard.health.isDead; swings++)
+		{
+			bool left = guard.transform.position.x < Player.transform.position.x;
+			MeleeJob.Stand(Player, guard.transform.position + new Vector3(left ? 2f : -2f, 0f, 0f), left ? CharacterDirection.Left : CharacterDirection.Right);
+			MeleeJob.Swing();
+		}
+		return swings;
+	}
+
 	static string At() { return Time.time.ToString("0.00").PadLeft(6) + "s  "; }
 
 	public static string Alarm(AlarmManager alarm)
@@ -311,6 +325,10 @@ public static class SensesJob
 		RunTo(Listener.transform.position.x - 3f);
 		Scene.RunUntil(() => ear.HeardNoise, 1f);
 		Scene.Out.WriteLine(At() + "ran from " + from + " to " + Player.transform.position + " towards the guard with an ear, now at " + Listener.transform.position + ": heard " + ear.HeardNoise + " at " + ear.LastNoisePosition + ", ear badge " + Listener.GetComponentInChildren<EarUI>().bgImage.color + ", " + Alarm(alarm));
+		Listener.gameObject.AddComponent<HVT>();
+		int swings = Kill(Listener);
+		PlayerLoop.Seconds(0.5f);
+		Scene.Out.WriteLine(At() + "the player beside the guard with an ear, a high-value target, swung Attack " + swings + " times: dead " + Listener.health.isDead + ", HVTs killed " + alarm.GetHVTsKilled() + "; player health " + Player.playerHealth.GetHealth());
 		Place(start);
 		FloatingBaddy floater = Floats(mapo);
 		JetpackBaddy jet = Jet(mapo);
@@ -318,10 +336,6 @@ public static class SensesJob
 		Scene.Out.WriteLine(At() + "player at " + Player.transform.position + " in a jetpack bot's angled cone: target " + jet.ourFOV.enemyAttack.GetTarget()?.name + ", cone " + (jet.ourFOV.isAlarmed ? "red" : "calm"));
 		Into(floater.fov);
 		Scene.Out.WriteLine(At() + "player at " + Player.transform.position + " in a floater's sweeping cone: target " + floater.attack.GetTarget()?.name + ", looking at " + floater.fov.LookingAngle.ToString("0") + " degrees, its camera bone at " + floater.ourAnim.skeleton.FindBone("Camera").rotation.ToString("0"));
-		Listener.gameObject.AddComponent<HVT>();
-		Listener.health.ChangeHealth(-100f);
-		PlayerLoop.Seconds(0.5f);
-		Scene.Out.WriteLine(At() + "the guard with an ear, a high-value target, killed: HVTs killed " + alarm.GetHVTsKilled());
 	}
 }
 

@@ -86,12 +86,12 @@ public class SensesTests
 	}
 
 	[Fact]
-	public void AKilledHighValueTargetIsCountedOnce()
+	public void AHighValueTargetThePlayerKillsIsCountedOnce()
 	{
 		MapObjectSpawner mapo = Begin();
 		SensesJob.Listener.gameObject.AddComponent<HVT>();
 		PlayerLoop.Frame();
-		SensesJob.Listener.health.ChangeHealth(-100f);
+		Assert.Equal(10, SensesJob.Kill(SensesJob.Listener));
 		PlayerLoop.Seconds(1f);
 		Assert.Equal(1, mapo.alarmManager.GetHVTsKilled());
 	}
