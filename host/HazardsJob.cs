@@ -158,7 +158,10 @@ public static class HazardsJob
 
 	public static Health Body(Vector3 at)
 	{
-		GameObject body = AchievementsJob.Cubebot(at);
+		GameObject body = new GameObject("Body");
+		body.transform.position = at;
+		body.AddComponent<Rigidbody>().isKinematic = true;
+		body.AddComponent<BoxCollider>();
 		body.layer = LayerMask.NameToLayer("Character");
 		return body.AddComponent<Health>();
 	}
@@ -332,7 +335,7 @@ public static class HazardsJob
 
 		p = Fresh(o, "hacked mine");
 		Alone();
-		mine = Object.FindObjectsOfType<Mine>().OrderBy(m => Side(m) == null).FirstOrDefault();
+		mine = AchievementsJob.MineIn(mapo);
 		if (MeleeJob.Found(mine, "mine"))
 		{
 			Vector3 minePos = mine.transform.position;
@@ -345,8 +348,8 @@ public static class HazardsJob
 			Put(p, minePos + new Vector3(0f, 1f, 0f));
 			PlayerLoop.Frames(2);
 			Scene.Out.WriteLine(At() + "player onto the hacked mine: mine friendly " + mine.isFriendly + ", " + Track(mine.ourAnim, 0));
-			AchievementsJob.Roll(minePos);
-			Scene.Out.WriteLine(At() + "a Cubebot moved onto the hacked mine: " + Track(mine.ourAnim, 0));
+			CubebotBaddy bot = AchievementsJob.Roll(mapo, mine);
+			Scene.Out.WriteLine(At() + "the player walked off; a CubeBot put on the mine's floor moved to " + bot?.transform.position + ": " + Track(mine.ourAnim, 0) + "; " + Dead(p));
 		}
 
 		p = Fresh(o, "electric trap");

@@ -189,7 +189,7 @@ public static class SpawnJob
 		baddies.jetpackBaddy.ourFOV.ourAnim = baddies.jetpackBaddy.ourAnim;
 		baddies.jetpackBaddy.ourFOV.visionSprite = baddies.jetpackBaddy.ourFOV.gameObject.AddComponent<tk2dSlicedSprite>();
 		baddies.jetpackBaddy.ourFOV.mask = ground;
-		baddies.CubeBot = Prefab<CubebotBaddy>("CubeBot", typeof(Rigidbody), typeof(BoxCollider));
+		baddies.CubeBot = Prefab<CubebotBaddy>("Cubebot", typeof(Rigidbody), typeof(BoxCollider));
 		baddies.CubeBot.myRigidbody = baddies.CubeBot.rigidbody;
 		baddies.CubeBot.health = baddies.CubeBot.gameObject.AddComponent<Health>();
 		baddies.CubeBot.ourAnim = Anim(baddies.CubeBot, "CubeBot");

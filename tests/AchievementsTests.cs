@@ -13,8 +13,9 @@ public class AchievementsTests
 		HazardsJob.Before(mapo.thePlayer, mine);
 		Assert.EndsWith("hacked True", HackJob.Hack(mapo.thePlayer, mine.GetComponent<HackableObject>(), 10f));
 		Assert.Empty(SteamUserStats.stored);
-		AchievementsJob.Roll(mine.transform.position);
-		AchievementsJob.Roll(mine.transform.position);
+		AchievementsJob.Roll(mapo, mine);
+		Assert.Equal("AboutToGoOff_01", HazardsJob.Track(mine.ourAnim, 0));
+		Assert.False(mapo.thePlayer.playerHealth.isDead);
 		Assert.Equal(new[] { "MineFurore" }, SteamUserStats.stored);
 		Assert.Empty(PlayerLoop.exceptions);
 	}

@@ -80,7 +80,7 @@ public class HazardsTests
 		PlayerLoop.Frames(2);
 		Assert.True(mine == null);
 		Assert.True(p.playerHealth.isDead);
-		AchievementsJob.Roll(at);
+		AchievementsJob.Roll(mapo, hacked);
 		Assert.Equal("AboutToGoOff_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
 	}
 
