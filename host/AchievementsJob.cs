@@ -85,7 +85,7 @@ public static class AchievementsJob
 		HazardsJob.Before(p, mine);
 		Scene.Out.WriteLine("player beside the mine at " + at + " holding Action: " + HackJob.Hack(p, mine.GetComponent<HackableObject>(), 10f) + "; mine friendly " + mine.isFriendly);
 		CubebotBaddy bot = Roll(mapo, mine);
-		Scene.Out.WriteLine("the player walked off; a CubeBot put on the mine's floor moved to " + bot?.transform.position + ": mine " + mine.ourAnim.state.GetCurrent(0).animation.Name + "; player at " + p.transform.position + ", dead " + p.playerHealth.isDead);
+		Scene.Out.WriteLine("the player walked off; a CubeBot put on the mine's floor moved to " + bot?.transform.position + ": mine " + HazardsJob.Track(mine.ourAnim, 0) + "; player at " + p.transform.position + ", dead " + p.playerHealth.isDead);
 		Scene.Out.WriteLine("MineFurore achieved: " + SteamManager.StatsAndAchievements.Achievements.First(a => a.m_strAchievementID == "MineFurore").m_bAchieved);
 		Scene.Out.WriteLine("stored by Steam: " + string.Join(", ", SteamUserStats.stored));
 		Scene.Out.WriteLine("exceptions: " + PlayerLoop.exceptions.Count);
