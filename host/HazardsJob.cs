@@ -1,4 +1,4 @@
-// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
+// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player letting go of a laser's hack and hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -228,16 +228,22 @@ public static class HazardsJob
 			.OrderBy(v => Vector3.Distance(v, top)).DefaultIfEmpty(top + new Vector3(8f, -4f, 0f)).First();
 	}
 
+	// The player holds Action on what his Sensor holds and lets go 0.3s into its hack; whether it was being hacked.
+	public static bool LetGo(HackableObject h)
+	{
+		Input.SetKey(HackJob.Key("Action"), true);
+		PlayerLoop.Seconds(0.3f);
+		bool hacking = h.beingHacked;
+		Input.SetKey(HackJob.Key("Action"), false);
+		PlayerLoop.Frames(2);
+		return hacking;
+	}
+
 	// The player starts hacking the station with Action and lets go before the end.
 	public static string Interrupt(SolviLiaCharacterController p, SecurityStation station)
 	{
 		HackJob.Beside(p, station);
-		Input.SetKey(HackJob.Key("Action"), true);
-		PlayerLoop.Seconds(0.3f);
-		bool hacking = station.hackComponent.beingHacked;
-		Input.SetKey(HackJob.Key("Action"), false);
-		PlayerLoop.Frames(2);
-		return "hacking " + hacking + ", then alarm on " + p.mapo.alarmManager.IsAlarmOn();
+		return "hacking " + LetGo(station.hackComponent) + ", then alarm on " + p.mapo.alarmManager.IsAlarmOn();
 	}
 
 	// Tries other seeds until the building holds a shutter and a security station; a level may place none (level 5 never does).
@@ -292,6 +298,7 @@ public static class HazardsJob
 		}
 
 		p = Fresh(o, "laser");
+		Alone();
 		Laser laser = Object.FindObjectsOfType<Laser>().FirstOrDefault();
 		if (MeleeJob.Found(laser, "laser"))
 		{
@@ -300,10 +307,6 @@ public static class HazardsJob
 			Put(p, laser.transform.position + new Vector3(0f, 2f, 0f));
 			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 			Scene.Out.WriteLine(At() + "player walked into the laser at " + laser.transform.position + ": " + Dead(p) + ", blackout " + mapo.hazardPlacementManager.blackoutMgr.Blackout);
-			laser.Activate(false);
-			Scene.Out.WriteLine(At() + "laser switched off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
-			laser.Activate(true);
-			Scene.Out.WriteLine(At() + "laser switched on: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
 		}
 
 		p = Fresh(o, "hacked laser");
@@ -312,9 +315,11 @@ public static class HazardsJob
 		if (MeleeJob.Found(laser, "laser"))
 		{
 			Before(p, laser);
-			Scene.Out.WriteLine(At() + "player beside the laser at " + laser.transform.position + " holding Action: " + HackJob.Hack(p, laser.ourHack, 10f) + "; on " + laser.isOn + ", " + Dead(p));
-			laser.Activate(true);
-			Scene.Out.WriteLine(At() + "laser hacked, then asked on: on " + laser.isOn);
+			Scene.RunUntil(() => !BoltsShown(laser), 16f);
+			Scene.Out.WriteLine(At() + "the laser at " + laser.transform.position + " blinked off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+			Scene.Out.WriteLine(At() + "player beside it lets go of Action 0.3s into its hack: hacking " + LetGo(laser.ourHack) + "; on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+			Scene.Out.WriteLine(At() + "player holding Action: " + HackJob.Hack(p, laser.ourHack, 10f) + "; on " + laser.isOn + ", bolts shown " + BoltsShown(laser) + ", " + Dead(p));
+			Scene.Out.WriteLine(At() + "player lets go of Action 0.3s after pressing it again: hacking " + LetGo(laser.ourHack) + "; on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
 		}
 
 		p = Fresh(o, "mine");

@@ -28,7 +28,7 @@ public class HazardsTests
 	}
 
 	[Fact]
-	public void ALaserKillsWithABlackoutShowsItsBoltsAgainWhenSwitchedBackOnAndStaysOffOnceHacked()
+	public void ALaserKillsThePlayerWalkingIntoItWithABlackout()
 	{
 		SolviLiaCharacterController p = Player();
 		Laser laser = Object.FindObjectsOfType<Laser>().First();
@@ -38,21 +38,20 @@ public class HazardsTests
 		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 		Assert.True(p.playerHealth.isDead);
 		Assert.True(Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
-		laser.Activate(false);
-		Assert.False(HazardsJob.BoltsShown(laser));
-		laser.Activate(true);
-		Assert.True(HazardsJob.BoltsShown(laser));
 	}
 
 	[Fact]
-	public void ALaserHackedWithActionHeldGoesOffAndStaysOff()
+	public void ALaserBlinkedOffShowsItsBoltsWhenItsHackIsLetGoAndOnceHackedStaysOff()
 	{
 		SolviLiaCharacterController p = Player();
 		Laser laser = Object.FindObjectsOfType<Laser>().OrderBy(l => HazardsJob.Side(l) == null).First();
 		HazardsJob.Before(p, laser);
+		Assert.True(Scene.RunUntil(() => !HazardsJob.BoltsShown(laser), 16f));
+		Assert.True(HazardsJob.LetGo(laser.ourHack));
+		Assert.True(HazardsJob.BoltsShown(laser));
 		Assert.EndsWith("hacked True", HackJob.Hack(p, laser.ourHack, 10f));
-		Assert.False(laser.isOn);
-		laser.Activate(true);
+		Assert.False(HazardsJob.BoltsShown(laser));
+		HazardsJob.LetGo(laser.ourHack);
 		Assert.False(laser.isOn);
 		Assert.False(p.playerHealth.isDead);
 	}
