@@ -1,4 +1,4 @@
-// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player letting go of a laser's hack and hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
+// Job hazards: the player dropping onto spikes a bomb he laid then blows up; the player put into a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player letting go of a laser's hack and hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -84,12 +84,20 @@ public static class HazardsJob
 		return ((VectorLine)typeof(Lightning).GetField("theLine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(laser.lightning)).active;
 	}
 
+	// The player is let go at rest 6 above the spot and falls onto it under gravity.
 	public static SolviLiaCharacterController Fall(SolviLiaCharacterController player, Vector3 onto)
 	{
-		Put(player, onto + new Vector3(0f, 3f, 0f));
-		player.rigidbody.velocity = new Vector3(0f, -10f, 0f);
+		Put(player, onto + new Vector3(0f, 6f, 0f));
+		player.rigidbody.velocity = Vector3.zero;
 		Scene.RunUntil(() => player.playerHealth.isDead, 2f);
 		return player;
+	}
+
+	// The player chooses bombs in the toolkit and lays one on the floor spot nearest the thing.
+	public static Bomb BombBeside(SolviLiaCharacterController p, Component c)
+	{
+		Tool(p, "Bombs");
+		return BombsJob.LayBomb(p, BombsJob.Floors(p.tileMap, null).OrderBy(v => Vector3.Distance(v, c.transform.position)).First());
 	}
 
 	public static Frazzler Frazzler(MapObjectSpawner mapo, Vector3 at)
@@ -283,18 +291,21 @@ public static class HazardsJob
 	public static void Run(Options o)
 	{
 		level = o.LevelOr(4);
-		SolviLiaCharacterController p = Fresh(o, "spikes");
+		Begin(o.Data);
+		SolviLiaCharacterController p = HackJob.Land(mapo = BombsJob.Setup(level, o.Seed));
+		Scene.Out.WriteLine(At() + "spikes, the player holding bombs");
 		Scene.Out.WriteLine("level " + level + ", seed " + o.Seed + ", 20 heists in the profile; placed: " + SpawnJob.Counts());
+		Alone();
 		Spikes spikes = Object.FindObjectsOfType<Spikes>().FirstOrDefault();
 		if (MeleeJob.Found(spikes, "spikes"))
 		{
+			Bomb bomb = BombBeside(p, spikes);
+			Scene.Out.WriteLine(At() + "player laid a bomb at " + bomb.transform.position + " beside the spikes at " + spikes.transform.position);
 			Fall(p, spikes.transform.position);
-			Scene.Out.WriteLine(At() + "player dropped onto spikes at " + spikes.transform.position + ": " + Dead(p));
-			ExplodingObject bomb = Explosive(Scene.Add<Transform>("Bomb"));
-			bomb.transform.position = spikes.transform.position;
-			bomb.GoBang(1, 1, 0, mapo.tileMap);
+			Scene.Out.WriteLine(At() + "player dropped onto the spikes from 6 above them: " + Dead(p));
+			Scene.RunUntil(() => bomb == null, 4f);
 			PlayerLoop.Frames(2);
-			Scene.Out.WriteLine(At() + "explosion at the spikes: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
+			Scene.Out.WriteLine(At() + "the bomb went off: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
 		}
 
 		p = Fresh(o, "laser");

@@ -13,15 +13,16 @@ public class HazardsTests
 	}
 
 	[Fact]
-	public void SpikesKillAFallingPlayerAndAreDestroyedByAnExplosion()
+	public void SpikesKillAFallingPlayerAndAreDestroyedByTheBombHeLaidBesideThem()
 	{
-		SolviLiaCharacterController p = Player();
+		Scene.Begin(TestData.Folder());
+		SolviLiaCharacterController p = HackJob.Land(BombsJob.Setup(4, "hazards"));
+		HazardsJob.Alone();
 		Spikes spikes = Object.FindObjectsOfType<Spikes>().First();
+		Bomb bomb = HazardsJob.BombBeside(p, spikes);
 		HazardsJob.Fall(p, spikes.transform.position);
-		Assert.True(p.playerHealth.isDead);
-		ExplodingObject bomb = HazardsJob.Explosive(Scene.Add<Transform>("Bomb"));
-		bomb.transform.position = spikes.transform.position;
-		bomb.GoBang(1, 1, 0, Object.FindObjectOfType<MapObjectSpawner>().tileMap);
+		Assert.Equal("Spikes(Clone)", p.playerHealth.ourAttacker.name);
+		Assert.True(Scene.RunUntil(() => bomb == null, 4f));
 		PlayerLoop.Frames(2);
 		Assert.True(spikes.health.isDead);
 		Assert.False(spikes.collider.enabled);
