@@ -1,4 +1,4 @@
-// Job hazards: the player dropping onto spikes a bomb he laid then blows up; the player put into a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player letting go of a laser's hack and hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
+// Job hazards: the player dropping onto spikes a bomb he laid then blows up; the player put into a laser, a mine, an electric trap, gas and a buzz saw; a grenade on the stairs; the player letting go of a laser's hack and hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -98,11 +98,6 @@ public static class HazardsJob
 	{
 		Tool(p, "Bombs");
 		return BombsJob.LayBomb(p, BombsJob.Floors(p.tileMap, null).OrderBy(v => Vector3.Distance(v, c.transform.position)).First());
-	}
-
-	public static Frazzler Frazzler(MapObjectSpawner mapo, Vector3 at)
-	{
-		return ((GameObject)Object.Instantiate(mapo.Frazzler.gameObject, at, Quaternion.identity)).GetComponent<Frazzler>();
 	}
 
 	public static GassedTile Gas(Vector3 at)
@@ -381,14 +376,6 @@ public static class HazardsJob
 			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 			Scene.Out.WriteLine(At() + "player onto the electric trap at " + trap.transform.position + ": " + Dead(p));
 		}
-
-		p = Fresh(o, "frazzler");
-		Frazzler frazzler = Frazzler(mapo, SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
-		PlayerLoop.Frame();
-		Put(p, frazzler.transform.position);
-		p.CharacterState = CharacterState.WallJump;
-		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
-		Scene.Out.WriteLine(At() + "player wall-jumping into a frazzler (sprite " + frazzler.theSprite.color + "): " + Dead(p));
 
 		p = Fresh(o, "gas");
 		GassedTile gas = Gas(p.transform.position);

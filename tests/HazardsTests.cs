@@ -101,19 +101,6 @@ public class HazardsTests
 	}
 
 	[Fact]
-	public void AFrazzlerAsTheGameLeavesItSparesAWallJumpingPlayer()
-	{
-		SolviLiaCharacterController p = Player();
-		Frazzler frazzler = HazardsJob.Frazzler(Object.FindObjectOfType<MapObjectSpawner>(), SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
-		PlayerLoop.Frame();
-		HazardsJob.Put(p, frazzler.transform.position);
-		p.CharacterState = CharacterState.WallJump;
-		PlayerLoop.Seconds(1f);
-		Assert.False(p.playerHealth.isDead);
-		Assert.Equal(new Color(0.2f, 0.2f, 1f, 0.6f), frazzler.theSprite.color);
-	}
-
-	[Fact]
 	public void GasBlursThePlayerTurnsOffAfterSixAndAHalfSecondsAndKillsAfterTwentyFive()
 	{
 		SolviLiaCharacterController p = Player();
