@@ -176,11 +176,11 @@ public static class HazardsJob
 
 	static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
 
-	// A spot on the floor 2 off the thing, on a side that is open and clear of other hazards; null where neither is.
-	public static Vector3? Side(Component c)
+	// A spot on the floor 2 off the thing (or off where it will be), on a side that is open and clear of other hazards; null where neither is.
+	public static Vector3? Side(Component c, Vector3? then = null)
 	{
 		DTileMap map = Object.FindObjectOfType<MapObjectSpawner>().tileMap;
-		Vector3 at = c.transform.position;
+		Vector3 at = then ?? c.transform.position;
 		int x = Mathf.RoundToInt(at.x / 4f), y = Mathf.FloorToInt((at.y + 2f) / 4f);
 		Component[] hazards = Hazards();
 		foreach (int s in new[] { -1, 1 })
@@ -249,11 +249,11 @@ public static class HazardsJob
 		return "hacking " + LetGo(station.hackComponent) + ", then alarm on " + p.mapo.alarmManager.IsAlarmOn();
 	}
 
-	// Tries other seeds until the building holds a shutter and a security station; a level may place none (level 5 never does).
+	// Tries other seeds until the building holds a shutter as Shutter takes it and a security station; a level may place none (level 5 never does).
 	public static MapObjectSpawner WithShutter(string seed, int level = 4)
 	{
 		MapObjectSpawner m = Setup(seed, level);
-		for (int i = 1; i < 20 && !(Object.FindObjectsOfType<SecurityShutter>().Any() && Object.FindObjectsOfType<SecurityStation>().Any()); i++)
+		for (int i = 1; i < 20 && !(Shutter(m.tileMap) != null && Object.FindObjectsOfType<SecurityStation>().Any()); i++)
 		{
 			Begin(Application.persistentDataPath);
 			m = Setup(seed + i, level);
@@ -261,10 +261,18 @@ public static class HazardsJob
 		return m;
 	}
 
+	// The floors a shutter drops on the alarm, down to the wall under it.
+	static int Drop(DTileMap map, SecurityShutter s)
+	{
+		int x = Mathf.RoundToInt(s.transform.position.x / 4f), y = Mathf.RoundToInt(s.transform.position.y / 4f);
+		return Enumerable.Range(1, y).TakeWhile(d => map.map_data[x, y - d].GetTileType() != TileType.Wall && map.map_data[x, y - d].GetTileType() != TileType.Indestructible).Count();
+	}
+
+	// The shutter dropping farthest of those that drop more than one floor (the first floor lays no cover) and where the player can
+	// stand beside it once down, clear of hazards (a mine beside it killed him as he hacked it); null where none does.
 	public static SecurityShutter Shutter(DTileMap map)
 	{
-		float size = map.GetColliderSize();
-		return Object.FindObjectsOfType<SecurityShutter>().OrderBy(s => Enumerable.Range(1, 4).TakeWhile(d => map.map_data[Mathf.RoundToInt(s.transform.position.x / size), Mathf.RoundToInt(s.transform.position.y / size) - d].GetTileType() != TileType.Wall).Count()).LastOrDefault();
+		return Object.FindObjectsOfType<SecurityShutter>().Where(s => Drop(map, s) > 1 && Side(s, s.transform.position - new Vector3(0f, 4f * Drop(map, s), 0f)) != null).OrderBy(s => Drop(map, s)).LastOrDefault();
 	}
 
 	// Each part begins a fresh scene; the errors are counted over the whole run.
