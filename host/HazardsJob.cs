@@ -1,4 +1,4 @@
-// Job hazards: the player put into spikes, a laser, a mine, an electric trap, a frazzler, gas and a buzz saw; a grenade on the stairs; the player hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
+// Job hazards: the player dropping onto spikes a bomb he laid then blows up; the player put into a laser, a mine, an electric trap, gas and a buzz saw; a grenade on the stairs; the player letting go of a laser's hack and hacking a laser, a mine and a shutter with Action held and marking hazards with the remote detonator; a shutter dropping on the alarm the player raises, crushing what is under it, rising after its hack.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -84,17 +84,20 @@ public static class HazardsJob
 		return ((VectorLine)typeof(Lightning).GetField("theLine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(laser.lightning)).active;
 	}
 
+	// The player is let go at rest 6 above the spot and falls onto it under gravity.
 	public static SolviLiaCharacterController Fall(SolviLiaCharacterController player, Vector3 onto)
 	{
-		Put(player, onto + new Vector3(0f, 3f, 0f));
-		player.rigidbody.velocity = new Vector3(0f, -10f, 0f);
+		Put(player, onto + new Vector3(0f, 6f, 0f));
+		player.rigidbody.velocity = Vector3.zero;
 		Scene.RunUntil(() => player.playerHealth.isDead, 2f);
 		return player;
 	}
 
-	public static Frazzler Frazzler(MapObjectSpawner mapo, Vector3 at)
+	// The player chooses bombs in the toolkit and lays one on the floor spot nearest the thing.
+	public static Bomb BombBeside(SolviLiaCharacterController p, Component c)
 	{
-		return ((GameObject)Object.Instantiate(mapo.Frazzler.gameObject, at, Quaternion.identity)).GetComponent<Frazzler>();
+		Tool(p, "Bombs");
+		return BombsJob.LayBomb(p, BombsJob.Floors(p.tileMap, null).OrderBy(v => Vector3.Distance(v, c.transform.position)).First());
 	}
 
 	public static GassedTile Gas(Vector3 at)
@@ -176,11 +179,11 @@ public static class HazardsJob
 
 	static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
 
-	// A spot on the floor 2 off the thing, on a side that is open and clear of other hazards; null where neither is.
-	public static Vector3? Side(Component c)
+	// A spot on the floor 2 off the thing (or off where it will be), on a side that is open and clear of other hazards; null where neither is.
+	public static Vector3? Side(Component c, Vector3? then = null)
 	{
 		DTileMap map = Object.FindObjectOfType<MapObjectSpawner>().tileMap;
-		Vector3 at = c.transform.position;
+		Vector3 at = then ?? c.transform.position;
 		int x = Mathf.RoundToInt(at.x / 4f), y = Mathf.FloorToInt((at.y + 2f) / 4f);
 		Component[] hazards = Hazards();
 		foreach (int s in new[] { -1, 1 })
@@ -231,23 +234,29 @@ public static class HazardsJob
 			.OrderBy(v => Vector3.Distance(v, top)).DefaultIfEmpty(top + new Vector3(8f, -4f, 0f)).First();
 	}
 
+	// The player holds Action on what his Sensor holds and lets go 0.3s into its hack; whether it was being hacked.
+	public static bool LetGo(HackableObject h)
+	{
+		Input.SetKey(HackJob.Key("Action"), true);
+		PlayerLoop.Seconds(0.3f);
+		bool hacking = h.beingHacked;
+		Input.SetKey(HackJob.Key("Action"), false);
+		PlayerLoop.Frames(2);
+		return hacking;
+	}
+
 	// The player starts hacking the station with Action and lets go before the end.
 	public static string Interrupt(SolviLiaCharacterController p, SecurityStation station)
 	{
 		HackJob.Beside(p, station);
-		Input.SetKey(HackJob.Key("Action"), true);
-		PlayerLoop.Seconds(0.3f);
-		bool hacking = station.hackComponent.beingHacked;
-		Input.SetKey(HackJob.Key("Action"), false);
-		PlayerLoop.Frames(2);
-		return "hacking " + hacking + ", then alarm on " + p.mapo.alarmManager.IsAlarmOn();
+		return "hacking " + LetGo(station.hackComponent) + ", then alarm on " + p.mapo.alarmManager.IsAlarmOn();
 	}
 
-	// Tries other seeds until the building holds a shutter and a security station; a level may place none (level 5 never does).
+	// Tries other seeds until the building holds a shutter as Shutter takes it and a security station; a level may place none (level 5 never does).
 	public static MapObjectSpawner WithShutter(string seed, int level = 4)
 	{
 		MapObjectSpawner m = Setup(seed, level);
-		for (int i = 1; i < 20 && !(Object.FindObjectsOfType<SecurityShutter>().Any() && Object.FindObjectsOfType<SecurityStation>().Any()); i++)
+		for (int i = 1; i < 20 && !(Shutter(m.tileMap) != null && Object.FindObjectsOfType<SecurityStation>().Any()); i++)
 		{
 			Begin(Application.persistentDataPath);
 			m = Setup(seed + i, level);
@@ -255,10 +264,18 @@ public static class HazardsJob
 		return m;
 	}
 
+	// The floors a shutter drops on the alarm, down to the wall under it.
+	static int Drop(DTileMap map, SecurityShutter s)
+	{
+		int x = Mathf.RoundToInt(s.transform.position.x / 4f), y = Mathf.RoundToInt(s.transform.position.y / 4f);
+		return Enumerable.Range(1, y).TakeWhile(d => map.map_data[x, y - d].GetTileType() != TileType.Wall && map.map_data[x, y - d].GetTileType() != TileType.Indestructible).Count();
+	}
+
+	// The shutter dropping farthest of those that drop more than one floor (the first floor lays no cover) and where the player can
+	// stand beside it once down, clear of hazards (a mine beside it killed him as he hacked it); null where none does.
 	public static SecurityShutter Shutter(DTileMap map)
 	{
-		float size = map.GetColliderSize();
-		return Object.FindObjectsOfType<SecurityShutter>().OrderBy(s => Enumerable.Range(1, 4).TakeWhile(d => map.map_data[Mathf.RoundToInt(s.transform.position.x / size), Mathf.RoundToInt(s.transform.position.y / size) - d].GetTileType() != TileType.Wall).Count()).LastOrDefault();
+		return Object.FindObjectsOfType<SecurityShutter>().Where(s => Drop(map, s) > 1 && Side(s, s.transform.position - new Vector3(0f, 4f * Drop(map, s), 0f)) != null).OrderBy(s => Drop(map, s)).LastOrDefault();
 	}
 
 	// Each part begins a fresh scene; the errors are counted over the whole run.
@@ -280,21 +297,25 @@ public static class HazardsJob
 	public static void Run(Options o)
 	{
 		level = o.LevelOr(4);
-		SolviLiaCharacterController p = Fresh(o, "spikes");
+		Begin(o.Data);
+		SolviLiaCharacterController p = HackJob.Land(mapo = BombsJob.Setup(level, o.Seed));
+		Scene.Out.WriteLine(At() + "spikes, the player holding bombs");
 		Scene.Out.WriteLine("level " + level + ", seed " + o.Seed + ", 20 heists in the profile; placed: " + SpawnJob.Counts());
+		Alone();
 		Spikes spikes = Object.FindObjectsOfType<Spikes>().FirstOrDefault();
 		if (MeleeJob.Found(spikes, "spikes"))
 		{
+			Bomb bomb = BombBeside(p, spikes);
+			Scene.Out.WriteLine(At() + "player laid a bomb at " + bomb.transform.position + " beside the spikes at " + spikes.transform.position);
 			Fall(p, spikes.transform.position);
-			Scene.Out.WriteLine(At() + "player dropped onto spikes at " + spikes.transform.position + ": " + Dead(p));
-			ExplodingObject bomb = Explosive(Scene.Add<Transform>("Bomb"));
-			bomb.transform.position = spikes.transform.position;
-			bomb.GoBang(1, 1, 0, mapo.tileMap);
+			Scene.Out.WriteLine(At() + "player dropped onto the spikes from 6 above them: " + Dead(p));
+			Scene.RunUntil(() => bomb == null, 4f);
 			PlayerLoop.Frames(2);
-			Scene.Out.WriteLine(At() + "explosion at the spikes: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
+			Scene.Out.WriteLine(At() + "the bomb went off: spikes dead " + spikes.health.isDead + ", trigger on " + spikes.collider.enabled);
 		}
 
 		p = Fresh(o, "laser");
+		Alone();
 		Laser laser = Object.FindObjectsOfType<Laser>().FirstOrDefault();
 		if (MeleeJob.Found(laser, "laser"))
 		{
@@ -303,10 +324,6 @@ public static class HazardsJob
 			Put(p, laser.transform.position + new Vector3(0f, 2f, 0f));
 			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 			Scene.Out.WriteLine(At() + "player walked into the laser at " + laser.transform.position + ": " + Dead(p) + ", blackout " + mapo.hazardPlacementManager.blackoutMgr.Blackout);
-			laser.Activate(false);
-			Scene.Out.WriteLine(At() + "laser switched off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
-			laser.Activate(true);
-			Scene.Out.WriteLine(At() + "laser switched on: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
 		}
 
 		p = Fresh(o, "hacked laser");
@@ -315,9 +332,11 @@ public static class HazardsJob
 		if (MeleeJob.Found(laser, "laser"))
 		{
 			Before(p, laser);
-			Scene.Out.WriteLine(At() + "player beside the laser at " + laser.transform.position + " holding Action: " + HackJob.Hack(p, laser.ourHack, 10f) + "; on " + laser.isOn + ", " + Dead(p));
-			laser.Activate(true);
-			Scene.Out.WriteLine(At() + "laser hacked, then asked on: on " + laser.isOn);
+			Scene.RunUntil(() => !BoltsShown(laser), 16f);
+			Scene.Out.WriteLine(At() + "the laser at " + laser.transform.position + " blinked off: on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+			Scene.Out.WriteLine(At() + "player beside it lets go of Action 0.3s into its hack: hacking " + LetGo(laser.ourHack) + "; on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
+			Scene.Out.WriteLine(At() + "player holding Action: " + HackJob.Hack(p, laser.ourHack, 10f) + "; on " + laser.isOn + ", bolts shown " + BoltsShown(laser) + ", " + Dead(p));
+			Scene.Out.WriteLine(At() + "player lets go of Action 0.3s after pressing it again: hacking " + LetGo(laser.ourHack) + "; on " + laser.isOn + ", bolts shown " + BoltsShown(laser));
 		}
 
 		p = Fresh(o, "mine");
@@ -368,14 +387,6 @@ public static class HazardsJob
 			Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 			Scene.Out.WriteLine(At() + "player onto the electric trap at " + trap.transform.position + ": " + Dead(p));
 		}
-
-		p = Fresh(o, "frazzler");
-		Frazzler frazzler = Frazzler(mapo, SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
-		PlayerLoop.Frame();
-		Put(p, frazzler.transform.position);
-		p.CharacterState = CharacterState.WallJump;
-		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
-		Scene.Out.WriteLine(At() + "player wall-jumping into a frazzler (sprite " + frazzler.theSprite.color + "): " + Dead(p));
 
 		p = Fresh(o, "gas");
 		GassedTile gas = Gas(p.transform.position);

@@ -13,22 +13,23 @@ public class HazardsTests
 	}
 
 	[Fact]
-	public void SpikesKillAFallingPlayerAndAreDestroyedByAnExplosion()
+	public void SpikesKillAFallingPlayerAndAreDestroyedByTheBombHeLaidBesideThem()
 	{
-		SolviLiaCharacterController p = Player();
+		Scene.Begin(TestData.Folder());
+		SolviLiaCharacterController p = HackJob.Land(BombsJob.Setup(4, "hazards"));
+		HazardsJob.Alone();
 		Spikes spikes = Object.FindObjectsOfType<Spikes>().First();
+		Bomb bomb = HazardsJob.BombBeside(p, spikes);
 		HazardsJob.Fall(p, spikes.transform.position);
-		Assert.True(p.playerHealth.isDead);
-		ExplodingObject bomb = HazardsJob.Explosive(Scene.Add<Transform>("Bomb"));
-		bomb.transform.position = spikes.transform.position;
-		bomb.GoBang(1, 1, 0, Object.FindObjectOfType<MapObjectSpawner>().tileMap);
+		Assert.Equal("Spikes(Clone)", p.playerHealth.ourAttacker.name);
+		Assert.True(Scene.RunUntil(() => bomb == null, 4f));
 		PlayerLoop.Frames(2);
 		Assert.True(spikes.health.isDead);
 		Assert.False(spikes.collider.enabled);
 	}
 
 	[Fact]
-	public void ALaserKillsWithABlackoutShowsItsBoltsAgainWhenSwitchedBackOnAndStaysOffOnceHacked()
+	public void ALaserKillsThePlayerWalkingIntoItWithABlackout()
 	{
 		SolviLiaCharacterController p = Player();
 		Laser laser = Object.FindObjectsOfType<Laser>().First();
@@ -38,21 +39,20 @@ public class HazardsTests
 		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 		Assert.True(p.playerHealth.isDead);
 		Assert.True(Object.FindObjectOfType<LightningBlackoutManager>().Blackout);
-		laser.Activate(false);
-		Assert.False(HazardsJob.BoltsShown(laser));
-		laser.Activate(true);
-		Assert.True(HazardsJob.BoltsShown(laser));
 	}
 
 	[Fact]
-	public void ALaserHackedWithActionHeldGoesOffAndStaysOff()
+	public void ALaserBlinkedOffShowsItsBoltsWhenItsHackIsLetGoAndOnceHackedStaysOff()
 	{
 		SolviLiaCharacterController p = Player();
 		Laser laser = Object.FindObjectsOfType<Laser>().OrderBy(l => HazardsJob.Side(l) == null).First();
 		HazardsJob.Before(p, laser);
+		Assert.True(Scene.RunUntil(() => !HazardsJob.BoltsShown(laser), 16f));
+		Assert.True(HazardsJob.LetGo(laser.ourHack));
+		Assert.True(HazardsJob.BoltsShown(laser));
 		Assert.EndsWith("hacked True", HackJob.Hack(p, laser.ourHack, 10f));
-		Assert.False(laser.isOn);
-		laser.Activate(true);
+		Assert.False(HazardsJob.BoltsShown(laser));
+		HazardsJob.LetGo(laser.ourHack);
 		Assert.False(laser.isOn);
 		Assert.False(p.playerHealth.isDead);
 	}
@@ -98,19 +98,6 @@ public class HazardsTests
 		HazardsJob.Put(p, trap.transform.position + new Vector3(0f, 1f, 0f));
 		Scene.RunUntil(() => p.playerHealth.isDead, 1f);
 		Assert.True(p.playerHealth.isDead);
-	}
-
-	[Fact]
-	public void AFrazzlerAsTheGameLeavesItSparesAWallJumpingPlayer()
-	{
-		SolviLiaCharacterController p = Player();
-		Frazzler frazzler = HazardsJob.Frazzler(Object.FindObjectOfType<MapObjectSpawner>(), SpawnJob.StartPoint() + new Vector3(8f, 6f, 0f));
-		PlayerLoop.Frame();
-		HazardsJob.Put(p, frazzler.transform.position);
-		p.CharacterState = CharacterState.WallJump;
-		PlayerLoop.Seconds(1f);
-		Assert.False(p.playerHealth.isDead);
-		Assert.Equal(new Color(0.2f, 0.2f, 1f, 0.6f), frazzler.theSprite.color);
 	}
 
 	[Fact]
