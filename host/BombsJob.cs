@@ -118,8 +118,12 @@ public static class BombsJob
 		player.faceDirection(Is(player.tileMap, (int)(at.x / 4f) - 1, (int)(at.y / 4f) + 1, TileType.Wall) ? CharacterDirection.Left : CharacterDirection.Right);
 		Put(player, at);
 		int count = player.playerProjectiles.GetbombCount();
-		Scene.Press(KeyCode.V);
-		Scene.RunUntil(() => player.playerProjectiles.GetbombCount() < count, 3f);
+		// A rig cut short (put beside a wall, he can slip and land as it starts) is begun again, as a player would.
+		for (int i = 0; i < 2 && player.playerProjectiles.GetbombCount() == count; i++)
+		{
+			Scene.Press(KeyCode.V);
+			Scene.RunUntil(() => player.playerProjectiles.GetbombCount() < count, 3f);
+		}
 		return Object.FindObjectsOfType<Bomb>().LastOrDefault();
 	}
 
