@@ -275,7 +275,7 @@ public static class HazardsJob
 	// stand beside it once down, clear of hazards (a mine beside it killed him as he hacked it); null where none does.
 	public static SecurityShutter Shutter(DTileMap map)
 	{
-		return Object.FindObjectsOfType<SecurityShutter>().Where(s => Drop(map, s) > 1 && Side(s, s.transform.position - new Vector3(0f, 4f * Drop(map, s), 0f)) != null).OrderBy(s => Drop(map, s)).LastOrDefault();
+		return Object.FindObjectsOfType<SecurityShutter>().Select(s => (s, d: Drop(map, s))).Where(t => t.d > 1 && Side(t.s, t.s.transform.position - new Vector3(0f, 4f * t.d, 0f)) != null).OrderBy(t => t.d).LastOrDefault().s;
 	}
 
 	// Each part begins a fresh scene; the errors are counted over the whole run.

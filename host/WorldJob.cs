@@ -238,9 +238,7 @@ public static class WorldJob
 		Scene.Out.WriteLine("drainpipes: " + Object.FindObjectsOfType<Drainpipe>().Length + ", drips kept on " + string.Join(", ", drips.Select(d => d.theSprite.CurrentSprite.name).Distinct()) + " (" + drips.Length + "), emitting " + drips.Any(d => d.GetComponent<ParticleSystem>().enableEmission));
 		DRoom room = w.map.GetRooms().FirstOrDefault(r => Enumerable.Range(r.right - 4, 4).All(x => BombsJob.Stand(w.map, x, r.bottom + 1))) ?? w.map.GetRooms()[0];
 		SpawnJob.Put(w.player, new Vector3((room.right - 1) * w.map.GetColliderSize(), (room.bottom + 1) * w.map.GetColliderSize() - 2f, 0.4f));
-		Input.SetKey(Scene.Key("Left"), true);
-		PlayerLoop.Seconds(0.5f);
-		Input.SetKey(Scene.Key("Left"), false);
+		HubJob.Hold(Scene.Key("Left"), 0.5f);
 		Follow(w, "ran left across a room");
 		for (int i = 0; i < 3; i++)
 		{
