@@ -225,12 +225,14 @@ public static class HazardsJob
 	static MapObjectSpawner mapo;
 	static int level;
 
-	// The floor spot below the shutter nearest it, clear of hazards and out of its way, from where the player sees it.
+	// The floor spot below the shutter nearest it, clear of hazards and out of the way of every shutter (all drop on the alarm, each crushing
+	// its column), from where the player sees it.
 	public static Vector3 Inside(SecurityShutter shutter)
 	{
 		Vector3 top = shutter.transform.position;
 		Component[] hazards = Hazards();
-		return BombsJob.Floors(Object.FindObjectOfType<MapObjectSpawner>().tileMap, null).Where(v => v.y < top.y && Mathf.Abs(v.x - top.x) > 6f && hazards.All(h => Vector3.Distance(h.transform.position, v) > 4f))
+		SecurityShutter[] shutters = Object.FindObjectsOfType<SecurityShutter>();
+		return BombsJob.Floors(Object.FindObjectOfType<MapObjectSpawner>().tileMap, null).Where(v => v.y < top.y && shutters.All(s => s.transform.position.y < v.y || Mathf.Abs(v.x - s.transform.position.x) > 6f) && hazards.All(h => Vector3.Distance(h.transform.position, v) > 4f))
 			.OrderBy(v => Vector3.Distance(v, top)).DefaultIfEmpty(top + new Vector3(8f, -4f, 0f)).First();
 	}
 
