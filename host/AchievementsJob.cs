@@ -24,11 +24,11 @@ public static class AchievementsJob
 		return mapo;
 	}
 
-	// The building's mine, one with floor for a CubeBot on the side away from where the player stands beside it; a building with none gets one on a floor, where the hazard placement puts them.
+	// The building's mine, one with room to stand and floor for a CubeBot on the side away from where the player stands beside it; a building with none gets one on a floor, where the hazard placement puts them.
 	public static Mine MineIn(MapObjectSpawner mapo)
 	{
 		DTileMap map = mapo.tileMap;
-		return Object.FindObjectsOfType<Mine>().Where(m => HazardsJob.Side(m) is Vector3 v && Lane(map, m.transform.position, v.x < m.transform.position.x ? 1 : -1)).FirstOrDefault()
+		return Object.FindObjectsOfType<Mine>().Where(m => HazardsJob.Room(m) && HazardsJob.Side(m) is Vector3 v && Lane(map, m.transform.position, v.x < m.transform.position.x ? 1 : -1)).FirstOrDefault()
 			?? BombsJob.PlaceMine(mapo, BombsJob.Floors(map, null).Select(v => v + new Vector3(0f, 2f, 0.1f)).Where(v => Lane(map, v, 1) || Lane(map, v, -1))
 				.OrderBy(v => BombsJob.Stand(map, Mathf.RoundToInt(v.x / 4f) - 1, Mathf.RoundToInt(v.y / 4f)) && Lane(map, v, 1) ? 0 : 1).ThenBy(v => Vector3.Distance(v, SpawnJob.StartPoint())).First());
 	}

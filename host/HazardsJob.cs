@@ -179,7 +179,7 @@ public static class HazardsJob
 
 	static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
 
-	// A spot on the floor 2 off the thing (or off where it will be), on a side that is open and clear of other hazards; null where neither is.
+	// A spot on the floor 2 off the thing (or off where it will be), on a side with room to stand and clear of other hazards; null where neither is.
 	public static Vector3? Side(Component c, Vector3? then = null)
 	{
 		DTileMap map = Object.FindObjectOfType<MapObjectSpawner>().tileMap;
@@ -189,9 +189,16 @@ public static class HazardsJob
 		foreach (int s in new[] { -1, 1 })
 		{
 			Vector3 v = new Vector3(at.x + 2f * s, y * 4f - 2f, at.z);
-			if (map.map_data[x + s, y].IsEmpty() && hazards.All(h => h == c || Vector3.Distance(h.transform.position, v) > 3f)) return v;
+			if (BombsJob.Stand(map, x + s, y) && hazards.All(h => h == c || Vector3.Distance(h.transform.position, v) > 3f)) return v;
 		}
 		return null;
+	}
+
+	// Whether the player has room to stand where the thing is (not in a crawl space).
+	public static bool Room(Component c)
+	{
+		Vector3 at = c.transform.position;
+		return BombsJob.Stand(Object.FindObjectOfType<MapObjectSpawner>().tileMap, Mathf.RoundToInt(at.x / 4f), Mathf.FloorToInt((at.y + 2f) / 4f));
 	}
 
 	// The player stands there facing the thing: its Sensor holds the thing, its body keeps out of the thing's own trigger.
@@ -342,7 +349,7 @@ public static class HazardsJob
 		}
 
 		p = Fresh(o, "mine");
-		Mine mine = Object.FindObjectsOfType<Mine>().FirstOrDefault();
+		Mine mine = Object.FindObjectsOfType<Mine>().OrderBy(m => !Room(m)).FirstOrDefault();
 		if (MeleeJob.Found(mine, "mine"))
 		{
 			Vector3 minePos = mine.transform.position;

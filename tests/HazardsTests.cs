@@ -73,7 +73,7 @@ public class HazardsTests
 		HazardsJob.Put(p, at + new Vector3(0f, 1f, 0f));
 		PlayerLoop.Frames(2);
 		Assert.Equal("Idle_01", hacked.ourAnim.state.GetCurrent(0).animation.Name);
-		Mine mine = Object.FindObjectsOfType<Mine>().Where(m => m != hacked).OrderBy(m => HazardsJob.Side(m) == null).ThenByDescending(m => Vector3.Distance(m.transform.position, at)).FirstOrDefault()
+		Mine mine = Object.FindObjectsOfType<Mine>().Where(m => m != hacked && HazardsJob.Room(m)).OrderBy(m => HazardsJob.Side(m) == null).ThenByDescending(m => Vector3.Distance(m.transform.position, at)).FirstOrDefault()
 			?? BombsJob.PlaceMine(mapo, HazardsJob.Spot(mapo.tileMap, at, 20f) + new Vector3(0f, 2f, 0.1f));
 		HazardsJob.Put(p, mine.transform.position + new Vector3(0f, 1f, 0f));
 		Scene.RunUntil(() => mine == null, 2f);
