@@ -177,7 +177,7 @@ public static class HazardsJob
 	// The building's bots are sent away, as in the bombs job, so that none walks in on the player's hack.
 	public static void Alone() { foreach (Baddy b in Object.FindObjectsOfType<Baddy>()) b.gameObject.SetActive(false); }
 
-	static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
+	public static Component[] Hazards() { return new[] { typeof(Mine), typeof(Laser), typeof(ElecTrap), typeof(Spikes) }.SelectMany(t => Object.FindObjectsOfType(t)).Cast<Component>().ToArray(); }
 
 	// A spot on the floor 2 off the thing (or off where it will be), on a side with room to stand and clear of other hazards; null where neither is.
 	public static Vector3? Side(Component c, Vector3? then = null)
