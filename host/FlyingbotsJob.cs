@@ -384,7 +384,8 @@ public static class FlyingbotsJob
 		return mapo;
 	}
 
-	// The player's own Attack (M) at a thing's health: once he and it are out of their hit states, he is put beside it facing it and held
+	// The player's own Attack (M) at a thing's health: once he and it are out of their hit states and it is off the ceiling (HitCollider's line to a thing
+	// pressed up against it ends in the tile, and the swing misses), he is put beside it facing it and held
 	// there through the swing, then put back where he stood; again until it dies or the swings run out. Gives the swings made.
 	public static int Strike(SolviLiaCharacterController p, Health h, int swings = 15)
 	{
@@ -392,7 +393,7 @@ public static class FlyingbotsJob
 		int made = 0;
 		for (; made < swings && !h.isDead; made++)
 		{
-			Scene.RunUntil(() => !p.playerHealth.InHitState && !h.InHitState, 2f);
+			Scene.RunUntil(() => !p.playerHealth.InHitState && !h.InHitState && !Physics.Linecast(h.transform.position, h.transform.position + new Vector3(0f, 0.5f, 0f), p.ourHitCollider.blockMask), 6f);
 			for (int f = 0; f < 30; f++)
 			{
 				Vector3 at = h.collider.bounds.center;
