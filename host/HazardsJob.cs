@@ -56,13 +56,9 @@ public static class HazardsJob
 		HackJob.Hackable(mapo.hazardPlacementManager.laser.ourHack, "laser", 0, mine.labelPrefab);
 		SecurityShutter shutter = mapo.secShutterManager.secShutterPrefab;
 		shutter.gameObject.AddComponent<AudioSource>();
-		shutter.LandFX = Part<ParticleSystem>(shutter, "LandFX");
 		shutter.ourDamage = Part<ShutterDamage>(shutter, "Damage");
 		shutter.ourDamage.ourShutter = shutter;
 		Trigger(shutter.ourDamage, new Vector3(2f, 2f, 8f)).center = new Vector3(0f, -2f, 0f);
-		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(MeshRenderer)).GetComponent<ShutterCover>();
-		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.gameObject.AddComponent<Health>();
-		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
 		TileManager tiles = mapo.tileMap.tileManager;
 		tiles.DebrisParticles = tiles.TileDestroy = tiles.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		SensesJob.Cops(mapo);

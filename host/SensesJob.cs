@@ -61,11 +61,6 @@ public static class SensesJob
 		mapo.tileMap.tileManager.DebrisParticles = mapo.tileMap.tileManager.TileDestroy = mapo.tileMap.tileManager.CeilingDebris = PlayerLoop.Prefab("Debris", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
 		mapo.alarmManager.audio.clip = Resources.Load("Audio/AlarmBells") as AudioClip;
 		mapo.alarmManager.audio.loop = true;
-		SecurityShutter shutter = mapo.secShutterManager.secShutterPrefab;
-		shutter.LandFX = Part<ParticleSystem>(shutter, "LandFX");
-		shutter.SecDoorCover = PlayerLoop.Prefab("ShutterCover", typeof(ShutterCover), typeof(BoxCollider), typeof(Health)).GetComponent<ShutterCover>();
-		shutter.SecDoorCover.ourHealth = shutter.SecDoorCover.GetComponent<Health>();
-		shutter.SecDoorCover.ourSprite = Part<tk2dSprite>(shutter.SecDoorCover, "Sprite");
 		BoxCollider zone = mapo.PlayerPrefab.noiseGenerator.ourNoiseZone.gameObject.AddComponent<BoxCollider>();
 		zone.isTrigger = true;
 		zone.size = new Vector3(1f, 1f, 4f);

@@ -226,6 +226,10 @@ public static class SpawnJob
 		shutters.secShutterPrefab.hackComponent = Hack(shutters.secShutterPrefab, shutters.secShutterPrefab.ourHealth);
 		shutters.secShutterPrefab.ourAnim = Anim(shutters.secShutterPrefab, "SecurityShutter");
 		shutters.secShutterPrefab.ourRenderer = shutters.secShutterPrefab.ourAnim.renderer;
+		shutters.secShutterPrefab.LandFX = Part<ParticleSystem>(shutters.secShutterPrefab, "LandFX");
+		ShutterCover cover = shutters.secShutterPrefab.SecDoorCover = Prefab<ShutterCover>("ShutterCover", typeof(BoxCollider), typeof(MeshRenderer));
+		cover.ourHealth = cover.gameObject.AddComponent<Health>();
+		cover.ourSprite = Part<tk2dSprite>(cover, "Sprite");
 		baddies.SecurityCamera = Prefab<SecCam>("SecurityCamera");
 		baddies.SecurityCamera.ouranim = Anim(baddies.SecurityCamera, "SecurityCamera");
 		SecCamFOV fov = baddies.SecurityCamera.ourFOV = Part<SecCamFOV>(baddies.SecurityCamera, "FOV");
