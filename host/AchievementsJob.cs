@@ -29,15 +29,16 @@ public static class AchievementsJob
 	public static Mine MineIn(MapObjectSpawner mapo)
 	{
 		DTileMap map = mapo.tileMap;
-		return Object.FindObjectsOfType<Mine>().Where(m => HazardsJob.Room(m) && Clear(m.transform.position, m) && HazardsJob.Side(m) is Vector3 v && Lane(map, m.transform.position, v.x < m.transform.position.x ? 1 : -1)).FirstOrDefault()
-			?? BombsJob.PlaceMine(mapo, BombsJob.Floors(map, null).Select(v => v + new Vector3(0f, 2f, 0.1f)).Where(v => (Lane(map, v, 1) || Lane(map, v, -1)) && Clear(v, null))
+		Component[] hazards = HazardsJob.Hazards();
+		return Object.FindObjectsOfType<Mine>().Where(m => HazardsJob.Room(m) && Clear(hazards, m.transform.position, m) && HazardsJob.Side(m) is Vector3 v && Lane(map, m.transform.position, v.x < m.transform.position.x ? 1 : -1)).FirstOrDefault()
+			?? BombsJob.PlaceMine(mapo, BombsJob.Floors(map, null).Select(v => v + new Vector3(0f, 2f, 0.1f)).Where(v => (Lane(map, v, 1) || Lane(map, v, -1)) && Clear(hazards, v, null))
 				.OrderBy(v => BombsJob.Stand(map, Mathf.RoundToInt(v.x / 4f) - 1, Mathf.RoundToInt(v.y / 4f)) && Lane(map, v, 1) ? 0 : 1).ThenBy(v => Vector3.Distance(v, SpawnJob.StartPoint())).First());
 	}
 
 	// No hazard but the mine within two tiles of the spot.
-	static bool Clear(Vector3 at, Mine mine)
+	static bool Clear(Component[] hazards, Vector3 at, Mine mine)
 	{
-		return HazardsJob.Hazards().All(h => h == mine || Vector3.Distance(h.transform.position, at) > 8f);
+		return hazards.All(h => h == mine || Vector3.Distance(h.transform.position, at) > 8f);
 	}
 
 	// Two tiles of floor on that side of the spot for a CubeBot, inside the edges where it turns back.
