@@ -223,8 +223,9 @@ public static class GroundbotsJob
 		Func<int, int, bool> stop = (x, y) => map.map_data[x, y].IsEmpty() || map.map_data[x, y + 1].GetTileType() == TileType.Wall || map.map_data[x, y + 1].GetTileType() == TileType.InteriorDoor;
 		var spot = (from r in map.GetRooms() from e in Enumerable.Range(r.left, r.width) from s in new[] { 1, -1 }
 			where e - 4 * s >= Math.Max(5, r.left) && e - 4 * s <= Math.Min(map.size_x - 6, r.right) && stop(e, r.bottom) && Enumerable.Range(1, 4).All(k => open(e - k * s, r.bottom))
-			select (r, x: e - 4 * s, s)).First();
+			select (r, x: e - 4 * s, s)).FirstOrDefault();
 		DRoom room = spot.r;
+		if (room == null) return null; // no room with a wall at one end and four open floor tiles before it
 		foreach (Gold g in Object.FindObjectsOfType<Gold>()) Object.Destroy(g.gameObject);
 		SolviLiaCharacterController p = mapo.thePlayer;
 		float floor = room.bottom * 4f + 2f;
@@ -286,6 +287,11 @@ public static class GroundbotsJob
 			Scene.Begin(o.Data);
 			MapObjectSpawner mapo = Setup(o.Level, o.Seed);
 			Room r = Place(mapo, kind);
+			if (r == null)
+			{
+				Scene.Out.WriteLine(kind + ": no room with a wall at one end and four open floor tiles before it in this building; passed over");
+				continue;
+			}
 			Scene.Out.WriteLine(kind + ": room " + r.room.left + ".." + r.room.right + " x " + r.room.bottom + ".." + r.room.top + ", player at " + r.player.transform.position.ToString("0.0") + ", " + r.bot.name + " at " + r.bot.transform.position.ToString("0.0"));
 			Watch(r.bot, r.player.playerHealth, 0.5f);
 			if (kind == "brainbot") Noise(r);

@@ -5,8 +5,12 @@ public class GroundbotsTests
 {
 	static GroundbotsJob.Room Begin(string kind, bool friendly = false)
 	{
-		Scene.Begin(TestData.Folder());
-		GroundbotsJob.Room r = GroundbotsJob.Place(GroundbotsJob.Setup(0, "bots"), kind);
+		GroundbotsJob.Room r = null;
+		for (int i = 0; r == null; i++) // a building with a room to stage the bot in
+		{
+			Scene.Begin(TestData.Folder());
+			r = GroundbotsJob.Place(GroundbotsJob.Setup(0, "bots" + (i > 0 ? i.ToString() : "")), kind);
+		}
 		r.bot.friendly = friendly;
 		return r;
 	}
