@@ -88,7 +88,7 @@ public static class MoveJob
 
 	public static void Run(Options o)
 	{
-		int every = o.Int("every", 10);
+		int every = o.Int("every", 10, n => n > 0, "a number above 0");
 		string keys = o.Get("keys", null);
 		if (keys != null) o.Value("keys", keys, s => s, s => Parse(s).All(k => k.Item2.All(n => Scene.Key(n) >= 0)), "FRAME:KEY,KEY ... of game actions or key names");
 		string upgrades = o.Value("upgrades", "", s => s, s => s.Split(' ', StringSplitOptions.RemoveEmptyEntries).All(h => new[] { "wall", "ledge", "drop" }.Contains(h) || Resources.LoadAll<Item>("Items").Any(i => i.dataName == h)), "upgrade names and wall, ledge or drop");

@@ -10,6 +10,14 @@ public static class Program
 		.Where(t => t.Name.EndsWith("Job") && t.GetMethod("Run") != null)
 		.ToDictionary(t => t.Name.Substring(0, t.Name.Length - 3).ToLowerInvariant(), t => (Action<Options>)t.GetMethod("Run").CreateDelegate(typeof(Action<Options>)));
 
+	// The options each job reads beside --data, --level and --seed (README); any other is refused.
+	static readonly Dictionary<string, string> Takes = new Dictionary<string, string>
+	{
+		["title"] = "keys", ["options"] = "keys", ["controls"] = "keys", ["pause"] = "keys", ["levelselect"] = "keys",
+		["hackstation"] = "keys bank", ["skills"] = "keys bank", ["move"] = "keys every upgrades", ["spawn"] = "heists", ["loot"] = "heists",
+		["hack"] = "speed aptitude", ["endings"] = "heists deaths teleporter", ["police"] = "seconds", ["groundbots"] = "kinds seconds", ["tutorial"] = "showtutorial",
+	};
+
 	public static int Main(string[] args)
 	{
 		var options = new Options(args);
@@ -18,6 +26,7 @@ public static class Program
 		{
 			if (Jobs.TryGetValue(options.Job, out Action<Options> job))
 			{
+				options.Only(Takes.GetValueOrDefault(options.Job, ""));
 				Scene.Begin(options.Data);
 				Scene.Add<InputManager>("0 InputManager"); // the game's actions, declared by the first InputManager that starts: --keys is read before a job's scenes
 				UnityEngine.PlayerLoop.Frame();
@@ -27,6 +36,11 @@ public static class Program
 			}
 		}
 		catch (UsageException e) { wrong = e.Message; }
+		catch (Exception e)
+		{
+			Console.WriteLine(e);
+			return 1;
+		}
 		Console.WriteLine("usage: dotnet run --project host -- [JOB] [--data DIR] [--level N] [--seed TEXT] [--keys SCRIPT]");
 		Console.WriteLine(wrong);
 		return 2;
@@ -41,7 +55,7 @@ public class Options
 	public Options(params string[] args)
 	{
 		for (int i = 0; i < args.Length; i++)
-			if (args[i].StartsWith("--")) values[args[i].Substring(2)] = i + 1 < args.Length ? args[++i] : "";
+			if (args[i].StartsWith("--")) values[args[i].Substring(2)] = i + 1 < args.Length && !args[i + 1].StartsWith("--") ? args[++i] : "";
 			else Job = args[i];
 	}
 
@@ -60,13 +74,22 @@ public class Options
 		throw new UsageException("--" + name + " takes " + expected + ", not \"" + text + "\"");
 	}
 
-	public int? Number(string name) { return Value<int?>(name, null, t => int.Parse(t)); }
-	public int Int(string name, int fallback) { return Value(name, fallback, int.Parse); }
-	public float Float(string name, float fallback) { return Value(name, fallback, float.Parse); }
+	// Refuses an option the job does not read, and a level out of 0-5 where the job reads none.
+	public void Only(string takes)
+	{
+		string wrong = values.Keys.FirstOrDefault(k => !("data level seed " + takes).Split(' ').Contains(k));
+		if (wrong != null) throw new UsageException(Job + " takes no --" + wrong);
+		LevelOr(0);
+	}
+
+	public int? Number(string name) { return Value<int?>(name, null, t => int.Parse(t), n => n >= 0, "a number 0 or above"); }
+	public int Int(string name, int fallback, Func<int, bool> takes, string expected) { return Value(name, fallback, int.Parse, takes, expected); }
+	// A span of seconds.
+	public float Float(string name, float fallback) { return Value(name, fallback, float.Parse, f => f > 0f, "a number above 0"); }
 	public int LevelOr(int fallback) { return Value("level", fallback, int.Parse, l => l >= 0 && l <= 5, "a level 0-5"); }
 	public int Level { get { return LevelOr(0); } }
 	public string Seed { get { return Get("seed", "heist"); } }
-	public string Data { get { return Get("data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "heist-save")); } }
+	public string Data { get { return Value("data", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "heist-save"), s => s, s => s != "" && !System.IO.File.Exists(s), "a folder"); } }
 }
 
 public class UsageException : Exception

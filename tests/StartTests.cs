@@ -27,6 +27,14 @@ public class StartTests
 	}
 
 	[Fact]
+	public void AnOptionTheJobDoesNotTakeIsRefusedBeforeAnyScene()
+	{
+		string data = TestData.Folder();
+		Assert.Equal(2, Program.Main(new[] { "achievements", "--bogus", "--data", data }));
+		Assert.Empty(System.IO.Directory.GetFileSystemEntries(data));
+	}
+
+	[Fact]
 	public void LoadersWaitTheirDelayOrLoadAtOnceOnTheirSkipKey()
 	{
 		foreach (bool escToLoad in new[] { true, false })
