@@ -92,11 +92,6 @@ public static class SkillsJob
 	{
 		PlayerData data = NewCharacterJob.Profile();
 		data.Load();
-		if (bank != null)
-		{
-			data.AddToBank(bank.Value - data.GetBankCount());
-			data.Save();
-		}
 		EventSystem events = Scene.Add<EventSystem>("EventSystem");
 		events.gameObject.AddComponent<StandaloneInputModule>();
 		Scene.Add<InputManager>("0 InputManager");
@@ -163,7 +158,8 @@ public static class SkillsJob
 		events.firstSelectedGameObject = skills.defaultCategory.gameObject;
 		Scene.Add<SkillUIPadControls>("PadControls", s).toggle = skills.defaultCategory;
 
-		screen.SetActive(true);
+		screen.SetActive(true); // the skills screen loads the profile (SkillUIManager.Awake)
+		if (bank != null) data.AddToBank(bank.Value - data.GetBankCount()); // the job's premise, in memory
 		Item[] items = Resources.LoadAll<Item>("Items");
 		foreach (Selectable panel in skills.Panels) Fill(panel, items);
 		NavigationControlBlock tabBlock = tabs.gameObject.AddComponent<NavigationControlBlock>();
