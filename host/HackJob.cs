@@ -28,11 +28,6 @@ public static class HackJob
 		ActivePrograms ap = data.activePrograms;
 		ap.goldLabel = mapo.goldLabelSystem;
 		ap.alarmManager = mapo.alarmManager;
-		foreach (string t in new[] { "HaulText", "BankText", "ToolText", "botConfuseChargeUI", "EMPchargeUI", "steamPurgeChargeUI", "buildingDataUI", "SecStationsRemainingText" })
-			typeof(ActivePrograms).GetField(t).SetValue(ap, Part<Text>(ap, t));
-		foreach (string t in new[] { "botConfuseChargeUIimage", "EMPchargeUIimage", "steamPurgeChargeUIimage", "buildingDataUIimage", "SecStationsRemainingImage" })
-			typeof(ActivePrograms).GetField(t).SetValue(ap, Part<Image>(ap, t));
-		ap.autoSteamPurgeUI = Part<Text>(Part<Image>(ap, "AutoSteamPurge"), "Text");
 
 		BasicUILabel label = PlayerLoop.Prefab("Label", typeof(RectTransform), typeof(BasicUILabel)).GetComponent<BasicUILabel>();
 		label.ourTransform = label.GetComponent<RectTransform>();
@@ -74,7 +69,6 @@ public static class HackJob
 	public static SolviLiaCharacterController Land(MapObjectSpawner mapo)
 	{
 		SolviLiaCharacterController p = SpawnJob.Land(mapo);
-		mapo.playerData.activePrograms.SendMessage("PostLoad");
 		PlayerLoop.Frames(2);
 		return p;
 	}

@@ -42,6 +42,11 @@ public static class LevelJob
 		player.Load();
 		player.SetLevel(level);
 		player.Save();
+		if (programs != null)
+		{
+			programs.playerData = player;
+			player.ToTellPostLoad.Add(programs.gameObject);
+		}
 		if (heists != null)
 		{
 			player.gameObject.AddComponent<HeistsPremise>().heists = heists.Value;

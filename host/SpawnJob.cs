@@ -49,11 +49,15 @@ public static class SpawnJob
 		ActivePrograms programs = Scene.Add<ActivePrograms>("ActivePrograms");
 		programs.thisAddress = programs.gameObject.AddComponent<HouseNumber>();
 		programs.bugInfo = Part<Text>(programs, "BugInfo");
+		foreach (string t in new[] { "HaulText", "BankText", "ToolText", "botConfuseChargeUI", "EMPchargeUI", "steamPurgeChargeUI", "buildingDataUI", "SecStationsRemainingText" })
+			typeof(ActivePrograms).GetField(t).SetValue(programs, Part<Text>(programs, t));
+		foreach (string t in new[] { "botConfuseChargeUIimage", "EMPchargeUIimage", "steamPurgeChargeUIimage", "buildingDataUIimage", "SecStationsRemainingImage" })
+			typeof(ActivePrograms).GetField(t).SetValue(programs, Part<Image>(programs, t));
+		programs.autoSteamPurgeUI = Part<Text>(Part<Image>(programs, "AutoSteamPurge"), "Text");
 		RainManager rain = Scene.Add<RainManager>("RainManager");
 		rain.enabled = false;
 		DTileMap map = LevelJob.Setup(level, seed, programs, heists, scene);
 		PlayerData data = map.playerData;
-		programs.playerData = data;
 		data.achievementManager = Scene.Add<AchievementManager>("AchievementManager");
 		Camera cam = Camera.main;
 		cam.gameObject.AddComponent<Rigidbody>().isKinematic = true;
