@@ -249,9 +249,9 @@ public static class FlyingbotsJob
 				map.map_data[x + c, y + rows.Length - 1 - r].SetTileType(rows[r][c] == '#' ? TileType.Wall : TileType.Empty);
 	}
 
-	public static T Place<T>(MapObjectSpawner mapo, T prefab, int x, int y) where T : Baddy
+	public static T Place<T>(MapObjectSpawner mapo, T prefab, int x, int y, CharacterDirection facing = CharacterDirection.Left) where T : Baddy
 	{
-		T b = (T)mapo.baddyPlacementManager.PlaceBaddyAt(prefab, mapo.tileMap.RealWorldPosition(x, y) + new Vector3(0f, 0f, mapo.standardCharacterDepth), CharacterDirection.Left);
+		T b = (T)mapo.baddyPlacementManager.PlaceBaddyAt(prefab, mapo.tileMap.RealWorldPosition(x, y) + new Vector3(0f, 0f, mapo.standardCharacterDepth), facing);
 		return Look(b);
 	}
 
@@ -340,7 +340,7 @@ public static class FlyingbotsJob
 		Scene.Out.WriteLine(At() + "thief beside the player plays " + t.ourAnim.state.GetCurrent(2).animation.Name + "; haul " + gold + ", after the steal " + data.GetGoldCount());
 		Vector3 was = t.transform.position;
 		PlayerLoop.Seconds(1.5f);
-		Scene.Out.WriteLine(At() + "thief teleported from " + was + " to " + t.transform.position);
+		Scene.Out.WriteLine(At() + (t.transform.position == was ? "thief did not teleport, still at " + was : "thief teleported from " + was + " to " + t.transform.position));
 
 		data.AddToBank(1000);
 		int bank = data.GetBankCount();
@@ -452,10 +452,10 @@ public static class FlyingbotsJob
 		Scene.Out.WriteLine(At() + "fire fly bot targets " + ff.attack.GetTarget()?.name + ", burns: " + Dead(p));
 
 		mapo = Fresh(o, Room, 2, out x);
-		JetpackBaddy jet = Place(mapo, mapo.baddyPlacementManager.jetpackBaddy, x + 1, 5);
+		JetpackBaddy jet = Place(mapo, mapo.baddyPlacementManager.jetpackBaddy, x + 1, 4, CharacterDirection.Right); // facing right, its cone (down to the right) holds the player
 		Scene.RunUntil(() => Object.FindObjectOfType<Bullet>() != null, 8f);
 		Bullet arrow = Object.FindObjectOfType<Bullet>();
-		Scene.Out.WriteLine(At() + "jetpack bot at " + jet.transform.position + " sees the player, target " + jet.ourFOV.enemyAttack.GetTarget()?.name + (arrow == null ? ", shot no arrow within 8 s" : ", shoots an arrow at " + arrow.rigidbody.velocity));
+		Scene.Out.WriteLine(At() + "jetpack bot at " + jet.transform.position + (jet.ourFOV.enemyAttack.GetTarget() == null ? " sees no one" : " sees the player, target " + jet.ourFOV.enemyAttack.GetTarget().name) + (arrow == null ? ", shot no arrow within 8 s" : ", shoots an arrow at " + arrow.rigidbody.velocity));
 
 		mapo = Fresh(o, Room, 5, out x);
 		p = mapo.thePlayer;

@@ -160,8 +160,9 @@ public static class ScoresheetJob
 			Scene.Out.WriteLine("sheet: " + Print(sheet));
 			PlayerLoop.Frames(2);
 			Scene.Out.WriteLine("records: " + Records(data));
+			bool next = sheet.NextButton != null;
 			Choose(false);
-			Scene.Out.WriteLine("Next asks for " + string.Join(", ", Scene.LevelsAsked) + "; saved bank " + Saved("Bank") + ", days " + Saved("DaysRemaining"));
+			Scene.Out.WriteLine((next ? "Next asks for " : "Next is not offered; Action asks for ") + string.Join(", ", Scene.LevelsAsked) + "; saved bank " + Saved("Bank") + ", days " + Saved("DaysRemaining"));
 		}
 
 		Scene.Begin(o.Data);

@@ -90,6 +90,7 @@ public static class SensesJob
 		BoxCollider cone = (BoxCollider)jet.ourFOV.collider;
 		cone.center = new Vector3(jet.VisionDistance / 2f, 0f, 0f);
 		cone.size = new Vector3(jet.VisionDistance, 4f, 4f);
+		jet.ourFOV.RayLength = jet.VisionDistance - 0.5f; // the cone at its full length, as the prefab holds it until its first raycast
 	}
 
 	static FloatingBaddy Floating(LayerMask ground)
@@ -273,7 +274,7 @@ public static class SensesJob
 	public static string Effects(MapObjectSpawner mapo)
 	{
 		AlarmManager alarm = mapo.alarmManager;
-		RoomLight[] lights = Object.FindObjectsOfType<RoomLight>();
+		RoomLight[] lights = mapo.tileMap.roomDecorator.AllRoomLights.Where(l => l != null).ToArray(); // the building's, also those out of the camera's reach
 		Computer[] computers = Object.FindObjectsOfType<Computer>();
 		Laser[] lasers = Object.FindObjectsOfType<Laser>();
 		SecurityShutter[] shutters = Object.FindObjectsOfType<SecurityShutter>();
