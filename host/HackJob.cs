@@ -129,7 +129,8 @@ public static class HackJob
 
 	public static void Run(Options o)
 	{
-		int level = o.LevelOr(4), speed = o.Int("speed", 3, n => n >= 0 && n <= 3, "an upgrade level 0-3"), aptitude = o.Int("aptitude", 1, n => n >= 0 && n <= 3, "an upgrade level 0-3");
+		Func<int, bool> upgrade = n => n >= 0 && n <= 3;
+		int level = o.LevelOr(4), speed = o.Int("speed", 3, upgrade, "an upgrade level 0-3"), aptitude = o.Int("aptitude", 1, upgrade, "an upgrade level 0-3");
 		MapObjectSpawner mapo = Setup(level, o.Seed, 20, 3, speed, aptitude);
 		SolviLiaCharacterController p = Land(mapo);
 		Scene.Out.WriteLine(At() + "level " + level + ": " + SpawnJob.Counts());
@@ -168,7 +169,7 @@ public static class LootJob
 
 	public static void Run(Options o)
 	{
-		MapObjectSpawner mapo = HackJob.Setup(o.LevelOr(1), o.Seed, o.Int("heists", 20, n => n >= 0, "a number 0 or above"), 1, 0, 0);
+		MapObjectSpawner mapo = HackJob.Setup(o.LevelOr(1), o.Seed, o.Number("heists") ?? 20, 1, 0, 0);
 		PlayerData data = mapo.playerData;
 		data.SetUpgradeLevel("Goggles_CashRemaining", 1);
 		SolviLiaCharacterController p = HackJob.Land(mapo);
