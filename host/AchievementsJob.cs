@@ -25,14 +25,14 @@ public static class AchievementsJob
 	}
 
 	// The building's mine, one with room to stand, floor for a CubeBot on the side away from where the player stands beside it and no other hazard within two tiles, where the player walks off;
-	// a building with none gets one on such a floor, where the hazard placement puts them.
+	// a building with none gets one on such a floor, where the hazard placement puts them; null where it has no such floor either.
 	public static Mine MineIn(MapObjectSpawner mapo)
 	{
 		DTileMap map = mapo.tileMap;
 		Component[] hazards = HazardsJob.Hazards();
 		return Object.FindObjectsOfType<Mine>().Where(m => HazardsJob.Room(m) && Clear(hazards, m.transform.position, m) && HazardsJob.Side(m) is Vector3 v && Lane(map, m.transform.position, v.x < m.transform.position.x ? 1 : -1)).FirstOrDefault()
-			?? BombsJob.PlaceMine(mapo, BombsJob.Floors(map, null).Select(v => v + new Vector3(0f, 2f, 0.1f)).Where(v => (Lane(map, v, 1) || Lane(map, v, -1)) && Clear(hazards, v, null))
-				.OrderBy(v => BombsJob.Stand(map, Mathf.RoundToInt(v.x / 4f) - 1, Mathf.RoundToInt(v.y / 4f)) && Lane(map, v, 1) ? 0 : 1).ThenBy(v => Vector3.Distance(v, SpawnJob.StartPoint())).First());
+			?? (BombsJob.Floors(map, null).Select(v => v + new Vector3(0f, 2f, 0.1f)).Where(v => (Lane(map, v, 1) || Lane(map, v, -1)) && Clear(hazards, v, null))
+				.OrderBy(v => BombsJob.Stand(map, Mathf.RoundToInt(v.x / 4f) - 1, Mathf.RoundToInt(v.y / 4f)) && Lane(map, v, 1) ? 0 : 1).ThenBy(v => Vector3.Distance(v, SpawnJob.StartPoint())).Cast<Vector3?>().FirstOrDefault() is Vector3 at ? BombsJob.PlaceMine(mapo, at) : null);
 	}
 
 	// No hazard but the mine within two tiles of the spot.
@@ -88,6 +88,7 @@ public static class AchievementsJob
 		MapObjectSpawner mapo = Heist(o.Seed, o.LevelOr(4));
 		SolviLiaCharacterController p = mapo.thePlayer;
 		Mine mine = MineIn(mapo);
+		if (!MeleeJob.Found(mine, "mine")) return;
 		PlayerLoop.Frames(2);
 		Vector3 at = mine.transform.position;
 		HazardsJob.Before(p, mine);

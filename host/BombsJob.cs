@@ -63,8 +63,9 @@ public static class BombsJob
 	public static SolviLiaCharacterController Land(MapObjectSpawner mapo)
 	{
 		SolviLiaCharacterController player = HackJob.Land(mapo);
+		mapo.baddyPlacementManager.DontPlaceBaddies = true;
 		HazardsJob.Alone();
-		foreach (Component c in new[] { typeof(Mine), typeof(ElecTrap), typeof(Laser), typeof(Spikes), typeof(SecCam) }.SelectMany(t => Object.FindObjectsOfType(t))) Object.Destroy(c.gameObject);
+		foreach (Component c in new[] { typeof(Mine), typeof(ElecTrap), typeof(Laser), typeof(Spikes), typeof(SecCam) }.SelectMany(t => Object.FindObjectsOfType(t))) c.gameObject.SetActive(false);
 		PlayerLoop.Frame();
 		return player;
 	}
