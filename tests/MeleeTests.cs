@@ -44,8 +44,15 @@ public class MeleeTests
 	[Fact]
 	public void AWindowBreaksInTwoHitsAReinforcedOneHolds()
 	{
-		SolviLiaCharacterController p = Landed(out MapObjectSpawner mapo);
-		Window window = Object.FindObjectsOfType<Window>().First(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && MeleeJob.Side(mapo, w.transform) != 0);
+		SolviLiaCharacterController p = null;
+		MapObjectSpawner mapo = null;
+		Window window = null;
+		foreach (string seed in new[] { "melee", "a", "b", "c", "d" })
+		{
+			p = Landed(out mapo, seed);
+			window = Object.FindObjectsOfType<Window>().FirstOrDefault(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && MeleeJob.Side(mapo, w.transform) != 0);
+			if (window != null) break;
+		}
 		int side = MeleeJob.Side(mapo, window.transform);
 		MeleeJob.Beside(p, window.transform, side, 2.5f);
 		MeleeJob.Swing();
