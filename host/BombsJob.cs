@@ -65,7 +65,9 @@ public static class BombsJob
 		SolviLiaCharacterController player = HackJob.Land(mapo);
 		mapo.baddyPlacementManager.DontPlaceBaddies = true;
 		HazardsJob.Alone();
-		foreach (Component c in new[] { typeof(Mine), typeof(ElecTrap), typeof(Laser), typeof(Spikes), typeof(SecCam) }.SelectMany(t => Object.FindObjectsOfType(t))) c.gameObject.SetActive(false);
+		foreach (Component c in new[] { typeof(Mine), typeof(ElecTrap), typeof(Spikes), typeof(SecCam) }.SelectMany(t => Object.FindObjectsOfType(t))) Object.Destroy(c.gameObject);
+		// The alarm holds the lasers and turns them on when it sounds: they are sent away inactive, as the guards are.
+		foreach (Laser l in Object.FindObjectsOfType<Laser>()) l.gameObject.SetActive(false);
 		PlayerLoop.Frame();
 		return player;
 	}
