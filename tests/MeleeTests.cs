@@ -14,6 +14,21 @@ public class MeleeTests
 		return p;
 	}
 
+	// Landed in the first building, seed melee, then a, b, c, d, that holds what find looks for (the building for a seed changes between processes).
+	static T LandedBy<T>(out SolviLiaCharacterController p, out MapObjectSpawner mapo, System.Func<MapObjectSpawner, T> find) where T : Object
+	{
+		p = null;
+		mapo = null;
+		T found = null;
+		foreach (string seed in new[] { "melee", "a", "b", "c", "d" })
+		{
+			p = Landed(out mapo, seed);
+			found = find(mapo);
+			if (found != null) break;
+		}
+		return found;
+	}
+
 	[Fact]
 	public void AttackHitsTheGuardBesideThePlayerUntilItDiesAndScrapyardPays()
 	{
@@ -44,15 +59,7 @@ public class MeleeTests
 	[Fact]
 	public void AWindowBreaksInTwoHitsAReinforcedOneHolds()
 	{
-		SolviLiaCharacterController p = null;
-		MapObjectSpawner mapo = null;
-		Window window = null;
-		foreach (string seed in new[] { "melee", "a", "b", "c", "d" })
-		{
-			p = Landed(out mapo, seed);
-			window = Object.FindObjectsOfType<Window>().FirstOrDefault(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && MeleeJob.Side(mapo, w.transform) != 0);
-			if (window != null) break;
-		}
+		Window window = LandedBy(out SolviLiaCharacterController p, out MapObjectSpawner mapo, m => Object.FindObjectsOfType<Window>().FirstOrDefault(w => w.ReinforcementLevel == 0 && w.transform.rotation == Quaternion.identity && MeleeJob.Side(m, w.transform) != 0));
 		int side = MeleeJob.Side(mapo, window.transform);
 		MeleeJob.Beside(p, window.transform, side, 2.5f);
 		MeleeJob.Swing();
@@ -71,15 +78,7 @@ public class MeleeTests
 	[Fact]
 	public void ActionOpensAndClosesADoorRunningAtItWithActionHeroSlamsItAndABombLaidBesideItBlowsItsFloor()
 	{
-		SolviLiaCharacterController p = null;
-		MapObjectSpawner mapo = null;
-		InteriorDoor door = null;
-		foreach (string seed in new[] { "melee", "a", "b", "c", "d" })
-		{
-			p = Landed(out mapo, seed);
-			door = Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => MeleeJob.Side(mapo, d.transform, 2) != 0);
-			if (door != null) break;
-		}
+		InteriorDoor door = LandedBy(out SolviLiaCharacterController p, out MapObjectSpawner mapo, m => Object.FindObjectsOfType<InteriorDoor>().FirstOrDefault(d => MeleeJob.Side(m, d.transform, 2) != 0));
 		int side = MeleeJob.Side(mapo, door.transform, 2);
 		MeleeJob.Beside(p, door.transform, side, 2.5f);
 		Scene.Press(KeyCode.B);
