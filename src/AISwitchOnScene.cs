@@ -87,11 +87,11 @@ public class AISwitchOnScene : MonoBehaviour {
 		bgRenderers[0].color = new Color(0.6f, 0.7f, 1, 1);
 		yield return new WaitForSeconds(1);
 		lights[1].enabled = true;
-		lights[0].audio.Play();
+		lights[1].audio.Play();
 		bgRenderers[1].color = new Color(0.6f, 0.7f, 1, 1);
 		yield return new WaitForSeconds(2);
 		lights[2].enabled = true;
-		lights[0].audio.Play();
+		lights[2].audio.Play();
 		// Each frame closes 4% of the remaining gap to 1. Starting from 0, the intensity passes
 		// 0.5 after about 17 frames, because 0.96^17 is about 0.5.
 		while (lights[2].intensity < 0.5f) {
