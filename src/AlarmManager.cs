@@ -232,8 +232,8 @@ public class AlarmManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits ten seconds, then each frame moves the volume 0.3% of the way to zero; from 1.0 the
-    /// first frame gives 0.997.
+    /// Waits ten seconds, then each frame moves the volume 0.3% of the way to zero until it is 0.1
+    /// or less; from 1.0 the first frame gives 0.997.
     /// </summary>
     IEnumerator StopBells()
     {
@@ -242,7 +242,7 @@ public class AlarmManager : MonoBehaviour
         while(stopBells){
             audio.volume = Mathf.Lerp(audio.volume, 0f, 0.003f);
             if (audio.volume <= 0.1f){
-               stopBells = true;}
+               stopBells = false;}
             yield return null;
         }
     }

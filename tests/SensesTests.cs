@@ -103,7 +103,7 @@ public class SensesTests
 		SensesJob.Spotted(mapo.alarmManager);
 		Assert.True(mapo.alarmManager.AlarmOn);
 		PlayerLoop.Seconds(40f);
-		Assert.InRange(mapo.alarmManager.audio.volume, 0f, 0.01f);
+		Assert.InRange(mapo.alarmManager.audio.volume, 0.09f, 0.1f);
 	}
 
 	[Fact]
