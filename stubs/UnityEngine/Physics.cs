@@ -42,6 +42,13 @@ namespace UnityEngine
 		{
 			return Cast(origin, direction, distance, layerMask, out hitInfo);
 		}
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			List<RaycastHit> all = new List<RaycastHit>();
+			RaycastHit hit;
+			Cast(origin, direction, distance, layerMask, out hit, all);
+			return all.ToArray();
+		}
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit hit;
@@ -156,7 +163,7 @@ namespace UnityEngine
 			t1 = Math.Min(t1, Math.Max(a, b));
 		}
 
-		static bool Cast(Vector3 origin, Vector3 direction, float distance, int layerMask, out RaycastHit hit)
+		static bool Cast(Vector3 origin, Vector3 direction, float distance, int layerMask, out RaycastHit hit, List<RaycastHit> all = null)
 		{
 			hit = new RaycastHit();
 			float length = direction.magnitude;
@@ -190,6 +197,7 @@ namespace UnityEngine
 			foreach (Collider c in found)
 			{
 				if (!c.Live || (layerMask & 1 << c.gameObject.layer) == 0 || !RayBox(origin, d, c.bounds, out float t, out Vector3 n) || t > distance) continue;
+				if (all != null) all.Add(new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c });
 				if (any && t >= hit.distance) continue;
 				any = true;
 				hit = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
