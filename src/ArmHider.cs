@@ -59,12 +59,14 @@ public class ArmHider : MonoBehaviour {
 		}else
 		if (characterController.CharacterState == CharacterState.Scrambling)
 		{
-			Show(false);
+			if (showing)
+				Show(false);
 			return;
 		}else
 		if (characterController.playerHealth.isDead)
 		{
-			Show(false);
+			if (showing)
+				Show(false);
 			return;
 		}
 		if (characterController.CharacterState != CharacterState.Idle)
