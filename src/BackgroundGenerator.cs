@@ -75,7 +75,7 @@ public class BackgroundGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// Tries 60 random depths in [min, max). On level 0 the next depth up is reserved too, so no
+    /// Tries 60 random depths in [min, max). On level 1 the next depth up is reserved too, so no
     /// later building takes the depth just behind it.
     /// </summary>
     public int GetNewZPosition(int min, int max){
@@ -83,7 +83,7 @@ public class BackgroundGenerator : MonoBehaviour
         int z = Random.Range(min,max);
             if(!usedZpositions.Contains(z)){
                 usedZpositions.Add(z);
-                if(playerData.GetLevel() == 0){//need another 1 extra space in warehouse for back wall
+                if(playerData.GetLevel() == 1){//need another 1 extra space in warehouse for back wall
                     usedZpositions.Add(z+1);//ensures its only ticket in draw
                 }
                 return z;
