@@ -86,7 +86,7 @@ public class Baddy : MonoBehaviour
 		}
 		if (RendererHasBeenVisible && !ourRenderer.isVisible && AllowOptimisation)
 		{
-			DeactivateCount += 1f * Time.deltaTime * Time.timeScale;
+			DeactivateCount += 1f * Time.deltaTime;
 			if (DeactivateCount >= 22f)
 			{
 				RendererHasBeenVisible = false;
