@@ -56,6 +56,9 @@ public class BasicMenu : MonoBehaviour{
 			posInList ++;
 			AudioController.Play("UISelect",transform);
 		}
+
+		if ( posInList >= buttons.Count ) { posInList = buttons.Count -1; }
+		if ( posInList < 0 ) { posInList = 0; }
 		
 		if ( Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return) ) {
 			AudioController.Play("UISmallOK",transform);
