@@ -72,7 +72,7 @@ public class BotConfuse:MonoBehaviour{
 
 			if(playerToolkit.GetCurrentToolkitTool() != ToolkitTools.BotConfuse){
 				foreach(LineFOV iLookChk in theGuardVisions){
-					if(!iLookChk.IsConfused){
+					if(iLookChk != null && !iLookChk.IsConfused){
 						iLookChk.ShowConfuseBotSymbol(false);
 					}
 				}
@@ -83,6 +83,9 @@ public class BotConfuse:MonoBehaviour{
 			}
 
 			foreach(LineFOV doTheCheck in theGuardVisions){
+				if(doTheCheck == null){
+					continue;
+				}
 				if(doTheCheck != null &&
 					Vector3.Distance(doTheCheck.transform.position,myTransform.position) <= Range &&
 					doTheCheck.thisBaddy.health.isInteractable() &&
