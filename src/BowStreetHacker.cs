@@ -56,6 +56,7 @@ public class BowStreetHacker : MonoBehaviour
 	}
 	
 	public void CloseDown(){
+		bowStreetUI.transform.localScale = new Vector3(0.7f, 0f, 1f);
 		ShouldRestoreControl = true;
 		UIOpen = false;
 	}
