@@ -7,7 +7,9 @@ public class BrainBotBaddy : GoombaBaddy
 	public Ear ourEar;
 	public EnemyAttack ourAttack;
 	private float initialVisionDistance;
+	private float initialMovementSpeed;
 	private bool inHeardLoop;
+	private bool movingToNoise;
 	private Vector3 latestNoisePos;
 	private bool deathShown;
 	
@@ -16,6 +18,7 @@ public class BrainBotBaddy : GoombaBaddy
 		base.Start();
 		ourAnim.state.SetAnimation(10, "Bubbles", true);
 		initialVisionDistance = VisionDistance;
+		initialMovementSpeed = movementSpeed;
 	}
 	
 	protected override void Update()
@@ -45,8 +48,9 @@ public class BrainBotBaddy : GoombaBaddy
 			return;
 		}
 		latestNoisePos = pos;
-		if (!inHeardLoop)
+		if (!inHeardLoop && !movingToNoise)
 		{
+			movingToNoise = true;
 			StartCoroutine("MoveToNoise");
 		}
 	}
@@ -72,5 +76,8 @@ public class BrainBotBaddy : GoombaBaddy
 		SetBehaviour(BaddyBehaviour.Walking);
 		yield return new WaitForSeconds(4f);
 		inHeardLoop = false;
+		ourFOV.visionDistance = initialVisionDistance;
+		movementSpeed = initialMovementSpeed;
+		movingToNoise = false;
 	}
 }
