@@ -66,12 +66,12 @@ public class Bug : MonoBehaviour {
 		int computerBugCount = 0;
 		foreach (Computer thisComp in computersWeLeechFrom)
 		{
-			computerBugCount = thisComp.GetBugCount();
+			computerBugCount += thisComp.GetBugCount();
 		}
 
 		if(computerBugCount > 0)
 		{
-			cashPerSec = cashPerSecWhenPlaced / computerBugCount;
+			cashPerSec = cashPerSecWhenPlaced * computersWeLeechFrom.Count / computerBugCount;
 		}
 	}
 	
