@@ -36,6 +36,7 @@ public class ChargerAttack : EnemyAttack
             {
                 // Attack has been interrupted
                 ourAnim.state.SetAnimation(1, "Hit_01", false);
+                inAttack = false;
             }
         }
         else if (isCharging)
