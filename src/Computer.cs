@@ -129,6 +129,7 @@ public class Computer : MonoBehaviour {
 		if (ourHealth.isDead && hackComponent.isActive)
 		{
 			Worth = 0;
+			drainingWorth = false;
 
 			hackComponent.beingHacked = false;
 			hackComponent.isActive = false;
@@ -170,7 +171,7 @@ public class Computer : MonoBehaviour {
 	
 	public void Drain()
 	{
-		drainCount -= (Time.deltaTime * Time.timeScale);
+		drainCount -= Time.deltaTime;
 		
 		if (drainCount <= 0)
 		{
@@ -268,6 +269,7 @@ public class Computer : MonoBehaviour {
 		alarmManager.mapObjectSpawner.thePlayer.objectInteraction.AddToHackAptitudeBonus(HackAptitude);
 		
 		TransferWorthToPlayerAccount();
+		drainingWorth = false;
 		beenHacked = true;
 		alarmManager.RegisterHackedComputer();
 		isAlarmed = false;
@@ -305,6 +307,7 @@ public class Computer : MonoBehaviour {
 		if (Worth <= 0)
 		{
 			Worth = 0;
+			drainingWorth = false;
 
 			hackComponent.isHacked = true;
 			beenHacked = true;
