@@ -32,7 +32,7 @@ public class CopterAttack : EnemyAttack
         Physics.IgnoreCollision(go.collider, this.collider, true);
         go.GetComponent<Bullet>().SetOwner(this.gameObject);
 
-        Vector3 localDirection = this.transform.TransformDirection(new Vector3(0,0,angle));
+        Vector3 localDirection = this.transform.TransformDirection(Quaternion.Euler(0, 0, angle) * Vector3.right);
         localDirection.Normalize();
         go.rigidbody.velocity = localDirection * ProjectileSpeed;
     }
