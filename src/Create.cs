@@ -29,11 +29,13 @@ public class Create : MonoBehaviour {
 		}
 		
 		if (removeNow) {
+			removeNow = false;
 			// Removes the most recent instance, so repeated removals go in reverse order of
 			// creation.
-			Destroy (testItems[testItems.Count-1].gameObject);
-			testItems.RemoveAt(testItems.Count-1);
-			removeNow = false;
+			if (testItems.Count > 0) {
+				Destroy (testItems[testItems.Count-1].gameObject);
+				testItems.RemoveAt(testItems.Count-1);
+			}
 		}
 		
 		if (unloadNow) {
