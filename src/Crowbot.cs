@@ -81,7 +81,7 @@ public class Crowbot : MonoBehaviour
         rigidbody.isKinematic = true;
         transform.SetParent(jetpackBaddy.playerHealth.transform);
         transform.gameObject.layer = LayerMask.NameToLayer("NoCollPhysicsObject");
-        transform.localPosition = new Vector3(Random.Range(-1, 1), 2 + Random.Range(-0.5f, 0.5f), transform.localPosition.z);
+        transform.localPosition = new Vector3(Random.Range(-1f, 1f), 2 + Random.Range(-0.5f, 0.5f), transform.localPosition.z);
         jetpackBaddy.Body.localScale = new Vector3(Random.value > 0.5f ? 1 : -1, jetpackBaddy.Body.localScale.y, jetpackBaddy.Body.localScale.z);
         ourAnimation.state.SetAnimation(2, "GoingNuts_01", true);
         jetpackBaddy.enabled = false;
