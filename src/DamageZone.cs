@@ -21,7 +21,7 @@ public class DamageZone : MonoBehaviour
 	{
 		if (killingOff > 0f)
 		{
-			killingOff -= 1f * Time.deltaTime * Time.timeScale;
+			killingOff -= 1f * Time.deltaTime;
 		}
 		else
 		{
