@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class Debris : MonoBehaviour {
 
+	private bool hasBeenVisible;
+
 	// Use this for initialization
 	void Start ()
 	{
@@ -11,7 +13,11 @@ public class Debris : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		if (!this.renderer.isVisible)
+		if (this.renderer.isVisible)
+		{
+			hasBeenVisible = true;
+		}
+		else if (hasBeenVisible)
 		{
 			Destroy(this.gameObject);
 		}
