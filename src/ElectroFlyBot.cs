@@ -151,6 +151,7 @@ public class ElectroFlyBot : MonoBehaviour {
 		ourFX.Stop ();
 		ourLight.enabled = true;
 		doneLightningHit = false;
+		registeredAsDead = false;
 
 		ourHealth.SetHealth( 1f );
 		ourHealth.isDead = false;
