@@ -67,6 +67,7 @@ public static class GadgetsJob
 		zone.EMPLightning = Part<ParticleSystem>(zone, "EMPLightning");
 		zone.Darken = Part<ParticleSystem>(zone, "Darken");
 		zone.force = 10f;
+		zone.Damage = 100f;
 		mapo.baddyPlacementManager.SecurityCamera.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 	}
 

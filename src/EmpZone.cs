@@ -113,12 +113,12 @@ public class EmpZone : MonoBehaviour
 					TeslaBot component2 = other.transform.GetComponent<TeslaBot>();
 					if (component2 != null)
 					{
-						component.DoHit(100f, transform, null, force);
+						component.DoHit(Damage, transform, null, force);
 					}
 				}
 				else
 				{
-					component.DoHit(100f, transform.parent, null, force);
+					component.DoHit(Damage, transform.parent, null, force);
 				}
 			}
 			Mine component3 = other.GetComponent<Mine>();
