@@ -75,7 +75,7 @@ public class FireFlyBot : MonoBehaviour {
 	public void OnHackComplete() {
 		ourAnim.state.SetAnimation(1, "Propellor_01", true);
 		ourFireAnim.state.SetAnimation(2, "Fire_01", true);
-		ourFireFX.Stop ();
+		ourFireFX.Play ();
 		ourLight.enabled = true;
 	}
 
