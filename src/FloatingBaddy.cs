@@ -106,7 +106,7 @@ public class FloatingBaddy : Baddy
             DeadStoppedPathFinding = true;
         }
 
-        if (health.isDead && !hackComponent.isActive)
+        if (health.isDead && !hackComponent.isActive && !DeactivatedForever)
         {
             hackComponent.isActive = true;
             myRigidbody.useGravity = true;
@@ -380,7 +380,7 @@ public class FloatingBaddy : Baddy
             ourLabel.SetText("[WARNING: explosion imminent]");
         }
 
-        ExplodeTimer += 1f * Time.deltaTime * Time.timeScale;
+        ExplodeTimer += 1f * Time.deltaTime;
 
         if (ExplodeTimer >= 3.5f)
         {
@@ -416,7 +416,7 @@ public class FloatingBaddy : Baddy
 
         float _mySpeed = desiredFlightSpeed;
 
-        if (Vector3.Distance(transform.position, pos + TargetPosOffset) < 1f)
+        if (Vector3.Distance(transform.position, pos) < 1f)
         {
             _mySpeed = 0f;
         }
@@ -637,7 +637,7 @@ public class FloatingBaddy : Baddy
         float rot_z = Mathf.Atan2(newAngle.x, -newAngle.y) * Mathf.Rad2Deg - 90;
         WeaponHolder.rotation = Mathf.Lerp (WeaponHolder.rotation, rot_z, AngleWeaponRotationSpeed);
 
-        if (Mathf.Abs(Mathf.Abs(WeaponHolder.rotation) - Mathf.Abs(rot_z)) < 50) 
+        if (Mathf.Abs(Mathf.DeltaAngle(WeaponHolder.rotation, rot_z)) < 50) 
         {
             angledToFire = true;
         } else {
