@@ -27,6 +27,7 @@ public class GUIBlipDestroy : MonoBehaviour
 		if (isDisappearing)
 		{
 			StopCoroutine("DoBlipOut");
+			isDisappearing = false;
 		}
 
 		transform.localScale = initialLocalScale;
