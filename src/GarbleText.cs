@@ -49,7 +49,7 @@ public class GarbleText : MonoBehaviour
 	{
 		ourGarbledText = ourCoreText;
 
-		if (UnityEngine.Random.Range(0f, 1f) < ChanceOfGarble)
+		if (ourGarbledText.Length > 0 && UnityEngine.Random.Range(0f, 1f) < ChanceOfGarble)
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(ourGarbledText);
 			int killcount = UnityEngine.Random.Range(0, ourGarbledText.Length - 1);
