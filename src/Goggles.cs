@@ -33,7 +33,7 @@ public class Goggles : MonoBehaviour {
 		MarkComputers();
 		MarkSecurityStation();
 		foreach(Marker m in allMarkers) {
-			m.setVisibility(true);
+			m.setVisibility(isOn);
 		}
 
 		theSkeleton = anim.skeleton;
