@@ -101,7 +101,13 @@ public class GoombaBaddy : Baddy {
 		
 	protected void RandomRestart() {
 		if (RandomStopChance == 0f) {
-			return;	
+			if (StopCount <= 0f) {
+				return;	
+			}
+			StopCount -= 1f * Time.deltaTime * Time.timeScale;
+			if (StopCount > 0f) {
+				return;
+			}
 		}
 		
 		if ((StopCount <= 0f) && (GetBehaviour() == BaddyBehaviour.Stopped)) {
