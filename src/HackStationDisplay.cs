@@ -79,7 +79,7 @@ public class HackStationDisplay : MonoBehaviour {
 		
 		if ( cInput.GetButtonDown("Action") || cInput.GetButtonDown("Jump") ) {
 			if ( HorizOptions == 0 ) {
-				if ( playerData.GetBankCount() > playerData.GetNextHackCost() ) {
+				if ( playerData.GetBankCount() >= playerData.GetNextHackCost() ) {
 					playerData.AddToBank(playerData.GetNextHackCost()*-1);
 					playerData.AddToDaysRemaining(2);
 					int amt = (int)(playerData.GetNextHackCost()*1.5f);

@@ -88,6 +88,16 @@ public class HubTests
 	}
 
 	[Fact]
+	public void HackStationBuysADayWithABankOfExactlyItsCost()
+	{
+		Scene.Begin(TestData.Folder());
+		Saved(p => p.AddToBank(500));
+		HackStationDisplay display = HackStationJob.Open(HubJob.Setup(), null);
+		Scene.Press(KeyCode.B);
+		Assert.Equal("102 DAYS REMAIN | HACK.COST :: £750 | BANK: £ 0", HackStationJob.Shown(display));
+	}
+
+	[Fact]
 	public void LevelSelectStartsTheTeleporterCutsceneFirstAndSaves()
 	{
 		Scene.Begin(TestData.Folder());
