@@ -77,11 +77,11 @@ public class Health : MonoBehaviour {
 		if(health <= 0f)
 			return;
 
-		if(health < 100f) {
+		if(health < StartingHealth) {
 			health += 4f * Time.deltaTime;
 		}
-		if(health > 99) {
-			health = 100f;
+		if(health > StartingHealth - 1f) {
+			health = StartingHealth;
 		}
 	}
 
