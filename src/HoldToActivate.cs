@@ -36,6 +36,7 @@ public class HoldToActivate : MonoBehaviour
 		}
 		else {
 			ourCanvasGroup.alpha = 0f;
+			holdAmount = 0f;
 			told = false;
 		}
 		if (ContainsPlayer){
