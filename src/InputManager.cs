@@ -31,7 +31,7 @@ public class InputManager : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		if (instance != null)
+		if (instance != null && instance != this)
 		{
 			DontDestroyOnLoad(gameObject);
 			Destroy(gameObject);
