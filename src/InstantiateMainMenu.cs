@@ -98,6 +98,11 @@ public class InstantiateMainMenu : MonoBehaviour {
 				theMainMenu.ForceClose();
 				Destroy (theMainMenu.gameObject);
 			}
+			else
+			{
+				isMenuOpen = true;
+				playerData.isMainMenuOpen = true;
+			}
 		}
 	}
 	
