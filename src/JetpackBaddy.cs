@@ -185,7 +185,7 @@ public class JetpackBaddy : Baddy {
 		
 		ourChosenHeight = Random.Range(5,10);
 		yield return new WaitForSeconds(FOVOffAtEdgesTime);
-		ourFOV.Switch(true);
+		if (!health.isDead) ourFOV.Switch(true);
 		inFlip = false;
 	}
 }
