@@ -49,13 +49,13 @@ public class LaunchAttack : EnemyAttack
 		
 		if (ourHealth.InHitState == true)
 		{
-			StopCoroutine("DoAttackActual");
+			StopLaunching();
 			Attacking = AttackingCooldown * 3;
 		}
 		
 		if (ShouldStopAttackCoroutine == true)
 		{
-			StopCoroutine("DoAttackActual");
+			StopLaunching();
 			ShouldStopAttackCoroutine = false;
 		}
 		
@@ -109,7 +109,6 @@ public class LaunchAttack : EnemyAttack
 		drone.transform.rigidbody.velocity = new Vector3(Random.Range(minInitialLaunchVelocity.x, maxInitialLaunchVelocity.x), Random.Range(minInitialLaunchVelocity.y, maxInitialLaunchVelocity.y), 0);
 		
 		launchedBaddies.Add(drone);
-		drone.rigidbody.velocity = new Vector3(Random.Range(-1, 1), Random.Range(5, 6), 0);
 		
 		if (AttackFX != null)
 		{
@@ -143,5 +142,15 @@ public class LaunchAttack : EnemyAttack
 	{
 		StopCoroutine("DoAttackActual");
 		Attacking = 0;
+	}
+	
+	private void StopLaunching()
+	{
+		StopCoroutine("DoAttackActual");
+		LaunchCount = 0;
+		if (thisBaddy.GetBehaviour() == BaddyBehaviour.Attacking)
+		{
+			thisBaddy.SetBehaviour(BaddyBehaviour.Walking);
+		}
 	}
 }

@@ -26,8 +26,8 @@ public class FlyingbotsTests
 		Assert.InRange(Vector3.Distance(f.transform.position, p.transform.position), 0f, f.ProximityBeforeFiring);
 		Assert.Equal("Shoot_01", f.ourAnim.state.GetCurrent(0).animation.Name);
 		Vector3 v = launch.launchedBaddies[0].rigidbody.velocity;
-		Assert.InRange(v.x, -1f, 0f);
-		Assert.Equal(5f, v.y);
+		Assert.InRange(v.x, launch.minInitialLaunchVelocity.x, launch.maxInitialLaunchVelocity.x);
+		Assert.InRange(v.y, launch.minInitialLaunchVelocity.y, launch.maxInitialLaunchVelocity.y);
 		Assert.Empty(PlayerLoop.exceptions);
 	}
 
