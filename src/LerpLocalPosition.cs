@@ -31,8 +31,8 @@ public class LerpLocalPosition : MonoBehaviour
             transform.localPosition = Vector3.SmoothDamp(transform.localPosition, initialPos + offsetFromStart, ref vel, speed);
         }
         else {
-            // The countdown shrinks by Time.deltaTime times Time.timeScale each frame.
-            delay -= 1.0f * Time.deltaTime * Time.timeScale;
+            // The countdown shrinks by Time.deltaTime each frame.
+            delay -= 1.0f * Time.deltaTime;
         }
     }
 	
