@@ -381,7 +381,7 @@ public class LineFOV : MonoBehaviour {
 			return;
 		}
 
-		if (otherHealth == null)
+		if (otherHealth == null || otherHealth.gameObject != other.gameObject)
 		{
 			otherHealth = other.gameObject.GetComponent<Health>();
 		}
