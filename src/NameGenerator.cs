@@ -49,7 +49,7 @@ public class NameGenerator : MonoBehaviour
 		
 		if (Random.Range (0f, 1f) <= 0.15f) // Double barrel!
 		{
-			characterName = characterName + "- " + Surnames [Random.Range (0, Surnames.Count)];
+			characterName = characterName + "-" + Surnames [Random.Range (0, Surnames.Count)];
 		}
 		
 		if (!isFemale && Random.Range (0f, 1f) <= 0.05f)
