@@ -97,7 +97,8 @@ public class NoiseZone : MonoBehaviour {
 					}
 				}
 			}
-			isActive = false;
+			if(killingOff <= 0)
+				isActive = false;
 		}
 	}
 	
