@@ -222,7 +222,7 @@ public class ObjectInteraction : MonoBehaviour {
 			if(theHackableObject == null)
 			{
 				
-				if(!goToHack.TryGetValue(theObject, out theHackableObject))
+				if(theObject != null && !goToHack.TryGetValue(theObject, out theHackableObject))
 				{
 					theHackableObject = theObject.GetComponent<HackableObject>();
 					goToHack.Add(theObject, theHackableObject);
