@@ -26,7 +26,7 @@ public class PerlinLightIntensity : MonoBehaviour {
 		lightComponent.intensity = initialIntensity + (Mathf.PerlinNoise(Time.timeSinceLevelLoad, 0) - randomer) * randomMultiplier;
 
 		if(flickerChance != 0){
-			if(Random.Range(0f,1f) > flickerChance){
+			if(Random.Range(0f,1f) < flickerChance){
 				lightComponent.enabled = !lightComponent.enabled;
 			}	
 		}
