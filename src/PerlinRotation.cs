@@ -13,7 +13,7 @@ public class PerlinRotation : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		initialAngle = transform.localEulerAngles.z;
+		initialAngle = transform.rotation.eulerAngles.z;
 	}
 	
 	// Update is called once per frame
