@@ -23,7 +23,7 @@ public class RoomLight : MonoBehaviour {
 
         // Brightness
 		theLight.gameObject.isStatic = false;
-        theLight.range = (roomWidth/2) * (roomHeight * 1.5f);
+        theLight.range = (roomWidth/2f) * (roomHeight * 1.5f);
 
         if (FloorLight != null)
         {
