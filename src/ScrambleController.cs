@@ -46,7 +46,7 @@ public class ScrambleController : MonoBehaviour {
 
 		if(Mathf.Abs(characterController.inputControler.MovementStick.x) > characterController.playerData.systemData.systemDataSettings.Deadzone
 		   && characterController.ourTile != null && characterController.ourTile.mapX+d >= 1 && characterController.ourTile.mapX >= 0 && characterController.ourTile.mapX < (characterController.tileMap.size_x-1)
-		   && characterController.ourTile.mapY+2 <= characterController.tileMap.size_y
+		   && characterController.ourTile.mapY+2 < characterController.tileMap.size_y
 		   ){
 		
 		if(characterController.tileMap.map_data[characterController.ourTile.mapX+d,characterController.ourTile.mapY].GetTileType() == TileType.Null
