@@ -14,9 +14,9 @@ public class ScrollPannelStopper : MonoBehaviour {
 	void LateUpdate () {
 		float half = ChildTransform.sizeDelta.x / 2;
 		if (LocalTransform.localPosition.x < -half) {
-			LocalTransform.position = new Vector3(-half, LocalTransform.position.y);
+			LocalTransform.localPosition = new Vector3(-half, LocalTransform.localPosition.y, LocalTransform.localPosition.z);
 		} else if (LocalTransform.localPosition.x > half) {	
-			LocalTransform.position = new Vector3(half, LocalTransform.position.y);
+			LocalTransform.localPosition = new Vector3(half, LocalTransform.localPosition.y, LocalTransform.localPosition.z);
 		}
 	}
 }
