@@ -188,5 +188,6 @@ public class SecurityCamera : MonoBehaviour {
 		yield return new WaitForSeconds(0.2f);
 		gunLight.enabled = false;
 		KillTarget();
+		shooting = false;
 	}
 }
