@@ -147,6 +147,8 @@ public class SecurityShutter : MonoBehaviour {
                     hackComponent.enabled = false;
                     hackComponent.isActive = false;
                     DoMove = false;
+                    InMoveCoroutine = false;
+                    yield break;
                 }
             }
 
