@@ -19,6 +19,8 @@ public class SecurityStation : MonoBehaviour {
 
     bool alarmed = false;
 
+    bool destroyed = false;
+
     public Renderer ourRenderer;
 
     public Light ourLight;
@@ -62,8 +64,9 @@ public class SecurityStation : MonoBehaviour {
         }
 
         //Deal with being destroyed
-        if (ourHealth.isDead == true && hackComponent.enabled == true)
+        if (ourHealth.isDead == true && destroyed == false)
         {
+            destroyed = true;
             if (beenHacked == false)
             {
                 alarmManager.SetAlarm(true, true);
