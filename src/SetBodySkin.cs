@@ -1,5 +1,5 @@
 /*
- * Assigns a newly constructed skin named TheSkin to the skeleton once in Start.
+ * Assigns the skeleton's skin named TheSkin to the skeleton once in Start.
  */
 using UnityEngine;
 
@@ -10,8 +10,7 @@ public class SetBodySkin : MonoBehaviour {
 	
 	void Start () 
 	{
-		Spine.Skin skin = new Spine.Skin(TheSkin);
-		ourAnimation.skeleton.SetSkin(skin);
+		ourAnimation.skeleton.SetSkin(TheSkin);
 	}
 
 	void Update () 
