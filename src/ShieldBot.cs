@@ -54,7 +54,7 @@ public class ShieldBot : MonoBehaviour
 		
 		if (flipDelay > 0)
 		{
-			flipDelay -= 1 * Time.deltaTime * Time.timeScale;
+			flipDelay -= 1 * Time.deltaTime;
 		}
 		
 		if (thisBaddy.playerHealth.myTransform.position.x < myTransform.position.x)
