@@ -55,6 +55,7 @@ public class ShootingAttack : EnemyAttack
 			{
 				ourAnim.state.SetAnimation(0, "Hit_01", false);
 				ourAnim.state.SetAnimation(1, "Hit_01", false);
+				inAttack = false;
 			}
 		}
 		else
@@ -158,8 +159,8 @@ public class ShootingAttack : EnemyAttack
 		{
 			thisBaddy.movementSpeed = initialSpeed;
 			thisBaddy.SetBehaviour(BaddyBehaviour.Walking);
-			isCharging = false;
 		}
+		isCharging = false;
 	}
 	
 	public Vector3 GetBarrelPos()
