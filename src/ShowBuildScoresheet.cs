@@ -80,7 +80,7 @@ public class ShowBuildScoresheet : MonoBehaviour {
         }
 
         string ms = Mathf.Floor(scoreSheetManager.LevelTimer / 60).ToString("00");
-        string sec = (scoreSheetManager.LevelTimer % 60).ToString("00");
+        string sec = Mathf.Floor(scoreSheetManager.LevelTimer % 60).ToString("00");
         yourTime.text = "> Your Time: " + ms + ":" + sec;
         float comparativeScore = percentGot / scoreSheetManager.LevelTimer;
         float comparativeBestScore = scoreSheetManager.playerData.TodaysBestPercent / scoreSheetManager.playerData.TodaysBestTime;
@@ -98,7 +98,7 @@ public class ShowBuildScoresheet : MonoBehaviour {
             else
             {
                 string msb = Mathf.Floor(scoreSheetManager.playerData.TodaysBestTime / 60).ToString("00");
-                string secb = (scoreSheetManager.playerData.TodaysBestTime % 60).ToString("00");
+                string secb = Mathf.Floor(scoreSheetManager.playerData.TodaysBestTime % 60).ToString("00");
                 todaysBest.text = "> Today's Best Score: 100% in " + msb + ":" + secb;
             }
         }
@@ -111,7 +111,7 @@ public class ShowBuildScoresheet : MonoBehaviour {
         else
         {
             string msb = Mathf.Floor(scoreSheetManager.playerData.TodaysBestTime / 60).ToString("00");
-            string secb = (scoreSheetManager.playerData.TodaysBestTime % 60).ToString("00");
+            string secb = Mathf.Floor(scoreSheetManager.playerData.TodaysBestTime % 60).ToString("00");
             todaysBest.text = "> Today's Best Score: " + (int)scoreSheetManager.playerData.TodaysBestPercent + "% in " + msb + ":" + secb;
         }
 
