@@ -38,6 +38,10 @@ public class SkillOrb : MonoBehaviour {
 		EventSystem.current.SetSelectedGameObject(gameObject);
 	}
 	
+	public void OnMouseExit() {
+		wasMouseOver = false;
+	}
+	
 	public IEnumerator Scroll() {
 		
 		bool isDone = false;
