@@ -86,9 +86,9 @@ public class SkillUIManager : MonoBehaviour
         foreach (var pd in PanelDefinitons)
         {
             var inst = Instantiate(PanelPrefab) as RectTransform;
-            // worldPositionStays is true, so the prefab keeps its world placement instead of its
-            // local offset.
-            inst.SetParent(PanelRoot, true);
+            // worldPositionStays is false, so the prefab keeps its local offset and scale instead
+            // of its world placement.
+            inst.SetParent(PanelRoot, false);
 
 			var opt = inst.GetComponent<LayoutSkillPanel>();
 			
@@ -398,9 +398,9 @@ public class SkillUIManager : MonoBehaviour
         skillTitle.text = skillItem.itemName;
         skillSubTitle.text = skillItemLevel.levelName;
         float cost = skillItemLevel.cost;
-		// "#,##" groups thousands, so 2500 shows "£2,500", but a cost of 0 shows only "£" because
-		// the pattern has no required digit.
-		skillCost.text = "£" + cost.ToString("#,##");
+		// "#,##0" groups thousands and keeps one digit, so 2500 shows "£2,500" and a cost of 0
+		// shows "£0".
+		skillCost.text = "£" + cost.ToString("#,##0");
         skillDetail.text = skillItemLevel.levelDescription;
         skillGlyph.sprite = skillItem.itemThumbnail;
         skillGlyph.SetNativeSize();
