@@ -530,9 +530,9 @@ public class SolviLiaCharacterController : MonoBehaviour {
 					
 				}
 			}
-		} else {
+		} else if(tileMap != null) {
 			Vector2 mapPos = tileMap.GetMapPosition(myTransform.position + new Vector3(0,1,0), false);
-			if(mapPos.x >= 0 || mapPos.x <= tileMap.size_x) {
+			if(mapPos.x >= 0 && mapPos.x <= tileMap.size_x) {
 				Tile curTile = tileMap.GetTileIncEdges((int)mapPos.x,(int)mapPos.y);
 				Tile belowTile = tileMap.GetTileIncEdges((int)mapPos.x,(int)(mapPos.y - 1));
 				

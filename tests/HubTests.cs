@@ -98,6 +98,19 @@ public class HubTests
 	}
 
 	[Fact]
+	public void ThePlayerSneaksAlongTheHubFloorWhichHasNoTileMap()
+	{
+		Scene.Begin(TestData.Folder());
+		SolviLiaCharacterController player = HubJob.Loaded(HubJob.Setup());
+		float x = player.transform.position.x;
+		Input.SetKey(Scene.Key("Sneak"), true);
+		HubJob.Hold(Scene.Key("Left"), 1f);
+		Input.SetKey(Scene.Key("Sneak"), false);
+		Assert.True(player.transform.position.x < x);
+		Assert.Empty(PlayerLoop.exceptions);
+	}
+
+	[Fact]
 	public void LevelSelectStartsTheTeleporterCutsceneFirstAndSaves()
 	{
 		Scene.Begin(TestData.Folder());
