@@ -12,6 +12,7 @@ public class SpineCandle : MonoBehaviour {
     public List<Light> LightsToFlicker;
     public float flickerIfUnder;
     float inFlicker;
+    Dictionary<Light, float> baseIntensity = new Dictionary<Light, float>();
     void Update()
     {
         if (inFlicker > 0)
@@ -24,6 +25,11 @@ public class SpineCandle : MonoBehaviour {
             {
                 r.enabled = true;
             }
+            foreach (KeyValuePair<Light, float> kv in baseIntensity)
+            {
+                kv.Key.intensity = kv.Value;
+            }
+            baseIntensity.Clear();
 
             // flickerIfUnder is a per-frame chance, so 0.05 starts a flicker on roughly one in
             // twenty idle frames.
@@ -32,6 +38,7 @@ public class SpineCandle : MonoBehaviour {
 
                 foreach (Light l in LightsToFlicker)
                 {
+                    baseIntensity[l] = l.intensity;
                     l.intensity = Random.Range(0.0f, 0.2f);
                 }
 
