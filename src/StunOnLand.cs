@@ -23,6 +23,7 @@ public class StunOnLand : MonoBehaviour
 	{
 		ourAnim.state.SetAnimation(0, playAnim, true);
 		thisBaddy.SetBehaviour(BaddyBehaviour.Stopped);
+		StopCoroutine("DoWait");
 		StartCoroutine("DoWait");
 	}
 
