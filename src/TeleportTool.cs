@@ -177,6 +177,6 @@ public class TeleportTool : MonoBehaviour {
 	}
 	
 	public int GetPercentCount(){
-		return (int)Charge;
+		return (int)(Mathf.Clamp01(Charge / requiredCharge) * 100);
 	}
 }
