@@ -38,16 +38,21 @@ public class TextBG : MonoBehaviour
         int count = 1;
         int start = 0;
         int length = 0;
+        int lineStart = 0;
 	    // Counts lines as newline characters plus one. It also raises longestLine as a side
 	    // effect, which Update reads right after the call; longestLine is never lowered.
 	    while ((start = s.IndexOf('\n', start)) != -1)
         {
-	        length = start - length;
+	        length = start - lineStart;
 	        if (length > longestLine)
 	            longestLine = length + 1;
 	        count++;
 	        start++;
+	        lineStart = start;
 	    }
+	    length = s.Length - lineStart;
+	    if (length > longestLine)
+	        longestLine = length + 1;
 	    return count;
 	}
 }
