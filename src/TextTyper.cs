@@ -25,7 +25,10 @@ public class TextTyper : MonoBehaviour {
     }
 
     public void Restart() {
+        StopCoroutine("GO");
         TextStore = ourText.text;
+        isStarted = false;
+        isComplete = false;
         ourText.text = string.Empty;
         if (ourImage != null) {
             ourImage.enabled = false;
