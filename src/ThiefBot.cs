@@ -97,6 +97,7 @@ public class ThiefBot : MonoBehaviour
 		    Vector3.Distance(myTransform.position, thisBaddy.playerHealth.myTransform.position) < 6.0f)
 		{
 			FindNewRandomPosition();
+			moveLimiter = 1.0f;
 		}
 
 		if (Vector3.Distance(transform.position, thisBaddy.playerHealth.myTransform.position) <= 4.0f)
