@@ -15,7 +15,11 @@ public class TieParticlesToRain : MonoBehaviour
 
     void LateStart()
     {
-        rainManager = GameObject.Find("RainManager").GetComponent<RainManager>();
+        GameObject rainObject = GameObject.Find("RainManager");
+        if (rainObject != null)
+        {
+            rainManager = rainObject.GetComponent<RainManager>();
+        }
 
         if (rainManager != null)
         {
