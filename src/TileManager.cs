@@ -124,6 +124,7 @@ public class TileManager : MonoBehaviour {
 				_tileSet_damaged_data_path = "TileSets/DamagedWarehouseTiles Data/DamagedWarehouseTilesData";
 
 				_tileSet_wallpaper_data_path = "TileWallpapers/WarehouseWallpaper Data/WarehouseWallpaperData";
+				LevelTileMaterial = MetalMaterial;
 			break;
 			default:
 				_tileSet_data_path = "TileSets/HouseTiles Data/HouseTilesData";
