@@ -233,7 +233,7 @@ public class ToolkitMenu : MonoBehaviour {
 	{
 		AngleToMoveBy = (2f*Mathf.PI)/toolkitItems.Count;
 		Clicked=false;
-		while (AngleToMoveBy > 0)
+		while (AngleToMoveBy > 0 && !Mathf.Approximately(AngleToMoveBy, 0))
 		{
 			AngleToMoveBy = Mathf.Lerp(AngleToMoveBy, 0, .2f);
 			if  (AngleToMoveBy < .1f && !Clicked)
