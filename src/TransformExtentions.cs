@@ -14,7 +14,7 @@ public static class TransformExtentions {
 		// An inactive object's descendants are gathered by walking the hierarchy by hand. The
 		// active branch uses GetComponentsInChildren, whose results include t itself, so only that
 		// branch can return t.
-		if(!t.gameObject.activeSelf){
+		if(!t.gameObject.activeInHierarchy){
 
 			var array = t.GetArrayOfAllChildrenWhilstInactive();
 
