@@ -44,7 +44,7 @@ public class TurretAttack : EnemyAttack {
 	}
 
 	protected override void Update() {
-		if(thisBaddy.friendly && GetTarget().tag == "Player") {
+		if(thisBaddy.friendly && GetTarget() != null && GetTarget().tag == "Player") {
 			StopCoroutine("DoAttackingSequence");
 			ourAnim.state.SetAnimation(0, "EndAttack", false);
 			inFiringSequence = false;
@@ -70,7 +70,7 @@ public class TurretAttack : EnemyAttack {
 		ourAnim.state.SetAnimation(0, "TurretAttack_01", true);
 
 		while(attackTime > 0f) {
-			attackTime -= 1f * Time.deltaTime * Time.timeScale;
+			attackTime -= 1f * Time.deltaTime;
 			yield return null;
 		}
 
