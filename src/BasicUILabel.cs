@@ -47,7 +47,7 @@ public class BasicUILabel : MonoBehaviour
 			if (delayCount <= 0)
 			{
 				ourTransform.localPosition = new Vector3 (ourTransform.localPosition.x, Mathf.Lerp(ourTransform.localPosition.y, 
-					transform.localPosition.y + moveSpeed * 9f * Time.deltaTime * Time.timeScale, 0.1f), ourTransform.localPosition.z);
+					transform.localPosition.y + moveSpeed * 9f * Time.deltaTime, 0.1f), ourTransform.localPosition.z);
 			}
 		}
 

@@ -60,7 +60,7 @@ public class BotConfuse:MonoBehaviour{
 
 		if(Charge < 100 && liftedUse){
 
-			Charge += RechargeSpeed*Time.deltaTime*Time.timeScale;
+			Charge += RechargeSpeed*Time.deltaTime;
 
 			DoRemoveDataLines();
 
@@ -110,7 +110,7 @@ public class BotConfuse:MonoBehaviour{
 					doTheCheck.ShowConfuseBotSymbol(true);
 
 					if(cInput.GetButton("UseTool") && liftedUse) {
-						float incAmount = (0.4f*objInt.hackSpeedMultiplier) * Time.deltaTime * Time.timeScale;
+						float incAmount = (0.4f*objInt.hackSpeedMultiplier) * Time.deltaTime;
 
 						doTheCheck.IncreaseBotConfusecount(this,incAmount);
 					}

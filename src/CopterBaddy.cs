@@ -53,7 +53,7 @@ public class CopterBaddy : Baddy
 
         if (Body.renderer.isVisible && visibleCount < 5)
         {
-            visibleCount += 1*Time.deltaTime*Time.timeScale;
+            visibleCount += 1*Time.deltaTime;
         }
 
         if (attack.GetTarget().transform.position.x < transform.position.x)
@@ -97,7 +97,7 @@ public class CopterBaddy : Baddy
         AngleTurret(GetBehaviour() == BaddyBehaviour.Walking ?  0.3f : 0.1f);
         if (attack.Attacking > 0.0f)
         {
-            attack.Attacking -= Time.deltaTime*Time.timeScale;
+            attack.Attacking -= Time.deltaTime;
         }
     }
 
@@ -125,7 +125,7 @@ public class CopterBaddy : Baddy
         {
             MoveToTarget(attack.GetTarget().transform.position + MoveToOffset);
             myRigidbody.velocity = Vector3.Lerp(myRigidbody.velocity, new Vector3(0,0,0), 0.3f);
-            prepRemaining -= 1*Time.deltaTime*Time.timeScale;
+            prepRemaining -= 1*Time.deltaTime;
             yield return null;
         }
 
@@ -136,7 +136,7 @@ public class CopterBaddy : Baddy
         {
             MoveToTarget(attack.GetTarget().transform.position + MoveToOffset);
             myRigidbody.velocity = Vector3.Lerp(myRigidbody.velocity, new Vector3(0,0,0), 0.3f);
-            attackRemaining -= 1*Time.deltaTime*Time.timeScale;
+            attackRemaining -= 1*Time.deltaTime;
             yield return null;
         }
 

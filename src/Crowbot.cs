@@ -42,7 +42,7 @@ public class Crowbot : MonoBehaviour
 
         if (isGoingNuts)
         {
-            nutsCountdown -= 1f * Time.deltaTime * Time.timeScale;
+            nutsCountdown -= 1f * Time.deltaTime;
             if (nutsCountdown <= 0f)
             {
                 jetpackBaddy.playerHealth.DoHit(100, transform, null, 5f);
@@ -50,7 +50,7 @@ public class Crowbot : MonoBehaviour
             return;
         }
 
-        timeToCaw -= 1 * Time.deltaTime * Time.timeScale;
+        timeToCaw -= 1 * Time.deltaTime;
         if (timeToCaw <= 0)
         {
             ourAnimation.state.SetAnimation(1, "Caw_01", false);

@@ -106,7 +106,7 @@ public class CubebotBaddy : Baddy {
 		map_x = (int)tileMap.GetMapPosition( transform.position, true ).x;
 		map_y = (int)tileMap.GetMapPosition( transform.position, true ).y;
 
-		moveCount -= 1f * Time.deltaTime * Time.timeScale;
+		moveCount -= 1f * Time.deltaTime;
 
 		if( moveCount <= 0f ) {
 
@@ -141,7 +141,7 @@ public class CubebotBaddy : Baddy {
 		}
 
 		if( Vector3.Distance( transform.position, NextSnapPosition ) > 0.05f ) {
-			transform.position = Vector3.SmoothDamp( transform.position, NextSnapPosition, ref moveVel, 4f * Time.deltaTime * Time.timeScale );
+			transform.position = Vector3.SmoothDamp( transform.position, NextSnapPosition, ref moveVel, 4f * Time.deltaTime );
 
 			if( Vector3.Distance( playerHealth.transform.position, transform.position ) < 3f ) {
 				playerHealth.DoHit(100f, transform, null, 20f);

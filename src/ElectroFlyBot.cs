@@ -50,7 +50,7 @@ public class ElectroFlyBot : MonoBehaviour {
 			ourFX.Stop();
 			registeredAsDead = true;
 		} else {
-			timeToLightFlicker -= 1f * Time.deltaTime * Time.timeScale;
+			timeToLightFlicker -= 1f * Time.deltaTime;
 			if( timeToLightFlicker <= 0f ) {
 				ourLight.intensity = Random.Range(0f, 1.5f);
 				timeToLightFlicker = Random.Range(0.01f, 0.2f);
@@ -81,7 +81,7 @@ public class ElectroFlyBot : MonoBehaviour {
 				return;
 			}
 
-			randomStrike -= 1f * Time.deltaTime * Time.timeScale;
+			randomStrike -= 1f * Time.deltaTime;
 
 			if( randomStrike <= 0f ) {
 				ourLightning.Setup( new Vector3(hit.point.x, hit.point.y, ourLightning.transform.position.z), 0.01f, 0.02f, 10f, 14f, 6);

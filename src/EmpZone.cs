@@ -44,7 +44,7 @@ public class EmpZone : MonoBehaviour
 	{
 		if (killingOff > 0f)
 		{
-			killingOff -= 1f * Time.deltaTime * Time.timeScale;
+			killingOff -= 1f * Time.deltaTime;
 		}
 		else
 		{

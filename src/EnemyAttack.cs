@@ -38,7 +38,7 @@ public class EnemyAttack : MonoBehaviour {
 		}
 
 		if( Attacking > 0f ) {
-			Attacking -= Time.deltaTime * Time.timeScale;
+			Attacking -= Time.deltaTime;
 		}
 
 		if( thisBaddy.GetBehaviour() == BaddyBehaviour.Attacking && GetTarget() != null ) {

@@ -138,7 +138,7 @@ public class FloaterFOV : MonoBehaviour
 
         
 
-        lookToTimer -= 1.0f * Time.deltaTime * Time.timeScale;
+        lookToTimer -= 1.0f * Time.deltaTime;
         // One second before the next look point, the view-change animation plays once.
         if (lookToTimer <= 1.0f && doJiggle ) {
             anim.state.SetAnimation(0, "ChangeView_01", false);

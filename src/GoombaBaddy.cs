@@ -78,7 +78,7 @@ public class GoombaBaddy : Baddy {
 				TimeToChangeDirection = ChangeDirectionEvery;
 			}
 			else {
-				TimeToChangeDirection -= 1.0f * Time.deltaTime * Time.timeScale;
+				TimeToChangeDirection -= 1.0f * Time.deltaTime;
 			}
 		}
 	}
@@ -104,7 +104,7 @@ public class GoombaBaddy : Baddy {
 			if (StopCount <= 0f) {
 				return;	
 			}
-			StopCount -= 1f * Time.deltaTime * Time.timeScale;
+			StopCount -= 1f * Time.deltaTime;
 			if (StopCount > 0f) {
 				return;
 			}
@@ -115,7 +115,7 @@ public class GoombaBaddy : Baddy {
 			SetBehaviour(BaddyBehaviour.Walking);
 		}
 		
-		StopCount -= 1f * Time.deltaTime * Time.timeScale;
+		StopCount -= 1f * Time.deltaTime;
 	}
 	
 	void Patrol() {
@@ -153,7 +153,7 @@ public class GoombaBaddy : Baddy {
 		}
 		
 		if (ChangeDirBlock > 0) {
-			ChangeDirBlock -= 1f * Time.deltaTime * Time.timeScale;	
+			ChangeDirBlock -= 1f * Time.deltaTime;	
 		}
 		
 		if (FacePlayerIfAware) {

@@ -111,7 +111,7 @@ public class LineFOV : MonoBehaviour {
 		}
 		if (flipOff > 0f)
 		{
-			flipOff -= 1f * Time.deltaTime * Time.timeScale;
+			flipOff -= 1f * Time.deltaTime;
 			prevCharacterDirection = thisBaddy.direction;
 			return;
 		}

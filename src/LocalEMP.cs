@@ -17,7 +17,7 @@ public class LocalEMP : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {		
 		if(Charge<100){
-			chargeCount+=1*Time.deltaTime * Time.timeScale;
+			chargeCount+=1*Time.deltaTime;
 			if(chargeCount >= RechargeSpeed){
 				Charge++;
 				chargeCount=0;

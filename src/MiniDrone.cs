@@ -77,7 +77,7 @@ public class MiniDrone : Baddy
 		}
 		else
 		{
-			TimeOffScreen += 1 * Time.deltaTime * Time.timeScale;
+			TimeOffScreen += 1 * Time.deltaTime;
 			if (TimeOffScreen > 15)
 			{
 				health.DoHit(100, transform, null, 0);

@@ -26,7 +26,7 @@ public class MouthManager : MonoBehaviour {
 			{
 				SetMood(Mood.Default, 0);
 			}else{
-				TimeToDefault -= 1 * Time.deltaTime * Time.timeScale;
+				TimeToDefault -= 1 * Time.deltaTime;
 			}
 		}
 	}

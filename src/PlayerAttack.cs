@@ -45,7 +45,7 @@ public class PlayerAttack : Attack {
 		if(ourHealth.isDead || ourHealth.InHitState) return;
 		
 		if(coolDown > 0)
-			coolDown -= 1 * Time.deltaTime * Time.timeScale;
+			coolDown -= 1 * Time.deltaTime;
 		
 		if(cInput.GetButtonDown("Attack"))
 		{

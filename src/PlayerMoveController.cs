@@ -158,7 +158,7 @@ public class PlayerMoveControler : BaseCharacterMoveControler {
 			tapDirCounter = 0f;
 		}
 		else if(prevDirection == characterController.CurrentFacingDirection){
-			tapDirCounter += 1f * Time.deltaTime * Time.timeScale;
+			tapDirCounter += 1f * Time.deltaTime;
 			
 			if(tapDirCounter >= 0.08f){
 				

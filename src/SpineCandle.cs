@@ -17,7 +17,7 @@ public class SpineCandle : MonoBehaviour {
     {
         if (inFlicker > 0)
         {
-            inFlicker -= 1 * Time.deltaTime * Time.timeScale;
+            inFlicker -= 1 * Time.deltaTime;
         }
         else
         {

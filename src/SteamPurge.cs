@@ -64,14 +64,14 @@ public class SteamPurge : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(PercentageCharged<100 && !inUse){
-			chargeCount+=1*Time.deltaTime * Time.timeScale;
+			chargeCount+=1*Time.deltaTime;
 			if(chargeCount >= RechargeSpeed){
 				PercentageCharged++;
 				chargeCount = 0;
 			}
 		}
 		if(inUse){
-			PercentageCharged-=MaxDuration*Time.deltaTime * Time.timeScale;;
+			PercentageCharged-=MaxDuration*Time.deltaTime;;
 			if(PercentageCharged<=0){
 				Toggle(false);
 			}

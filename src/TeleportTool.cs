@@ -30,7 +30,7 @@ public class TeleportTool : MonoBehaviour {
 	void Update () {
 		
 		if(Charge<requiredCharge){
-			Charge+=1*Time.deltaTime * Time.timeScale;
+			Charge+=1*Time.deltaTime;
 		}
 
 		if(Time.timeScale==0){
@@ -84,7 +84,7 @@ public class TeleportTool : MonoBehaviour {
 		}
 		
 		if(tapTimer>0){
-			tapTimer-=1*Time.deltaTime * Time.timeScale;
+			tapTimer-=1*Time.deltaTime;
 		} else {
 			tapTimer=0;
 		}
