@@ -266,8 +266,17 @@ public class LineFOV : MonoBehaviour {
 		{
 			RayCount = 0;
 			
-			RaycastHit hit;
-			if (Physics.Raycast(transform.position, (visionSprite.transform.localScale.x > 0f) ? Vector3.right : Vector3.left, out hit, visionDistance, mask) && !hit.collider.isTrigger)
+			RaycastHit hit = new RaycastHit();
+			bool found = false;
+			foreach (RaycastHit h in Physics.RaycastAll(transform.position, (visionSprite.transform.localScale.x > 0f) ? Vector3.right : Vector3.left, visionDistance, mask))
+			{
+				if (!h.collider.isTrigger && (!found || h.distance < hit.distance))
+				{
+					hit = h;
+					found = true;
+				}
+			}
+			if (found)
 			{
 				float num = Vector3.Distance(transform.position, new Vector3(hit.point.x, hit.point.y, transform.position.z));
 				RayLength = num - 0.5f;

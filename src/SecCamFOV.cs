@@ -135,12 +135,21 @@ public class SecCamFOV : MonoBehaviour
 		{
 			RayCount=0;
 
-			RaycastHit hit;
+			RaycastHit hit = new RaycastHit();
 
 			Vector3 dir = Quaternion.AngleAxis(AngleRotation, Vector3.forward)*Vector3.right;
 
 			bool Raycasted=false;
-			if (Physics.Raycast(transform.position, dir, out hit, visionDistance, mask))
+			bool found = false;
+			foreach (RaycastHit h in Physics.RaycastAll(transform.position, dir, visionDistance, mask))
+			{
+				if (!h.collider.isTrigger && (!found || h.distance < hit.distance))
+				{
+					hit = h;
+					found = true;
+				}
+			}
+			if (found)
 			{
 				if (!hit.collider.isTrigger)
 				{			
