@@ -57,6 +57,7 @@ public class PlayerAttack : Attack {
 			
 			foreach(GameObject theObject in sensor.contents)
 			{
+				if(theObject == null) continue;
 				if(theObject.name.StartsWith("Window"))
 				{
 					
