@@ -157,7 +157,7 @@ public class ChargerAttack : EnemyAttack
             {
                 thisBaddy.SetBehaviour(BaddyBehaviour.Walking);
             }
-            isCharging = false;
         }
+        isCharging = false;
     }
 }
