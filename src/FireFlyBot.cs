@@ -77,6 +77,7 @@ public class FireFlyBot : MonoBehaviour {
 		ourFireAnim.state.SetAnimation(2, "Fire_01", true);
 		ourFireFX.Play ();
 		ourLight.enabled = true;
+		registeredAsDead = false;
 	}
 
 	IEnumerator PrepForAttack() {
