@@ -88,7 +88,7 @@ public class CopVan : MonoBehaviour
         while (CopCount < MaxCops)
         {
             CopCount++;
-            copManager.baddyPlacementManager.PlaceBaddyAt(PoliceBotPrefab, transform.position + new Vector3(Random.Range(-1, 1), 2, 0), ourDirection);
+            copManager.baddyPlacementManager.PlaceBaddyAt(PoliceBotPrefab, transform.position + new Vector3(Random.Range(-1f, 1f), 2, 0), ourDirection);
 
             yield return new WaitForSeconds(Random.Range(2, 4));
         }

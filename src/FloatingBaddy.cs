@@ -460,7 +460,7 @@ public class FloatingBaddy : Baddy
 
             if (adjacentTile != null && adjacentTile.IsEmpty()) 
             {
-                newIdleDestination = tileMap.RealWorldPosition(adjacentTile.mapX, adjacentTile.mapY) + new Vector3(Random.Range(-1, 1), Random.Range(-1, 1), 0f);
+                newIdleDestination = tileMap.RealWorldPosition(adjacentTile.mapX, adjacentTile.mapY) + new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), 0f);
                 idling = Random.Range(idlingMin, idlingMax);
                 return;
             }
@@ -469,7 +469,7 @@ public class FloatingBaddy : Baddy
 
             if (adjacentTile != null && adjacentTile.GetTileType() == TileType.Spikes)
             {
-                newIdleDestination = tileMap.RealWorldPosition(ourTile.mapX, ourTile.mapY) + new Vector3(Random.Range(-1, 1), Random.Range(1, 2), 0f);
+                newIdleDestination = tileMap.RealWorldPosition(ourTile.mapX, ourTile.mapY) + new Vector3(Random.Range(-1f, 1f), Random.Range(1f, 2f), 0f);
                 idling = Random.Range(idlingMin, idlingMax);
                 return;
             }
