@@ -72,9 +72,9 @@ public class BasicMenu : MonoBehaviour{
 			if ( firstBTN != null ) {
 				firstBTN.ClickButton();
 
-				btn_saveOnClick derp = firstBTN.transform.GetComponent<btn_saveOnClick>();
-				if ( derp != null ) {
-					derp.OnClick();
+				btn_saveOnClick saveOnClick = firstBTN.transform.GetComponent<btn_saveOnClick>();
+				if ( saveOnClick != null ) {
+					saveOnClick.OnClick();
 				}
 
 				systemData.Save();

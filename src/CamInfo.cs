@@ -32,12 +32,12 @@ public class CamInfo : MonoBehaviour
 		if (UnityEngine.Random.Range(0f, 1f) < 0.13f)
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder(output);
-			int killcount = UnityEngine.Random.Range(0, output.Length - 1);
-			sb.Remove(killcount, 1);
+			int charIndex = UnityEngine.Random.Range(0, output.Length - 1);
+			sb.Remove(charIndex, 1);
 
 			int r = UnityEngine.Random.Range(0, 26);
 			char c = (char)((int)'a' + r);
-			sb.Insert(killcount, c.ToString().ToUpper());
+			sb.Insert(charIndex, c.ToString().ToUpper());
 
 			output = sb.ToString();
 		}

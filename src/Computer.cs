@@ -328,10 +328,10 @@ public class Computer : MonoBehaviour {
 	
 	public int DeclareWorth()
 	{
-		int nsteel = playerData.GetLevel()+1;
-		int dig = 600;
+		int levelNumber = playerData.GetLevel()+1;
+		int baseWorth = 600;
 			
-		Worth = (int)Random.Range(dig * (nsteel*nsteel) , (dig * 1.5f) * (nsteel*nsteel));
+		Worth = (int)Random.Range(baseWorth * (levelNumber*levelNumber) , (baseWorth * 1.5f) * (levelNumber*levelNumber));
 		
 		if (playerData.GetLevel() == 4)
 		{

@@ -543,9 +543,9 @@ public class DTileMap : MonoBehaviour
         {
             x += xd;
             y += yd;
-            DRoom poinyRoom = IsPointInRoom(x, y);
-            if (poinyRoom != null)
-                return poinyRoom;
+            DRoom roomAtPoint = IsPointInRoom(x, y);
+            if (roomAtPoint != null)
+                return roomAtPoint;
 
         }
         return null;
@@ -642,12 +642,12 @@ public class DTileMap : MonoBehaviour
 
     void DoTunneling(Direction dir, int x, int y, int count, DRoom room)
     {
-        int tille = 0;
+        int tilesDug = 0;
         int dx = 0;
         int dy = 0;
-        while (tille < count)
+        while (tilesDug < count)
         {
-            tille++;
+            tilesDug++;
 
             if (map_data[x + dx, y + dy].GetTileType() == TileType.Empty && playerData.GetLevel() != 0)
                 return;

@@ -105,62 +105,62 @@ public class EmpZone : MonoBehaviour
 			{
 				return;
 			}
-			Health component = other.transform.GetComponent<Health>();
-			if (component != null && !component.isDead)
+			Health health = other.transform.GetComponent<Health>();
+			if (health != null && !health.isDead)
 			{
-				if (component.gameObject.name.StartsWith("AdvancedShooter_Tesla"))
+				if (health.gameObject.name.StartsWith("AdvancedShooter_Tesla"))
 				{
-					TeslaBot component2 = other.transform.GetComponent<TeslaBot>();
-					if (component2 != null)
+					TeslaBot teslaBot = other.transform.GetComponent<TeslaBot>();
+					if (teslaBot != null)
 					{
-						component.DoHit(Damage, transform, null, force);
+						health.DoHit(Damage, transform, null, force);
 					}
 				}
 				else
 				{
-					component.DoHit(Damage, transform.parent, null, force);
+					health.DoHit(Damage, transform.parent, null, force);
 				}
 			}
-			Mine component3 = other.GetComponent<Mine>();
-			if (component3 != null)
+			Mine mine = other.GetComponent<Mine>();
+			if (mine != null)
 			{
-				component3.Deactivate();
+				mine.Deactivate();
 			}
 			else
 			{
-				ElecTrap component4 = other.GetComponent<ElecTrap>();
-				if (component4 != null)
+				ElecTrap elecTrap = other.GetComponent<ElecTrap>();
+				if (elecTrap != null)
 				{
-					component4.Activate(false);
+					elecTrap.Activate(false);
 				}
 				else
 				{
-					SecCam component5 = other.GetComponent<SecCam>();
-					if (component5 != null)
+					SecCam secCam = other.GetComponent<SecCam>();
+					if (secCam != null)
 					{
-						component5.Disable(true);
+						secCam.Disable(true);
 					}
 					else
 					{
-						Computer component6 = other.GetComponent<Computer>();
-						if (component6 != null)
+						Computer computer = other.GetComponent<Computer>();
+						if (computer != null)
 						{
-							component6.ourHealth.SetHealth(0f);
+							computer.ourHealth.SetHealth(0f);
 						}
 						else
 						{
-							SecurityStation component7 = other.GetComponent<SecurityStation>();
-							if (component7 != null)
+							SecurityStation station = other.GetComponent<SecurityStation>();
+							if (station != null)
 							{
-								component7.ourHealth.SetHealth(0f);
+								station.ourHealth.SetHealth(0f);
 							}
 							else
 							{
-								Laser component8 = other.GetComponent<Laser>();
-								if (component8 != null)
+								Laser laser = other.GetComponent<Laser>();
+								if (laser != null)
 								{
-									component8.Activate(false);
-									component8.beenHacked = true;
+									laser.Activate(false);
+									laser.beenHacked = true;
 								}
 							}
 						}

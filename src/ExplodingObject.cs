@@ -46,8 +46,8 @@ public class ExplodingObject : MonoBehaviour {
 		if (ShakeCamera) {
 			float shakeDir = Random.Range(0, 1f) < 0.5f ? -2.5f : 2.5f;
 			Vector3 camRot = new Vector3(0, 0, shakeDir);
-			Thinksquirrel.Utilities.CameraShake tac = tileMap.cameraShake;
-			tac.Shake(CameraShake.ShakeType.CameraMatrix, 3,  Vector3.one, camRot, 0.02f, 50f, 0.1f, 1f, true, null );
+			Thinksquirrel.Utilities.CameraShake cameraShake = tileMap.cameraShake;
+			cameraShake.Shake(CameraShake.ShakeType.CameraMatrix, 3,  Vector3.one, camRot, 0.02f, 50f, 0.1f, 1f, true, null );
 		}
 		
 		if (Random.Range(0f, 1f) > BulletTimeIfRandomOver) {			

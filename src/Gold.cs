@@ -78,8 +78,8 @@ public class Gold : MonoBehaviour {
 
 			if (other.gameObject.name.StartsWith ("Guard")) {
 
-				Health bah = other.GetComponent<Health>();
-				if (bah != null && bah.isInteractable()) {
+				Health guardHealth = other.GetComponent<Health>();
+				if (guardHealth != null && guardHealth.isInteractable()) {
 					pickedUp = true;
 					pickupFX.Play();
 					goldLabel.RemoveGold(this);

@@ -205,11 +205,11 @@ public class ObjectInteraction : MonoBehaviour {
 			}
 		}
 		
-		int thingsItem = 0;
+		int checkedCount = 0;
 		foreach(GameObject theObject in sensor.contents.ToArray())
 		{
 			
-			thingsItem++;
+			checkedCount++;
 			
 			if(theHackableObject != null)
 			{
@@ -285,7 +285,7 @@ public class ObjectInteraction : MonoBehaviour {
 
 		}
 		
-		if(thingsItem == sensor.contents.Count && theHackableObject == null)
+		if(checkedCount == sensor.contents.Count && theHackableObject == null)
 		{
 			DisplayInteractionOpportunity(null, Vector3.zero, false);
 		}

@@ -90,16 +90,16 @@ public class SkillUIManager : MonoBehaviour
             // of its world placement.
             inst.SetParent(PanelRoot, false);
 
-			var opt = inst.GetComponent<LayoutSkillPanel>();
+			var panel = inst.GetComponent<LayoutSkillPanel>();
 			
 			// The title is both the visible label and the GameObject name that becomes the
 			// nameToPanel key.
 			string title = pd.CategoryTitle;
-			opt.CategoryName.text = title;
+			panel.CategoryName.text = title;
 			inst.name = title;
-			opt.CategoryGliph.sprite = pd.CategoryGliph;
-			opt.CategoryGliph.SetNativeSize();
-			opt.overrideSkillFolderName = pd.OverrideFolderName;
+			panel.CategoryGliph.sprite = pd.CategoryGliph;
+			panel.CategoryGliph.SetNativeSize();
+			panel.overrideSkillFolderName = pd.OverrideFolderName;
 
 			Panels.Add(inst.GetComponent<Selectable>());
         }
@@ -421,8 +421,8 @@ public class SkillUIManager : MonoBehaviour
     {
         if(skillItem != null && skillItemLevel != null)
         {
-            int levelupgrow = playerData.GetUpgradeLevel(skillItem.dataName);
-            if (levelupgrow == skillItem.GetLevel(skillItemLevel))
+            int ownedLevel = playerData.GetUpgradeLevel(skillItem.dataName);
+            if (ownedLevel == skillItem.GetLevel(skillItemLevel))
             {
 
                 if (skillItemLevel.cost <= playerData.GetBankCount())
@@ -430,10 +430,10 @@ public class SkillUIManager : MonoBehaviour
                     AudioController.Play("UIBoughtUpgrade", transform.position, null);
 					// Requires a Bloom component on the main camera.
 					Camera.main.GetComponent<Bloom>().bloomIntensity = 2f;
-                    levelupgrow++;
+                    ownedLevel++;
                     // The cast to int drops any fraction of the cost before it is subtracted.
                     playerData.AddToBank(-(int)skillItemLevel.cost);
-                    playerData.SetUpgradeLevel(skillItem.dataName, levelupgrow);
+                    playerData.SetUpgradeLevel(skillItem.dataName, ownedLevel);
                     playerData.Save();
                     SetDetailsUp();
                     
@@ -470,8 +470,8 @@ public class SkillUIManager : MonoBehaviour
 	{
 		if(skillItem != null && skillItemLevel != null)
 		{
-			int levelupgrow = playerData.GetUpgradeLevel(skillItem.dataName);
-			if(levelupgrow == skillItem.GetLevel(skillItemLevel))
+			int ownedLevel = playerData.GetUpgradeLevel(skillItem.dataName);
+			if(ownedLevel == skillItem.GetLevel(skillItemLevel))
 			{
 				if(skillItemLevel.cost <= playerData.GetBankCount())
 				{
@@ -482,7 +482,7 @@ public class SkillUIManager : MonoBehaviour
 					return CanBuyReturn.NoMoney;
 				}
 			}
-			else if(skillItem.GetLevel(skillItemLevel) < levelupgrow)
+			else if(skillItem.GetLevel(skillItemLevel) < ownedLevel)
 			{
 				return CanBuyReturn.AlreadyOwn;
 			}
