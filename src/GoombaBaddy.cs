@@ -133,7 +133,7 @@ public class GoombaBaddy : Baddy {
 		else {
 			//if there is nothing below us and we are at the bounds of a tile
 			if (ourTile != null) {
-				Tile t = tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int)ourTile.mapY - 1);
+				Tile t = tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY - 1);
 				
 				//test check for spikes
 				if (t != null) {
@@ -183,7 +183,7 @@ public class GoombaBaddy : Baddy {
 	protected bool TestGround() {
 		if (ourTile != null) {
 			if (((transform.position.x > ourTile.myTransform.position.x) && (direction == CharacterDirection.Right)) || ((transform.position.x < ourTile.myTransform.position.x) && (direction == CharacterDirection.Left))) {
-				Tile t = tileMap.GetTile((int)ourTile.mapX + (direction == CharacterDirection.Right ? 1 : -1), (int)ourTile.mapY - 1);
+				Tile t = tileMap.GetTile(ourTile.mapX + (direction == CharacterDirection.Right ? 1 : -1), ourTile.mapY - 1);
 				
 				if (t != null) {
 					if ((t.IsEmpty()) || (t.GetTileType() == TileType.Danger) || (t.GetTileType() == TileType.Spikes) || (t.GetTileType() == TileType.EmptyTurnaround) || (t.GetTileType() == TileType.Computer)) {
@@ -191,7 +191,7 @@ public class GoombaBaddy : Baddy {
 					}
 				}
 				
-				t = tileMap.GetTile((int)ourTile.mapX + (direction == CharacterDirection.Right ? 1 : -1), (int)ourTile.mapY);
+				t = tileMap.GetTile(ourTile.mapX + (direction == CharacterDirection.Right ? 1 : -1), ourTile.mapY);
 	
 				if (t != null) {
 					if ((t.GetTileType() == TileType.Danger) || (t.GetTileType() == TileType.Spikes) || (t.GetTileType() == TileType.EmptyTurnaround)) {

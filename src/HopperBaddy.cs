@@ -94,7 +94,7 @@ public class HopperBaddy : Baddy {
 		
 		//if there is nothing below us and we are at the bounds of a tile
 		if (ourTile != null) {
-			Tile t = tileMap.GetTile((int)ourTile.mapX + (direction == CharacterDirection.Right ? 1 : -1), (int)ourTile.mapY - 1);
+			Tile t = tileMap.GetTile(ourTile.mapX + (direction == CharacterDirection.Right ? 1 : -1), ourTile.mapY - 1);
 
 			//test spikes
 			if (t != null) {
@@ -109,7 +109,7 @@ public class HopperBaddy : Baddy {
 				return;
 			}
 			
-			t = tileMap.GetTile((int)ourTile.mapX + (direction == CharacterDirection.Right ? 2 : -2), (int)ourTile.mapY - 1);
+			t = tileMap.GetTile(ourTile.mapX + (direction == CharacterDirection.Right ? 2 : -2), ourTile.mapY - 1);
 			if ((t != null) && (t.GetTileType() == TileType.EmptyTurnaround)) {
 				ChangeDirection();
 				return;

@@ -170,7 +170,7 @@ public class InteriorDoor : MonoBehaviour {
 		
 		ourAnimation.state.SetAnimation(0, "SlamOpen", false);
 		
-		(Camera.main.GetComponent<BulletTime>() as BulletTime).EnterBulletTime(0.05f, 0.01f, 0.001f, 0.05f);
+		Camera.main.GetComponent<BulletTime>().EnterBulletTime(0.05f, 0.01f, 0.001f, 0.05f);
 		
 		DamageZone dz = Instantiate(SmackDamage, transform.position, Quaternion.identity) as DamageZone;
 		

@@ -106,22 +106,22 @@ public class JumpingBaddy : GoombaBaddy {
 	
 	void CalculateJumpingPossibilities() {
 		//if ahead is an obstacle..
-		if ((isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY-1)) == false) 
+		if ((isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY-1)) == false) 
 		    /* and isnt a step */
-			&& (tileMap.GetTileAt((int)ourTile.mapX, (int) ourTile.mapY-1).GetTileType() != TileType.StepsEnd)
-			&& (tileMap.GetTileAt((int)ourTile.mapX, (int) ourTile.mapY-1).GetTileType() != TileType.Steps)
-			&& (tileMap.GetTileAt((int)ourTile.mapX, (int) ourTile.mapY).GetTileType() != TileType.StepsEnd)
-			&& (tileMap.GetTileAt((int)ourTile.mapX, (int) ourTile.mapY).GetTileType() != TileType.Steps)
+			&& (tileMap.GetTileAt(ourTile.mapX, ourTile.mapY-1).GetTileType() != TileType.StepsEnd)
+			&& (tileMap.GetTileAt(ourTile.mapX, ourTile.mapY-1).GetTileType() != TileType.Steps)
+			&& (tileMap.GetTileAt(ourTile.mapX, ourTile.mapY).GetTileType() != TileType.StepsEnd)
+			&& (tileMap.GetTileAt(ourTile.mapX, ourTile.mapY).GetTileType() != TileType.Steps)
 		    ) {
 				//just simply jump!
 				Jump(new Vector2(20.0f, 10));
 		}
 		else {
 			//is it somehow above the floor, or is there an agro jump?
-			if (isDangerous (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY-1))) {
-				if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -2 : 2), (int) ourTile.mapY-1))) {
-					if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY+1)) == false) {
-						if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -2 : 2), (int) ourTile.mapY)) == false) {
+			if (isDangerous (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY-1))) {
+				if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -2 : 2), ourTile.mapY-1))) {
+					if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY+1)) == false) {
+						if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -2 : 2), ourTile.mapY)) == false) {
 							Jump(new Vector2(20.0f, 10));
 							return;
 						}
@@ -129,18 +129,18 @@ public class JumpingBaddy : GoombaBaddy {
 				}
 			}
 			
-			if (isDangerous (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY))) {
+			if (isDangerous (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY))) {
 				Jump(new Vector2(7f, 23));
 			}
-			else if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY))) {
-				if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX, (int) ourTile.mapY+1)) == false) {
-					if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY+1)) == false) {
+			else if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY))) {
+				if (isObstacle (tileMap.GetTileAt(ourTile.mapX, ourTile.mapY+1)) == false) {
+					if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY+1)) == false) {
 						Jump(new Vector2(7f, 23));
 					}
 					else {
-						if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY+1))) {
-							if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY+2)) == false) {
-								if (isObstacle (tileMap.GetTileAt((int)ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), (int) ourTile.mapY+3)) == false) {
+						if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY+1))) {
+							if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY+2)) == false) {
+								if (isObstacle (tileMap.GetTileAt(ourTile.mapX + (direction == CharacterDirection.Left ? -1 : 1), ourTile.mapY+3)) == false) {
 									Jump(new Vector2(7f, 33));
 								}
 							}

@@ -271,7 +271,7 @@ public class RoomDecorator : MonoBehaviour {
                         Debug.Log("WARNING: object was size 0 renderer. Make sure the core object has a minimum 4x4 renderer to tile properly");
                         return;
                     }
-                    for (int y = Mathf.CeilToInt(objectSize.y / ((float)(4))); y > 0; y--) {
+                    for (int y = Mathf.CeilToInt(objectSize.y / 4f); y > 0; y--) {
                         for (int x = 0; x < SizeX; x++) {
                             if (tileMap.isWithinMapData(room.left + i + x, room.bottom + bottomOffset + y - 1)) {
                                 tileMap.map_data[room.left + i + x, room.bottom + bottomOffset + y - 1].HangingObjectValue = 0;

@@ -9,7 +9,7 @@ public class SetAllBonesToColour : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         Debug.Log("Set all bones needs attention");
-        SkeletonAnimation sk = (SkeletonAnimation)GetComponent<SkeletonAnimation>();
+        SkeletonAnimation sk = GetComponent<SkeletonAnimation>();
         foreach (Spine.Slot bone in sk.skeleton.slots)
         {
             bone.r = ourColour.r;

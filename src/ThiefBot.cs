@@ -50,7 +50,7 @@ public class ThiefBot : MonoBehaviour
 			return;
 		}
 
-		timeToNextJump -= (float)(1.0f * Time.deltaTime);
+		timeToNextJump -= 1.0f * Time.deltaTime;
 		if (timeToNextJump <= 0.0f)
 		{
 			FindNewRandomPosition();
@@ -107,7 +107,7 @@ public class ThiefBot : MonoBehaviour
 
 		if (moveLimiter > 0.0f)
 		{
-			moveLimiter -= (float)(1.0f * Time.deltaTime);
+			moveLimiter -= 1.0f * Time.deltaTime;
 		}
 		else
 		{
