@@ -29,8 +29,7 @@ public class CustomStack<T> where T : class
 	{
 		if (s.Count > 0) 
 		{
-			T item = s[s.Count - 1];
-			return item;
+			return s[s.Count - 1];
 		} 
 		else return null;
 	}

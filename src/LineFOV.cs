@@ -278,8 +278,7 @@ public class LineFOV : MonoBehaviour {
 			}
 			if (found)
 			{
-				float num = Vector3.Distance(transform.position, new Vector3(hit.point.x, hit.point.y, transform.position.z));
-				RayLength = num - 0.5f;
+				RayLength = Vector3.Distance(transform.position, new Vector3(hit.point.x, hit.point.y, transform.position.z)) - 0.5f;
 
 				// reset raycast count to recheck soon
 				RaycastFreq = 0;

@@ -32,8 +32,7 @@ public class NoiseZone : MonoBehaviour {
 		isActive = true;
 		killingOff = 0.1f;
 		
-		Vector2 currpoint = new Vector2(250 * noiseSize, 250 * noiseSize);
-		theSprite.dimensions = currpoint;
+		theSprite.dimensions = new Vector2(250 * noiseSize, 250 * noiseSize);
 		
 		if(Show)
 		{

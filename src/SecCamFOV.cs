@@ -153,8 +153,7 @@ public class SecCamFOV : MonoBehaviour
 			{
 				if (!hit.collider.isTrigger)
 				{			
-					float num = Vector3.Distance(transform.position, new Vector3(hit.point.x, hit.point.y, transform.position.z));
-					RayLength = num - 0.5f;
+					RayLength = Vector3.Distance(transform.position, new Vector3(hit.point.x, hit.point.y, transform.position.z)) - 0.5f;
 					RaycastFreq=0;
 
 					Raycasted=true;
