@@ -168,17 +168,8 @@ public class AngledFOV : MonoBehaviour
             // The direction is built from the local z angle and the ray starts at the parent's
             // position.
             Vector3 a = (Quaternion.AngleAxis(transform.localEulerAngles.z, Vector3.forward) * Vector3.right);
-            RaycastHit hit = new RaycastHit();
-            bool found = false;
-            foreach (RaycastHit h in Physics.RaycastAll(transform.parent.position, a, visionDistance, mask))
-            {
-                if (!h.collider.isTrigger && (!found || h.distance < hit.distance))
-                {
-                    hit = h;
-                    found = true;
-                }
-            }
-            if (found)
+            RaycastHit hit;
+            if (Maths.RaycastSolid(transform.parent.position, a, out hit, visionDistance, mask))
             {
                 // Trigger colliders do not block sight; they are treated as no hit.
                 if (!hit.collider.isTrigger)

@@ -169,7 +169,7 @@ public class FloaterFOV : MonoBehaviour
         }
 
 
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
 
         // The angle is measured from the parent, which is also where the ray starts.
         LookingAngle = GetAngleBetweenPoints(transform.parent.position, currentLookTo);
@@ -178,16 +178,7 @@ public class FloaterFOV : MonoBehaviour
         if (RayCount++ > RaycastFreq)
         {
             Vector3 p = (Quaternion.AngleAxis(LookingAngle, Vector3.forward) * Vector3.right);
-            bool found = false;
-            foreach (RaycastHit h in Physics.RaycastAll(transform.parent.position, p, visionDistance, mask))
-            {
-                if (!h.collider.isTrigger && (!found || h.distance < hit.distance))
-                {
-                    hit = h;
-                    found = true;
-                }
-            }
-            if (found)
+            if (Maths.RaycastSolid(transform.parent.position, p, out hit, visionDistance, mask))
             {
                 // Trigger colliders do not block sight; they count as no hit.
                 if (!hit.collider.isTrigger){

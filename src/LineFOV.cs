@@ -266,17 +266,8 @@ public class LineFOV : MonoBehaviour {
 		{
 			RayCount = 0;
 			
-			RaycastHit hit = new RaycastHit();
-			bool found = false;
-			foreach (RaycastHit h in Physics.RaycastAll(transform.position, (visionSprite.transform.localScale.x > 0f) ? Vector3.right : Vector3.left, visionDistance, mask))
-			{
-				if (!h.collider.isTrigger && (!found || h.distance < hit.distance))
-				{
-					hit = h;
-					found = true;
-				}
-			}
-			if (found)
+			RaycastHit hit;
+			if (Maths.RaycastSolid(transform.position, (visionSprite.transform.localScale.x > 0f) ? Vector3.right : Vector3.left, out hit, visionDistance, mask))
 			{
 				RayLength = Vector3.Distance(transform.position, new Vector3(hit.point.x, hit.point.y, transform.position.z)) - 0.5f;
 

@@ -1,6 +1,6 @@
 /*
  * Numeric helpers: a linear remap between ranges, clamped 0–1 progress, a one-step angle wrap,
- * shuffling of a sequence, and picking a random enum value.
+ * shuffling of a sequence, picking a random enum value, and the nearest solid hit along a ray.
  */
 using System;
 using System.Collections;
@@ -52,5 +52,19 @@ public static class Maths {
         // can be picked.
         T value = (T)values.GetValue(UnityEngine.Random.Range(0,values.Length));
         return value;
+    }
+
+    // Like Physics.Raycast, but trigger colliders are passed over, so the hit is the nearest
+    // collider that is not a trigger.
+    public static bool RaycastSolid(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) {
+        hit = new RaycastHit();
+        bool found = false;
+        foreach (RaycastHit h in Physics.RaycastAll(origin, direction, distance, layerMask)) {
+            if (!h.collider.isTrigger && (!found || h.distance < hit.distance)) {
+                hit = h;
+                found = true;
+            }
+        }
+        return found;
     }
 }

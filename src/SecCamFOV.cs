@@ -135,21 +135,12 @@ public class SecCamFOV : MonoBehaviour
 		{
 			RayCount=0;
 
-			RaycastHit hit = new RaycastHit();
+			RaycastHit hit;
 
 			Vector3 dir = Quaternion.AngleAxis(AngleRotation, Vector3.forward)*Vector3.right;
 
 			bool Raycasted=false;
-			bool found = false;
-			foreach (RaycastHit h in Physics.RaycastAll(transform.position, dir, visionDistance, mask))
-			{
-				if (!h.collider.isTrigger && (!found || h.distance < hit.distance))
-				{
-					hit = h;
-					found = true;
-				}
-			}
-			if (found)
+			if (Maths.RaycastSolid(transform.position, dir, out hit, visionDistance, mask))
 			{
 				if (!hit.collider.isTrigger)
 				{			
