@@ -86,8 +86,7 @@ public class BotConfuse:MonoBehaviour{
 				if(doTheCheck == null){
 					continue;
 				}
-				if(doTheCheck != null &&
-					Vector3.Distance(doTheCheck.transform.position,myTransform.position) <= Range &&
+				if(Vector3.Distance(doTheCheck.transform.position,myTransform.position) <= Range &&
 					doTheCheck.thisBaddy.health.isInteractable() &&
 					!doTheCheck.IsConfused){
 
