@@ -18,7 +18,7 @@ public class PanelRoot : MonoBehaviour {
 		foreach (Transform child in transform) {
 			lookup.Add (child.name, child);
 			
-			child.GetComponent<CanvasGroup>().alpha = 1;
+			child.GetComponent<CanvasGroup>().alpha = 0;
 			child.GetComponent<CanvasGroup>().interactable = false;
 		}
 	}
@@ -48,8 +48,10 @@ public class PanelRoot : MonoBehaviour {
 		group.interactable = false;
 		
 		for (float t = 1; t >= 0; t -= Time.deltaTime * 3) {
+			canvas.alpha = t;
 			yield return null;
 		}
+		canvas.alpha = 0;
 	}
 	
 	IEnumerator EnablePanel (Transform currentPanel) {
@@ -59,8 +61,10 @@ public class PanelRoot : MonoBehaviour {
 		group.interactable = true;
 		
 		for (float t = 0; t <= 1; t += Time.deltaTime * 2) {
+			canvas.alpha = t;
 			yield return null;
 		}
+		canvas.alpha = 1;
 		
 		CategoryToggles.interactable = true;
 	}

@@ -53,11 +53,14 @@ public class SkillsTests
 		SkillUIManager skills = SkillsJob.Open(0);
 		PanelRoot root = Object.FindObjectOfType<PanelRoot>();
 		Assert.Equal("Agility", root.currentPanel.name);
+		Transform agility = root.currentPanel;
 		Scene.Press(KeyCode.Joystick1Button5);
 		Assert.Equal("Tools", root.currentPanel.name);
 		Assert.True(root.currentPanel.GetComponent<CanvasGroup>().interactable);
 		Assert.Equal("BombCount", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
 		PlayerLoop.Seconds(1f);
+		Assert.Equal(0f, agility.GetComponent<CanvasGroup>().alpha);
+		Assert.Equal(1f, root.currentPanel.GetComponent<CanvasGroup>().alpha);
 		Scene.Press(KeyCode.Joystick1Button4);
 		Assert.Equal("Agility", root.currentPanel.name);
 		Assert.Equal("MovementSpeed", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
