@@ -25,7 +25,7 @@ public class SystemData : MonoBehaviour
 	
 	private void StartUpFromOurSettings()
 	{
-		if(SetResolution == true)
+		if(SetResolution == true && SavedInts.ContainsKey("ResolutionWidth"))
 		{
 			Screen.SetResolution(GetInt("ResolutionWidth"), GetInt("ResolutionHeight"), 
 				(GetInt("Fullscreen") == 1) ? true : false);

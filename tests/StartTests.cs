@@ -144,6 +144,14 @@ public class StartTests
 	{
 		MainMenu menu = Title(TestData.Folder());
 		SystemData data = menu.GetSystemData();
+		int width = Screen.width;
+		GameObject store = new GameObject("_SystemData");
+		store.SetActive(false);
+		SystemData resolutionFlagged = store.AddComponent<SystemData>();
+		resolutionFlagged.systemDataSettings = data.systemDataSettings;
+		resolutionFlagged.SetResolution = true;
+		store.SetActive(true);
+		Assert.Equal(width, Screen.width);
 		TitleJob.Choose(menu, "Options");
 		BasicMenu options = TitleJob.Active(menu);
 		Assert.Equal(1f, options.buttons.First(b => b.name == "Deadzone").GetComponent<btn_setSlider>().ourSlider.value);
