@@ -46,12 +46,12 @@ public class ToolkitMenuManager : MonoBehaviour {
 			if (display.Contains(menu))
 				return;
 
+			StopAllCoroutines();
 			foreach (ToolkitMenu tempmenu in display.ToArray())
 				StartCoroutine(_Hide(tempmenu));
 	
 			display.Add(menu);
 		
-			StopAllCoroutines();
 			StartCoroutine(_Show(menu));
 		}		
 	}
